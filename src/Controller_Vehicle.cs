@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Controller_Vehicle
+{
+	public Controller_Vehicle()
+	{
+	}
+}

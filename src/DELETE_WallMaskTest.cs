@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DELETE_WallMaskTest : MonoBehaviour
+{
+    /// <summary>
+    /// Empty placeholder.
+    /// </summary>
+    void Awake()
+    {
+        
+    }
+}

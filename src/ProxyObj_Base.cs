@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty layer that the cover and repository proxies inherit from.
+/// </summary>
+public class ProxyObj_Base : ProxyObj 
+{
+
+}

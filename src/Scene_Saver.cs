@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using Catalog;
+
+/// <summary>
+/// Placeholder component with no behaviour of its own.
+/// </summary>
+public class Scene_Saver : MonoBehaviour
+{
+    private void Awake()
+    {
+    }
+}

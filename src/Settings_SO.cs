@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Settings_SO : ScriptableObject
+{
+    public virtual void Launch()
+    {
+    }
+}

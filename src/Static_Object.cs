@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Static_Object : World_Object
+{
+	protected void Init_StaticObject ()
+	{
+		Init_WorldObject ();
+	}
+}
