@@ -35,7 +35,7 @@ public class AI_ArenaModules {
         {
             // Any active state or pathfinding purpose means the companion is busy, so it is left
             // alone.
-            if ((C.myOwner.myState != Controller_Main.ControllerState.None) || (C.myCombatant.myPathfindPurpose != Combatant_Object.PathfindPurpose.None))
+            if ((C.myOwner.myState != StateList.Base) || (C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.None))
             {
                 return;
             }

@@ -416,7 +416,7 @@ public class AI_Manager {
         return C.engageSeenTarget && (bool)C.myKillTarget && Combat_Manager.ReturnInAttackingAllowableState(C.myCombatant) && C.myKillTarget.myRoom == C.myCombatant.myRoom && C.myOwner.pathLock != Pathfind_Main.PathLock.Locked;
     }
 
-    public static bool GeneralAttackValidCheck(Controller_NPC C, bool checkPriority, bool checkDirection) {
+    public static bool GeneralAttackValidCheck(Controller_NPC C, bool checkPriority = true, bool checkDirection = true) {
         // One long veto list. Any single clause blocks the attack: busy state, sprint rules,
         // sniper aim, recent hits while in cover, blocking with a shield, reloading, a target that
         // cannot be attacked or is being finished, claimer pacing, priority or direction.
@@ -431,7 +431,7 @@ public class AI_Manager {
         return true;
     }
 
-    public static bool Decide_Attack(Weapon_Stats inWeapon, Controller_NPC C, int inHand, bool checkForMelee) {
+    public static bool Decide_Attack(Weapon_Stats inWeapon, Controller_NPC C, int inHand = 0, bool checkForMelee = false) {
         return Decide_Attack(inWeapon, C, inHand, checkForMelee, 1f);
     }
 
@@ -529,7 +529,7 @@ public class AI_Manager {
         return PriteVan.RandomChance((C.Mod_GameDifficulty() / 3f + 0.2f) * inTarget.myController.Mod_ComboVsMe(inTarget));
     }
 
-    public static bool Decide_AutoFire(Weapon_Stats inWeapon, Controller_NPC C, int inHand) {
+    public static bool Decide_AutoFire(Weapon_Stats inWeapon, Controller_NPC C, int inHand = 0) {
         if (!C.decideRapidFire[inHand] || !inWeapon.AmRanged || !inWeapon.AmAutomatic || !inWeapon.HaveAmmo() || C.myCombatant.myType_Character.myGrabPurpose == Combatant_Character.GrabList.Reload) {
             return false;
         }
@@ -562,7 +562,7 @@ public class AI_Manager {
         return PriteVan.RandomChance(Mathf.Pow(C.myCombatant.MyLevel * 2, 0.6f) / ((C.myCombatant.ReturnUsedWeapon(1).WeaponCategory == WeaponCategories.Shield || Stats_Manager.HaveBehavior(C.myCombatant, BehaviorList.Defensive)) ? 40f : 100f));
     }
 
-    public static bool CanBlockMelee(Combatant_Base inDefender, Target_Object inAttacker) {
+    public static bool CanBlockMelee(Combatant_Base inDefender, Target_Object inAttacker = null) {
         return inDefender.AmHoldItem(0) || inDefender.can_BlockMeleeWithUnarmed || inDefender.ReturnUsedWeapon(1).WeaponCategory == WeaponCategories.Shield;
     }
 
@@ -711,10 +711,10 @@ public class AI_Manager {
             }
         } else {
             // Never starts sniping within a 10-unit box.
-            if (!C.IsPulseTime() || !Interface_SniperAim.CanSniperAim(C.myCombatant, C.myKillTarget) || !Decide_SniperAim(C, C.myKillTarget.myType_Combatant) || !AI_Wakeup.CheckSeeTarget(C.myCombatant, C.myKillTarget, true) || PriteVan.CheckInBox(C.myCombatant, C.myKillTarget, 10f)) {
+            if (!C.IsPulseTime() || !Interface_SniperAim.CanSniperAim(C.myCombatant, C.myKillTarget, false) || !Decide_SniperAim(C, C.myKillTarget.myType_Combatant) || !AI_Wakeup.CheckSeeTarget(C.myCombatant, C.myKillTarget, true) || PriteVan.CheckInBox(C.myCombatant, C.myKillTarget, 10f)) {
                 return;
             }
-            Interface_SniperAim.NewSniper_Aim(C.myCombatant, C.myKillTarget.myType_Combatant);
+            Interface_SniperAim.NewSniper_Aim(C.myCombatant, C.myKillTarget.myType_Combatant, false);
         }
     }
 

@@ -81,7 +81,7 @@ public class AI_Modules
         }
         // The chance scales with the scaled time step, so the emote rate per second stays roughly
         // even across frame rates.
-        if (C.myCombatant.myState == StateList.Normal && C.myCombatant.myWaypoints.Count == 0 && C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count + C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Idle].Count == 0 && PriteVan.RandomChance(0.001f * Game_Manager.timeScaled)) {
+        if (C.myCombatant.myState == StateList.Base && C.myCombatant.myWaypoints.Count == 0 && C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count + C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Idle].Count == 0 && PriteVan.RandomChance(0.001f * Game_Manager.timeScaled)) {
             // Zero means an emote without a look point; wander-disabled characters always use it.
             // Others look at a point about 1 unit ahead, jittered by randVect(3).
             C.myCombatant.Emote_Idle(C.myCombatant.wanderingDisabled || PriteVan.RandomChance(0.5f) ? Vector3.zero : PriteVan.randVect(3) + C.myCombatant.myTransform.position + C.myCombatant.myTransform.forward);
@@ -170,7 +170,7 @@ public class AI_Modules
 
         // About a 5% chance per call to pick a new search point, only while idle in the Normal
         // state.
-        if (C.myCombatant.myState == StateList.Normal && C.myCombatant.myWaypoints.Count == 0 && PriteVan.RandomChance(0.05f)) {
+        if (C.myCombatant.myState == StateList.Base && C.myCombatant.myWaypoints.Count == 0 && PriteVan.RandomChance(0.05f)) {
 
             // Pick point in room to search
             Vector3 checkPoint = PriteVan.RandomElement(C.myCombatant.myRoom.mySpawnLocations);
@@ -217,7 +217,7 @@ public class AI_Modules
         }
 
         // Give up!
-        if (C.IsPulseTimeOpposite() && C.myCombatant.myState == StateList.Normal && PriteVan.ScaledTimerFrameReached(C.myFrame_ChangedAlert, 600f)) {
+        if (C.IsPulseTimeOpposite() && C.myCombatant.myState == StateList.Base && PriteVan.ScaledTimerFrameReached(C.myFrame_ChangedAlert, 600f)) {
 
 			// A Flee combat order keeps the hunting status, so fleeing characters never give up
 			// here. Otherwise it is a 15% roll per qualifying pulse after 600 frames in the alert
@@ -291,7 +291,7 @@ public class AI_Modules
         if (C.myCombatant.pathLock != Pathfind_Main.PathLock.None) { return; }
         // Approach is allowed from Normal, from Cover, or during a looping emote, and needs a kill
         // target.
-        if (!(C.myOwner.myState == StateList.Normal || C.myOwner.myState == StateList.Cover || C.myCombatant.InLoopingEmote()) || !C.myKillTarget ) { return; }
+        if (!(C.myOwner.myState == StateList.Base || C.myOwner.myState == StateList.Cover || C.myCombatant.InLoopingEmote()) || !C.myKillTarget ) { return; }
 
         // Special Case - Issued Orders
 		if (C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count > 0 && !C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat][0].combatInterruptable
@@ -325,7 +325,7 @@ public class AI_Modules
                             // charging attacker on at most one unlocked waypoint. The target must
                             // be grounded, steering and moving (speed squared above 0.01), within
                             // a 14 box and outside 3 × its scale.
-                            if (C.amApproachingToSwing || ((C.myCombatant.AmMeleeOrUnarmed || C.myCombatant.myChargeAction != ChargeAction.NONE) && C.myKillTarget.amTouchingFloor && (C.myCombatant.myWaypoints.Count == 0 || (C.myCombatant.myWaypoints.Count == 1 && !C.myCombatant.myWaypoints[0].amLocked)) && C.myCombatant.myState == StateList.Normal && C.myKillTarget.myControllerDirection != Vector3.zero
+                            if (C.amApproachingToSwing || ((C.myCombatant.AmMeleeOrUnarmed || C.myCombatant.myChargeAction != ChargeAction.NONE) && C.myKillTarget.amTouchingFloor && (C.myCombatant.myWaypoints.Count == 0 || (C.myCombatant.myWaypoints.Count == 1 && !C.myCombatant.myWaypoints[0].amLocked)) && C.myCombatant.myState == StateList.Base && C.myKillTarget.myControllerDirection != Vector3.zero
                             && C.myKillTarget.myRigidbody.velocity.sqrMagnitude > 0.01f && PriteVan.CheckInBox(C.myCombatant.Position, C.myKillTarget.Position, 14f) && !PriteVan.CheckInBox(C.myCombatant.Position, C.myKillTarget.Position, C.myKillTarget.MyScale * 1.5f * 2))) {
 
                                 // The old path is cleared so the lead point is the only waypoint.
@@ -485,7 +485,7 @@ public class AI_Modules
             return;
         }
 
-        if (!C.IsPulseTime() || !C.engageSeenTarget || !C.myKillTarget || C.myCombatant.myWaypoints.Count > 0 || C.myCombatant.myCoverPoint || C.myCombatant.myState != StateList.Normal|| C.myCombatant.amSprinting
+        if (!C.IsPulseTime() || !C.engageSeenTarget || !C.myKillTarget || C.myCombatant.myWaypoints.Count > 0 || C.myCombatant.myCoverPoint || C.myCombatant.myState != StateList.Base|| C.myCombatant.amSprinting
             || C.myCombatant.myPersonalInterface.mySniperAim_Attacker || C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count > 0) { return; }
 
         // 70% (melee or unarmed) or 50% of pulses skip the sidestep. HotFoot never skips.
@@ -531,7 +531,7 @@ public class AI_Modules
         } else { C.decideRapidFire[0] = C.decideRapidFire[1] = false; }
             
         // Rarely battle cry (if we have time...)
-        if (C.IsPulseTimeSlow() && !C.myCombatant.amSprinting && C.engageSeenTarget) {C.myCombatant.SpeakChatter((C.myAttackerRank > Stage_Manager.CurrentDifficultyInt) ? ChatterTypes.DangerSighted : ChatterTypes.DangerSightedBrave, 0.15f);}
+        if (C.IsPulseTimeSlow() && !C.myCombatant.amSprinting && C.engageSeenTarget) {C.myCombatant.SpeakChatter((C.myAttackerRank > Stage_Manager.CurrentDifficultyInt) ? ChatterTypes.Wakeup : ChatterTypes.Taunt, 0.15f);}
     }
 
     public static void M_AttackTarget_H2H(Controller_NPC C)
@@ -583,7 +583,7 @@ public class AI_Modules
         C.decideRapidFire[0] = C.decideRapidFire[1] = false;
 
         // Rarely battle cry (if we have time...)
-        if (C.IsPulseTimeSlow() && !C.myCombatant.amSprinting && C.engageSeenTarget) {C.myCombatant.SpeakChatter((C.myAttackerRank > Stage_Manager.CurrentDifficultyInt) ? ChatterTypes.DangerSighted : ChatterTypes.DangerSightedBrave, 0.15f);}
+        if (C.IsPulseTimeSlow() && !C.myCombatant.amSprinting && C.engageSeenTarget) {C.myCombatant.SpeakChatter((C.myAttackerRank > Stage_Manager.CurrentDifficultyInt) ? ChatterTypes.Wakeup : ChatterTypes.Taunt, 0.15f);}
     }
 
     public static void M_AimGun(Controller_NPC C) {
@@ -713,7 +713,7 @@ public class AI_Modules
 
         // Grapples wait 120 frames after being hit. GrappleKiller raises the desire from 0.01 to
         // 1.
-        if (PriteVan.ScaledTimeSinceFrame(C.myCombatant.myFrame_LastHit) > 120 && C.myCombatant.myState == StateList.Normal
+        if (PriteVan.ScaledTimeSinceFrame(C.myCombatant.myFrame_LastHit) > 120 && C.myCombatant.myState == StateList.Base
         && AI_Manager.Decide_Attack(C.myCombatant.ReturnUnarmed(0), C, 0, true, Stats_Manager.HaveTrait(C.myCombatant, TraitList.GrappleKiller) ? 1f : 0.01f, true, 1)
         && Combat_Manager.ReturnInRange_Unarmed(C.myCombatant, C.myKillTarget)) {
             Grapple_Manager.AttemptGrapple(C.myCombatant.myType_Character, true);
@@ -808,7 +808,7 @@ public class AI_Modules
             return;
         }
 
-        if (C.myCombatant.myState != StateList.Normal || C.myCombatant.myCoverPoint || C.disable_Defense) { return; }
+        if (C.myCombatant.myState != StateList.Base || C.myCombatant.myCoverPoint || C.disable_Defense) { return; }
 
         if (!C.DecideDodge_Surrounded()) {
 	        // The dodge cooldown is 60 + 200 / dodgeMult frames, so a dodgeMult of 2 gives 160.
@@ -913,7 +913,7 @@ public class AI_Modules
 
         if (!C.myKillTarget || !C.IsPulseTimeSlow()) { return; }
 
-        if (C.myAttackerRank > Stage_Manager.CurrentDifficultyInt && C.DoBehavior_CombatEmotes() && !C.myCombatant.myType_Character.amAiming && C.myCombatant.myState == StateList.Normal) {
+        if (C.myAttackerRank > Stage_Manager.CurrentDifficultyInt && C.DoBehavior_CombatEmotes() && !C.myCombatant.myType_Character.amAiming && C.myCombatant.myState == StateList.Base) {
             // Only emotes while still or walking.
             if (C.myCombatant.myWaypoints.Count == 0 || C.myCombatant.myWaypoints[0].maxSpeed <= Pathfind_Main.WalkSpeed) {
                 // The chance is attacker rank over claimant count, so rank 2 of 4 claimants gives
@@ -1047,7 +1047,7 @@ public class AI_Modules
             return;
         }
 
-        if (C.myCombatant.myState != StateList.Normal || (C.myOwner.AmMeleeOrUnarmed && C.myMeleeRank < 2) || C.myCombatant.myWaypoints.Count == 0 || C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.None
+        if (C.myCombatant.myState != StateList.Base || (C.myOwner.AmMeleeOrUnarmed && C.myMeleeRank < 2) || C.myCombatant.myWaypoints.Count == 0 || C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.None
          || C.checkedDestinationForCover || PriteVan.RandomChance(0.2f * C.coverMult)) { return; }
 
         C.checkedDestinationForCover = true;
@@ -1069,7 +1069,7 @@ public class AI_Modules
         if (C.myCombatant.HasOrders() || (!C.AmType_Bot() && C.myAlertStatus == AI_Wakeup.AlertStatus.Unaware && C.myCombatant.wanderingDisabled) || (C.myKillTarget && C.myCombatant.myData.mySquad.squadLeader.ReturnMyCombatant() && C.myCombatant.myData.mySquad.squadLeader.ReturnMyCombatant().myController.myKillTarget == C.myKillTarget) ) { return; }
 
         // A follow order is issued only outside a box of twice followDistance.
-        if (C.myCombatant.myState == StateList.Normal && (C.myCombatant.myWaypoints.Count == 0 || !C.myCombatant.myWaypoints[0].amLocked) && !PriteVan.CheckInBox(C.myOwner.Position, C.myCombatant.myData.mySquad.squadLeader.ReturnMyCombatant().Position, C.followDistance * 2f)) {
+        if (C.myCombatant.myState == StateList.Base && (C.myCombatant.myWaypoints.Count == 0 || !C.myCombatant.myWaypoints[0].amLocked) && !PriteVan.CheckInBox(C.myOwner.Position, C.myCombatant.myData.mySquad.squadLeader.ReturnMyCombatant().Position, C.followDistance * 2f)) {
             Combatant_Base leadTarget = C.myCombatant.myData.mySquad.squadLeader.ReturnMyCombatant();
             Orders_Manager.IssueOrder(C.myCombatant, false, Orders_Manager.OrderTypes.Target, Orders_Manager.OrderContext.Follow, Orders_Manager.OrderUrgency.Combat, Orders_Manager.OrderSource.None, leadTarget.lastStandPos, Vector3.zero, leadTarget, leadTarget.myRoom, false, false);
         }
@@ -1088,7 +1088,7 @@ public class AI_Modules
         if (!C.IsPulseTimeDouble() || C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count > 0 || (C.myOwner.amSprinting && C.myCombatant.myChargeAction != ChargeAction.NONE) ) { return; }
 
         // Charge up sniper rifle aim by moving it around a bit AND other "slow" aim related stuff
-        if (C.myAlertStatus == AI_Wakeup.AlertStatus.Hunting && C.myCombatant.myState == StateList.Normal && C.myCombatant.myWaypoints.Count == 0 && PriteVan.RandomChance(0.1f) ) {
+        if (C.myAlertStatus == AI_Wakeup.AlertStatus.Hunting && C.myCombatant.myState == StateList.Base && C.myCombatant.myWaypoints.Count == 0 && PriteVan.RandomChance(0.1f) ) {
             if (PriteVan.RandomChance(0.75f)) {
                 List<Vector3> randomVects = new List<Vector3>();
                 if (C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count > 0 && C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat][0].myFacing !=  Vector3.zero) {
@@ -1211,7 +1211,7 @@ public class AI_Modules
 
     public static void M_RearSmash(Controller_NPC C) {
         C.debug_LastModule = new Modules(M_RearSmash);
-        if (!C.IsPulseTimeDouble() || !C.myKillTarget || C.myCombatant.myState != StateList.Normal) { return; }
+        if (!C.IsPulseTimeDouble() || !C.myKillTarget || C.myCombatant.myState != StateList.Base) { return; }
 
         // Rear smash uses a 0.5 desire and a 90 setting; the facing is turned away from the
         // target.
@@ -1269,7 +1269,7 @@ public class AI_Modules
 
         if (C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.None) { return; }
 
-        if (C.myCombatant.myState == StateList.Normal || C.myCombatant.myState == StateList.Cover) {
+        if (C.myCombatant.myState == StateList.Base || C.myCombatant.myState == StateList.Cover) {
             if (AI_OneShots.CurrentHeldItemInvalid(C.myCombatant.ReturnHeld_Item(0))) {
                 // A new weapon is sought unless the current attacker is our target and attacked
                 // within 240 frames; bots and bosses always seek. Either way, 240 frames must pass
@@ -1292,7 +1292,7 @@ public class AI_Modules
             return;
         }
 
-        if (C.myOwner.myState != StateList.Normal || C.myCombatant.myCoverPoint || !C.myKillTarget || C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.None || C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count > 0) { return; }
+        if (C.myOwner.myState != StateList.Base || C.myCombatant.myCoverPoint || !C.myKillTarget || C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.None || C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count > 0) { return; }
 
 
         // Ranged fighters only look for cover shortly after an attack attempt against them
@@ -1318,7 +1318,7 @@ public class AI_Modules
 
 
         // Keep trying to enter it after so many failed attempts
-        if (C.myCombatant.myState == StateList.Normal && C.myCombatant.myCoverPoint && PriteVan.ScaledTimerFrameNotReached(C.myCombatant.myFrame_LastAttackedAttempt, 120) ) { C.myCombatant.myCoverPoint.TryUseMe(C.myCombatant.myType_Character); }   // Hasn't been long enough to get back into cover
+        if (C.myCombatant.myState == StateList.Base && C.myCombatant.myCoverPoint && PriteVan.ScaledTimerFrameNotReached(C.myCombatant.myFrame_LastAttackedAttempt, 120) ) { C.myCombatant.myCoverPoint.TryUseMe(C.myCombatant.myType_Character); }   // Hasn't been long enough to get back into cover
 
 
         if (!C.IsPulseTime()) { return; }
@@ -1353,7 +1353,7 @@ public class AI_Modules
         if (C.myCombatant.myCoverPoint && !C.remember_CoverPoint) { C.remember_CoverPoint = C.myCombatant.myCoverPoint; }
 
         // Back into cover!!
-        if (C.myCombatant.myState == StateList.Normal && !C.myCombatant.myCoverPoint && C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.Cover && C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count == 0 && C.myCombatant.PopBackIntoCoverTimer()) {
+        if (C.myCombatant.myState == StateList.Base && !C.myCombatant.myCoverPoint && C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.Cover && C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count == 0 && C.myCombatant.PopBackIntoCoverTimer()) {
             Pathfind_Main.CreatePathMission(C.myCombatant, C.remember_CoverPoint, Pathfind_Main.PathPurpose.Cover);
             C.remember_CoverPoint.ReserveMe(C.myCombatant);
             C.myCombatant.BeginSprint();

@@ -186,7 +186,7 @@ public class AI_OneShots
 		if (C.myCombatant.InUninterruptableAnimation() || !Anim_EventHandler.NotInTransition(C.myCombatant))
 			return false;
 
-		if (C.myAlertStatus != AI_Wakeup.AlertStatus.Asleep)
+		if (C.myAlertStatus != AI_Wakeup.AlertStatus.Unaware)
 		{
 			C.RemoveOneShot(OS_Swap_Asleep);
 			return true;
@@ -222,7 +222,7 @@ public class AI_OneShots
 		if (C.myCombatant.InUninterruptableAnimation() || !Anim_EventHandler.NotInTransition(C.myCombatant))
 			return false;
 		
-		if (C.myAlertStatus == AI_Wakeup.AlertStatus.Asleep)
+		if (C.myAlertStatus == AI_Wakeup.AlertStatus.Unaware)
 		{
 			C.RemoveOneShot(OS_Swap_Aware);
 			return true;
@@ -387,7 +387,7 @@ public class AI_OneShots
 		if (!C.IsPulseTime() || C.myCombatant.myOrders_Combat.Count > 0)
 			return false;
 
-		List<Item_Held> allPickups = C.myCombatant.myRoom.ReturnAllPickups(C.myCombatant.Position, C.myCombatant, 25.0f);
+		List<Item_Held> allPickups = C.myCombatant.myRoom.ReturnAllPickups(C.myCombatant.Position, C.myCombatant, 25.0f, WeaponCategories.None);
 		if (allPickups.Count == 0)
 			return false;
 
@@ -493,8 +493,8 @@ public class AI_OneShots
 	{
 		C.debug_LastOneShot = OS_ThrowHook;
 
-		// Runs only while the owner is in the Dead state, paced by the slow pulse.
-		if (C.myOwner.myState != Target_Object.States.Dead || !C.IsPulseTimeSlow() || !C.myKillTarget || !AI_Manager.Decide_TargetInThrowRange(C))
+		// Runs only while the owner is in the Base state, paced by the slow pulse.
+		if (C.myOwner.myState != StateList.Base || !C.IsPulseTimeSlow() || !C.myKillTarget || !AI_Manager.Decide_TargetInThrowRange(C))
 			return false;
 
 		if (C.myCombatant.ReturnUsedWeapon(0).LinkedHeld.amReturnThrown)
@@ -502,8 +502,8 @@ public class AI_OneShots
 		else if (C.myCombatant.ReturnUsedWeapon(1).LinkedHeld.amReturnThrown)
 			AI_Manager.ThrowWeaponAtTarget(C, C.myKillTarget, 1);
 
-		// Stays active while the owner is still Dead after the throw.
-		if (C.myOwner.myState == Target_Object.States.Dead)
+		// Stays active while the owner is still in Base after the throw.
+		if (C.myOwner.myState == StateList.Base)
 			return false;
 		
 		C.RemoveOneShot(OS_ThrowHook);
@@ -515,7 +515,7 @@ public class AI_OneShots
 		C.debug_LastOneShot = OS_Celebrate;
 
 		C.engageSeenTarget = false;
-		if (C.myCombatant.myState != Target_Object.States.Dead || !Anim_EventHandler.NotInTransition(C.myCombatant, 0))
+		if (C.myCombatant.myState != StateList.Base || !Anim_EventHandler.NotInTransition(C.myCombatant, 0))
 			return false;
 		
 		C.myCombatant.SpeakChatter(ChatterTypes.EnemyDown, 999.0f);

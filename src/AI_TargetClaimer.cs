@@ -102,7 +102,7 @@ public class AI_TargetClaimer : MonoBehaviour
     public bool ReadyForMeleeApproach()
     {
         return (AttackerClosingForMelee == null || AttackerClosingForMelee.myOwner == null ||
-                AttackerClosingForMelee.myOwner.myState != StateList.Alive) && GreenLightMeleeAttacks() &&
+                AttackerClosingForMelee.myOwner.myState != StateList.Base) && GreenLightMeleeAttacks() &&
                PriteVan.ScaledTimerFrameReached(lastApproachForMelee,
                    60f + 120f / (MaxMeleeAttackers + totalMeleeAttackers / 3f));
     }

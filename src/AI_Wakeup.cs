@@ -15,11 +15,17 @@ public class AI_Wakeup
         /// with &lt; and &gt;=.
         /// </summary>
         Match = 100,
+
+        // Names the wave, spawn and event cards use for the levels above.
+        Asleep = Unaware,
+        Calm = Unaware,
+        Patrol = Unaware,
+        Alert = Hunting,
     }
     
     static List<Target_Object> sightCheckList;
 
-    public static bool ReturnCanWakeUp(Target_Object inChar, bool overrideCutsceneCheck)
+    public static bool ReturnCanWakeUp(Target_Object inChar, bool overrideCutsceneCheck = false)
     {
         return inChar.HaveEnemiesInRoom() && (overrideCutsceneCheck || inChar.myType_Combatant == null || inChar.myType_Combatant.myCutscene == null || !inChar.myType_Combatant.myCutscene.Unskippable);
     }
@@ -75,7 +81,7 @@ public class AI_Wakeup
         return CheckSeeTarget(inViewer, inTarget, inViewer.ReturnCoverPoint_View(), ReturnRandomTargetPoint(inViewer, inTarget), inMask, 0.05f, ignoreViewBox);
     }
 
-    public static bool CheckSeeTarget(Target_Object inViewer, Target_Object inTarget, Vector3 startPoint, Vector3 endPoint, LayerMask inMask, float spheretestRadius, bool ignoreViewArea)
+    public static bool CheckSeeTarget(Target_Object inViewer, Target_Object inTarget, Vector3 startPoint, Vector3 endPoint, LayerMask inMask, float spheretestRadius = 0f, bool ignoreViewArea = false)
     {
         //no view if outside character's room view box
         if (!ignoreViewArea && !PriteVan.CheckInBox(startPoint, endPoint, inViewer.myRoom.ViewDistanceBox * inViewer.myViewDistance))

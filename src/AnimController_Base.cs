@@ -212,7 +212,7 @@ public class AnimController_Base : MonoBehaviour
 
     public virtual void UpdateAutoFacing()
     {
-        if (myOwner.myWaypoints.Count > 0 && myOwner.myState == StateList.Default)
+        if (myOwner.myWaypoints.Count > 0 && myOwner.myState == StateList.Base)
         {
             SetFacingGoal(myOwner.myWaypoints[0].myPoint - myOwner.myTransform.position);
         }
@@ -242,7 +242,7 @@ public class AnimController_Base : MonoBehaviour
 
 	public virtual void UpdateHeadChestAimSpeed ()
 	{
-        if (myOwner.myState == StateList.Default || myOwner.myState == StateList.Dodge || myOwner.myState == StateList.Cover || myOwner.myState == StateList.Emote)
+        if (myOwner.myState == StateList.Base || myOwner.myState == StateList.Dodge || myOwner.myState == StateList.Cover || myOwner.myState == StateList.Emote)
         {
             headChestAimSpeed = 12;
         }
@@ -265,7 +265,7 @@ public class AnimController_Base : MonoBehaviour
         if (!NoHeadLookAtTarget)
         {	
             Vector3 lookPos = myOwner.lookPoint;
-            if (myOwner.myState == StateList.Default || myOwner.myState == StateList.Cover || myOwner.myState == StateList.Emote || myOwner.myState == StateList.Melee || myOwner.CanLookAroundInVehicle())
+            if (myOwner.myState == StateList.Base || myOwner.myState == StateList.Cover || myOwner.myState == StateList.Emote || myOwner.myState == StateList.Melee || myOwner.CanLookAroundInVehicle())
             {
                 float offsetForward = 0.3f + (1.5f * myOwner.MyScale);
                 // Measures the angle of the look point from forward minus 90, taken from a point
@@ -386,7 +386,7 @@ public class AnimController_Base : MonoBehaviour
         SetLayerAnimation(inState, 0f, inLayer);
     }
 
-    public virtual void SetLayerAnimation (string inState, float inStartTime, int inLayer)
+    public virtual void SetLayerAnimation (string inState, float inStartTime, int inLayer = 0)
     {
         // Any exception from Play or CheckStartRootUpdate is swallowed, so a missing state name
         // does nothing. Root correction is checked only for the base layer.
@@ -403,7 +403,7 @@ public class AnimController_Base : MonoBehaviour
         { }
     }
 
-    public virtual void SetLayerAnimationFade(string inState, float inCrossFade)
+    public virtual void SetLayerAnimationFade(string inState, float inCrossFade = 0.1f)
     {
         SetLayerAnimationFade(inState, 0, inCrossFade);
     }
@@ -629,7 +629,7 @@ public class AnimController_Base : MonoBehaviour
         // root motion is off, the owner is not a ragdoll, and the root has drifted from its bind
         // pose. The offset is counted only when it is nonzero and falls outside a 0.001 box around
         // zero.
-        if (rootFixing <= -1 && !DisableRootUpdate && !myAnim.applyRootMotion && !myOwner.amRagdoll && ((myRoot.localPosition != Vector3.zero && !Vector3.zero.CheckInBox(myRoot.localPosition, 0.001f)) || myRoot.localRotation != defaultRootRotation))
+        if (rootFixing <= -1 && !DisableRootUpdate && !myAnim.applyRootMotion && !myOwner.amRagdoll && ((myRoot.localPosition != Vector3.zero && !PriteVan.CheckInBox(Vector3.zero, myRoot.localPosition, 0.001f)) || myRoot.localRotation != defaultRootRotation))
         {
             FormatRootForUpdate();
         }
@@ -698,7 +698,7 @@ public class AnimController_Base : MonoBehaviour
         if (rootFixing == -1) return;
         if (Game_Manager.timeInSceneReal != myFrame_LastCheckRoot)
 		{
-			if (!myRoot.localPosition.CheckInRange(Vector3.zero, 0.01f) || !myRoot.forward.CheckInRange(myOwner.myTransform.forward, 0.01f))
+			if (!PriteVan.CheckInRange(myRoot.localPosition, Vector3.zero, 0.01f) || !PriteVan.CheckInRange(myRoot.forward, myOwner.myTransform.forward, 0.01f))
 			{
 				myRoot.position = myOwner.myTransform.position;
 				myRoot.localRotation = defaultRootRotation;
@@ -715,7 +715,7 @@ public class AnimController_Base : MonoBehaviour
     public virtual void ClearPartVelocityTracking ()
     {}
 
-    public virtual void ApplyRagdollVelocity(Vector3 inVelocity, bool inStandingShove, bool ignoreCurrentVelocity)
+    public virtual void ApplyRagdollVelocity(Vector3 inVelocity, bool inStandingShove = false, bool ignoreCurrentVelocity = false)
     {}
 
     public virtual void ApplyRagdollSpin(float inMagnitude, PartLogger inPart)

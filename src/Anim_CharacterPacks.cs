@@ -961,7 +961,7 @@ public class Anim_CharacterPacks
             0,
             0,
             amGrenadeSlot ? 
-                Catalog_Animations.OverrideStates.GrenadeThrow : Catalog_Animations.OverrideStates.Throw,
+                Catalog_Animations.OverrideStates.Grenade : Catalog_Animations.OverrideStates.Throw,
             false
             );
     }

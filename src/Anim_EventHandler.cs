@@ -414,7 +414,7 @@ public class Anim_EventHandler
 
         else if (inCat == "avoidme")
         {
-            foreach (Combatant_Base item in Combat_Manager.ReturnAllTargetsInRange (inChar, 4.0f))
+            foreach (Combatant_Base item in Combat_Manager.ReturnAllTargetsInRange (inChar, 4.0f, Combat_Manager.TargetType.Any))
             {
                 if (Hazard_DodgeAI.ReturnAutoDodgeAvoidance (item))
                     item.HandleDodge (PriteVan.RandomChance (0.7f), (item.myTransform.position - inChar.myTransform.position).normalized * 5f);
@@ -697,7 +697,7 @@ public class Anim_EventHandler
 	}
 
 	// inString is stripped of the "swing" at the front
-	public static void ConvertStringTo_Swing (Target_Object inAttacker, string inString, bool ignoreHeavySweep)
+	public static void ConvertStringTo_Swing (Target_Object inAttacker, string inString, bool ignoreHeavySweep = false)
 	{
 		// Padding happens before the empty check, so "" becomes "m0" and "2" becomes "m2".
 		if(inString.Length == 1)

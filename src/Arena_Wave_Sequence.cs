@@ -218,9 +218,9 @@ public class Arena_Wave_Sequence
 
                 bool willHaveWeapon = true;
                 // This counter runs across all squads. Of every three basic units, the first gets
-                // no wave weapon and the next two do.
+                // a wave weapon and the next two do not.
                 if(squadRoster[i][j] == 0) {
-                    willHaveWeapon = totalRiflemen > 0;
+                    willHaveWeapon = totalRiflemen == 0;
                     totalRiflemen++;
                     if (totalRiflemen >= riflemensToCreateAssaultRifles) {
                         totalRiflemen = 0;

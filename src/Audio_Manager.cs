@@ -103,7 +103,7 @@ public class Audio_Manager
     /// <summary>
     /// Lock1_Shotgun has no case here, so it leaves an empty path and plays nothing.
     /// </summary>
-    public static void PlaySound(ReloadSounds inSound, Vector3 inLocation, float inVol)
+    public static void PlaySound(ReloadSounds inSound, Vector3 inLocation, float inVol = 1f)
     {
         thisPath = "";
 
@@ -242,7 +242,7 @@ public class Audio_Manager
     /// <summary>
     /// Enum values without a mapping, such as High5 and Block_Bullet, return "" and stay silent.
     /// </summary>
-    public static void PlaySound(HitSounds inCategory, Vector3 inLocation, float inVol)
+    public static void PlaySound(HitSounds inCategory, Vector3 inLocation, float inVol = 1f)
     {
         thisPath = ReturnSound(inCategory);
 
@@ -335,7 +335,7 @@ public class Audio_Manager
         ArmorStop
     }
 
-    public static void PlaySound(ArmorSounds inCategory, Vector3 inLocation, float inVol)
+    public static void PlaySound(ArmorSounds inCategory, Vector3 inLocation, float inVol = 1f)
     {
         thisPath = "";
 
@@ -435,7 +435,7 @@ public class Audio_Manager
     /// <summary>
     /// Heavy_Land uses a character run event and not a landing one.
     /// </summary>
-    public static void PlaySound(TerrainSounds inCategory, Vector3 inLocation, float inVol)
+    public static void PlaySound(TerrainSounds inCategory, Vector3 inLocation, float inVol = 1f)
     {
         thisPath = "";
 
@@ -503,7 +503,7 @@ public class Audio_Manager
     /// <summary>
     /// The big Zed attack shares its event with the regular Zed attack.
     /// </summary>
-    public static void PlaySound(VoiceSounds inCategory, Vector3 inLocation, float inVol)
+    public static void PlaySound(VoiceSounds inCategory, Vector3 inLocation, float inVol = 1f)
     {
         thisPath = "";
 
@@ -563,7 +563,7 @@ public class Audio_Manager
     /// <summary>
     /// Menu sounds are always flat and bypass the scene-time gate.
     /// </summary>
-    public static void PlaySound(ButtonSounds inCategory, float inVol)
+    public static void PlaySound(ButtonSounds inCategory, float inVol = 1f)
     {
         thisPath = "";
 
@@ -660,7 +660,7 @@ public class Audio_Manager
         Pain,
     }
 
-    public static void PlaySound(ComatVoiceSounds inCategory, Vector3 inLocation, float inVol)
+    public static void PlaySound(ComatVoiceSounds inCategory, Vector3 inLocation, float inVol = 1f)
     {
         thisPath = "";
 
@@ -701,16 +701,16 @@ public class Audio_Manager
         CreateFMODEvent_Sound(inPath, inVol);
     }
     //Non-Positional SFX
-    public static void PlaySound(string inPath, float inVol)
+    public static void PlaySound(string inPath, float inVol = 1f)
     {
         CreateFMODEvent_Sound(inPath, inVol);
     }
-    public static void PlaySound(string inPath, Vector3 inLocation, float inVol)
+    public static void PlaySound(string inPath, Vector3 inLocation, float inVol = 1f)
     {
         CreateFMODEvent_Sound(inPath, inLocation, inVol);
     }
     //For objects
-    public static void PlaySound(string inPath, GameObject inSource, float inVol)
+    public static void PlaySound(string inPath, GameObject inSource, float inVol = 1f)
     {
         CreateFMODEvent_Sound(inPath, inSource, inVol);
     }
@@ -727,7 +727,7 @@ public class Audio_Manager
     /// <summary>
     /// inSource must not be null; its room is read before any check.
     /// </summary>
-    public static void PlaySound(string inPath, World_Object inSource, float inVol)
+    public static void PlaySound(string inPath, World_Object inSource, float inVol = 1f)
     {
         if (!Cam_Main.gameCam || Cam_Main.currentRoom == inSource.myRoom)
         {
@@ -807,7 +807,7 @@ public class Audio_Manager
 
         // The caller's volume is multiplied by the SFX chain; for example inVol 0.5 with all
         // settings at 1 gives 0.5 × 2 = 1.0.
-        return FMODUnity.RuntimeManager.PlayOneShot(FixForEventPath(inPath), inVol * VolumeMult_SFX, inLoc.to3DAttributes_Belvelia());
+        return FMODUnity.RuntimeManager.PlayOneShot(FixForEventPath(inPath), inVol * VolumeMult_SFX, BelveliaAudio.to3DAttributes_Belvelia(inLoc));
     }
 
     /// <summary>
@@ -838,7 +838,7 @@ public class Audio_Manager
     /// </summary>
     static FMOD.Studio.EventInstance PlayOneShot(string inPath, float inFinalVol)
     {
-        return FMODUnity.RuntimeManager.PlayOneShot(FixForEventPath(inPath), inFinalVol, BelveliaAudio.FMODSoundReceiver.to3DAttributes_Belvelia());
+        return FMODUnity.RuntimeManager.PlayOneShot(FixForEventPath(inPath), inFinalVol, BelveliaAudio.to3DAttributes_Belvelia(BelveliaAudio.FMODSoundReceiver));
     }
     /// <summary>
     /// Attaches an emitter to the given object so the sound follows it. Returns null under the same

@@ -531,7 +531,7 @@ public class Automaton_Base : Target_Object
         // arc direction that reaches aim_Final from the first ranged point.
         if (!inWeapon.myStats.AmmoData.useGravity) { inWeapon.FireRound(false, inHeatseak); return;}
 
-        inWeapon.FireRound(false, inHeatseak, PriteVan.ReturnGravityArc_Direction(aim_Final, inWeapon.RangedPoints[0].position, inWeapon.myStats.AmmoData.mySpeed, inWeapon.myStats.AmmoData.gravity).normalized, inWeapon.RangedPoints[0].position);
+        inWeapon.FireRound(false, inHeatseak, PriteVan.ReturnGravityArc_Direction(aim_Final, inWeapon.RangedPoints[0].position, inWeapon.myStats.AmmoData.mySpeed, inWeapon.myStats.AmmoData.gravity, 0f).normalized, inWeapon.RangedPoints[0].position);
     }
     #endregion
 

@@ -96,7 +96,7 @@ public class Automaton_Drone : Automaton_Base
     {
         base.TookAHit(inDmg, inAttacker, inType, inSource, hitWeakSpot);
 
-        if(myState == AutomatonStates.Moving)
+        if(myState == StateList.Base)
         {
             // The pain animation is not restarted while one is already playing.
             if(!myAnimator.myAnim.GetCurrentAnimatorStateInfo((int)AnimLayers.PainLayer).IsTag("Pain"))

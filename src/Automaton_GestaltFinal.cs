@@ -1,6 +1,6 @@
 using Cutscene;
 using UnityEngine;
-using PriteVan;
+using static PriteVan;
 using System.Collections.Generic;
 using System;
 
@@ -443,7 +443,7 @@ public class Automaton_GestaltFinal : Automaton_Base
         List<Spawn_Point> TentPoints = new List<Spawn_Point>(TentacleSpawn);
         for (int i = 0; i < 6; i++)
         {
-            Spawn_Point spawnChoice = RandomElement(TentPoints);
+            Spawn_Point spawnChoice = PriteVan.RandomElement(TentPoints);
             TentPoints.Remove(spawnChoice);
             Vector3 spawnVal = Spawn_Manager.ReturnSpawnLocation(spawnChoice.myPosition, 0f, 10, 0.01f, false, true);
             myTentacles.Add(Instantiate(LinkedTentacle, spawnVal, new Quaternion(), myRoom.allCharacters.transform).GetComponent<Automaton_Tentacle>());
@@ -599,7 +599,7 @@ public class Automaton_GestaltFinal : Automaton_Base
                     }
                     if (summonedAny && !UI_Narration.ReturnNarrationRunning())
                     {
-                        UI_Narration.NarrateLine(LinkedJeb.ReturnDude(), RandomElement(JebSummonLines), VoiceTypes.Attack, false);
+                        UI_Narration.NarrateLine(LinkedJeb.ReturnDude(), PriteVan.RandomElement(JebSummonLines), VoiceTypes.Attack, false);
                     }
                     // The cooldown restarts on every check that passes READY, even when nothing
                     // was summoned.

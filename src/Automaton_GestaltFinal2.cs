@@ -118,7 +118,7 @@ public class Automaton_GestaltFinal2 : Automaton_Base
 		}
 		// The wing layer fades in or out by 0.05 per scaled frame, so a full fade takes about 20
 		// frames. It is off while Idle or when wings are disabled.
-		wingLayerWeight = Mathf.MoveTowards(wingLayerWeight, (myState == StateList.Idle || WingsDisabled) ? 0 : 1, 0.05f * Game_Manager.timeScaled);
+		wingLayerWeight = Mathf.MoveTowards(wingLayerWeight, (myState == StateList.Base || WingsDisabled) ? 0 : 1, 0.05f * Game_Manager.timeScaled);
 		myAnimator.myAnim.SetLayerWeight(1, wingLayerWeight);
 		if (amFireBeam)
 		{
@@ -406,7 +406,7 @@ public class Automaton_GestaltFinal2 : Automaton_Base
 	{
 		// Dodging needs Idle, at least one lost corpus, and a cooldown that shrinks with
 		// advancement: 220 frames at 1 and 140 at 2.
-		if (myState != StateList.Idle || myController.myType_Automaton.myAdvancement <= 0 || PriteVan.ScaledTimerFrameNotReached(frame_LastDodge, 300 - myController.myType_Automaton.myAdvancement * 80))
+		if (myState != StateList.Base || myController.myType_Automaton.myAdvancement <= 0 || PriteVan.ScaledTimerFrameNotReached(frame_LastDodge, 300 - myController.myType_Automaton.myAdvancement * 80))
 		{
 			return;
 		}

@@ -149,7 +149,7 @@ public class Automaton_GestaltFinal3 : Automaton_Base
             return;
 
         // Only an idle boss flinches, so hits during an attack or stun do not interrupt it.
-        if (myState == StateList.Idle)
+        if (myState == StateList.Base)
         {
             if (!AmDead())
                 PainReact();

@@ -417,14 +417,15 @@ public class Automaton_Hive : Automaton_Base
                 float time = 3 + t;
 
                 RocketWarnings.Add(Hazard_Warning.NewWarning(
+                    inPrefab: null,
                     inRoom: myRoom,
-                    inTarget: RocketTargets[t],
+                    linkToTarget: RocketTargets[t],
                     inPos: myTransform.position + dirToTarget * Vector3.Distance(myTransform.position, RocketTargets[t].lastStandPos) * 0.5f,
-                    inDiameter: 1,
-                    inTime: time,
-                    inToHitTime: 0,
-                    inUpdateActions: RocketHazard_Update,
-                    inExpireActions: Mathf.CeilToInt(gunID) == 0 ? RocketFire_Warning_R : RocketFire_Warning_L
+                    inScale: 1,
+                    inDuration_Seconds: time,
+                    appearDelay_Seconds: 0,
+                    inUpdateAction: RocketHazard_Update,
+                    inFinishedAction: Mathf.CeilToInt(gunID) == 0 ? RocketFire_Warning_R : RocketFire_Warning_L
                     ));
                 // The index chosen here must match the expire callback above;
                 // Animator_DecideAutoFacing aims the gun at this index at the warning.
@@ -579,7 +580,7 @@ public class Automaton_Hive : Automaton_Base
         Debug.Log("<color=red>DEATH EVENT:  " + i + "</color>");
         if (i < 2)
         {
-            PlayVoice(i == 0 ? VoiceTypes.Hate : VoiceTypes.Scream, 999, true, true);
+            PlayVoice(i == 0 ? VoiceTypes.Angry : VoiceTypes.Pain, 999, true, true);
             Instantiate(DeathSplosion, Weapons_Gun[i].myTransform.position, Quaternion.LookRotation(-Weapons_Gun[i].myTransform.forward, Vector3.up), myRoom.allDebris);
             Audio_Manager.PlaySound(DeathSplodeSFX[0], myTransform.position, 1.25f, myRoom);
 

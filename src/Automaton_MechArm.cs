@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.AI;
 
 public class Automaton_MechArm : Automaton_Tentacle {
 	
@@ -47,7 +46,7 @@ public class Automaton_MechArm : Automaton_Tentacle {
         base.TookAHit(inDmg, inAttacker, inType, inSource, hitWeakSpot);
 
         // Flicker plays only while patrolling.
-        if (myState == StateList.Pathrolling) {
+        if (myState == StateList.Base) {
             myAnimator.SetLayerAnimation("Flicker",1);
         }
     }

@@ -48,7 +48,7 @@ public class Automaton_Tentacle : Automaton_Base {
         }
         myAnimator.myAnim.SetFloat("IdleBlend", idleBlend);
         // Idle emotes only once awake and in base state.
-        if (myController.myAlertStatus != AI_Wakeup.AlertStatus.DormantAggressive && myState == StateList.Base)
+        if (myController.myAlertStatus != AI_Wakeup.AlertStatus.Unaware && myState == StateList.Base)
         {
             if (PriteVan.RandomChance(0.001f * Game_Manager.timeScaled))
             {
@@ -76,7 +76,7 @@ public class Automaton_Tentacle : Automaton_Base {
 
     public override void RegulateLookPoint()
     {
-        if (myController.myAlertStatus == AI_Wakeup.AlertStatus.DormantAggressive)
+        if (myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware)
         {
             // A dormant tentacle stares 100 units straight ahead.
             lookPoint = myTransform.position + myTransform.forward * 100;
@@ -91,7 +91,7 @@ public class Automaton_Tentacle : Automaton_Base {
     {
         base.TookAHit(inDmg, inAttacker, inType, inSource, hitWeakSpot);
         // Any hit wakes a dormant tentacle.
-        if (myController.myAlertStatus == AI_Wakeup.AlertStatus.DormantAggressive)
+        if (myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware)
         {
             Controller_Base.SetAlertStatus(myController, AI_Wakeup.AlertStatus.Combat);
         }
@@ -113,7 +113,7 @@ public class Automaton_Tentacle : Automaton_Base {
         }
     }
 
-    public override void KillMe(Target_Object inKiller, KillSource inSource = KillSource.Action)
+    public override void KillMe(Target_Object inKiller, KillSource inSource = KillSource.NONE)
     {
         base.KillMe(inKiller, inSource);
         if (LifeDeathPlay)

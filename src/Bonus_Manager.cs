@@ -44,9 +44,7 @@ public class Bonus_Manager {
     }
 
     public static void AlterBonus(Char_Data inDude, Bonus inBonus, float inNewValue) {
-        // Adds to the amount rather than replacing it, so passing the current amount doubles it,
-        // e.g. 1 becomes 2.
-        inBonus.Amount += inNewValue;
+        inBonus.Amount = inNewValue;
 
         // The cached sums only change after this recalculation, so the new amount has no effect
         // until it runs.

@@ -12,7 +12,7 @@ public class Boss_Modules
 	public static void B_GilCharge(Controller_NPC C)
 	{
 		C.debug_LastModule = new AI_Modules.Modules(Boss_Modules.B_GilCharge);
-		bool notReady = C.myOwner.myState != StateList.Idle || C.myCombatant.myJumpAction != JumpAction.NONE || 
+		bool notReady = C.myOwner.myState != StateList.Base || C.myCombatant.myJumpAction != JumpAction.NONE || 
 			!C.IsPulseTime() || 
 			!C.myCombatant.amTouchingFloor;
 		if (!notReady)
@@ -142,7 +142,7 @@ public class Boss_Modules
 		C.debug_LastModule = new AI_Modules.Modules(Boss_Modules.B_GilChargeDuring);
 		// The charge counts as over once the combatant leaves Idle (for example when stunned) or
 		// its charge action stops being Steamroll.
-		bool stillCharging = C.myCombatant.myState == StateList.Idle && C.myCombatant.myChargeAction == ChargeAction.Steamroll;
+		bool stillCharging = C.myCombatant.myState == StateList.Base && C.myCombatant.myChargeAction == ChargeAction.Steamroll;
 		if (!stillCharging)
 		{
 			bool notLocked = C.myCombatant.pathLock != Pathfind_Main.PathLock.Locked;
@@ -307,10 +307,10 @@ public class Boss_Modules
 			{
 				C.engageSeenTarget = false;
 			}
-			bool noPathPurpose = C.myCombatant.myPathfindPurpose == Pathfind_Main.PathPurpose.Undefined;
+			bool noPathPurpose = C.myCombatant.myPathfindPurpose == Pathfind_Main.PathPurpose.None;
 			if (noPathPurpose)
 			{
-				bool idleOrCover = C.myCombatant.myState == StateList.Idle || C.myCombatant.myState == StateList.Cover;
+				bool idleOrCover = C.myCombatant.myState == StateList.Base || C.myCombatant.myState == StateList.Cover;
 				if (idleOrCover)
 				{
 					bool alreadyHolding = C.myCombatant.AmHoldItem(0) && C.myCombatant.ReturnUsedWeapon(0).LinkedHeld.throwOnly;
@@ -351,10 +351,10 @@ public class Boss_Modules
 			{
 				C.engageSeenTarget = false;
 			}
-			bool noPathPurpose = C.myCombatant.myPathfindPurpose == Pathfind_Main.PathPurpose.Undefined;
+			bool noPathPurpose = C.myCombatant.myPathfindPurpose == Pathfind_Main.PathPurpose.None;
 			if (noPathPurpose)
 			{
-				bool idleOrCover = C.myCombatant.myState == StateList.Idle || C.myCombatant.myState == StateList.Cover;
+				bool idleOrCover = C.myCombatant.myState == StateList.Base || C.myCombatant.myState == StateList.Cover;
 				if (idleOrCover)
 				{
 					bool alreadyHolding = C.myCombatant.AmHoldItem(0) && C.myCombatant.ReturnUsedWeapon(0).Trait_TooHeftyToWield && !C.myCombatant.ReturnUsedWeapon(0).LinkedHeld.throwOnly;
@@ -393,10 +393,10 @@ public class Boss_Modules
 			{
 				C.engageSeenTarget = false;
 			}
-			bool noPathPurpose = C.myCombatant.myPathfindPurpose == Pathfind_Main.PathPurpose.Undefined;
+			bool noPathPurpose = C.myCombatant.myPathfindPurpose == Pathfind_Main.PathPurpose.None;
 			if (noPathPurpose)
 			{
-				bool idleOrCover = C.myCombatant.myState == StateList.Idle || C.myCombatant.myState == StateList.Cover;
+				bool idleOrCover = C.myCombatant.myState == StateList.Base || C.myCombatant.myState == StateList.Cover;
 				if (idleOrCover)
 				{
 					bool alreadyHolding = C.myCombatant.AmHoldItem(0) && C.myCombatant.ReturnUsedWeapon(0).LinkedHeld.amThrown;
@@ -442,7 +442,7 @@ public class Boss_Modules
 	public static void B_Tricky_Watch(Controller_NPC C)
 	{
 		C.debug_LastModule = new AI_Modules.Modules(Boss_Modules.B_Tricky_Watch);
-		bool idleMoment = C.myCombatant.myState == StateList.Idle && C.myCombatant.myWaypoints.Count == 0 && 
+		bool idleMoment = C.myCombatant.myState == StateList.Base && C.myCombatant.myWaypoints.Count == 0 && 
 			C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count + C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Idle].Count == 0 && 
 			!C.myCombatant.myCutscene && 
 			PriteVan.RandomChance(0.001f * Game_Manager.timeScaled);
@@ -458,7 +458,7 @@ public class Boss_Modules
 		bool offPulse = !C.IsPulseTime();
 		if (!offPulse)
 		{
-			bool busy = C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.Undefined || 
+			bool busy = C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.None || 
 				C.AmLocked() || 
 				Wave_Manager.NoWavesActive() || 
 				C.myCombatant.myCutscene;
@@ -481,7 +481,7 @@ public class Boss_Modules
 		bool offPulse = !C.IsPulseTimeOpposite();
 		if (!offPulse)
 		{
-			bool busy = C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.Undefined || 
+			bool busy = C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.None || 
 				C.AmLocked() || 
 				Wave_Manager.NoWavesActive() || 
 				C.myCombatant.myCutscene;
@@ -527,7 +527,7 @@ public class Boss_Modules
 		for (int i = 0; i < inRoom.myEntrances.Count; i++)
 		{
 			// Only entrances with no vocation requirement and a linked exit count as vents.
-			bool unusable = inRoom.myEntrances[i].VocationRequirement != Character_Vocation_List.VocationList.NONE || 
+			bool unusable = inRoom.myEntrances[i].VocationRequirement != VocationList.NONE || 
 				!inRoom.myEntrances[i].myLinkedEntrance;
 			if (!unusable)
 			{
@@ -570,7 +570,7 @@ public class Boss_Modules
 	public static void B_SlasherRocket(Controller_NPC C)
 	{
 		C.debug_LastModule = new AI_Modules.Modules(Boss_Modules.B_SlasherRocket);
-		bool busy = C.myOwner.myState != StateList.Idle || C.myOwner.AmHoldItem(0);
+		bool busy = C.myOwner.myState != StateList.Base || C.myOwner.AmHoldItem(0);
 		if (!busy)
 		{
 			C.myOwner.myType_Combatant.AttemptSwapProcess();
@@ -737,7 +737,7 @@ public class Boss_Modules
 			bool keepSniping = !C.AmType_Boss() || C.myType_Boss.BossInt_0 < 7;
 			if (keepSniping)
 			{
-				bool strayPath = C.myOwner.myWaypoints.Count > 0 && C.myOwner.myType_Combatant.myPathfindPurpose == Pathfind_Main.PathPurpose.Undefined;
+				bool strayPath = C.myOwner.myWaypoints.Count > 0 && C.myOwner.myType_Combatant.myPathfindPurpose == Pathfind_Main.PathPurpose.None;
 				if (strayPath)
 				{
 					Pathfind_Main.ClearWaypoints(C.myOwner);

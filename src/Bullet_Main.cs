@@ -521,7 +521,7 @@ public class Bullet_Main : Mobile_Object {
 
 	private void BulletImpactEvent (Vector3 inDir, float inSpeed) {
 		if (impactBang) {
-			WakeupBang.CreateBang(myTransform.position, myTransform.position, 3 + myHitData.myDamage * 0.05f, myHitData.mySource, myRoom, 0.75f);
+			WakeupBang.CreateBang(myTransform.position, myTransform.position, 3 + myHitData.myDamage * 0.05f, myHitData.mySource, myRoom, 0.75f, false);
 		}
 		if (linkedAmmoData.becomeDebrisOnHit) {
 			if ( !myHitGuy || myHitData.myDamageType == DamageType.Blunt || !myHitGuy.HaveRunKillMe && !Stats_Manager.HaveTrait(myHitGuy, TraitList.Mushy) ){
@@ -650,7 +650,7 @@ public class Bullet_Main : Mobile_Object {
 				if (linkedAmmoData.myCard_DoT) {
 					DoT_Manager.AssignDoT(hitPart.myOwner, linkedAmmoData.myCard_DoT);
 				}
-				if (linkedAmmoData.myBuffEffect_Type != Buffs_Manager.BuffType.None && hitPart.myOwner.myType_Combatant && PriteVan.RandomChance(linkedAmmoData.myBuffEffect_Chance)) {
+				if (linkedAmmoData.myBuffEffect_Type != Buffs_Manager.BuffEffects.None && hitPart.myOwner.myType_Combatant && PriteVan.RandomChance(linkedAmmoData.myBuffEffect_Chance)) {
 					Buffs_Manager.AddBuff(hitPart.myOwner.myType_Combatant, linkedAmmoData.myBuffEffect_Type, linkedAmmoData.myBuffEffect_Duration);
 				}
 			}
@@ -742,7 +742,7 @@ public class Bullet_Main : Mobile_Object {
 		CreateAOE(inPoint, inNormal, inExplosion, inRoom, inSource, false, false, false);
 	}
 
-	public static void CreateAOE(Vector3 inPoint, Vector3 inNormal, StatCard_Explosion inExplosion, Room_Main inRoom, Target_Object inSource, bool ignoreInvincible, bool ignoreShooter) {
+	public static void CreateAOE(Vector3 inPoint, Vector3 inNormal, StatCard_Explosion inExplosion, Room_Main inRoom, Target_Object inSource, bool ignoreInvincible, bool ignoreShooter = false) {
 		CreateAOE(inPoint, inNormal, inExplosion, inRoom, inSource, ignoreInvincible, ignoreShooter, false);
 	}
 
@@ -850,7 +850,7 @@ public class Bullet_Main : Mobile_Object {
 			expParticle.parent = inRoom.allDebris;
 		}
 
-		WakeupBang.CreateBang(inPoint, inPoint, inExplosion.range * 5, inSource, inRoom, 0.05f);
+		WakeupBang.CreateBang(inPoint, inPoint, inExplosion.range * 5, inSource, inRoom, 0.05f, false);
 
 		if (inRoom == Cam_Main.currentRoom) {
 			Audio_Manager.PlaySound( inExplosion.sound, inPoint );
@@ -904,7 +904,7 @@ public class Bullet_Main : Mobile_Object {
 					// amount. For example, 3 units into range 6 with dropoff 0.5 gives 1 - 0.5,
 					// blended to 0.75 damage.
 					float incomingDamage = inExplosion.damage * Mathf.Lerp( 1, 1 - (Vector3.Distance(inPoint, hitLink.myTransform.position)/inExplosion.range), inExplosion.dropoff);
-					checkOutCollider.SetValues(incomingDamage, inExplosion.armorPiercing, inExplosion.type, DamageSource.Explosion, hitLink.myTransform.position - inPoint, -1, hitLink.myTransform.position - (hitLink.myTransform.position - inPoint).normalized * 0.1f, inNormal, Factions.None, inSource);
+					checkOutCollider = new HitData().SetValues(incomingDamage, inExplosion.armorPiercing, inExplosion.type, DamageSource.Explosion, hitLink.myTransform.position - inPoint, -1, hitLink.myTransform.position - (hitLink.myTransform.position - inPoint).normalized * 0.1f, inNormal, Factions.None, inSource, null);
 					inBonusCalculation(checkOutCollider, inSource, inWeaponCat);
 					hitLink.Contact(checkOutCollider);
 				}
@@ -935,7 +935,7 @@ public class Bullet_Main : Mobile_Object {
 				if (e.myType_Char && e.myOwner.MySquad != null) {
 					incomingDamage = e.myType_Char.myOwner.MySquad.myDamageCheck_Explosions(incomingDamage, inSource, e.myOwner);
 				}
-				checkOutCollider.SetValues(incomingDamage, inExplosion.armorPiercing, inExplosion.type, DamageSource.Explosion, e.myOwner.myTransform.position - inPoint, -1, e.myOwner.myTransform.position - (e.myOwner.myTransform.position - inPoint).normalized * 0.1f, inNormal, Factions.None, inSource);
+				checkOutCollider = new HitData().SetValues(incomingDamage, inExplosion.armorPiercing, inExplosion.type, DamageSource.Explosion, e.myOwner.myTransform.position - inPoint, -1, e.myOwner.myTransform.position - (e.myOwner.myTransform.position - inPoint).normalized * 0.1f, inNormal, Factions.None, inSource, null);
 				inBonusCalculation(checkOutCollider, inSource, inWeaponCat);
 				if (ignoreInvincible) {
 					checkOutCollider.ignoreInvincible = true;

@@ -1040,7 +1040,7 @@ public class Cam_Main : MonoBehaviour {
         CamShake(inShake, false);
     }
 
-    public static void CamShake(float inShake, bool playerCentric)
+    public static void CamShake(float inShake, bool playerCentric = false)
     {
 
         // Shake meant for a single player is skipped when several players share the screen.

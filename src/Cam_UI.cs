@@ -181,7 +181,7 @@ public class Cam_UI : MonoBehaviour {
 	//audio
 	public static void PlayCorpusAudio(){
 		// Final variant plays when corpus has reached 0.
-		Music_Manager.PlayTrack("/Menu Sounds/CorpusDamage" + (currentCamUI.linkedUI.currentCorpus == 0 ? "Final":""), Music_Manager.TrackTypes.Corpus);
+		Music_Manager.PlayTrack("/Menu Sounds/CorpusDamage" + (currentCamUI.linkedUI.currentCorpus == 0 ? "Final":""), Music_Manager.TrackTypes.Corpus, 1f);
 	}
 	//pause effects (used if coming out of save and exit)
 	public static void InitPauseEffects(){

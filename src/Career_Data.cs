@@ -304,10 +304,9 @@ public class Career_Data
         StageSaveData rec = ReturnStageDataByCard(inCard);
         
         rec.bestScore = Mathf.Max(rec.bestScore, inStageData.bestScore);
-        // Lower is better for time and kills, which assumes a new record starts above any real
-        // value rather than at zero.
-        rec.bestTime = Mathf.Min(rec.bestTime, inStageData.bestTime);
-        rec.bestKills = Mathf.Min(rec.bestKills, inStageData.bestKills);
+        // Lower is better for time and kills; -1 means no record yet, so the first result is taken.
+        rec.bestTime = rec.bestTime < 0 ? inStageData.bestTime : Mathf.Min(rec.bestTime, inStageData.bestTime);
+        rec.bestKills = rec.bestKills < 0 ? inStageData.bestKills : Mathf.Min(rec.bestKills, inStageData.bestKills);
 
         // difficultiesWon is filled with Add, so it is a set or a list depending on the type of
         // StageSaveData.
@@ -557,7 +556,7 @@ public class Career_Data
         Debug.Log("<color=orange>----------CAREER INIT [POST]</color>");
     }
 
-    public static bool SetStoryModeSquadForNewStage(bool useDefaultLoadouts)
+    public static bool SetStoryModeSquadForNewStage(bool useDefaultLoadouts = false)
     {
         if (Game_Manager.currentCareer == null || !Game_Manager.IsGameModeFeature(Game_Manager.ModeFeatures.SquadResetOnNewStage, Game_Manager.currentCareer.careerGameMode)) return false;
         
@@ -636,7 +635,7 @@ public class Career_Data
         Debug.Log("<color=#FFFF44>! ! !</color> <color=#88FFAA>Created Core Character:</color> <color=white>" + inData.myName + "</color>" + "\n Total Core Characters: " + inCareer.chars_Core.Count + " vs " + (new HashSet<Char_Data>(inCareer.chars_Core).Count));
     }
 
-    public void ApplyLoadoutsToSquad(bool weapons, bool armor)
+    public void ApplyLoadoutsToSquad(bool weapons, bool armor = true)
     {
         ApplyLoadoutsToSquad(null, weapons, armor);
     }
@@ -1081,8 +1080,7 @@ public class Career_Data
         if (CompletedQuests == null) { CompletedQuests = new Dictionary<QuestData.QuestIDs, bool>(); }
         if (!CompletedQuests.ContainsKey(inQuest.myQuestID)) { CompletedQuests.Add(inQuest.myQuestID, amVictory); } else { CompletedQuests[inQuest.myQuestID] = amVictory; }
 
-        // Toggle flips the record, so winning the same quest twice clears its flag again.
-        if (amVictory) { UpdateWorldChangeRecord("QuestRecord_" + inQuest.myQuestID, PriteVan.BoolOps.Toggle); }
+        if (amVictory) { UpdateWorldChangeRecord("QuestRecord_" + inQuest.myQuestID, PriteVan.BoolOps.True); }
 
         // If no quest was ever started, AllQuests is null and this throws.
         AllQuests.Remove(inQuest);
@@ -1233,10 +1231,10 @@ public class Career_Data
     public static void InitAllStageRecord()
     {
         StatCard_Textures storyRecordCard = StatCard_Base.ReturnCardByName<StatCard_Textures>("Record_AllStages_Story");
-        StageCompletion_Story.Clear(); StageCompletion_Story.AddRange(storyRecordCard.StatCards.ConvertAll(o => o as StatCard_Stage));
+        StageCompletion_Story.Clear(); if (storyRecordCard) StageCompletion_Story.AddRange(storyRecordCard.StatCards.ConvertAll(o => o as StatCard_Stage));
 
         storyRecordCard = StatCard_Base.ReturnCardByName<StatCard_Textures>("Record_AllWaves_Arena");
-        WaveCompletion_Arena.Clear(); WaveCompletion_Arena.AddRange(storyRecordCard.StatCards.ConvertAll(o => o as StatCard_Stage));
+        WaveCompletion_Arena.Clear(); if (storyRecordCard) WaveCompletion_Arena.AddRange(storyRecordCard.StatCards.ConvertAll(o => o as StatCard_Stage));
         // Contract waves do not count toward arena completion. A card that is not an arena stage
         // becomes null and throws here.
         WaveCompletion_Arena.RemoveAll(o => (o as StatCard_Stage_Arena).ArenaMode == Arena_Manager.ArenaMode.Contract);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Animations;
 
 public class Catalog_Animations
 {
@@ -401,7 +400,7 @@ public class Catalog_Animations
     {
         // The as cast yields null if the asset is missing or of another type, and the indexer
         // calls that follow then throw.
-        Default_AOC = Resources.Load("AnimOverride/EmptyAOCs/AOC_Empty") as AnimatorOverrideController;
+        Default_AOC = Resources.Load<AnimatorOverrideController>("AnimOverride/EmptyAOCs/AOC_Empty");
         // Add throws on a duplicate key, so each state may appear only once in this table.
         Dictionary<OverrideStates, AnimationClip> temp = new Dictionary<OverrideStates, AnimationClip>();
         temp.Add(OverrideStates.RunForward, Default_AOC["move_generic_run_forward"]);

@@ -220,13 +220,13 @@ public class Catalog_Skills
             }
         }
 
-        // The level is recalculated after spending XP and before the skill is added.
+        AddSkill(inChar, inCard);
+
+        // The level is recalculated once the skill is added.
         if (recalculateLevel)
         {
             inChar.CalculateLevel();
         }
-        
-        AddSkill(inChar, inCard);
 
         if (addPendingAttributeIncrease && inCard.SkillTree.Attributes.Length > 0)
         {

@@ -596,7 +596,7 @@ public class Catalog_Weapons
 				// every tier table.
 				if (wTier > 100 || wTier < 0) { continue; }
 
-				if (card.ForSale == StatCard_Item.Store.Blackmarket || card.ForSale == StatCard_Item.Store.None || card.ForSale == StatCard_Item.Store.ArenaWave)
+				if (card.ForSale == StatCard_Item.Store.Blackmarket || card.ForSale == StatCard_Item.Store.NONE || card.ForSale == StatCard_Item.Store.ArenaWave)
 				{
                     if (allWaveWeapons_TypeAndTier[card.Category].ContainsKey(wTier) == false)
                     {

@@ -246,8 +246,8 @@ public class Char_AnimController : AnimController_Base
 
   public override void DestroyPointRenderers()
   {
-    Effects_ObjectVisuals.DestroyRenderers(myPivot1hL, myPivot1hR, myPivot2h, myPocketL, myPocketR, myPivotReloadR, myPivotReloadL, myMeleeR, myMeleeL, myMelee2H, myShield, myStableR,
-      mySide[0], mySide[1], myBack, myCarried, myThrown, myBigThrown);
+    Effects_ObjectVisuals.DestroyRenderers(new Transform[] { myPivot1hL, myPivot1hR, myPivot2h, myPocketL, myPocketR, myPivotReloadR, myPivotReloadL, myMeleeR, myMeleeL, myMelee2H, myShield, myStableR,
+      mySide[0], mySide[1], myBack, myCarried, myThrown, myBigThrown });
   }
 
   int[] heldWeaponCat = new int[] { -1, -1 };
@@ -265,14 +265,14 @@ public class Char_AnimController : AnimController_Base
 
     myAnim.SetBool("Am_Blocking", myCombatant.amBlocking_Active);
 
-    if (myCombatant.myState == StateList.Inactive || myCombatant.myState == StateList.Cover || myCombatant.myState == StateList.Emote ||
+    if (myCombatant.myState == StateList.Base || myCombatant.myState == StateList.Cover || myCombatant.myState == StateList.Emote ||
       myCombatant.currentVehicle)
     {
       if (!Anim_EventHandler.IsStatePlaying(myCombatant, Anim_EventHandler.ModStates.None) || !Anim_EventHandler.NotInTransition(myCombatant, 1))
       {
         // The layer moves .3 per call toward 1 for idle or emote, and toward .3 for cover or a
         // vehicle, while a mod state plays or blends. Otherwise it fades at .2 per call.
-        layerWeight = Mathf.MoveTowards(layerWeight, myCombatant.myState == StateList.Inactive || myCombatant.myState == StateList.Emote ? 1 : .3f, .3f);
+        layerWeight = Mathf.MoveTowards(layerWeight, myCombatant.myState == StateList.Base || myCombatant.myState == StateList.Emote ? 1 : .3f, .3f);
       }
       else
       {
@@ -347,13 +347,13 @@ public class Char_AnimController : AnimController_Base
     aimDir.y = prevForward.y;
     aimDir.Normalize();
 
-    if (myCombatant.pathLock == Pathfind_Main.PathLock.Locked && myCombatant.myWaypoints.Count > 0 && myCombatant.myState == StateList.Inactive)
+    if (myCombatant.pathLock == Pathfind_Main.PathLock.Locked && myCombatant.myWaypoints.Count > 0 && myCombatant.myState == StateList.Base)
       SetFacingGoal(myCombatant.myWaypoints[0].myPoint - myTransform.position);
 
     else if (myCombatant.amSprinting)
       SetFacingGoal(myCombatant.calculatedDirection);
 
-    else if (myCombatant.myState == StateList.Inactive && !myCombatant.amMenuDummy)
+    else if (myCombatant.myState == StateList.Base && !myCombatant.amMenuDummy)
     {
       if (myCombatant.am_Robotic)
       {
@@ -462,7 +462,7 @@ public class Char_AnimController : AnimController_Base
       myFinger1_R.rotation = myFinger2_R.rotation = myThumb_R.rotation = new Quaternion(0f, 0f, 0f, 0f);
       // Trigger finger curl: -80 right after an attack, easing back as (t * .3)^2.6 grows, and
       // held at 0 once that term reaches 80, at about t = 18.
-      myFinger1_R.Rotate(new Vector3(20f, Mathf.Min(0f, -80f + Mathf.Pow(myCombatant.myFrames_LastAttack[0].ScaledTimeSinceFrame() * .3f, 2.6f)), 0f));
+      myFinger1_R.Rotate(new Vector3(20f, Mathf.Min(0f, -80f + Mathf.Pow(PriteVan.ScaledTimeSinceFrame(myCombatant.myFrames_LastAttack[0]) * .3f, 2.6f)), 0f));
       myFinger2_R.Rotate(new Vector3(45f, -58.8f, 358f));
       myThumb_R.Rotate(new Vector3(0f, 268f, 27f));
     }
@@ -479,7 +479,7 @@ public class Char_AnimController : AnimController_Base
     else if (heldWeaponCat[1] == 1)
     {
       myFinger1_L.rotation = myFinger2_L.rotation = myThumb_L.rotation = new Quaternion(0f, 0f, 0f, 0f);
-      myFinger1_L.Rotate(new Vector3(-20f, Mathf.Min(0f, -80f + Mathf.Pow(myCombatant.myFrames_LastAttack[1].ScaledTimeSinceFrame() * .3f, 2.6f)), 0f));
+      myFinger1_L.Rotate(new Vector3(-20f, Mathf.Min(0f, -80f + Mathf.Pow(PriteVan.ScaledTimeSinceFrame(myCombatant.myFrames_LastAttack[1]) * .3f, 2.6f)), 0f));
       myFinger2_L.Rotate(new Vector3(-45f, -58.8f, 358f));
       myThumb_L.Rotate(new Vector3(0f, 268f, -27f));
       return;
@@ -497,7 +497,7 @@ public class Char_AnimController : AnimController_Base
   {
     if (myCombatant.amMenuDummy)
       headChestAimSpeed = 100f;
-    else if (myOwner.myState != StateList.Inactive && !myOwner.InActiveDodge(true) && myOwner.myState != StateList.Cover && myOwner.myState != StateList.Emote)
+    else if (myOwner.myState != StateList.Base && !myOwner.InActiveDodge(true) && myOwner.myState != StateList.Cover && myOwner.myState != StateList.Emote)
       headChestAimSpeed = 20f;
     else
       headChestAimSpeed = 12f;
@@ -527,7 +527,7 @@ public class Char_AnimController : AnimController_Base
     // and boosted 20% per point of recoil up to 10) plus 3 or 10 while aiming, plus
     // leanBackAmount. Example: 2 units after a strike with recoil 5 at scale 1 gives 4 * 2 = 8,
     // and combat idle aiming adds 3 for 11.
-    float u = Mathf.Max(6f - myCombatant.myFrame_LastStrikeOrWasStruck.ScaledTimeSinceFrame(), 0f) / myOwner.MyScale * (1f + Mathf.Clamp(myOwner.MyRecoil, 0f, 10f) * .2f) +
+    float u = Mathf.Max(6f - PriteVan.ScaledTimeSinceFrame(myCombatant.myFrame_LastStrikeOrWasStruck), 0f) / myOwner.MyScale * (1f + Mathf.Clamp(myOwner.MyRecoil, 0f, 10f) * .2f) +
       (!myOwner.amAiming ? 0f : myCombatant.amCombatIdle ? 3f : 10f) + leanBackAmount;
 
     if (u > 0f)
@@ -553,7 +553,7 @@ public class Char_AnimController : AnimController_Base
     {
       grabProgress[hand] = 1f;
 
-      if (myCombatant.myType_Character.myGrabPurpose == Char_Data.GrabPurpose.Holding)
+      if (myCombatant.myType_Character.myGrabPurpose == Combatant_Character.GrabList.Item)
         myCombatant.myType_Character.HandContact(hand);
     }
 
@@ -759,7 +759,7 @@ public class Char_AnimController : AnimController_Base
 
     // Pivots track the aim only when standing (sprinting too if sprint-shooting is allowed) or
     // dodging. Otherwise they face straight ahead.
-    if ((myCombatant.myState == StateList.Inactive && (!myCombatant.amSprinting || myCombatant.myType_Character.can_SprintAndShoot)) || myCombatant.myState == StateList.Dodge)
+    if ((myCombatant.myState == StateList.Base && (!myCombatant.amSprinting || myCombatant.myType_Character.can_SprintAndShoot)) || myCombatant.myState == StateList.Dodge)
       ApplyFinalPivotPositions();
     else
       myPivot1hR.forward = myPivot2h.forward = myPivot1hL.forward = myTransform.forward;
@@ -875,7 +875,7 @@ public class Char_AnimController : AnimController_Base
       ((myCombatant.AmHoldItem(0) && myCombatant.ReturnUsedWeapon(0).AmRanged) || myCombatant.amBlocking_Active && myCombatant.myType_Character.aimBlock);
   }
 
-  public void ApplyRagdollJoints(bool forceAdd)
+  public void ApplyRagdollJoints(bool forceAdd = false)
   {
     // Without forceAdd a second call does nothing. With it, a second full set of joints is added
     // to the same bones.
@@ -1095,7 +1095,7 @@ public class Char_AnimController : AnimController_Base
     return (lastVelocity_Hips + lastVelocity_Head) / 2f;
   }
 
-  public void ConvertPreviousVelocityToRagdollVelocity(bool inStandingShove, bool ignoreCurrentVelocity)
+  public void ConvertPreviousVelocityToRagdollVelocity(bool inStandingShove = false, bool ignoreCurrentVelocity = false)
   {
     ApplyRagdollVelocity(ReturnAverageVelocity() * ReturnVelocityMod(), inStandingShove, ignoreCurrentVelocity);
   }

@@ -89,7 +89,7 @@ public class Char_Background : MonoBehaviour
 
         // A head piece that disables a body part removes every Hair slot entry from the caller's
         // list. This changes inArmor itself.
-        if (inArmor.Find(o => o.myArmorSlot == Catalog_Armor.ArmorSlots.Head && o.MyCard_Armor().DisablePartOnEquip) != null)
+        if (inArmor.Find(o => o.myArmorSlot == Catalog_Armor.ArmorSlots.Hat && o.MyCard_Armor().DisablePartOnEquip) != null)
         {
             if (inArmor.Find(o => o.myArmorSlot == Catalog_Armor.ArmorSlots.Hair) != null)
             {
@@ -240,7 +240,7 @@ public class Char_Background : MonoBehaviour
         // uniform, no Hair slot armor is added.
         foreach (StatCard_Armor card in armorToEquip.Values)
         {
-            if (card.Slot == Catalog_Armor.ArmorSlots.Head && card.DisablePartOnEquip)
+            if (card.Slot == Catalog_Armor.ArmorSlots.Hat && card.DisablePartOnEquip)
             {
                 uniformRemovesHair = true;
                 break;
@@ -248,7 +248,7 @@ public class Char_Background : MonoBehaviour
         }
         foreach (UniformWearable uniform in uniformsToEquip.Keys)
         {
-            if (uniform.GetArmor(uniformsToEquip[uniform]).Slot == Catalog_Armor.ArmorSlots.Head
+            if (uniform.GetArmor(uniformsToEquip[uniform]).Slot == Catalog_Armor.ArmorSlots.Hat
                 && uniform.GetArmor(uniformsToEquip[uniform]).DisablePartOnEquip)
             {
                 uniformRemovesHair = true;
@@ -535,7 +535,7 @@ public class Char_Background : MonoBehaviour
                 Audio_Manager.PlaySound(Type.HitByWeaponSFX[2], inHitData.myHitLocation, 1f);
 
             if (inHitData.myWeaponStats != null)
-                Weapon_Stats.PlaySound(inHitData.myWeaponStats, inHitData.amHeavy ? WeaponSounds.objectFall : WeaponSounds.impact, inHitData.myHitLocation);
+                Weapon_Stats.PlaySound(inHitData.myWeaponStats, inHitData.amHeavy ? WeaponSounds.Hit : WeaponSounds.HitLight, inHitData.myHitLocation);
 
             Combat_CharacterHit.DetermineMeleeSwingBounce(null, new Combat_CharacterHit.WeaponReaction(
             inHitData.myWeaponStats, 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SharedQuests;
 using System;
 
 /// <summary> Contains top-level data for an individual character: stats, skills, items, armor and bonuses. </summary>
@@ -480,7 +479,7 @@ public class Char_Data : DataObject
     #region Held and Equipped Items
 
     /// <summary> Returns all the items the character has both equipped and worn! Best used in making sure things are picked up! </summary>
-    public HashSet<Item_Data> ReturnAllEquippedAndWornItems(bool includeUnremovable, bool includeHair)
+    public HashSet<Item_Data> ReturnAllEquippedAndWornItems(bool includeUnremovable = false, bool includeHair = false)
     {
         HashSet<Item_Data> list = new HashSet<Item_Data>();
         list.UnionWith(ReturnAllWeapons());
@@ -740,7 +739,7 @@ public class Char_Data : DataObject
     private float ReturnFinalMagCount(Item_Data_Held inItem, float inBonusMags)
     {
         // Only ranged weapons with manual reloads get spare magazines; everything else gets zero.
-        if (inItem.AmType_Ranged() == false || (inItem as Item_Data_RangedWeapon).myReloadRule != Combat_Reload.ReloadRules.Manual) return 0;
+        if (inItem.AmType_Ranged() == false || (inItem as Item_Data_RangedWeapon).myReloadRule != ReloadRules.Default) return 0;
 
         // Smaller magazines get more spares: 4 minus the magazine size, never below zero. Example:
         // magazine 1 gives 3, then 4.5 rounded up to 5 when there is no explosion card.
@@ -810,7 +809,7 @@ public class Char_Data : DataObject
     #endregion
     #region Item Limitations
 
-    public bool ReturnCanPickupOffhand(Item_Data_Held inTargetItem, int inSlot)
+    public bool ReturnCanPickupOffhand(Item_Data_Held inTargetItem, int inSlot = 0)
     {
         if (ReturnHoldingAnyItem_MainHand(inSlot))
         {
@@ -949,11 +948,9 @@ public class Char_Data : DataObject
 
         int imprints = UI_CharCreator.AttribBonusByOrigin(inImprints, inOrigin);
 
-        // The origin bonus array holds Endurance at index 2 and Dexterity at index 1, unlike the
-        // card's attribute order.
         myAttributes[AttributeList.Strength] = myCard.Attributes[0] + inOrigin.AttributeBonuses[0] + imprints;
-        myAttributes[AttributeList.Endurance] = myCard.Attributes[1] + inOrigin.AttributeBonuses[2] + imprints;
-        myAttributes[AttributeList.Dexterity] = myCard.Attributes[2] + inOrigin.AttributeBonuses[1] + imprints;
+        myAttributes[AttributeList.Endurance] = myCard.Attributes[1] + inOrigin.AttributeBonuses[1] + imprints;
+        myAttributes[AttributeList.Dexterity] = myCard.Attributes[2] + inOrigin.AttributeBonuses[2] + imprints;
         myAttributes[AttributeList.Tactics] = myCard.Attributes[3] + inOrigin.AttributeBonuses[3] + imprints;
         UpdateStatsFromAttributes(true);
 

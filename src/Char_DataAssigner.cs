@@ -164,7 +164,7 @@ public class Char_DataAssigner : DataAssigner
                 else if (Game_Manager.currentCareer.mySquad == null
                     || Game_Manager.currentCareer.mySquad.myRoster.Count == 0)
                 {
-                    Career_Data.SetStoryModeSquadForNewStage();
+                    Career_Data.SetStoryModeSquadForNewStage(true);
                     Game_Manager.SaveCareer();
                 }
             }
@@ -178,7 +178,7 @@ public class Char_DataAssigner : DataAssigner
 				{
                     Game_Manager.NewCareer();
                     Career_Data.SetStoryModeSquadForNewStage(true);
-                    Game_Manager.currentCareer.ApplyLoadoutsToSquad(true);
+                    Game_Manager.currentCareer.ApplyLoadoutsToSquad(true, true);
 				}
                 else
                 {
@@ -278,7 +278,7 @@ public class Char_DataAssigner : DataAssigner
             // this card. It is then treated as a fresh ByCard load, so the spawner's gear applies.
             if (Stage_Manager.currentManager.UseLocalSquad)
             {
-                Game_Manager.currentCareer.InitPlayerSquad();
+                Game_Manager.currentCareer.InitPlayerSquad(false);
                 var squadList = new List<Char_Data>();
                 squadList.Add(Char_Data.CreateCharacter(myType));
                 Career_Data.ApplySquad(squadList);
@@ -425,7 +425,7 @@ public class Char_DataAssigner : DataAssigner
 
         SnapToFloor();
 
-        myCreatedChar = Combatant_Base.CreateCombatant(myChar, myRoom, myControlType, transform.position, transform.rotation);
+        myCreatedChar = Combatant_Base.CreateCombatant(myChar, myRoom, myControlType, transform.position, transform.rotation, false);
 		if (!myCreatedChar.HasSerialNumber())
 		{
 			myCreatedChar.SetSerialNumber(AssignSerialNumber);
@@ -504,11 +504,11 @@ public class Char_DataAssigner : DataAssigner
             }
         }
         if (AddModules.Count > 0)
-            Controller_NPC.AssignModulesToController(myCreatedChar.myController, AddModules);
+            Controller_NPC.AssignModulesToController(myCreatedChar.myController, AddModules, PriteVan.BoolOps.True);
 
         if (myPatrolParameters.myPatrolPaths.Count > 0)
         {
-            var interpretPriority = alertStatus == AI_Wakeup.AlertStatus.Unaware ? Orders_Manager.OrderUrgency.ShouldComeBackLater : Orders_Manager.OrderUrgency.ShouldComeBackNow;
+            var interpretPriority = alertStatus == AI_Wakeup.AlertStatus.Unaware ? Orders_Manager.OrderUrgency.Idle : Orders_Manager.OrderUrgency.Combat;
             // One path is picked at random from the configured list each time a character spawns.
             myCreatedChar.ClearAndGiveOrders(Orders_Manager.InterpretOrdersFromPatrolPath(myCreatedChar, myPatrolParameters.myPatrolPaths.RandomElement(), interpretPriority, true), interpretPriority);
             Orders_Manager.CementOrders(myCreatedChar, interpretPriority);
@@ -783,7 +783,7 @@ public class SpawnChatter_Action : MonoBehaviour
                 // check reads the last character, so it needs a non-empty line, which the check
                 // above ensures.
                 if(inChatter.amNarrative)
-                    UI_Narration.NarrateLine(inDude, loadedChatter, loadedChatter.Substring(loadedChatter.Length - 1, 1) == "!" ? VoiceTypes.Loud : VoiceTypes.Casual);
+                    UI_Narration.NarrateLine(inDude, loadedChatter, loadedChatter.Substring(loadedChatter.Length - 1, 1) == "!" ? VoiceTypes.Angry : VoiceTypes.Dialogue);
                 else
                     inDude.SpeakLine(loadedChatter);
             }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using FMOD.Studio;
 using FMODUnity;
-using Rewired;
 
 public class Combat_CharacterHit
 {
@@ -410,7 +409,7 @@ public class Combat_CharacterHit
     }
     public static void Calculate_ArmorReduction(Target_Object inTarget, HitData inHit)
     {
-        inHit.myDamage = ReturnDamageAfterArmor(inHit.myDamage, inHit.myArmorPiercing, inTarget, inHit.myHitPart, inHit.myDamageSource, inHit.amHeavy);
+        inHit.myDamage = ReturnDamageAfterArmor(inHit.myDamage, inHit.myArmorPiercing, inTarget, inHit.myHitPart, inHit.myDamageSource, inHit.amHeavy, inHit.mySource);
     }
     /// <summary>
     /// Invincibility overrides any reaction already registered, resetting it directly to None. Ally
@@ -603,7 +602,7 @@ public class Combat_CharacterHit
             //target must have smaller block weapon
             if (inHit.myWeaponStats != null && inHit.myWeaponStats.SizeAfterMods > inTarget.ReturnUsedWeapon(blockHand2).SizeAfterMods - 1f)
             {
-                Combat_Manager.HitTacBar(inTarget, inHit.myRangeMod, true);
+                Combat_Manager.HitTacBar(inTarget, inHit.myRangeMod, true, inHit.myDamage);
                 if (inTarget.myData.myTacbar <= 0f)
                 {
                     Combat_Manager.BreakBlock(inTarget);
@@ -643,7 +642,7 @@ public class Combat_CharacterHit
         }
 
         //impactpow effect generation
-        Wounds_System.ImpactPows powIndex = inHit.myHitSeverity == HitSeverity.Hit ? Wounds_System.ImpactPows.BlockedWeapon : (myGrade == BlockGrade.Perfect ? Wounds_System.ImpactPows.BlockPerfect : Wounds_System.ImpactPows.Blocked);
+        Wounds_System.ImpactPows powIndex = inHit.myHitSeverity == HitSeverity.Hit ? Wounds_System.ImpactPows.BlockBad : (myGrade == BlockGrade.Perfect ? Wounds_System.ImpactPows.BlockPerfect : Wounds_System.ImpactPows.Block);
         Wounds_System.CreateEffect(Wounds_System.Default_ImpactPows[powIndex], inHit.myHitLocation, -inHit.myDir, inTarget.myRoom);
         Combat_Manager.BlockConnects(inTarget);
         //damage after averaging
@@ -1056,7 +1055,7 @@ public class Combat_CharacterHit
                 //flag recieved
                 inTarget.GiveDeathFlags(inResult.DeathFlags);
                 if (!inTarget.HaveRunKillMe)
-                    inTarget.KillMe(inResult.myAttacker, inResult.myFinalSeverity == HitSeverity.Crit ? KillSource.CriticalStrike : KillSource.Damage);
+                    inTarget.KillMe(inResult.myAttacker, inResult.myFinalSeverity == HitSeverity.Crit ? KillSource.CritDamage : KillSource.Damage);
                 //guarantee gore status on character death
                 if (inResult.lostCorpus && Wounds_System.IsGibbingDamageType(inResult.myFirstHit.myDamageType) && Stats_Manager.HaveTrait(inTarget, TraitList.AlwaysGoreDeath) && inTarget.myState == StateList.Dead)
                     inResult.DeathFlags.Add(inResult.myFirstHit.amHeadshot ? DeathFlags.HeadDestroyed : DeathFlags.BodyDestroyed);
@@ -1147,7 +1146,7 @@ public class Combat_CharacterHit
                     {
                         ignoreThresh = true;
                         tempStunMod = 0;
-                        Combat_Manager.ApplyDamageType_Stun(inTarget, inResult.totalDamage);
+                        Combat_Manager.ApplyDamageType_Stun(inTarget, inResult.totalDamage, 1f);
                     }
                     //stunlocking fists skill synergy enhancement
                     if (inResult.myFirstHit.myDamageSource == DamageSource.Unarmed && inResult.myFinalSeverity == HitSeverity.Crit && Stats_Manager.HaveSkill(inResult.myAttacker, SkillsList.StunningFist) && inResult.myAttacker.myType_Combatant.currentCombo.TotalHits > 10)
@@ -1203,8 +1202,7 @@ public class Combat_CharacterHit
                     if (i.myData.myArmorTraits.Contains(ArmorTraits.MeleeRemove))
                     {
                         inTarget.TurnArmorToDebris(i.mySlot, (inResult.myFirstHit.myDir * 0.7f + Vector3.up) * (8 + inResult.totalDamage / 2));
-                        // The hat slot is removed whichever slot the matching piece was in.
-                        inTarget.myData.RemoveArmor(Catalog_Armor.ArmorSlots.Hat);
+                        inTarget.myData.RemoveArmor(i.mySlot);
                         inTarget.ApplyRagdoll();
                         inTarget.myAnimator.ApplyRagdollForce(inResult.myFirstHit.myDir, 35.5f, inTarget.ReturnPartByType(ModelParts.Head));
                         break;
@@ -1241,7 +1239,7 @@ public class Combat_CharacterHit
             inResult.myAttacker.ReduceRecoil(10f / inResult.myFirstHit.myWeaponStats.Shots);
         //tacbar jab
         if (inResult.SkillEffects.Contains(SkillsList.Ablation))
-            Combat_Manager.HitTacBar(inTarget, inResult.myFirstHit.myRangeMod);
+            Combat_Manager.HitTacBar(inTarget, inResult.myFirstHit.myRangeMod, false, inResult.totalDamage);
         //tacbar refresh denied
         if (inResult.SkillEffects.Contains(SkillsList.PunchEnerv))
             inTarget.myFrame_DenyTacBarUntil = Game_Manager.timeInSceneScaled + 120;
@@ -1543,7 +1541,7 @@ public class Combat_CharacterHit
     /// </summary>
     /// <param name="inDamage"> damage on a standard attack</param>
     /// <param name="inPiercing"> piercing damage of source/weapon</param>
-    public static float ReturnDamageAfterArmor(float inDamage, float inPiercing, Target_Object inTarget, PartLogger hitPart, DamageSource inSource, bool amHeavy)
+    public static float ReturnDamageAfterArmor(float inDamage, float inPiercing, Target_Object inTarget, PartLogger hitPart, DamageSource inSource, bool amHeavy, Target_Object inAttacker)
     {
         // Only the Head part type reads head armor; every other part type, hands and feet
         // included, uses body armor.
@@ -1553,12 +1551,10 @@ public class Combat_CharacterHit
         //physical skills bypass protection under heavy attack
         if (amHeavy)
         {
-            // Heavy melee and unarmed hits scale protection by a factor read from the target's own
-            // attribute calc, not the attacker's.
             if (inSource == DamageSource.Melee)
-                inArmorProtection *= Stats_Manager.ReturnAttributeActionCalc(inTarget, Stats_Manager.AttributeAction.MeleeArmorPierce);
+                inArmorProtection *= Stats_Manager.ReturnAttributeActionCalc(inAttacker, Stats_Manager.AttributeAction.MeleeArmorPierce);
             else if (inSource == DamageSource.Unarmed)
-                inArmorProtection *= Stats_Manager.ReturnAttributeActionCalc(inTarget, Stats_Manager.AttributeAction.UnarmedArmorPierce);
+                inArmorProtection *= Stats_Manager.ReturnAttributeActionCalc(inAttacker, Stats_Manager.AttributeAction.UnarmedArmorPierce);
         }
         // Part multipliers stack: the base multiplier always applies, and the ragdoll multiplier
         // is applied on top while the target is ragdolled.

@@ -105,10 +105,10 @@ public class Combat_Manager
 	/// is throw. The command frame is stamped and any emote ends before ReturnCanAttack is checked,
 	/// so even a rejected click interrupts emoting.
 	/// </summary>
-	public static void EngageAttack(Combatant_Base inCombatant, int inMouseClick, bool amHeavy)
+	public static void EngageAttack(Combatant_Base inCombatant, int inMouseClick = 0, bool amHeavy = false)
 	{
 		inCombatant.myController.myFrame_LastCommandGiven = Game_Manager.timeInSceneScaled;
-		inCombatant.AttemptEndEmote(inChangeEmotionState: true);
+		inCombatant.AttemptEndEmote();
 		// Always checks hand 0's fire queue, even for a click on another hand.
 		if (!ReturnCanAttack(inCombatant, 0))
 		{
@@ -210,7 +210,7 @@ public class Combat_Manager
 			EndBlock(inCombatant);
 			if (thisRanged.amThrown && (bool)inCombatant.myType_Character)
 			{
-				inCombatant.myType_Character.EnactThrow(inMouseClick, isDashAttack: false);
+				inCombatant.myType_Character.EnactThrow(inMouseClick, inHeavy: false);
 			}
 			else
 			{
@@ -230,7 +230,7 @@ public class Combat_Manager
 				// interface instead of firing. JustAttacked is skipped too.
 				if (inCombatant.myController.AmType_NPC() && !inCombatant.myController.AmType_Bot() && Interface_SniperAim.CheckWeaponAlwaysSniper(thisRanged.myStats))
 				{
-					Interface_SniperAim.NewSniper(inCombatant, inCombatant.myController.myKillTarget, thisRanged.myStats);
+					Interface_SniperAim.NewSniper(inCombatant, inCombatant.myController.myKillTarget, thisRanged.myStats, false);
 					return;
 				}
 				thisRanged.FireRound(inCombatant.myBulletsAutoHit, inCombatant.ReturnHeatseekTarget(thisRanged, inCombatant.aim_Final));
@@ -365,7 +365,7 @@ public class Combat_Manager
 		inCombatant.nextMeleeAttackLockedIn = false;
 	}
 
-	public static void JustAttacked(Combatant_Base inAttacker, bool amMelee, int inWeaponSlot)
+	public static void JustAttacked(Combatant_Base inAttacker, bool amMelee, int inWeaponSlot = 0)
 	{
 		inAttacker.SetAttackTimers(inWeaponSlot);
 		if ((bool)inAttacker.myController.myKillTarget)
@@ -479,8 +479,7 @@ public class Combat_Manager
 				return true;
 			}
 			inCombatant.myType_Character.EnableItemSnap(inHand, 6f);
-			// Always snaps hand 0's item, whatever inHand is.
-			inCombatant.ReturnUsedWeapon(0).LinkedHeld.myAnimator.snapToFinalLocation();
+			inCombatant.ReturnUsedWeapon(inHand).LinkedHeld.myAnimator.snapToFinalLocation();
 			return false;
 		}
 		// -1 means no queue is running. Starting one cancels any reload and delays the shot.
@@ -592,7 +591,7 @@ public class Combat_Manager
 			ClearMeleeComboLock(inChar);
 		}
 		// A held (non-first-click) block never interrupts an ongoing melee state.
-		if (!inChar.ReturnCanCancel_Melee(inIsHit: false) || inChar.pathLock != 0 || (!firstClick && inChar.myState == StateList.Melee))
+		if (!inChar.ReturnCanCancel_Melee(checkIfSwinging: false) || inChar.pathLock != 0 || (!firstClick && inChar.myState == StateList.Melee))
 		{
 			return;
 		}
@@ -862,7 +861,7 @@ public class Combat_Manager
 	{
 		if ((bool)inAttacker && !inAttacker.inMeleeFinisher && HaveComboBreakerConditions(inChar))
 		{
-			return inChar.myController.Check_PerfectBlock(timing_ComboBreak, inStaggerCheck: true);
+			return inChar.myController.Check_PerfectBlock(timing_ComboBreak, isComboBreaker: true);
 		}
 		return false;
 	}
@@ -873,7 +872,7 @@ public class Combat_Manager
 		// finishers, synchs or ragdoll.
 		if ((bool)inAttacker && !inAttacker.inMeleeFinisher && inChar.timesHitMelee_Stunlock > 0 && inChar.myState == StateList.Stun && !inChar.amSynched && !inChar.amRagdoll)
 		{
-			return inChar.myController.Check_PerfectDodge(timing_PerfectBlock, inStaggerCheck: true);
+			return inChar.myController.Check_PerfectDodge(timing_PerfectBlock, isComboBreaker: true);
 		}
 		return false;
 	}
@@ -899,7 +898,7 @@ public class Combat_Manager
 		if (inTarget.amPlayer || inAttacker.amPlayer)
 		{
 			Audio_Manager.PlaySound("event:/Foley/Glass Bottles/Beer Bottle Break", 0.75f);
-			inAttacker.PlayVoice(VoiceTypes.Grunt, 999f, playImmediately: true, loop: false);
+			inAttacker.PlayVoice(VoiceTypes.Grunt, 999f, interruptAlreadyPlaying: true, ignoreDeath: false);
 		}
 		if (amDodgeBreak)
 		{
@@ -931,7 +930,7 @@ public class Combat_Manager
 		return ReturnExecutionRange(inChar) + ReturnExecutionRange(inTarget);
 	}
 
-	public static bool CheckForExecution(Target_Object inChar, Target_Object inTarget, bool skipDistanceCheck, bool skipSightCheck, bool countTargetAsDizzy)
+	public static bool CheckForExecution(Target_Object inChar, Target_Object inTarget, bool skipDistanceCheck, bool skipSightCheck = false, bool countTargetAsDizzy = false)
 	{
 		if ((!skipDistanceCheck && !PriteVan.CheckInRange(inChar, inTarget, ReturnExecutionRange(inChar, inTarget))) || !Execution_Manager.CheckCanExecute(inChar, inTarget, skipSightCheck, countTargetAsDizzy))
 		{
@@ -1033,7 +1032,7 @@ public class Combat_Manager
 		}
 		else
 		{
-			Health_Manager.ApplyDamage(inVictim, hitDamage, inHeadshot: false, inCrit: false, inExecution: true, inAttacker ? inAttacker.ReturnUsedWeapon(0).MeleeDamageType : DamageType.Unarmed, (inAttacker && inAttacker.ReturnUsedWeapon(0).WeaponCategory == WeaponCategories.Unarmed) ? DamageSource.Unarmed : DamageSource.Melee, inLethal: false);
+			Health_Manager.ApplyDamage(inVictim, hitDamage, amWeakSpot: false, ignoreThresh: false, noKill: true, inAttacker ? inAttacker.ReturnUsedWeapon(0).MeleeDamageType : DamageType.Blunt, (inAttacker && inAttacker.ReturnUsedWeapon(0).WeaponCategory == WeaponCategories.Unarmed) ? DamageSource.Unarmed : DamageSource.Melee, ignoreInvincible: false);
 		}
 		// Only counts as a kill if the victim was alive before this execution.
 		bool flag2 = flag && Health_Manager.ReturnCharacterDead(inVictim);
@@ -1042,8 +1041,8 @@ public class Combat_Manager
 			DamageSource damageSource = ((inAttacker.myType_Combatant.ReturnUsedWeapon(0).WeaponCategory == WeaponCategories.Melee) ? DamageSource.Melee : DamageSource.Unarmed);
 			Stage_Manager.BroadcastXP(inAttacker.myType_Combatant, damageSource, inVictim.MyLevel);
 			RegenTac(inAttacker.myType_Combatant, 5f);
-			// Victims in combat alert are logged as Crit, others as Lethal.
-			inAttacker.SuccessfulHit(inVictim, flag2, damageSource, 50f, (inVictim.HaveController() && inVictim.myController.myAlertStatus == AI_Wakeup.AlertStatus.Combat) ? Combat_CharacterHit.HitSeverity.Crit : Combat_CharacterHit.HitSeverity.Lethal);
+			// Victims in combat alert are logged as Crit, others as Hit.
+			inAttacker.SuccessfulHit(inVictim, flag2, damageSource, 50f, (inVictim.HaveController() && inVictim.myController.myAlertStatus == AI_Wakeup.AlertStatus.Combat) ? Combat_CharacterHit.HitSeverity.Crit : Combat_CharacterHit.HitSeverity.Hit);
 			inVictim.CheckForSlowMoDeath(inAttacker);
 			inAttacker.myType_Combatant.AttemptScareAttackers(1f, inVictim);
 		}
@@ -1097,7 +1096,7 @@ public class Combat_Manager
 			// finish.
 			if (inChar.synchAnimLock)
 			{
-				inChar.CondemnMe(inChar.synchLeader, inSource, inRemoveMe: false);
+				inChar.CondemnMe(inChar.synchLeader, inSource);
 			}
 			else
 			{
@@ -1106,7 +1105,7 @@ public class Combat_Manager
 		}
 		else if (inChar.AttemptRagdoll())
 		{
-			Effect_RagdollStars.ApplyRagdollStars(inChar.myType_Combatant, inCascade: true);
+			Effect_RagdollStars.ApplyRagdollStars(inChar.myType_Combatant, modifyKnockdown: true);
 		}
 		else if (inSource == KillSource.Execution)
 		{
@@ -1154,12 +1153,12 @@ public class Combat_Manager
 		CheckForAttackFlashVsPlayer(inChar);
 	}
 
-	public static Target_Object ReturnClosestTarget(Target_Object inChar, Vector3 inCheckPoint, TargetType inTarget, CombatCheckParameter inParam)
+	public static Target_Object ReturnClosestTarget(Target_Object inChar, Vector3 inCheckPoint, TargetType inTarget = TargetType.Foe, CombatCheckParameter inParam = null)
 	{
 		return ReturnClosestTarget(inChar, inCheckPoint, inCheckPoint, -1f, inTarget, inParam, ReturnAllTargetsInRoom(inChar, inTarget).ToArray());
 	}
 
-	public static Target_Object ReturnClosestTarget(Target_Object inChar, Vector3 inCheckPoint, float radius, TargetType inTarget, CombatCheckParameter inParam)
+	public static Target_Object ReturnClosestTarget(Target_Object inChar, Vector3 inCheckPoint, float radius, TargetType inTarget, CombatCheckParameter inParam = null)
 	{
 		return ReturnClosestTarget(inChar, inCheckPoint, inCheckPoint, -1f, inTarget, inParam, inChar.myRoom.ReturnObjectsInArea<Target_Object>(inCheckPoint, radius, 1 << LayerMask.NameToLayer("Character") | 1 << LayerMask.NameToLayer("CharacterIntangible")).ToArray());
 	}
@@ -1182,7 +1181,7 @@ public class Combat_Manager
 		return ReturnClosestTarget_AlreadySorted(inChar, inCheckFrom, inCheckVersus, radius, inTarget, inParam, inTargets);
 	}
 
-	public static Target_Object ReturnAnyTarget(Target_Object inChar, Vector3 inCheckPoint, float radius, TargetType inTarget, CombatCheckParameter inParam)
+	public static Target_Object ReturnAnyTarget(Target_Object inChar, Vector3 inCheckPoint, float radius, TargetType inTarget, CombatCheckParameter inParam = null)
 	{
 		return ReturnClosestTarget_AlreadySorted(inChar, inCheckPoint, inCheckPoint, -1f, inTarget, inParam, inChar.myRoom.ReturnObjectsInArea<Target_Object>(inCheckPoint, radius, 1 << LayerMask.NameToLayer("Character") | 1 << LayerMask.NameToLayer("CharacterIntangible")).ToArray());
 	}
@@ -1408,14 +1407,14 @@ public class Combat_Manager
 	public static bool AmPlayerAttackingAlly(Factions inAttackerFaction, Target_Object inDefender)
 	{
 		// Only idle, non-bot defenders of a friendly faction count as allies the player may hit.
-		if (inDefender.myController.myAlertStatus == AI_Wakeup.AlertStatus.Idle && inAttackerFaction == Factions.Player && !inDefender.myController.AmType_Bot())
+		if (inDefender.myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware && inAttackerFaction == Factions.Player && !inDefender.myController.AmType_Bot())
 		{
 			return !FactionIsAttackable(inAttackerFaction, inDefender.myFaction);
 		}
 		return false;
 	}
 
-	public static bool TargetCanBeHitByAttacker(Factions inAttackerFaction, Target_Object inDefender, bool allowPlayerToHitAlly)
+	public static bool TargetCanBeHitByAttacker(Factions inAttackerFaction, Target_Object inDefender, bool allowPlayerToHitAlly = false)
 	{
 		if (FactionIsAttackable(inAttackerFaction, inDefender.myFaction))
 		{
@@ -1484,7 +1483,7 @@ public class Combat_Manager
 		return ReturnAllTargetsInRange(inChar, inCheckFrom, inChar.myRoom, radius, inTarget, null);
 	}
 
-	public static List<Target_Object> ReturnAllTargetsInRange(Target_Object inChar, Vector3 inCheckFrom, Room_Main inRoom, float radius, TargetType inTarget, List<Target_Object> exceptions)
+	public static List<Target_Object> ReturnAllTargetsInRange(Target_Object inChar, Vector3 inCheckFrom, Room_Main inRoom, float radius, TargetType inTarget, List<Target_Object> exceptions = null)
 	{
 		List<Target_Object> list = inRoom.ReturnObjectsInArea<Target_Object>(inCheckFrom, radius, 1 << LayerMask.NameToLayer("Character") | 1 << LayerMask.NameToLayer("CharacterIntangible"));
 		checkPoint = inCheckFrom;
@@ -1567,7 +1566,7 @@ public class Combat_Manager
 		inChar.myMeleeTarget = null;
 	}
 
-	public static void DecideMeleeTarget(Target_Object inChar, bool forceUseUnarmed)
+	public static void DecideMeleeTarget(Target_Object inChar, bool forceUseUnarmed = false)
 	{
 		// A self-target is a power attack's lock and is left alone.
 		if (inChar.myMeleeTarget == inChar || inChar.myController.AbortMeleeTarget())
@@ -1607,7 +1606,7 @@ public class Combat_Manager
 		inChar.myMeleeTarget = ReturnClosestTargetAhead(inChar, inChar.myMeleeDir, 0.25f, num2, inChar.MyScale * 1.25f + 3f, (inChar.myState == StateList.Stun) ? TargetType.Any : TargetType.Foe, null);
 	}
 
-	public static void ReconfirmMeleeTarget(Target_Object inChar, bool forceUseUnarmed, int inHand, bool allowPlayerHitAlly)
+	public static void ReconfirmMeleeTarget(Target_Object inChar, bool forceUseUnarmed, int inHand, bool allowPlayerHitAlly = false)
 	{
 		if (inChar.myMeleeTarget == inChar)
 		{
@@ -1697,7 +1696,7 @@ public class Combat_Manager
 		return ReturnInRange_H2H(inChar, inTarget, 0, 0.5f);
 	}
 
-	public static bool ReturnInRange_H2H(Target_Object inChar, Target_Object inTarget, int inHand, float additionalDistance)
+	public static bool ReturnInRange_H2H(Target_Object inChar, Target_Object inTarget, int inHand, float additionalDistance = 0f)
 	{
 		return ReturnInRange_H2H(inChar, inTarget, inChar.ReturnUsedWeapon(inHand), additionalDistance);
 	}
@@ -1814,7 +1813,7 @@ public class Combat_Manager
 		// line.
 		if (inAttacker.can_TeleportMelee && (bool)inTarget && !PriteVan.CheckInRange(inAttacker, inTarget, (inAttacker.MyScale + inTarget.MyScale) * 2f))
 		{
-			Vector3 vector3 = Spawn_Manager.ReturnSpawnLocation(vector2, 0f, 8, 0.2f, inIgnoreImpassible: false, countAsEnemy: false, 0.3f, inAttacker.MyScale);
+			Vector3 vector3 = Spawn_Manager.ReturnSpawnLocation(vector2, 0f, 8, 0.2f, checkCollideCharacter: false, checkForFloor: false, 0.3f, inAttacker.MyScale);
 			if (Spawn_Manager.lastSpawnPointSuccess && CanSeeMeleeTarget(inAttacker, null, vector3 - inAttacker.Position, Pathfind_Main.impassibleTerrain))
 			{
 				SetMeleeSnapPoint(inAttacker, vector2, vector);
@@ -2095,7 +2094,7 @@ public class Combat_Manager
 		}
 	}
 
-	public static void MeleeEvent_Swing(Target_Object inChar, int inHand, DamageSource inSource, bool ignoreHeavySweep)
+	public static void MeleeEvent_Swing(Target_Object inChar, int inHand, DamageSource inSource, bool ignoreHeavySweep = false)
 	{
 		if (!inChar.CanCancelAction(StateList.Melee) || inChar.myState == StateList.Base)
 		{
@@ -2155,7 +2154,7 @@ public class Combat_Manager
 						{
 							if (Stats_Manager.HaveSkill(inChar, SkillsList.PowerFinish))
 							{
-								list[i].ApplyStunHit(Stats_Manager.ReturnAttributeActionCalc(inChar, Stats_Manager.AttributeAction.UnarmedStun) * 1.25f, inHarsh: false, inCrit: true);
+								list[i].ApplyStunHit(Stats_Manager.ReturnAttributeActionCalc(inChar, Stats_Manager.AttributeAction.UnarmedStun) * 1.25f, overrideResist: false, amCrit: true);
 							}
 							if (Stats_Manager.HaveSkill(inChar, SkillsList.MegaFinish))
 							{
@@ -2236,7 +2235,7 @@ public class Combat_Manager
 		inChar.myType_Combatant.CalculateMeleeSpeed(0f, 0, Combatant_Base.MeleePhase.Done);
 	}
 
-	public static void MeleeEvent_Grapple(Combatant_Base inChar, StatCard_Animation inCard, bool canCounterWithSkill)
+	public static void MeleeEvent_Grapple(Combatant_Base inChar, StatCard_Animation inCard = null, bool canCounterWithSkill = false)
 	{
 		if (ReturnMecanimMeleeSucceedConditions(inChar))
 		{
@@ -2341,7 +2340,7 @@ public class Combat_Manager
 			// A whip only stuns targets caught mid-followthrough.
 			if (HitContact(inChar, inChar.myMeleeTarget, 0.2f, damageSource, weapon_Stats, H2H_HitTypes.Light, H2H_SwingTypes.Whip, out var hitData) && !inChar.myMeleeTarget.AmBlocking() && inChar.myMeleeTarget.inMeleeFollowthrough)
 			{
-				inChar.myMeleeTarget.ApplyStunHit(999f, inHarsh: false, hitData.myHitSeverity == Combat_CharacterHit.HitSeverity.Crit);
+				inChar.myMeleeTarget.ApplyStunHit(999f, overrideResist: false, hitData.myHitSeverity == Combat_CharacterHit.HitSeverity.Crit);
 			}
 		}
 		else
@@ -2389,7 +2388,7 @@ public class Combat_Manager
 		CheckedMeleeHit(inChar);
 	}
 
-	public static void CalculateAndApplyKnockback(Target_Object inAttacker, Target_Object inTarget, Vector3 inDir, float knockdownMod, float stunMod, float impactMod, Vector3 directionalThrust)
+	public static void CalculateAndApplyKnockback(Target_Object inAttacker, Target_Object inTarget, Vector3 inDir, float knockdownMod, float stunMod, float impactMod = 0f, Vector3 directionalThrust = default)
 	{
 		CalculateAndApplyKnockback(inAttacker, inTarget, inDir, knockdownMod, stunMod, impactMod, directionalThrust, null);
 	}
@@ -2438,7 +2437,7 @@ public class Combat_Manager
 
 	public static void MeleeEvent_Slam(Target_Object inChar, int inHand, StatCard_Explosion inCard)
 	{
-		Bullet_Main.CreateAOE(ReturnFloorPositionofHand(inChar, inHand), Vector3.up, inCard, inChar.myRoom, inChar, inFriendlyFire: false, inIgnoreCover: true);
+		Bullet_Main.CreateAOE(ReturnFloorPositionofHand(inChar, inHand), Vector3.up, inCard, inChar.myRoom, inChar, ignoreInvincible: false, ignoreShooter: true, ignoreFriendly: true);
 		inChar.myRoom.CaveIn(Room_Main.CaveInEvent.MagSlam, inChar.Position);
 	}
 
@@ -2505,7 +2504,7 @@ public class Combat_Manager
 		return 0;
 	}
 
-	public static HitData GenerateHitData_H2H(Target_Object inChar, Vector3 hitLocation, float inDmgMod, DamageSource inDmgSource, Weapon_Stats inWeapon, bool amHeavy, H2H_HitTypes inType, H2H_SwingTypes inSwingType)
+	public static HitData GenerateHitData_H2H(Target_Object inChar, Vector3 hitLocation, float inDmgMod, DamageSource inDmgSource, Weapon_Stats inWeapon, bool amHeavy, H2H_HitTypes inType = H2H_HitTypes.Default, H2H_SwingTypes inSwingType = H2H_SwingTypes.Default)
 	{
 		float num = inWeapon.MeleeDamage;
 		float num2 = 0f;
@@ -2620,7 +2619,7 @@ public class Combat_Manager
 			Toy_Main.ApplyRigidbodyHit(wallHit.rigidbody, -wallHit.normal * Mathf.Lerp(10f, inWeapon.MeleeDamage * 2f, 0.5f) * ragdollImpact, wallHit.point);
 			if (playImpactSound)
 			{
-				Weapon_Stats.PlaySound(inWeapon, amHeavy ? WeaponSounds.AttackStrong : WeaponSounds.AttackMild);
+				Weapon_Stats.PlaySound(inWeapon, amHeavy ? WeaponSounds.Swing : WeaponSounds.SwingLight);
 			}
 			// Rigidbody hits never bounce the attacker.
 			ignoreWallFail = true;
@@ -2641,7 +2640,7 @@ public class Combat_Manager
 			inAttacker.myType_Combatant.MeleeSnapPointReset();
 			if (inAttacker.amPlayer)
 			{
-				Cam_Main.CamShake(inWeapon.MeleeDamage / 3f + 5f, inHaptic: true);
+				Cam_Main.CamShake(inWeapon.MeleeDamage / 3f + 5f, playerCentric: true);
 			}
 		}
 		return true;
@@ -2720,7 +2719,7 @@ public class Combat_Manager
 		return true;
 	}
 
-	public static void ComboHit(Combatant_Base inChar, bool inCrit, int inHitsAdded)
+	public static void ComboHit(Combatant_Base inChar, bool inCrit, int inHitsAdded = 1)
 	{
 		// Negative counts add nothing.
 		if (inHitsAdded >= 0)
@@ -2734,7 +2733,7 @@ public class Combat_Manager
 		CheckForAttackFlashVsPlayer(inChar, AttackFlashColor, 1);
 	}
 
-	public static void CheckForAttackFlashVsPlayer(Target_Object inChar, Color inColor, int flashTimes)
+	public static void CheckForAttackFlashVsPlayer(Target_Object inChar, Color inColor, int flashTimes = 1)
 	{
 		if (Stage_Manager.currentDifficulty == GameDifficulty.Madness || UI_Game.HudLocked())
 		{
@@ -2766,7 +2765,7 @@ public class Combat_Manager
 			{
 				thisWeapon_ForChecks = inChar.ReturnHeld_Item(i);
 				// Off-screen, repository, idle or lowered weapons simply stay raised.
-				if (!inChar.seenByCamera || (bool)inChar.currentRepository || (!thisWeapon_ForChecks.leanBackWield && !inChar.amAiming && !inChar.amCombatIdle && ((inChar.myController.myAlertStatus == AI_Wakeup.AlertStatus.Idle && !inChar.amPlayer) || inChar.myState == StateList.Cover || (PriteVan.ScaledTimeSinceFrame(inChar.myFrame_LastCommandReceived) > 60f && (bool)inChar.myRoom && inChar.myAnimator.moveSpeed <= 0.25f && !inChar.HaveEnemiesInRoom()))))
+				if (!inChar.seenByCamera || (bool)inChar.currentRepository || (!thisWeapon_ForChecks.leanBackWield && !inChar.amAiming && !inChar.amCombatIdle && ((inChar.myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware && !inChar.amPlayer) || inChar.myState == StateList.Cover || (PriteVan.ScaledTimeSinceFrame(inChar.myFrame_LastCommandReceived) > 60f && (bool)inChar.myRoom && inChar.myAnimator.moveSpeed <= 0.25f && !inChar.HaveEnemiesInRoom()))))
 				{
 					SetWeaponAnimValues(thisWeapon_ForChecks, Item_AnimController.GunAimHeight.Up, Vector3.zero, Item_AnimController.defaultSnapSpeed * 0.5f);
 					continue;

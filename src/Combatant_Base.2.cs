@@ -14,7 +14,7 @@ public partial class Combatant_Base : Target_Object
         // Cancel an Interactive
         if (currentRepository)
         {
-            currentRepository.CancelUse(this);
+            currentRepository.CancelUse(this, false);
         }
 
         CancelSnap();
@@ -51,8 +51,8 @@ public partial class Combatant_Base : Target_Object
             ReturnHeld_Item(1).myAnimator.snapToFinalLocation();
         }
 
-        myAnimator_Character.UpdateFingerIK();
-        myAnimator_Character.UpdateAnimation();
+        myAnimator_Character.UpdateFingerIK(9999f);
+        myAnimator_Character.UpdateAnimation(999f);
 
         ForceAimAndLookPoints(inForward);
 
@@ -69,7 +69,7 @@ public partial class Combatant_Base : Target_Object
     {
         TeleportPoof(null, 0, false);
     }
-    public void TeleportPoof(Object inEffect, int effectSlot, bool groundPoof)
+    public void TeleportPoof(Object inEffect, int effectSlot, bool groundPoof = false)
     {
         TeleportPoof(inEffect, effectSlot, groundPoof, false);
     }
@@ -269,7 +269,7 @@ public partial class Combatant_Base : Target_Object
                 (myPathfindTarget as Person_Repository).Enter_Start(this);
             }
         }
-        else if (myPathfindPurpose == Pathfind_Main.PathPurpose.Combat)
+        else if (myPathfindPurpose == Pathfind_Main.PathPurpose.Charge)
         {
             if (myChargeAction != ChargeAction.NONE
                 && myChargeAction != ChargeAction.Bullrush)
@@ -414,13 +414,13 @@ public partial class Combatant_Base : Target_Object
 
     public bool AmInInteractiveState()
     {
-        return myState == StateList.Idle || myState == StateList.Dodge || myState == StateList.Emote;
+        return myState == StateList.Base || myState == StateList.Dodge || myState == StateList.Emote;
     }
 
     public Item_Held ReturnHeld_Item(int inHand) { return myItemsHeld[inHand]; }
     public override bool AmHoldItem(int inHand) { return myItemsHeld[inHand] != null; }
     public override Weapon_Stats ReturnUnarmed(int inHand) { return myUnarmed[inHand].myStats; }
-    public override Weapon_Stats ReturnUsedWeapon(int inHand) { return myUsedWeapon[inHand].myStats; }
+    public override Weapon_Stats ReturnUsedWeapon(int inHand = 0) { return myUsedWeapon[inHand].myStats; }
     public override Weapon_Stats ReturnBlockingWeapon() { return ReturnUsedWeapon(ReturnBlockingHand()); }
 
     public virtual Item_Held ReturnStowed_Item(int inHand) { return null; }
@@ -484,7 +484,7 @@ public partial class Combatant_Base : Target_Object
             && (inItem.myOwner == this || inItem.myOwner == null);
     }
 
-    public bool CanCollectItem(Item_Main inHeld, int inSlot)
+    public bool CanCollectItem(Item_Main inHeld, int inSlot = 0)
     {
         return inHeld.CanBePickedupBy(this) && CanCollectItem(inSlot);
     }
@@ -492,7 +492,7 @@ public partial class Combatant_Base : Target_Object
     {
         return inSlot > 0 || ReturnHandsUnrestrained();
     }
-    public virtual void CollectHeld(Item_Held inItem, int inSlot, int inHand)
+    public virtual void CollectHeld(Item_Held inItem, int inSlot = 0, int inHand = 0)
     {
         if (!inItem || !CanCollectItem(inItem, inSlot))
         {
@@ -533,7 +533,7 @@ public partial class Combatant_Base : Target_Object
         myItemsHeld[inHand] = null;
     }
 
-    public void DropAllHeld(bool unparentStowedObjects, bool applyVelocityIfRagdoll, bool amIncappedPlayer)
+    public void DropAllHeld(bool unparentStowedObjects = true, bool applyVelocityIfRagdoll = true, bool amIncappedPlayer = false)
     {
         DropAllHeld(unparentStowedObjects, applyVelocityIfRagdoll, amIncappedPlayer, false);
     }
@@ -545,7 +545,7 @@ public partial class Combatant_Base : Target_Object
 
     public virtual void CollectThrowable(Item_Ranged inThrowable) { }
     public virtual bool DropThrowable(bool checkIfDroppable, Item_Held inThrowable) { return false; }
-    public virtual bool DropThrowable(bool checkIfDroppable) { return true; }
+    public virtual bool DropThrowable(bool checkIfDroppable = false) { return true; }
 
     public bool CatchThrown(Item_Held inItem)
     {
@@ -612,9 +612,9 @@ public partial class Combatant_Base : Target_Object
     {
         return DisarmMe(AmHoldItem(1) ? 1 : 0, dir, playSound, inSource);
     }
-    public Item_Held DisarmMe(int inHand, Vector3 dir, bool playSound, Target_Object inSource)
+    public Item_Held DisarmMe(int inHand, Vector3 dir, bool playSound, Target_Object inSource = null)
     {
-        int stowedIterator = (AmHoldItem(inHand) || myController.myAlertStatus != AI_Manager.AlertStatus.Idle) ? 0 : 1;
+        int stowedIterator = (AmHoldItem(inHand) || myController.myAlertStatus != AI_Wakeup.AlertStatus.Unaware) ? 0 : 1;
         Item_Held returnDisarmItem = stowedIterator == 0 ? ReturnHeld_Item(inHand) : ReturnStowed_Item(inHand);
 
         if (!returnDisarmItem || (!disarmForceDrop && Stats_Manager.HaveTrait(this, TraitList.NoDisarm)))
@@ -638,7 +638,7 @@ public partial class Combatant_Base : Target_Object
         }
         if (Squad_Main.AmPlayerSquad(MySquad) || (inSource && inSource.amPlayer))
         {
-            myPersonalInterface.DisplayCombatNotice(Combat_Interface_Types.NoticeType.Disarmed);
+            myPersonalInterface.DisplayCombatNotice((int)Combat_Interface_Types.NoticeType.Disarmed);
         }
 
         return returnDisarmItem;

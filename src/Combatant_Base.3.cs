@@ -153,8 +153,8 @@ public partial class Combatant_Base : Target_Object
                     : ReturnUsedWeapon(0).AmRanged;
 
         // The matching quickdraw skill for the weapon type speeds drawing to 2.5 from 1.2.
-        float drawSpeed = (HaveSkill(this, SkillsList.Quickdraw) && drawRanged)
-                    || (HaveSkill(this, SkillsList.QuickUnsheath) && !drawRanged)
+        float drawSpeed = (Stats_Manager.HaveSkill(this, SkillsList.Quickdraw) && drawRanged)
+                    || (Stats_Manager.HaveSkill(this, SkillsList.QuickUnsheath) && !drawRanged)
                     ? 2.5f
                     : 1.2f;
 
@@ -170,7 +170,7 @@ public partial class Combatant_Base : Target_Object
     #endregion
 
     #region THROWING
-    public virtual void EnactThrow(int inHand, bool inHeavy)
+    public virtual void EnactThrow(int inHand, bool inHeavy = false)
     {
         DropHeld(0, inHand);
     }
@@ -211,8 +211,8 @@ public partial class Combatant_Base : Target_Object
 
         if (comboCount > 0 && inHitSeverity == HitSeverity.Crit)
         {
-            if ((inDmgSource == Melee && HaveSkill(this, SkillsList.CritSwingBonus))
-                                || (inDmgSource == Unarmed && HaveSkill(this, SkillsList.CritPunchBonus)))
+            if ((inDmgSource == Melee && Stats_Manager.HaveSkill(this, SkillsList.CritSwingBonus))
+                                || (inDmgSource == Unarmed && Stats_Manager.HaveSkill(this, SkillsList.CritPunchBonus)))
             {
                 // Crit with the matching melee or unarmed skill counts as two combo hits.
                 comboCount *= 2;
@@ -276,10 +276,10 @@ public partial class Combatant_Base : Target_Object
 
     #region RECOIL
 
-    public void ApplyRecoil(float inRecoil, bool shakeCam)
+    public void ApplyRecoil(float inRecoil, bool shakeCam = false)
     {
         // Check skill list and stats and adjust as necessary to impact recoil
-        if (myCoverPoint && HaveSkill(this, SkillsList.CoverBracing))
+        if (myCoverPoint && Stats_Manager.HaveSkill(this, SkillsList.CoverBracing))
             inRecoil *= 0.75f;
 
         // Larger characters take less recoil by the square of scale, e.g. scale 2 takes a quarter.
@@ -377,11 +377,11 @@ public partial class Combatant_Base : Target_Object
         autofireCompOn = false;
 
         if (ReturnUsedWeapon(0).AmRanged && ReturnUsedWeapon(0).AmAutomatic)
-            if (HaveSkill(this, SkillsList.AutoFireComp))
+            if (Stats_Manager.HaveSkill(this, SkillsList.AutoFireComp))
             {
                 // Without AutoFireCorrect the release time is 0, so any later pull restarts the
                 // autofire timer.
-                autofire_ReleaseTriggerTime = HaveSkill(this, SkillsList.AutoFireCorrect) ? ReturnAttributeActionCalc(this, AttributeAction.TacBarDamage) : 0f;
+                autofire_ReleaseTriggerTime = Stats_Manager.HaveSkill(this, SkillsList.AutoFireCorrect) ? ReturnAttributeActionCalc(this, AttributeAction.TacBarDamage) : 0f;
 
                 autofireCompOn = true;
             }
@@ -451,7 +451,7 @@ public partial class Combatant_Base : Target_Object
             {
                 weaponSpeed = meleeWeaponSpeed[inHand];
             }
-            else if (inPhase == MeleePhase.Cooldown || inPhase == MeleePhase.Windup || inPhase == MeleePhase.Done)
+            else if (inPhase == MeleePhase.Cooldown || inPhase == MeleePhase.Warmup || inPhase == MeleePhase.Done)
                 weaponSpeed = Mathf.Lerp(meleeWeaponSpeed[inHand], defaultWeaponSpeed, 0.5f);
 
             if (inMeleeHeavy)
@@ -465,13 +465,13 @@ public partial class Combatant_Base : Target_Object
                 if (inMeleeHeavy)
                     myMeleeAttackSpeed /= 1.5f; //after weapons, only if heavy
                 else if (can_QuickLightAttack && myMeleeAction == MeleeAction.NONE) // no yogurt hands during H2H combos, +3-5
-                    myMeleeAttackSpeed += (inPhase == MeleePhase.Cooldown || inPhase == MeleePhase.Windup) ? 5f : 3f;
+                    myMeleeAttackSpeed += (inPhase == MeleePhase.Cooldown || inPhase == MeleePhase.Warmup) ? 5f : 3f;
             }
 
             if (currentCombo.TotalHits >= 5)
                 myMeleeAttackSpeed += Mathf.Min(40, currentCombo.TotalHits - 5) //  Max of 40 because no infinite speed
                                                         * (ReturnUsedWeapon(0).MeleeDamageType == Slashing
-                                                           && HaveSkill(this, SkillsList.EdgedSpeed)
+                                                           && Stats_Manager.HaveSkill(this, SkillsList.EdgedSpeed)
                                                             ? 0.020f
                                                             : 0.015f); // +1 to + 2 based on hits
         }
@@ -723,7 +723,7 @@ public partial class Combatant_Base : Target_Object
 
     public virtual void FaceEnemyOrCursorAndSetMeleeDirection()
     {
-        if (!HaveTrait(this, TraitList.NoH2HSnap))
+        if (!Stats_Manager.HaveTrait(this, TraitList.NoH2HSnap))
         {
             if (HaveMeleeTarget())
             {
@@ -782,10 +782,10 @@ public partial class Combatant_Base : Target_Object
     public void MakeDizzy(float inAmount, bool overrideNoDizzy)
     {
         // overrideNoDizzy bypasses only the NoDizzy trait; non-characters are always skipped.
-        if (!overrideNoDizzy && HaveTrait(this, TraitList.NoDizzy) || myType_Character == null)
+        if (!overrideNoDizzy && Stats_Manager.HaveTrait(this, TraitList.NoDizzy) || myType_Character == null)
             return;
 
-        if (HaveTrait(this, TraitList.DizzyRagdoll))
+        if (Stats_Manager.HaveTrait(this, TraitList.DizzyRagdoll))
         {
             ApplyRagdoll();
             // The assignment converts the amount from frames to seconds for the spin.

@@ -1,4 +1,3 @@
-using mset;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
@@ -76,7 +75,7 @@ public partial class Combatant_Base : Target_Object
         ApplyRagdollSpring(!AmDead() && (myRecoveryFromDeathEvent == null || !myRecoveryFromDeathEvent.RezInertRagdoll), false);
 
         if (giveStarsOnRagdoll)
-            Effect_RagdollStars.ApplyRagdollStars(this);
+            Effect_RagdollStars.ApplyRagdollStars(this, false);
 
         // amRagdoll is still false here on every path that reaches this point, so any character
         // left in an entrance or vehicle is forced out.
@@ -261,7 +260,7 @@ public partial class Combatant_Base : Target_Object
         // if it charges into something no bigger than 1.2 times its scale (or at most scale 1). A
         // grapple never knocks down an attackable kill target. The bumped character must not
         // already be ragdolled or dodging.
-        return (myJumpAction == JumpAction.None) ||
+        return (myJumpAction == JumpAction.NONE) ||
             ((amFalling && Position.y > inBumped.Position.y + 1f) ||
             (((amSprinting && am_Lumbering && inBumped.MyScale < MyScale) || ((amSprinting || myState == StateList.Melee) && myChargeAction != ChargeAction.NONE && (inBumped.MyScale <= MyScale * 1.2f || inBumped.MyScale <= 1f))) &&
             (myChargeAction != ChargeAction.NONE || myController.myKillTarget != inBumped) && (myChargeAction != ChargeAction.Grapple || !Combat_Manager.FactionIsAttackable(this, myController.myKillTarget)))) &&
@@ -281,7 +280,7 @@ public partial class Combatant_Base : Target_Object
         // is the headshot animation and index 0 the normal one.
         Catalog_Animations.ApplyAnimationFromCard(this, ReplaceDeathAnimation ?? myAnimSet.DeathAnimations[amHeadshot ? 1 : 0], Catalog_Animations.OverrideStates.Dead, true);
 
-        PlayVoice(VoiceTypes.Death, .25f, true, modifyDissonace: true);
+        PlayVoice(VoiceTypes.Death, .25f, true, ignoreDeath: true);
 
         ReplaceDeathAnimation = null;
 
@@ -297,14 +296,14 @@ public partial class Combatant_Base : Target_Object
         return ReplaceDeathAnimation || (myAnimSet && myAnimSet.DeathAnimations.Length >= 2 && myAnimSet.DeathAnimations[inHeadshot ? 1 : 0] != null);
     }
 
-    public override void CondemnMe(Target_Object inKiller, KillSource inSource, bool amHeadshot)
+    public override void CondemnMe(Target_Object inKiller, KillSource inSource, bool amHeadshot = false)
     {
         // A death event that fires turns the death into a stun. Without death animations the
         // character is killed at once; otherwise the base class handles the condemnation.
         if (ReturnFromDeath(true, amHeadshot))
         {
             if (!synchAnimLock)
-                ApplyStun((amHeadshot ? ModelParts.Head : ModelParts.Chest), false);
+                ApplyStun((amHeadshot ? ModelParts.Head : ModelParts.Body), false);
         }
         else if (!synchAnimLock && !SetDeathAnimation(amHeadshot))
             KillMe(inKiller, inSource);
@@ -792,7 +791,7 @@ public partial class Combatant_Base : Target_Object
     /// </summary>
     private void SetColliderLayer(bool amDead) => gameObject.layer = LayerMask.NameToLayer((amDead || HaveTrait(TraitList.Incorporeal)) ? "CharacterIntangible" : "Character");
 
-    public virtual bool RegenerateMe(int inStartHealth, bool standImemdiately)
+    public virtual bool RegenerateMe(int inStartHealth, bool standImemdiately = false)
     {
         if (!AmDead())
             return false;
@@ -876,5 +875,5 @@ public partial class Combatant_Base : Target_Object
         UI_Game.CheckRemoveCharUI(this);
     }
 
-    public override void FallToDeath(bool removeFromGame) => FallToDeath(removeFromGame ? FallIntensity.Dead : FallIntensity.Flail, lastEntrance);
+    public override void FallToDeath(bool removeFromGame) => FallToDeath(removeFromGame ? FallIntensity.Removal : FallIntensity.Death, lastEntrance);
 }

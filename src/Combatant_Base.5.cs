@@ -8,7 +8,7 @@ public partial class Combatant_Base : Target_Object
 
     public void FallToDeath(FallIntensity inIntensity, Entrance_Base targetEntrance)
     {
-        if (inIntensity == FallIntensity.Regular && targetEntrance == null)
+        if (inIntensity == FallIntensity.SafeFall && targetEntrance == null)
         {
             // When no entrance was recorded, a pick is allowed only if the room has entrances;
             // otherwise the Unity truthiness of the last entrance decides, so a destroyed one
@@ -51,23 +51,23 @@ public partial class Combatant_Base : Target_Object
 
         // Move orders are cleared before the handoff or teleport so an old order cannot pull the
         // character back toward the pit.
-        Orders_Manager.ClearMoveOrders(this);
+        Orders_Manager.ClearMoveOrders(this, Orders_Manager.OrderUrgency.Combat, false);
 
-        // Regular and Death falls both hand off when an entrance exists; only Regular falls fall
+        // SafeFall and Death falls both hand off when an entrance exists; only SafeFall falls fall
         // back to teleporting to the last stand position.
         if (targetEntrance)
         {   //Request handoff
             targetEntrance.GiveCharacterToMe(this);
         }
-        else if (inIntensity == FallIntensity.Regular)
+        else if (inIntensity == FallIntensity.SafeFall)
         {
             //Nowhere to go, revert to a safe position!
             TeleportTo(lastStandPos, myTransform.forward);
         }
 
-        // Only Regular falls reset the water frame and gasp, since the character carries on after
+        // Only SafeFall falls reset the water frame and gasp, since the character carries on after
         // them.
-        if (inIntensity == FallIntensity.Regular && myFrame_Water > -1)
+        if (inIntensity == FallIntensity.SafeFall && myFrame_Water > -1)
         {
             myFrame_Water = -1;
             PlayVoice(VoiceTypes.Gasp, 0.75f, 0.6f, false, true);
@@ -103,7 +103,7 @@ public partial class Combatant_Base : Target_Object
     {
         // Weapons are dropped discreetly when asked; otherwise every held item is despawned.
         if(dropWeapons)
-            DropAllHeld(true, inDiscrete: true);
+            DropAllHeld(true, true);
         else
             DespawnAllItems();
 
@@ -125,7 +125,7 @@ public partial class Combatant_Base : Target_Object
         {
             // A melee or unarmed hit cancels the running combo breaker timer.
             myFrame_ComboBreakerTimer = -1f;
-            if (myState == StateList.Stun && myStunAction == StunAction.Immediate)
+            if (myState == StateList.Stun && myStunAction == StunAction.Damage)
                 timesHitMelee_Stunlock += 1;
             else
                 timesHitMelee_Stunlock = 1;
@@ -468,9 +468,9 @@ public partial class Combatant_Base : Target_Object
     #endregion
 
     #region Dodge Invincibility Checks
-    public override bool InActiveDodge(bool mustBeInvincible)
+    public override bool InActiveDodge(bool mustBeInvincible = false)
     { return myState == StateList.Dodge && !dodgeIsSnap && (!mustBeInvincible || AmDodgeInvincible()); }
-    public override bool InLesserDodge(bool mustBeInvincible)
+    public override bool InLesserDodge(bool mustBeInvincible = false)
     { return myState == StateList.Dodge && dodgeIsSnap && (!mustBeInvincible || AmDodgeInvincible()); }
     /// <summary>
     /// Characters with Plummet are also dodge-invincible when haveCheckedFall is 2, whatever their
@@ -496,7 +496,7 @@ public partial class Combatant_Base : Target_Object
     }
     public override bool DecideDodgeThrown(Vector3 inWeaponDir)
     {
-        if (myController.myAlertStatus == AlertStatus.Asleep || !HaveTrait(TraitList.AutoDodgeThrown))
+        if (myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware || !HaveTrait(TraitList.AutoDodgeThrown))
             return false;
         // Under sniper aim the response is a side-step, reported as handled.
         if (myPersonalInterface.mySniperAim_Attacker)
@@ -514,7 +514,7 @@ public partial class Combatant_Base : Target_Object
     #endregion
 
     #region Tac Dodge
-    public virtual void TacDodgeMovement(Vector3 inDir, float moveAmount)
+    public virtual void TacDodgeMovement(Vector3 inDir, float moveAmount = 1f)
     {
         if (!amTouchingFloor)
             return;
@@ -613,7 +613,7 @@ public partial class Combatant_Base : Target_Object
             SpeakChatter(ChatterTypes.FriendDied, 2);
         }
     }
-    public bool FleeToDoor(List<Person_Repository> inDoors, bool removeOnArrival, bool forceSprint)
+    public bool FleeToDoor(List<Person_Repository> inDoors, bool removeOnArrival = false, bool forceSprint = false)
     {
         if (AmDead())
         {
@@ -638,8 +638,8 @@ public partial class Combatant_Base : Target_Object
         inDoors.Sort((a, b) => (Position - a.ReturnPositionForDistCheck()).sqrMagnitude.CompareTo((Position - b.ReturnPositionForDistCheck()).sqrMagnitude));
         // The nearest door whose node connects to ours is picked, else simply the nearest.
         Person_Repository toDoor = inDoors.Find(o => o.myClosestNode && myClosestNode.ConnectedToNode(o.myClosestNode)) ?? inDoors[0];
-        Orders_Manager.UnitOrder.WalkOrder walkType = (!forceSprint && ((toDoor.type_Entrance && toDoor.type_Entrance.userExitSpeed == Entrance_Base.ExitSpeed.Walk) || myController.myAlertStatus == AlertStatus.Asleep)) ?
-            Orders_Manager.UnitOrder.WalkOrder.Walk : Orders_Manager.UnitOrder.WalkOrder.Sprint;
+        Orders_Manager.UnitOrder.WalkOrder walkType = (!forceSprint && ((toDoor.type_Entrance && toDoor.type_Entrance.userExitSpeed == Entrance_Base.ExitSpeed.Walk) || myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware)) ?
+            Orders_Manager.UnitOrder.WalkOrder.NEVER : Orders_Manager.UnitOrder.WalkOrder.ALWAYS;
         Debug.DrawRay(toDoor.ReturnEnterPoint(), (Vector3.up + (Vector3.left * 0.05f)) * 100, Color.cyan, 5f);
         Orders_Manager.IssueOrder(this, true, Orders_Manager.OrderTypes.Move, Orders_Manager.OrderContext.Entrance, Orders_Manager.OrderUrgency.Combat, Orders_Manager.OrderSource.None, toDoor.ReturnEnterPoint(), Vector3.zero, toDoor, toDoor.myRoom, false, false, false, walkType);
         removeAfterUseEntrance = removeOnArrival;
@@ -650,7 +650,7 @@ public partial class Combatant_Base : Target_Object
         if (myController.AmType_NPC())
             myController.myType_NPC.remember_CoverPoint = null;
         SetFrozen(false);
-        if (walkType == Orders_Manager.UnitOrder.WalkOrder.Sprint)
+        if (walkType == Orders_Manager.UnitOrder.WalkOrder.ALWAYS)
         {
             if (forceSprint)
                 ForceOrQueueSprint(true);
@@ -768,7 +768,7 @@ public partial class Combatant_Base : Target_Object
         SetStateLite(StateList.Emote);
         // Emotes alternate between two override states so a new clip never overwrites the one
         // still fading out.
-        Catalog_Animations.OverrideStates whichOverride = emoteState == 0 ? Catalog_Animations.OverrideStates.EMOTE_1 : Catalog_Animations.OverrideStates.EMOTE_2;
+        Catalog_Animations.OverrideStates whichOverride = emoteState == 0 ? Catalog_Animations.OverrideStates.Emote_0 : Catalog_Animations.OverrideStates.Emote_1;
         string whichLayerName = whichOverride.ToString();
         myAnimator.myAnim.SetBool("emoteLoop", inEmote.isLooping);
         emoteState = (emoteState == 0 ? 1 : 0);
@@ -782,7 +782,7 @@ public partial class Combatant_Base : Target_Object
         if (!fadeIntoEmote)
             myAnimator.SetLayerAnimation(whichLayerName, (emoteIsLoop ? (PriteVan.randNum(0, 100) / 100f) : 0));
         else
-            myAnimator.SetLayerAnimationFade(whichLayerName, 0, (myCutscene != null || myController.myAlertStatus == AlertStatus.Asleep ? 0.3f : 0.1f), (emoteIsLoop ? (PriteVan.randNum(0, 100) / 100f) : 0));
+            myAnimator.SetLayerAnimationFade(whichLayerName, 0, (myCutscene != null || myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware ? 0.3f : 0.1f), (emoteIsLoop ? (PriteVan.randNum(0, 100) / 100f) : 0));
         myController.LockDirectionKeys();
         calculatedDirection = Vector3.zero;
         MeleeSnapPointReset();
@@ -807,7 +807,7 @@ public partial class Combatant_Base : Target_Object
     { return myState == StateList.Emote && emoteIsLoop; }
     void SetEmoteItemSnap(bool skipCheck)
     {
-        if (skipCheck || myController.myAlertStatus == AlertStatus.Asleep || myCutscene)
+        if (skipCheck || myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware || myCutscene)
         {
             myAnimator_Character.IK_Disable();
             DisableItemSnap();

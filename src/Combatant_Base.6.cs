@@ -202,7 +202,7 @@ public partial class Combatant_Base : Target_Object
 	}
 
 	public void H2H_Grapple() => Combat_Manager.MeleeEvent_Grapple(this);
-	public void H2H_GrappleCharge() => Combat_Manager.MeleeEvent_Grapple(this, inCharging: true);
+	public void H2H_GrappleCharge() => Combat_Manager.MeleeEvent_Grapple(this);
 	public void H2H_GrappleSynch(UnityEngine.Object inCard)
 	{
 		if (Grapple_Manager.GrappleTargetValid(synchPartner))
@@ -548,7 +548,7 @@ public partial class Combatant_Base : Target_Object
 
 	public void Event_Jetpack(int inFrames)
 	{
-		ParticleSystem tempPS = CreateLifeEffect(Resources.Load("Effects/Effect_Jetpack") as GameObject);
+		ParticleSystem tempPS = CreateLifeEffect(Resources.Load("Effects/Effect_Jetpack") as GameObject).GetComponent<ParticleSystem>();
 		// The particle ender stops the jetpack effect after inFrames frames.
 		tempPS.gameObject.AddComponent<X_ParticleEnder>().Init(inFrames);
 	}
@@ -737,11 +737,11 @@ public partial class Combatant_Base : Target_Object
 				break;
             default:
 				// The default case reads a code like "m0h": the first letter picks the source ("u"
-				// unarmed, "t" technique, anything else melee), the second picks the hand ("0" is
+				// unarmed, "t" thrown, anything else melee), the second picks the hand ("0" is
 				// hand 0, anything else is hand 1), and an optional third "h" hits ModelParts
 				// value 0 instead of 1. The string needs at least two characters or Substring
 				// throws.
-				DamageSource damageType = inCat.Substring(0, 1) == "u" ? DamageSource.Unarmed : inCat.Substring(0, 1) == "t" ? DamageSource.Technique : DamageSource.Melee;
+				DamageSource damageType = inCat.Substring(0, 1) == "u" ? DamageSource.Unarmed : inCat.Substring(0, 1) == "t" ? DamageSource.Thrown : DamageSource.Melee;
 				int hand = inCat.Substring(1, 1) == "0" ? 0 : 1;
 
 				// The cast relies on ModelParts having 0 and 1 as the two body parts a gore code

@@ -1,11 +1,16 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Animations;
 
 public partial class Combatant_Base : Target_Object
 {
     public delegate void DeathAction(Combatant_Base inVictim);
     public delegate void UpdateFunction();
+    [HideInInspector] public UpdateFunction myUpdateFunction, myFixedUpdateFunction, myLateUpdateFunction;
+
+    private void Update() { if (myUpdateFunction != null) myUpdateFunction(); }
+    private void FixedUpdate() { if (myFixedUpdateFunction != null) myFixedUpdateFunction(); }
+    private void LateUpdate() { if (myLateUpdateFunction != null) myLateUpdateFunction(); }
+    public void AddLateUpdateFunction(UpdateFunction inFunction) { myLateUpdateFunction += inFunction; }
 
     public enum FallIntensity { SafeFall, Death, Removal }
 
@@ -75,6 +80,54 @@ public partial class Combatant_Base : Target_Object
 
     protected Item_Held[] myUsedWeapon = new Item_Held[5] { null, null, null, null, null }; // Current weapon attacks are being thrown with, for melee
     Item_Disposable[] myDisposables = new Item_Disposable[2]; // Active disposables: Instant burger, first aid kit etc
+
+    [HideInInspector] public Char_Data myData; // Data of the character this combatant embodies
+    [HideInInspector] public Char_AnimController myAnimator_Character;
+    [HideInInspector] public StatCard_AnimSet myAnimSet;
+    [HideInInspector] public StatCard_Animation MyCard_Dodge;
+    [HideInInspector] public StatCard_Chatter myChatter;
+    [HideInInspector] public StatCard_Textures myBloodSpray, myGibs;
+    [HideInInspector] public StatCard_Character stored_ConvertToCharacter;
+    [HideInInspector] public Factions stored_ConvertToFaction;
+    [HideInInspector] public Person_Repository currentRepository;
+    [HideInInspector] public Entrance_Base currentEntrance, lastEntrance, overrideNextEntrance;
+    [HideInInspector] public Vehicle_Base currentVehicle;
+    [HideInInspector] public Cover_Point myCoverPoint;
+    [HideInInspector] public Pathfind_Main.PathPurpose myPathfindPurpose;
+    [HideInInspector] public World_Object myPathfindTarget;
+    [HideInInspector] public WaveContainer myWave;
+    [HideInInspector] public GrappleEncounter grappleCurrent;
+    [HideInInspector] public ComboData currentCombo;
+    [HideInInspector] public Combatant_Base healTarget;
+    [HideInInspector] public DeathEvents myRecoveryFromDeathEvent;
+    [HideInInspector] public Accessory_Flashlight myFlashlight;
+    [HideInInspector] public HitApplicator myHitApplicator;
+    [HideInInspector] public Dictionary<ModelParts, SubClass.GutsPart> myGutsParts;
+    [HideInInspector] public Wounds_System.GoreDeathEffect myGoreDeathEffect;
+    [HideInInspector] public Effect_RagdollStars myRagdollStars;
+    [HideInInspector] public SubClass.BloodTrickleEffect myBloodTrickle;
+    [HideInInspector] public Item_Collectible myItemCollectible;
+    [HideInInspector] public Popup.Popup_Base myIncapPopup;
+    [HideInInspector] public Transform myLifeEffect, myDeathEffect, mySnapObject, myPlatform;
+    [HideInInspector] public ParticleSystem myBladelockEffect;
+    [HideInInspector] public static PhysicMaterial PhysMat_Stopped, PhysMat_Moving;
+    [HideInInspector] public PhysicMaterial targetMaterial;
+    [HideInInspector] public int prevMaterialID, teleportsInARow, emoteState;
+    [HideInInspector] public Dictionary<Execution_Manager.Source, List<StatCard_Execution>> myExecutes_Offensive, myExecutes_Defensive;
+    [HideInInspector] public DeathAction myAction_Death, myAction_Deactivate;
+    [HideInInspector] public Stage_Manager.GainXpDelegate myGainXPMethod;
+    [HideInInspector] public StateList autofireState;
+    [HideInInspector] public Vector3 myStoredDodgeDirection;
+    [HideInInspector] public float speedMax, speedAccel, speedDeAccel, speedSprintMult = 1f, speedSprintBuildup, aimMovePenalty;
+    [HideInInspector] public float mySnapSpeed = snapSpeed_Default, myRecoil, myTacTrauma, myMeleeDistance, healWaitTime, emoteLength;
+    [HideInInspector] public float myFrame_RagdollUntil = -1f, myFrame_LastLeaveEntrance = -1f, autofire_ReleaseTriggerTime = -1f;
+    [HideInInspector] public float traumaRecoverMult = 1f, tacDamageMult = 1f, rangeDamageMod = 1f, h2hAttackRangeIncrease, chargeUpRangeIncrease;
+    [HideInInspector] public bool amMenuDummy, amIncapacitated, incapForced, amBlocking_Active, amCombatIdle, amTeleporting, amDodgeInvincible, amSwapping, amInExecute;
+    [HideInInspector] public bool wanderingDisabled, scaleDownOnDeath, dieImmediately, haveBeenKilled, handsBound, infAmmo, emotiveRagdoll, disarmForceDrop, removeAfterUseEntrance;
+    [HideInInspector] public bool noRagdollInCombat, noHeavyAttacks, noLightAttacks, noCombo, noPathing, noMeleePursue, noGore_Helmet, noGore_Armor, lightAttacksCountAsHeavy, ignoreMeleeSpeed;
+    [HideInInspector] public bool can_BlockWithSkill, can_QuickLightAttack, can_BlockMeleeWithUnarmed, autofireCompOn, sprintLock, forceSprintASAP, alreadyStanding, emoteIsLoop, snapEndOnArrival;
+    [HideInInspector] public bool am_Robotic, am_NoExecute, am_Catlike, am_StableRanged, am_SlowWitted, am_NoFallDamage, am_MovingTacBarBonus, am_Lumbering, am_AutoExecuteImmune;
+    [HideInInspector] public bool ignoreSquadLockForGibbing, giveStarsOnRagdoll, myBulletsAutoHit;
 
     [HideInInspector] public StateList inMeleeCancelState = StateList.NONE; // If we perform a weapon pickup during a Melee Attack, cache the previous melee state and resume post-pickup
     #endregion
@@ -153,7 +206,7 @@ public partial class Combatant_Base : Target_Object
     #endregion
     #endregion
     #region Real Combat
-    public override void LandFromFall(int i, float inVol) { LandFromFall(i, inVol, 1f); }
+    public override void LandFromFall(int i = 0, float inVol = 1f) { LandFromFall(i, inVol, 1f); }
 
     public void LandFromFall(int i, float inVol, float jangleVol)
     {
@@ -313,6 +366,18 @@ public partial class Combatant_Base : Target_Object
         mySnapSpeed = snapSpeed_Default;
     }
     public void ClearSnapObject() { mySnapObject = null; }
+    public void RidePlatform(Transform inContainer)
+    {
+        myPlatform = inContainer;
+        myTransform.SetParent(inContainer);
+    }
+    public void LeavePlatform(Transform inContainer)
+    {
+        if (myPlatform != inContainer)
+            return;
+        myPlatform = null;
+        myTransform.SetParent(myRoom.allCharacters.transform);
+    }
     #endregion
     #region Cover
     #region Cover
@@ -626,7 +691,7 @@ public partial class Combatant_Base : Target_Object
     /// Bails out with a warning if the card has no animation pairs, before any synch state is
     /// touched. The emote multiplier scales the snap speeds that SetSynch has just set.
     /// </summary>
-    public void Synch_Emote(Combatant_Base inTarget, StatCard_Animation inCard, float snapSpeedMult)
+    public void Synch_Emote(Combatant_Base inTarget, StatCard_Animation inCard, float snapSpeedMult = 1f)
     {
         if (inCard.myPairs.Length == 0) { Debug.LogWarning("<color=red>WARNING!</color> <color=white>" + name + "</color> tried to Synch_Emote() with <color=white>" + inTarget.name + "</color> but doesn't have a Celebrate animation in their set!"); return; }
         SetSynch(inTarget);
@@ -672,7 +737,7 @@ public partial class Combatant_Base : Target_Object
         // Allowed in base, emote or cover, in stun from an attack or anger, or in a melee that
         // isn't following through or charging; the path must also be open, the hands free and
         // synching possible.
-        return (myState == StateList.Base || myState == StateList.Emote || myState == StateList.Cover || ((myState == StateList.Stun && (myStunAction == StunAction.Attack || myStunAction == StunAction.Angry)) || (myState == StateList.Melee && !inMeleeFollowthrough && myChargeAction == ChargeAction.NONE))) && pathLock == MovePathLock.Open && ReturnHandsUnrestrained() && ReturnCanSynched();
+        return (myState == StateList.Base || myState == StateList.Emote || myState == StateList.Cover || ((myState == StateList.Stun && (myStunAction == StunAction.Attack || myStunAction == StunAction.Angry)) || (myState == StateList.Melee && !inMeleeFollowthrough && myChargeAction == ChargeAction.NONE))) && pathLock == Pathfind_Main.PathLock.None && ReturnHandsUnrestrained() && ReturnCanSynched();
     }
     public override bool CanBeExecuted(Target_Object inAttacker)
     {

@@ -26,11 +26,11 @@ public partial class Combatant_Base : Target_Object
 		// Any activity counts as receiving a command and refreshes myFrame_LastCommandReceived: a
 		// non-neutral state, noticeable motion (speed above about 0.32), or a controller command
 		// within 150 scaled frames. Line 65 reads that timestamp to refresh the closest node.
-		if (myState != StateList.Neutral || myRigidbody.velocity.sqrMagnitude > 0.1f || (HaveController() && PriteVan.ScaledTimerFrameNotReached(myController.myFrame_LastCommandGiven, 150f)))
+		if (myState != StateList.Base || myRigidbody.velocity.sqrMagnitude > 0.1f || (HaveController() && PriteVan.ScaledTimerFrameNotReached(myController.myFrame_LastCommandGiven, 150f)))
 		{
 			myFrame_LastCommandReceived = Game_Manager.timeInSceneScaled;
 		}
-		if (myState == StateList.Neutral && myWaypoints.Count > 0)
+		if (myState == StateList.Base && myWaypoints.Count > 0)
 		{
 			Pathfind_Main.CheckWaypoints(this);
 			// The wall-touch counter decays by 0.05 per scaled frame here. Stuck detection relies
@@ -38,7 +38,7 @@ public partial class Combatant_Base : Target_Object
 			pathfindWallTouchSafety = Mathf.MoveTowards(pathfindWallTouchSafety, 0f, 0.05f * Game_Manager.timeScaled);
 			// Above 5, a melee-approaching NPC with a kill target abandons its current path and
 			// requests a new approach.
-			if (myController != null && myController.meleeApproach && pathLock == MoveToSpecialAction.NONE && pathfindWallTouchSafety > 5f && myController.AmType_NPC() && (bool)myController.myKillTarget)
+			if (myController != null && myController.meleeApproach && pathLock == Pathfind_Main.PathLock.None && pathfindWallTouchSafety > 5f && myController.AmType_NPC() && (bool)myController.myKillTarget)
 			{
 				myController.meleeApproach = false;
 				Pathfind_Main.ClearWaypoints(this);
@@ -53,7 +53,7 @@ public partial class Combatant_Base : Target_Object
 				{
 					PathComplete(myWaypoints[myWaypoints.Count - 1]);
 				}
-				else if (pathLock != MoveToSpecialAction.NONE || pathfindRetries < 2f)
+				else if (pathLock != Pathfind_Main.PathLock.None || pathfindRetries < 2f)
 				{
 					if (!Pathfind_Main.CheckCloseEnough(this))
 					{
@@ -157,7 +157,7 @@ public partial class Combatant_Base : Target_Object
 			// When a neutral fighter comes into view, it snaps at once to face its aim point,
 			// using 9999 as an effectively instant turn speed. This avoids a visible turn from a
 			// pose left over while off camera.
-			if (!seenByCamera && myState == StateList.Neutral)
+			if (!seenByCamera && myState == StateList.Base)
 			{
 				myTransform.rotation = Quaternion.LookRotation(PriteVan.ReturnVectorNoY(aim_Final - myTransform.position));
 				myAnimator.SetFacingGoal(aim_Final - myTransform.position);
@@ -269,7 +269,7 @@ public partial class Combatant_Base : Target_Object
 				calculatedDirection = myControllerDirection;
 				softenAccel = 1f;
 			}
-			if (amSprinting && seenByCamera && pathLock == MoveToSpecialAction.NONE)
+			if (amSprinting && seenByCamera && pathLock == Pathfind_Main.PathLock.None)
 			{
 				if (calculatedDirection == Vector3.zero)
 				{
@@ -360,7 +360,7 @@ public partial class Combatant_Base : Target_Object
 			myRigidbody.velocity = Vector3.Lerp(previousVelocity, calculatedVelocity * num3, num + num2);
 			previousVelocity = myRigidbody.velocity;
 		}
-		else if (myState == StateList.Neutral && myRigidbody.useGravity && previousVelocity.y < -10f && !amRagdoll && Stats_Manager.HaveTrait(this, TraitList.Clumsy))
+		else if (myState == StateList.Base && myRigidbody.useGravity && previousVelocity.y < -10f && !amRagdoll && Stats_Manager.HaveTrait(this, TraitList.Clumsy))
 		{
 			ApplyRagdoll();
 			myAnimator_Character.ApplyRagdollSpin(35f);
@@ -459,7 +459,7 @@ public partial class Combatant_Base : Target_Object
 		ManageSnap();
 		// A snap ends when a locked path still has waypoints outside an entrance, or when it is
 		// set to end on arrival within 0.05.
-		if ((pathLock != MoveToSpecialAction.NONE && myWaypoints.Count > 0 && !currentEntrance) || (snapEndOnArrival && PriteVan.CheckInRange(mySnapPoint, myTransform.position, 0.05f)))
+		if ((pathLock != Pathfind_Main.PathLock.None && myWaypoints.Count > 0 && !currentEntrance) || (snapEndOnArrival && PriteVan.CheckInRange(mySnapPoint, myTransform.position, 0.05f)))
 		{
 			CancelSnap();
 		}
@@ -511,6 +511,7 @@ public partial class Combatant_Base : Target_Object
 	public virtual void Init(Char_Data inData, Room_Main inRoom, AnimController_Base inAnim)
 	{
 		Init_TargetObject();
+		ResetUpdateFunctionDefaults();
 		myType_Combatant = this;
 		myAnimator = inAnim;
 		inData.AssignCombatant(this);
@@ -615,7 +616,7 @@ public partial class Combatant_Base : Target_Object
 		}
 	}
 
-	public static Combatant_Base CreateCombatant(Char_Data inData, Room_Main inRoom, Controller_Base.ControllerType inControlType, Vector3 inStartPos, Quaternion inRotation, bool amDummy)
+	public static Combatant_Base CreateCombatant(Char_Data inData, Room_Main inRoom, Controller_Base.ControllerType inControlType, Vector3 inStartPos, Quaternion inRotation, bool amDummy = false)
 	{
 		switch (inData.myCard.Type)
 		{
@@ -681,7 +682,7 @@ public partial class Combatant_Base : Target_Object
 		MorphCombatant(Char_Data.CreateCharacter(inCard), false, false, keepName, true);
 	}
 
-	public void MorphCombatant(Char_Data newData, bool keepCurrentScale, bool keepArmor, bool keepName, bool takePlaceInSquad)
+	public void MorphCombatant(Char_Data newData, bool keepCurrentScale = false, bool keepArmor = false, bool keepName = false, bool takePlaceInSquad = false)
 	{
 		if (newData != null)
 		{
@@ -817,7 +818,7 @@ public partial class Combatant_Base : Target_Object
 	{
 		if ((bool)synchPartner && synchPartner.CanConvert(this) && !synchPartner.HaveTrait(TraitList.Zed))
 		{
-			synchPartner.PrepareForCoversion(base.MyCard, myFaction);
+			synchPartner.PrepareForCoversion(MyCard, myFaction);
 		}
 	}
 

@@ -1,4 +1,3 @@
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityBehaviorTreeTarget;
 using UnityEngine;
 
 

@@ -1,23 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BulletUnity;
-using HighlightPlus;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityBehaviorTreeTarget;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityRigidbody;
 using UnityEngine;
 using UnityEngine.Serialization;
-using static Footsteps_Manager;
 using Random = UnityEngine.Random;
 using static Stats_Manager;
 using static Anim_EventHandler;
-using static Ambience_Manager;
-using static Weapon_UI_Stats;
-using static AIControl_Helper;
 using static Game_Manager;
-using static UI_Manager;
-using UI_Elements;
-using static MyCameraInstance;
 
 public partial class Combatant_Base : Target_Object
 {

@@ -1,23 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BulletUnity;
-using HighlightPlus;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityBehaviorTreeTarget;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityRigidbody;
 using UnityEngine;
 using UnityEngine.Serialization;
-using static Footsteps_Manager;
 using Random = UnityEngine.Random;
 using static Stats_Manager;
 using static Anim_EventHandler;
-using static Ambience_Manager;
-using static Weapon_UI_Stats;
-using static AIControl_Helper;
 using static Game_Manager;
-using static UI_Manager;
-using UI_Elements;
-using static MyCameraInstance;
 
 public partial class Combatant_Base : Target_Object
 {
@@ -93,7 +82,7 @@ public partial class Combatant_Base : Target_Object
         return true;
     }
 
-    public void ForceOrQueueSprint(bool includeNoSprintCharacters)
+    public void ForceOrQueueSprint(bool includeNoSprintCharacters = false)
     {
         if (includeNoSprintCharacters ? ApplySprint() : BeginSprint())
             return;
@@ -208,7 +197,7 @@ public partial class Combatant_Base : Target_Object
         }
         // Deferred death waits until the character is out of path locks, entrances and vehicles,
         // then ragdolls it forward.
-        if (myState != StateList.Dead && dieImmediately && pathLock == GenericLock.NONE && !(bool)currentEntrance && !currentVehicle)
+        if (myState != StateList.Dead && dieImmediately && pathLock == Pathfind_Main.PathLock.None && !(bool)currentEntrance && !currentVehicle)
         {
             KillMe();
             myAnimator.ApplyRagdollVelocity(myTransform.forward * 7.5f);
@@ -414,7 +403,7 @@ public partial class Combatant_Base : Target_Object
             inVelocity *= landSafely ? 0.25f : 0.5f;
         // Damage is impact speed scaled by 0.1 for the player and 0.3 otherwise, divided by scale:
         // 20 at scale 1 deals 6 to an NPC.
-        bool tookDamage = !safeFromFallDamage && !am_NoFallDamage && Combat_CharacterHit.HitPart(inPart, new HitData().SetValues(inVelocity * (amPlayer ? 0.1f : 0.3f) / MyScale, 35f, DamageType.Blunt, DamageSource.Terrain, Vector3.up, -1, myTransform.position, Vector3.down, Factions.None, null));
+        bool tookDamage = !safeFromFallDamage && !am_NoFallDamage && Combat_CharacterHit.HitPart(inPart, new HitData().SetValues(inVelocity * (amPlayer ? 0.1f : 0.3f) / MyScale, 35f, DamageType.Blunt, DamageSource.Terrain, Vector3.up, -1, myTransform.position, Vector3.down, Factions.None, null, null));
         // If the hit killed the character, landing animations are skipped.
         if (HaveRunKillMe)
             return tookDamage;
@@ -492,7 +481,7 @@ public partial class Combatant_Base : Target_Object
         // The state is set again after applying the clip, so Dodge holds even if the clip
         // application changed the state.
         SetStateLite(StateList.Dodge);
-        Catalog_Animations.ApplyAnimationFromClip(this, inCoverPoint.myCover.VaultAnim, Catalog_Animations.OverrideStates.TerrainNav);
+        Catalog_Animations.ApplyAnimationFromClip(this, inCoverPoint.myCover.VaultAnim, Catalog_Animations.OverrideStates.TerrainNav, true);
         SetStateLite(StateList.Dodge);
         myAnimator.SetLayerAnimationFade("TerrainNav", 0, 0.01f);
         DisableItemSnap();
@@ -501,7 +490,7 @@ public partial class Combatant_Base : Target_Object
         myAnimator_Character.SetFacingGoal(inCoverPoint.myTransform.forward);
     }
 
-    public override void SetFrozen(bool amFrozen)
+    public override void SetFrozen(bool amFrozen = true)
     {
         base.SetFrozen(amFrozen);
         // Freezing counts as grounded and clears stored velocity, so no fall or landing is
@@ -576,7 +565,7 @@ public partial class Combatant_Base : Target_Object
         };
     }
 
-  public override bool PlayVoice(VoiceTypes inVoice, float inChance, bool interruptAlreadyPlaying, bool ignoreDeath)
+  public override bool PlayVoice(VoiceTypes inVoice, float inChance, bool interruptAlreadyPlaying, bool ignoreDeath = false)
   {
       // A chance above 1 bypasses squad speech approval. Success stamps the squad's last-speak
       // frame.
@@ -675,7 +664,7 @@ public partial class Combatant_Base : Target_Object
     {
         
         // Waypoints under a path lock are kept and the method reports false.
-        if (pathLock != GenericLock.NONE)
+        if (pathLock != Pathfind_Main.PathLock.None)
             return false;
         Pathfind_Main.ClearWaypointsAndTarget(this);
         return true;

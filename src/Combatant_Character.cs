@@ -1019,7 +1019,7 @@ public class Combatant_Character : Combatant_Base
         return0 = inItem0;
         return1 = inItem1;
     }
-    public void HeldItemUpdateInfo(bool slot0Changed, bool checkAddSwapAIModule)
+    public void HeldItemUpdateInfo(bool slot0Changed, bool checkAddSwapAIModule = false)
     {
         if (slot0Changed)
         {
@@ -1575,7 +1575,7 @@ public class Combatant_Character : Combatant_Base
         }
     }
 
-    public void AttemptGetWeapon_PathOrPickup(Item_Main inItem, int inHand)
+    public void AttemptGetWeapon_PathOrPickup(Item_Main inItem, int inHand = 0)
     {
         if (!CanCollectItem(inItem, 0))
             return;
@@ -1852,7 +1852,7 @@ public class Combatant_Character : Combatant_Base
         }
         // Fast heat-seeking throwables (ammo speed above 15, Heatseek 2 or more) against a target
         // start sniper aim instead of throwing now.
-        if (item_Held.amRanged && myController.myKillTarget && myFaction != Faction.Guest && item_Held.amRanged.myData.myAmmoData.mySpeed > 15f && item_Held.myStats.Heatseek >= 2f && !myPersonalInterface.mySniperAim_Attacker)
+        if (item_Held.amRanged && myController.myKillTarget && myFaction != Factions.Player && item_Held.amRanged.myData.myAmmoData.mySpeed > 15f && item_Held.myStats.Heatseek >= 2f && !myPersonalInterface.mySniperAim_Attacker)
         {
             Interface_SniperAim.NewSniper_Aim(this, myController.myKillTarget.myType_Combatant, true);
             return;
@@ -1864,7 +1864,7 @@ public class Combatant_Character : Combatant_Base
         myAnimator.SetLayerAnimationFade((inHand == 2) ? "Grenade" : "Throw", 0, 0.05f);
         myAnimator.SetFacingGoal(aim_Final - myTransform.position);
         myAnimator.SetFacingSpeed(12f);
-        Combat_Manager.JustAttacked(this, fireAttack: false, inHand);
+        Combat_Manager.JustAttacked(this, amMelee: false, inHand);
         if (item_Held.amThrown)
         {
             Combat_Manager.CheckForAttackFlashVsPlayer(this);
@@ -2231,7 +2231,7 @@ public class Combatant_Character : Combatant_Base
         // damage or hazard.
         if (!myData.lockedIntoSquad)
         {
-            if (!myController.AmType_NPC() || myController.myAlertStatus == Controller_NPC.AlertStatus.Unaware || (myKillSource != KillSource.Damage && myKillSource != KillSource.Hazard))
+            if (!myController.AmType_NPC() || myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware || (myKillSource != KillSource.Damage && myKillSource != KillSource.Hazard))
             {
                 return false;
             }

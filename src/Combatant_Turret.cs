@@ -8,6 +8,8 @@ using UnityEngine;
 public class Combatant_Turret : Combatant_Base {
 	[HideInInspector]
 	public float frame_Stunned = -1f;
+	[HideInInspector]
+	public Turret_AnimController myAnimator_Turret;
 
 	private Material myEyeMaterial;
 

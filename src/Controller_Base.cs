@@ -304,7 +304,7 @@ public class Controller_Base
         myFrame_LastDecision = myFrame_LastPositionChangeCheck = 0;
     }
 
-    public virtual void LockAttackKey(int inKey) { }
+    public virtual void LockAttackKey(int inKey = 0) { }
 
     public virtual void LockDirectionKeys()
     {
@@ -383,7 +383,7 @@ public class Controller_Base
         {
             // Orders are only checked on this controller's pulse tick and only in idle-like
             // states.
-            if (myOwner.myState == global::StateList.MoveNormal || myOwner.myState == global::StateList.Emote || myOwner.myState == global::StateList.Cover)
+            if (myOwner.myState == global::StateList.Base || myOwner.myState == global::StateList.Emote || myOwner.myState == global::StateList.Cover)
             {
                 Orders_Manager.CheckOrderComplete(myCombatant);
             }
@@ -409,7 +409,7 @@ public class Controller_Base
     }
 
     #region Autoblock
-    public virtual bool Check_PerfectBlock(float inTimeFrame, bool isComboBreaker) { return false; }
+    public virtual bool Check_PerfectBlock(float inTimeFrame, bool isComboBreaker = false) { return false; }
 
     public virtual bool Check_PerfectDodge(float inTimeFrame, bool isComboBreaker) { return false; }
 
@@ -542,8 +542,8 @@ public class Controller_Base
                 myOwner, 
                 fromPoint, 
                 range,
-                myOwner.HaveTrait(TraitList.Blind) ? Combat_Manager.TargetType.None :
-                    Combat_Manager.TargetType.AllCombatants,
+                myOwner.HaveTrait(TraitList.Blind) ? Combat_Manager.TargetType.Friend :
+                    Combat_Manager.TargetType.LookTarget,
                 inChackParameter);
         }
 
@@ -577,7 +577,7 @@ public class Controller_Base
     #endregion
 
     #region Interact
-    public virtual bool SwapControllersWithSquadmate(bool overrideChecks) { return false; }
+    public virtual bool SwapControllersWithSquadmate(bool overrideChecks = false) { return false; }
     #endregion
 
     #region User Interface

@@ -32,7 +32,7 @@ public class Controller_Coinholder : Controller_Automaton
         {
             // A new path is only computed when the path's last waypoint isn't already within 1
             // unit of the goal.
-            if (myOwner.myWaypoints.Count == 0 || !myOwner.myWaypoints[myOwner.myWaypoints.Count - 1].myPoint.CheckInRange(goal.Position, 1))
+            if (myOwner.myWaypoints.Count == 0 || !PriteVan.CheckInRange(myOwner.myWaypoints[myOwner.myWaypoints.Count - 1].myPoint, goal.Position, 1))
             {
                 Pathfind_Main.CheckForSimplePath(myOwner, myOwner.ReturnClosestNode(), goal);
                 Pathfind_Main.ClearWaypointRedundancy(myOwner);

@@ -12,7 +12,7 @@ public class Controller_Drone : Controller_Automaton
 
         if(CheckCancelRunControls()) return;
 
-        if(myAutomaton.myState != AutomatonStates.Moving) return;
+        if(myAutomaton.myState != StateList.Base) return;
 
         if(myKillTarget)
         {
@@ -23,7 +23,7 @@ public class Controller_Drone : Controller_Automaton
             {
                 // amFiring flips every double pulse, so shots come in alternating on and off
                 // windows.
-                if(amFiring && engageSeenTarget && myOwner.myState == AutomatonStates.Moving && myAutomaton.Weapons_Gun[0].myCooldown == 0)
+                if(amFiring && engageSeenTarget && myOwner.myState == StateList.Base && myAutomaton.Weapons_Gun[0].myCooldown == 0)
                 {
                     // The drone fires only while this dot product is positive.
                     if(Vector3.Dot(myAutomaton.Weapons_Gun[0].myTransform.forward, myKillTarget.ReturnAimPoint_Default().position - myAutomaton.Weapons_Gun[0].myTransform.position - myOwner.myPosition) > 0)

@@ -1,4 +1,4 @@
-using PriteVan;
+using static PriteVan;
 using UnityEngine;
 using System.Collections.Generic;
 /// <summary>
@@ -32,14 +32,14 @@ public class Controller_GestaltFinal : Controller_Automaton
     {
         if (IsPhase(GestaltPhases.Start))
         {
-            if (myOwner.myState == StateList.Patrol)
+            if (myOwner.myState == StateList.Base)
             {
                 SetPhase(GestaltPhases.Combat);
             }
         }
         else if (IsPhase(GestaltPhases.FingerDefend))
         {
-            if (myOwner.myState == StateList.Patrol)
+            if (myOwner.myState == StateList.Base)
             {
                 SetPhase(GestaltPhases.Combat);
             }
@@ -58,7 +58,7 @@ public class Controller_GestaltFinal : Controller_Automaton
         {
             (myOwner as Automaton_GestaltFinal).CheckRespawnJebWeapons();
         }
-        if (myAutomaton.myState != StateList.Patrol)
+        if (myAutomaton.myState != StateList.Base)
         {
             return;
         }
@@ -107,7 +107,7 @@ public class Controller_GestaltFinal : Controller_Automaton
                         {
                             // Attacks toward a random living player within 100. With none, it
                             // attacks toward the centre.
-                            animVal += RandomElement(sideCheck).myPosition.x < myOwner.myPosition.x ? "L" : "R";
+                            animVal += PriteVan.RandomElement(sideCheck).myPosition.x < myOwner.myPosition.x ? "L" : "R";
                         }
                         else
                         {

@@ -27,11 +27,11 @@ public class Controller_GestaltFinal2 : Controller_Automaton
 
 	protected override void RunPhasesAdvancement()
 	{
-		if (IsPhase(GestaltPhases.Start) && myOwner.myState == StateList.Idle)
+		if (IsPhase(GestaltPhases.Start) && myOwner.myState == StateList.Base)
 		{
 			SetPhase(GestaltPhases.Combat);
 		}
-		else if (IsPhase(GestaltPhases.SomePhase) && myOwner.myState == StateList.Idle)
+		else if (IsPhase(GestaltPhases.SomePhase) && myOwner.myState == StateList.Base)
 		{
 			SetPhase(GestaltPhases.Combat);
 		}
@@ -42,7 +42,7 @@ public class Controller_GestaltFinal2 : Controller_Automaton
 		base.RunController();
 		// Waits while a cutscene plays during the first 180 frames after spawning, and whenever
 		// the owner is not Idle.
-		if (CheckCancelRunControls() || myAutomaton.myState != StateList.Idle || (PriteVan.ScaledTimerFrameNotReached(myOwner.myFrame_Born, 180f) && (bool)Cutscene.Cutscene_Instance.currentCutscene))
+		if (CheckCancelRunControls() || myAutomaton.myState != StateList.Base || (PriteVan.ScaledTimerFrameNotReached(myOwner.myFrame_Born, 180f) && (bool)Cutscene.Cutscene_Instance.currentCutscene))
 		{
 			return;
 		}

@@ -29,7 +29,7 @@ public class Controller_Ghoul : Controller_Automaton
         // Leaves Start only once the opening stun has ended and the owner is idle.
         if (IsPhase(GhoulPhases.Start))
         {
-            if (myOwner.myState == StateList.Idle)
+            if (myOwner.myState == StateList.Base)
                 SetPhase(GhoulPhases.LaserSweep);
         }
         else if (IsPhase(GhoulPhases.Sniper))
@@ -95,7 +95,7 @@ public class Controller_Ghoul : Controller_Automaton
             myAutomaton.Speed[0] += .5f;
         }
 
-        if (myOwner.myState != StateList.Idle)
+        if (myOwner.myState != StateList.Base)
             return;
 
         //ZAP DIST
@@ -125,7 +125,7 @@ public class Controller_Ghoul : Controller_Automaton
                 //Activene new attack
                 if (myKillTarget || FindATarget())
                 {
-                    myOwner.SetState(IsPhase(GhoulPhases.LaserSweep) ? StateList.Stun : StateList.Combat);   //Stun just prevents a lot of influence
+                    myOwner.SetState(IsPhase(GhoulPhases.LaserSweep) ? StateList.Stun : StateList.Base);   //Stun just prevents a lot of influence
                     string inAnimString = "Ranged.";
                     if (IsPhase(GhoulPhases.Sniper))
                         inAnimString += "Sniper";

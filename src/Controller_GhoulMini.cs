@@ -13,7 +13,7 @@ public class Controller_GhoulMini : Controller_Ghoul
 	{
 		if (IsPhase(GhoulPhases.Start))
 		{
-			if (myOwner.myState == ActionStates.Null)
+			if (myOwner.myState == StateList.Base)
 			{
 				SetPhase(GhoulPhases.Autofire);
 			}
@@ -30,7 +30,7 @@ public class Controller_GhoulMini : Controller_Ghoul
 		{
 			// The roar and the return to autofire only happen when the owner is idle and at least
 			// 1000 scaled frames have passed since the phase changed.
-			if (myOwner.myState == ActionStates.Null)
+			if (myOwner.myState == StateList.Base)
 			if (PriteVan.ScaledTimerFrameReached(myFrame_ChangedPhase, 1000))
 			{
 				myOwner.myAnimator.SetLayerAnimation("Roar");

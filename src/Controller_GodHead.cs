@@ -191,7 +191,7 @@ public class Controller_GodHead : Controller_Automaton
     }
     public override void EngageMeleeAnim()
     {
-        myOwner.myAnimator.SetLayerAnimationFade("Melee_" + PriteVan.RandomElement("Gnash", "Slash", "Bash", "Thrash"), 0, 0.2f);
+        myOwner.myAnimator.SetLayerAnimationFade("Melee_" + PriteVan.RandomElement(new string[] { "Gnash", "Slash", "Bash", "Thrash" }), 0, 0.2f);
         myOwner.myAnimator.SetFacingGoal(myOwner.myTransform.forward);
     }
     public override void RunController()
@@ -202,7 +202,7 @@ public class Controller_GodHead : Controller_Automaton
         // Cancels the entire RunController() execution if the Automaton is stunned, dead, or otherwise in a state that shouldn't be given any controller orders.
         if (CheckCancelRunControls()) return;
 
-        if (myAutomaton.myState != StateList.Idle) return;
+        if (myAutomaton.myState != StateList.Base) return;
         
         if (!myKillTarget) AI_Manager.SetKillTarget(this, Combat_Manager.ReturnClosestTarget(myOwner, myOwner.myTransform.position, Combat_Manager.TargetType.Foe));
         
@@ -212,7 +212,7 @@ public class Controller_GodHead : Controller_Automaton
         RunPhasesAdvancement();
         // RunPhasesAdvancement may have put him into Stun, for example on leaving Turtle. Nothing
         // below may run in that case.
-        if (myAutomaton.myState != StateList.Idle) return;
+        if (myAutomaton.myState != StateList.Base) return;
 
         RaycastHit hit;
         // A rebound happens only while a path is active and the velocity is not within 2 of zero.

@@ -123,7 +123,7 @@ public class Controller_Hive : Controller_Automaton
             return;
 
         // Attacking
-        if (myAutomaton.myState != StateList.Default)
+        if (myAutomaton.myState != StateList.Base)
             return;
 
         // Set targets
@@ -162,7 +162,7 @@ public class Controller_Hive : Controller_Automaton
                     layerTag += "Storm";
                 }
                 // Fire rockets
-                myOwner.SetState(Combatant_Base.StateList.Stun);
+                myOwner.SetState(StateList.Stun);
                 myOwner.myAnimator.SetLayerAnimationFade(layerTag, 0, 0.2f);
                 // Counting the action lets RunPhasesAdvancement move on next time.
                 phaseCounter++;
@@ -172,7 +172,7 @@ public class Controller_Hive : Controller_Automaton
             else if (IsPhase(HivePhases.Slugs))
             {
                 // Spawn Slugs
-                myOwner.SetState(Combatant_Base.StateList.Stun);
+                myOwner.SetState(StateList.Stun);
                 myOwner.myAnimator.SetLayerAnimationFade("Spawn.Slug" + (myAutomaton.AdvancementByDifficulty() > 2 ? "2" : "1"), 0, 0.2f);
                 phaseCounter++;
 
@@ -181,7 +181,7 @@ public class Controller_Hive : Controller_Automaton
             else if (IsPhase(HivePhases.ChargeUp))
             {
                 // Plug into battery port
-                myOwner.SetState(Combatant_Base.StateList.Stun);
+                myOwner.SetState(StateList.Stun);
                 myOwner.myAnimator.SetLayerAnimationFade("Juice.Plug_" + (myAutomaton.type_Hive.myConnectedBattery.SideOfStage == 0 ? "R" : "L"), 0, 0.8f);
             }
         }

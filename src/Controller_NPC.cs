@@ -255,7 +255,7 @@ public class Controller_NPC : Controller_Base
 
 	protected override void RunControls_Movement()
 	{
-		if (myOwner.myState == StateList.Free || myOwner.myState == StateList.Emote)
+		if (myOwner.myState == StateList.Base || myOwner.myState == StateList.Emote)
 		{
 			myOwner.myControllerDirection = Vector3.zero;
 		}
@@ -572,7 +572,7 @@ public class Controller_NPC : Controller_Base
 				AI_Modules.Modules modules = ReturnModuleByName(moduleName);
 				if (modules != null)
 				{
-					if (AddModule == PriteVan.BoolOps.AmTrue)
+					if (AddModule == PriteVan.BoolOps.True)
 					{
 						AttemptAddModule(inController, modules);
 					}
@@ -591,7 +591,7 @@ public class Controller_NPC : Controller_Base
 				AI_OneShots.OneShots oneShots = ReturnOneShotByName(moduleName);
 				if (oneShots != null)
 				{
-					if (AddModule == PriteVan.BoolOps.AmTrue)
+					if (AddModule == PriteVan.BoolOps.True)
 					{
 						AttemptAddOneShot(inController, oneShots);
 					}
@@ -1063,7 +1063,7 @@ public class Controller_NPC : Controller_Base
 
 	public override bool Check_CatchThrown(Item_Held inItem)
 	{
-		if (myOwner.myState == StateList.Free && (bool)inItem.myThrower)
+		if (myOwner.myState == StateList.Base && (bool)inItem.myThrower)
 		{
 			return myKillTarget == inItem.myThrower;
 		}

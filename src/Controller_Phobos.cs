@@ -145,7 +145,7 @@ public class Controller_Phobos : Controller_Automaton {
                     if (PriteVan.ScaledTimerFrameReached(lastSlam, 4 * 60) && PriteVan.RandomChance(0.1f))
                     {
                         // Counts only living foes within 4 units. A slam needs at least one.
-                        int tempki = Combat_Manager.ReturnAllTargetsInRange(myOwner, 4, Combat_Manager.TargetType.Foe, null).FindAll(o => !o.AmDead()).Count;
+                        int tempki = Combat_Manager.ReturnAllTargetsInRange(myOwner, 4, Combat_Manager.TargetType.Foe).FindAll(o => !o.AmDead()).Count;
                         if (tempki > 0)
                         {
                             string a = "Combat.";
@@ -193,7 +193,7 @@ public class Controller_Phobos : Controller_Automaton {
                 if (myAdvancement > 0 && (shootImmediately > 0 || (PriteVan.ScaledTimerFrameReached(myOwner.myFrame_LastBaseState, 120) && PriteVan.RandomChance(PriteVan.ScaledTimeSinceFrame(myOwner.myFrame_LastBaseState)/1000))))
                 {
                     // Prefers a random living player within 300 units, otherwise the closest foe.
-                    List<Target_Object> tempList = Combat_Manager.ReturnAllTargetsInRange(myOwner, 300, Combat_Manager.TargetType.Foe, null).FindAll(o => o.amPlayer && !o.AmDead());
+                    List<Target_Object> tempList = Combat_Manager.ReturnAllTargetsInRange(myOwner, 300, Combat_Manager.TargetType.Foe).FindAll(o => o.amPlayer && !o.AmDead());
                     
                     AI_Manager.SetKillTarget(this, (tempList.Count > 0) ? PriteVan.RandomElement<Target_Object>(tempList) : Combat_Manager.ReturnClosestTarget(myOwner, myOwner.myTransform.position, Combat_Manager.TargetType.Foe));
                     string a = "Combat.";

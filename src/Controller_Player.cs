@@ -1697,7 +1697,7 @@ public class Controller_Player : Controller_Base
 
 	public void SelectOrDeselectTarget(Vector3 inLocation)
     {
-		Target_Object bob = Combat_Manager.ReturnClosestTarget(myCombatant, inLocation, 6, Combat_Manager.TargetType.Friendly, null, myCombatant.myData.mySquad.ReturnSquadmateSprites(myCombatant, true).ToArray());
+		Target_Object bob = Combat_Manager.ReturnClosestTarget(myCombatant, inLocation, 6, Combat_Manager.TargetType.Friend, null, myCombatant.myData.mySquad.ReturnSquadmateSprites(myCombatant, true).ToArray());
 		if (bob)
         {
             if (holdHeavy)
@@ -1764,7 +1764,7 @@ public class Controller_Player : Controller_Base
 
 		if (validTargets.Count > 0 && validTargets[0] == targetCombatant)
         {
-			fullContext = Combat_Manager.FactionIsAttackable(myCombatant, targetCombatant) ? Orders_Manager.OrderContext.Attack : Orders_Manager.OrderContext.Follow;
+			fullContext = Combat_Manager.FactionIsAttackable(myCombatant, targetCombatant) ? Orders_Manager.OrderContext.Kill : Orders_Manager.OrderContext.Follow;
 			if (fullContext == Orders_Manager.OrderContext.Follow && targetCombatant.myType_Combatant)
             {
 				// A follow order aimed at a selected squadmate removes that one from the group. If
@@ -2115,7 +2115,7 @@ public class Controller_Player : Controller_Base
 				// else 2.5. At scale 1 with an item held, that is 2.5.
 				float targetItemRange = myCharacter.MyScale - 1 + (useMouse || !myCharacter.AmHoldItem(0) ? 5 : 2.5f);
 				targetItems.Clear();
-				targetItems.AddRange(myCombatant.myRoom.ReturnAllPickups(returnDefaultTargetItem, myCombatant, targetItemRange));
+				targetItems.AddRange(myCombatant.myRoom.ReturnAllPickups(returnDefaultTargetItem, myCombatant, targetItemRange, WeaponCategories.None));
 				targetItems.AddRange(myCombatant.myRoom.ReturnAllCollectibles(returnDefaultTargetItem, myCombatant, targetItemRange));
 				targetItem = myCombatant.myRoom.ReturnClosestItem(returnDefaultTargetItem, myCombatant, targetItemRange, targetItems);
 				if (holdThrow)

@@ -25,7 +25,7 @@ public class Controller_Tentacle : Controller_Automaton {
     {
         if (IsPhase(ArmPhases.Start))
         {
-            if (myOwner.myState == StateList.Base && myAlertStatus != AI_Wakeup.AlertStatus.DormantAggressive)
+            if (myOwner.myState == StateList.Base && myAlertStatus != AI_Wakeup.AlertStatus.Unaware)
             {
                 SetPhase(ArmPhases.Melee);
             }
@@ -70,7 +70,7 @@ public class Controller_Tentacle : Controller_Automaton {
         {
             foreach (Target_Object tempObj in (myAutomaton as Automaton_MechArm).WakeupAllies)
             {
-                if (tempObj.HaveController() && tempObj.myController.myAlertStatus == AI_Wakeup.AlertStatus.DormantAggressive)
+                if (tempObj.HaveController() && tempObj.myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware)
                 {
                     Controller_Base.SetAlertStatus(tempObj.myController, AI_Wakeup.AlertStatus.Combat);
                 }

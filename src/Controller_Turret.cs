@@ -31,7 +31,7 @@ public class Controller_Turret : Controller_Simple
 		if (CheckCancelRunControls())
 			return;
 
-		if (myOwner.myState == AIState.Default)
+		if (myOwner.myState == StateList.Base)
 		{
 			RunTargetting();
 
@@ -80,7 +80,7 @@ public class Controller_Turret : Controller_Simple
 		if (IsPulseTime() || (Cam_Main.currentRoom == myCombatant.myRoom && IsPulseTimeOpposite()))
 		{
 			if (AI_Wakeup.ReturnCanWakeUp(myCombatant))
-				if (myAlertStatus != AI_Wakeup.AlertStatus.Idle)
+				if (myAlertStatus != AI_Wakeup.AlertStatus.Unaware)
 					AI_Wakeup.CheckWakeup_Sight(myCombatant, myCombatant.myRoom.ViewDistance * 3);
 			
 			SetCanSeeTarget();
@@ -114,7 +114,7 @@ public class Controller_Turret : Controller_Simple
 		{
 			myCombatant.aim_Intended = myKillTarget.ReturnAimPoint_Default().position;
 		}
-		else if (myAlertStatus != AI_Wakeup.AlertStatus.Idle)
+		else if (myAlertStatus != AI_Wakeup.AlertStatus.Unaware)
 		{
 			Vector3 basis_Forward = myCombatant.myAnimator.ReturnPivotPoint().forward;
 			Vector3 vec3_PathingForward = myCombatant.aim_Final - myCombatant.myAnimator.ReturnPivotPoint().position;

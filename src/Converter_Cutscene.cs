@@ -145,7 +145,7 @@ public static class Converter_Cutscene
         newMarker.AllowOutsideActors = inMarker.AllowOutsideActors;
         // A null conversion result becomes an empty list, so ForceNewPlayerSquad is never null
         // here.
-        newMarker.ForceNewPlayerSquad = Converter_SC.ConvertToStatCardList<StatCard_Character>(inMarker.ForceNewPlayerSquad) ?? new List<StatCard_Character>();
+        newMarker.ForceNewPlayerSquad = Converter_SC.ConvertToStatCardList<StatCard_Character>(inMarker.ForceNewPlayerSquad, null) ?? new List<StatCard_Character>();
 
 
         return newMarker;

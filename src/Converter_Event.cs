@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PriteVan;
+using static PriteVan;
 
 /// <summary>
 /// Converts mod JSON cards into runtime events and missions and stores them in static lookups.
@@ -417,8 +417,8 @@ public static class Converter_Event
                    Converter_SC.ConvertToStatCard<StatCard_Item>(inItemParam.MadCard, null);
         var.AmQuest = inItemParam.AmQuest;
         var.Registered = inItemParam.Registered;
-        // RandomSpawn selects RandomType. Otherwise the exact card type is spawned.
-        var.mySpawnMethod = inItemParam.RandomSpawn ? Event_System.SpawnCharMethod.RandomType : Event_System.SpawnCharMethod.ExactType;
+        // RandomSpawn picks a location per item; otherwise the items spawn together.
+        var.mySpawnMethod = inItemParam.RandomSpawn ? Event_System.SpawnCharMethod.Random : Event_System.SpawnCharMethod.Together;
 
         // Return //
         return var;
@@ -443,7 +443,7 @@ public static class Converter_Event
 
         // Completion //
         if (inTask.PopupComplete != null)
-            inPurpose.SetPopupComplete(Converter_SC.CleanStringArray(inTask.PopupComplete), true);
+            inPurpose.SetPopupComplete(Converter_SC.CleanStringArray(inTask.PopupComplete, new string[0]), true);
     }
     // ~ Interactive ~ // 
     public static InteractivePurpose Convert(ProxyObj_Interact.InteractiveTask inTask) 
@@ -510,11 +510,11 @@ public static class Converter_Event
         Purpose.Track_Faction = inTask.TrackFaction;
         Purpose.RequiredAmount = inTask.Amount;
         // Track types are checked in a fixed order. TrackPlayer wins first. A non-empty serial
-        // number comes next, then a faction other than None. Character is used only when none of
+        // number comes next, then a faction other than None. None (any character) is used only when none of
         // these is set, so setting both a serial number and a faction tracks by serial number.
         Purpose.TrackThisType = inTask.TrackPlayer ? EventAreaPurpose.TrackType.Player :
-                                Purpose.Track_SerialNumber != "" ? EventAreaPurpose.TrackType.ObjectCharacter :
-                                Purpose.Track_Faction != Factions.None ? EventAreaPurpose.TrackType.Faction : EventAreaPurpose.TrackType.Character;
+                                Purpose.Track_SerialNumber != "" ? EventAreaPurpose.TrackType.SerialNumber :
+                                Purpose.Track_Faction != Factions.None ? EventAreaPurpose.TrackType.Faction : EventAreaPurpose.TrackType.None;
         // TimerName is stored as "" when the JSON gives no name.
         Purpose.TimerName = inTask.TimerName ?? "";
         Purpose.TimerLength = inTask.TimerLength;

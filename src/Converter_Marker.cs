@@ -262,7 +262,7 @@ public static class Converter_Marker
                 swapResource = LibraryStorageList.Library.Mrkr_SpawPoint;
                 break;
 
-            case Marker_Waypoint.MarkerType.Generic:
+            case Marker_Waypoint.MarkerType.Standard:
             default:
                 swapResource = LibraryStorageList.Library.Mrkr_PathNode;
                 break;

@@ -468,8 +468,8 @@ public static class Converter_Proxy
         inRepository.amLocked = inProxy.Locked;
 
         // > Reqs/Restrictions
-        if (inProxy.VocationRequired <= Vocations.Counter) { inRepository.VocationRequirement = inProxy.VocationRequired; }
-        if (inProxy.VocationProhibit <= Vocations.Counter) { inRepository.VocationProhibited = inProxy.VocationProhibit; }
+        if (inProxy.VocationRequired <= VocationList.NONE) { inRepository.VocationRequirement = inProxy.VocationRequired; }
+        if (inProxy.VocationProhibit <= VocationList.NONE) { inRepository.VocationProhibited = inProxy.VocationProhibit; }
     }
 
 
@@ -774,7 +774,7 @@ public static class Converter_Proxy
         newInt.WaitForUserAnimation = inObj.WaitForUserAnim;
 
         // > Allowed Users
-        newInt.Restriction_AllowedCharacters.AddRange(Converter_SC.ConvertToStatCardList<StatCard_Character>(inObj.AllowedCharacters));
+        newInt.Restriction_AllowedCharacters.AddRange(Converter_SC.ConvertToStatCardList<StatCard_Character>(inObj.AllowedCharacters, null));
         newInt.Required_Vocation = inObj.VocationRequired;
         newInt.OptionalVocCharReq = inObj.AntiSoftlock;
 
@@ -1040,7 +1040,7 @@ public static class Converter_Proxy
             // dropped, so the stock can be shorter than the input.
             StatCard_Base baseCard =
                 Converter_SC.ConvertToStatCard<StatCard_Weapon>(s) ??
-                Converter_SC.ConvertToStatCard<StatCard_Armor>(s) ??
+                (StatCard_Base)Converter_SC.ConvertToStatCard<StatCard_Armor>(s) ??
                 Converter_SC.ConvertToStatCard<StatCard_Swatch>(s);
 
             //Add to list

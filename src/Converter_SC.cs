@@ -945,14 +945,14 @@ public static class Converter_SC {
 		inMadCard.WallHit_REF = inWeapon.WallHit;
 	}
 	/// <summary>
-	/// Category is squeezed to Shield, Unarmed or Weapon here. Ranged and thrown overloads call
+	/// Category is squeezed to Shield, Unarmed or Melee here. Ranged and thrown overloads call
 	/// this first and then set their own category afterwards.
 	/// </summary>
 	public static void ApplyToStatCard(StatCard_Weapon inWeapon, MadCard_Melee inMadCard) {
 		ApplyToStatCard((StatCard_Item)inWeapon, (MadCard_ITEM)inMadCard);
 		var cat = ConvertToEnum(inMadCard.Category, inMadCard.Category_REF);
-		// Any other parsed category, including Ranged, collapses to Weapon for melee cards.
-		inWeapon.Category = (cat == WeaponCategories.Shield || cat == WeaponCategories.Unarmed) ? cat : WeaponCategories.Weapon;	// Interim to allow it to be melee related, if not these outbound select
+		// Any other parsed category, including Ranged, collapses to Melee for melee cards.
+		inWeapon.Category = (cat == WeaponCategories.Shield || cat == WeaponCategories.Unarmed) ? cat : WeaponCategories.Melee;	// Interim to allow it to be melee related, if not these outbound select
 		inWeapon.Traits = ConvertToEnumList(inMadCard.Traits, inMadCard.Traits_REF);
 		inWeapon.Scale = inMadCard.Scale;
 		inWeapon.UsageAnimation = ConvertToStatCard<StatCard_Animation>(inMadCard.UsageAnimation, inMadCard.UsageAnimation_REF);

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Shapes2D;
 
 
 /// <summary>

@@ -14,7 +14,7 @@ public class Deet_WaveCounter : MonoBehaviour
     {
         // This placeholder stays only until the first Update, which overwrites it with the shared
         // text.
-        myText.text = PriteVan.RandomElement("PLEASE HOLD", "LOADING", "GET READY", "HOLD TIGHT");
+        myText.text = PriteVan.RandomElement(new string[] { "PLEASE HOLD", "LOADING", "GET READY", "HOLD TIGHT" });
     }
 
     // Update is called once per frame

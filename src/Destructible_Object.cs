@@ -55,7 +55,7 @@ public class Destructible_Object : Mobile_Object
 		// Melee weapon sounds play before the damage check, so a hit on a non-damageable object
 		// still gets the invincible-target sound.
 		if (inHitData.myWeaponStats != null && inHitData.myDamageSource == DamageSource.Melee)
-			Weapon_Stats.PlaySound(inHitData.myWeaponStats, HitDamages() ? (inHitData.amHeavy ? WeaponSounds.meleeHeavyTarget : WeaponSounds.meleeLightTarget) : WeaponSounds.meleeInvincibleTarget);
+			Weapon_Stats.PlaySound(inHitData.myWeaponStats, HitDamages() ? (inHitData.amHeavy ? WeaponSounds.Hit : WeaponSounds.HitLight) : WeaponSounds.Block);
 
 		if (!HitDamages())
 			return true;

@@ -17,7 +17,7 @@ public class Dev_ProgressWarning : MonoBehaviour
         // Removes itself unless this is the target mode, the last stage was one of FinalStages,
         // and that stage has no recorded completion.
         if (AlreadyWarned || Game_Manager.currentGameMode != TargetGameMode || !Stage_Manager.previousStage || !FinalStages.Contains(Stage_Manager.previousStage)
-            || Stage_Manager.lastStageData != null && Stage_Manager.lastStageData.completion != Stage_Manager.StageCompletions.None)
+            || Stage_Manager.lastStageData != null && Stage_Manager.lastStageData.completion != StageCompletion.None)
         { enabled = false; Destroy(this); }
 
         // Also removed unless the career has beaten every prerequisite of NextStage, the point

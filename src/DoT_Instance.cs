@@ -59,6 +59,7 @@ public class DoT_Instance : MonoBehaviour
         if (!myVictim)
         {
             EndMe();
+            return;
         }
         // While the victim is in an entrance, the start time is pushed forward each frame, so
         // neither ticks nor expiry advance.

@@ -68,9 +68,9 @@ public class DoT_Manager
         // Armor is ignored for unbreakable or synched targets, and for members of the player's
         // squad.
         bool ignoreArmor = inTarget.ReturnAmUnbreakable() || inTarget.amSynched || (inTarget.myType_Combatant && Squad_Main.AmPlayerSquad(inTarget.myType_Combatant.myData.mySquad));
-        bool inflictWound = Health_Manager.ApplyDamage(inTarget, inDamage, false, ignoreThreshold, ignoreArmor, inType, DamageSource.Hazard);
+        bool inflictWound = Health_Manager.ApplyDamage(inTarget, inDamage, false, ignoreThreshold, ignoreArmor, inType, DamageSource.Hazard, false);
         inTarget.ApplyHitTimer();
-        inTarget.myPersonalInterface.DamageTick(inDamage);
+        inTarget.myPersonalInterface.DamageTick(inDamage, null, false);
         if (inflictWound)
         {
             if (Health_Manager.ReturnCharacterDead(inTarget))
@@ -99,7 +99,7 @@ public class DoT_Manager
             }
         }
         // Hurt plays for 5 or more damage or for a wound; smaller ticks play Surprise.
-        inTarget.PlayVoice((inDamage >= 5f | inflictWound) ? VoiceTypes.Hurt : VoiceTypes.Surprise, .75f);
+        inTarget.PlayVoice((inDamage >= 5f | inflictWound) ? VoiceTypes.Pain : VoiceTypes.Gasp, .75f);
         inTarget.FlashColor(inFlashColor * 0.5f, inFlashTime, 1);
         PartLogger attachedPart = inTarget.ReturnPartByType_REDUNDANT(inAttachPart);
         if(attachedPart != null)
@@ -119,9 +119,7 @@ public class DoT_Manager
 
     public static void UpdateDoTs(Combatant_Base inTarget, ResolutionConditions inEffect)
     {
-        // EndMe removes items from myDoTs during this forward loop, so the entry after an ended
-        // DoT is skipped on this pass.
-        for (int i = 0; i < inTarget.myDoTs.Count; i++)
+        for (int i = inTarget.myDoTs.Count - 1; i >= 0; i--)
         {
             if (inTarget.myDoTs[i].myCard.ConditionsToEnd.Contains(inEffect))
             { inTarget.myDoTs[i].EndMe(); }

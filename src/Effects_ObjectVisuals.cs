@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Rendering;
 using System.Collections.Generic;
 using System;
 
@@ -128,12 +127,12 @@ public class Effects_ObjectVisuals
 
 
 
-	public static void ApplyColor(GameObject inTarget, ColorCategories inColor, bool affectChildren, float darkDifference, bool outlineOnly)
+	public static void ApplyColor(GameObject inTarget, ColorCategories inColor, bool affectChildren, float darkDifference = 0f, bool outlineOnly = false)
 	{
 		ApplyColor(inTarget, inColor, affectChildren, -9999, -9999, darkDifference, outlineOnly);
 	}
 
-	public static void ApplyColor(GameObject inTarget, ColorCategories inColor, bool affectChildren, int inLayer, float darkDifference, bool outlineOnly)
+	public static void ApplyColor(GameObject inTarget, ColorCategories inColor, bool affectChildren, int inLayer, float darkDifference = 0f, bool outlineOnly = false)
 	{
 		ApplyColor(inTarget, inColor, affectChildren, inLayer, inLayer, darkDifference, outlineOnly);
 	}

@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Sigtrap.Relays;
 
-using Rewired;
 
-using GamepadInput;
 
 using FMOD;
 
@@ -837,7 +834,7 @@ public class Entrance_Base : Person_Repository {
 		
 		inChar.AssignClosestNode(this);
 
-		Pathfind_Main.SetDoorPath(inChar, targetPoint, ForcePathLockOnExit ? Pathfind_Main.PathLock.Advanced : Pathfind_Main.PathLock.Unlocked, userExitSpeed!=Entrance_Base.ExitSpeed.Walk);
+		Pathfind_Main.SetDoorPath(inChar, targetPoint, ForcePathLockOnExit ? Pathfind_Main.PathLock.Locked : Pathfind_Main.PathLock.None, userExitSpeed!=Entrance_Base.ExitSpeed.Walk);
 
 	}
 
@@ -1161,7 +1158,7 @@ public class Entrance_Base : Person_Repository {
 
 	}
 
-	public void CharacterNearDoor_SetIntangible(Combatant_Base inChar, bool makeWallIntangible, bool overrideBecauseExiting) {
+	public void CharacterNearDoor_SetIntangible(Combatant_Base inChar, bool makeWallIntangible, bool overrideBecauseExiting = false) {
 
 		if(
 			!inChar ||

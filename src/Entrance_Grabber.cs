@@ -32,7 +32,7 @@ internal class Entrance_Grabber : Entrance_Peripheral
         if (!inCombatant || inCombatant.myState != StateList.Base || inCombatant.myRoom != myEntrance.myRoom)
             return;
 
-        if (inCombatant.CanUseAnEntrance(false, ReturnIgnoreCutscenes(), false, myEntrance) && myEntrance.ReturnExitQueueEmpty(true))
+        if (inCombatant.CanUseAnEntrance(false, ReturnIgnoreCutscenes(), false, myEntrance) && myEntrance.ReturnExitQueueEmpty(true, true))
         {
             if (myEntrance.ReturnCanBeEntered(inCombatant)
                 && myEntrance.ReturnCharacterCanEnterMe(inCombatant)

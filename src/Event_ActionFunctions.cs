@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using FMODUnity;
-using SimpleJSON;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public class Event_ActionFunctions
 {
@@ -80,9 +80,9 @@ public class Event_ActionFunctions
 
 	public static bool Act_SpawnUnit(Event_System.Action inAction)
 	{
-		StatCard_Animation inStatCard = Converter_Event.ReturnCardRef<StatCard_Animation>(inAction.myParameters);
+		StatCard_Animation inStatCard = Converter_Event.ReturnCardRef<StatCard_Animation>(inAction.myParameters) as StatCard_Animation;
 		List<StatCard_Character> list = new List<StatCard_Character>();
-		if (inAction.myParameters.myCharacterPrimary.mySpawnType == Event_System.SpawnType.Single)
+		if (inAction.myParameters.myCharacterPrimary.mySpawnType == Event_System.SpawnType.Card)
 		{
 			for (int i = 0; i < inAction.myParameters.Amount || i < 1; i++)
 			{
@@ -111,7 +111,7 @@ public class Event_ActionFunctions
 			if ((Object)(object)inStatCard != (Object)null && ((StatCard_Base)inStatCard).ReturnIsType(typeof(StatCard_Animation)))
 			{
 				StatCard_Animation animationOverride = StatCard_Base.ReturnCardOrOverride<StatCard_Animation>(inStatCard as StatCard_Animation);
-				Catalog_Animations.ApplyAnimationFromCard(combatant, animationOverride, Catalog_Animations.OverrideStates.Stun, onlyIndex: true);
+				Catalog_Animations.ApplyAnimationFromCard(combatant, animationOverride, Catalog_Animations.OverrideStates.Stun, true);
 				combatant.SetState(StateList.Stun);
 				combatant.myAnimator.SetLayerAnimation("Stun");
 				combatant.myAnimator.myAnim.Update(0f);
@@ -173,7 +173,7 @@ public class Event_ActionFunctions
 			Career_Data.RefreshList.TacBar,
 			Career_Data.RefreshList.Trauma
 		};
-		list.Add(inAction.myParameters.Bool1 ? Career_Data.RefreshList.AllCorpus : Career_Data.RefreshList.Corpus);
+		list.Add(inAction.myParameters.Bool1 ? Career_Data.RefreshList.AllCorpus : Career_Data.RefreshList.OneCorpus);
 		if (!inAction.myParameters.Bool2)
 		{
 			list.Add(Career_Data.RefreshList.Respawn);
@@ -261,7 +261,7 @@ public class Event_ActionFunctions
 		foundChars = ReturnTargetsByLocation(inAction.myParameters).FindAll((Target_Object o) => (Object)(object)o.myType_Character != (Object)null);
 		for (int i = 0; i < foundChars.Count; i++)
 		{
-			Orders_Manager.IssueOrder(foundChars[i].myType_Character, inAction.myParameters.Bool1, Orders_Manager.OrderTypes.Target, Combat_Manager.FactionIsAttackable(foundChars[i], myTarget) ? Orders_Manager.OrderContext.Kill : Orders_Manager.OrderContext.Follow, Orders_Manager.OrderUrgency.Combat, Orders_Manager.OrderSource.None, myTarget.Position, Vector3.zero, myTarget, myTarget.myRoom, interrupt: true, enemyTargeting: true);
+			Orders_Manager.IssueOrder(foundChars[i].myType_Character, inAction.myParameters.Bool1, Orders_Manager.OrderTypes.Target, Combat_Manager.FactionIsAttackable(foundChars[i], myTarget) ? Orders_Manager.OrderContext.Kill : Orders_Manager.OrderContext.Follow, Orders_Manager.OrderUrgency.Combat, Orders_Manager.OrderSource.None, myTarget.Position, Vector3.zero, myTarget, myTarget.myRoom, true, true);
 		}
 		return true;
 	}
@@ -286,14 +286,14 @@ public class Event_ActionFunctions
 		foundChars = ReturnTargetsByLocation(inAction.myParameters).FindAll((Target_Object o) => (Object)(object)o.myType_Character != (Object)null);
 		for (int i = 0; i < foundChars.Count; i++)
 		{
-			Orders_Manager.IssueOrder(foundChars[i].myType_Character, inAction.myParameters.Bool1, Orders_Manager.OrderTypes.Target, ((Object)(object)component != (Object)null) ? Orders_Manager.OrderContext.Equip : Orders_Manager.OrderContext.Interact, Orders_Manager.OrderUrgency.Combat, Orders_Manager.OrderSource.None, ((Object)(object)interactive_Main != (Object)null) ? interactive_Main.ReturnInteractPoint() : myTarget.Position, Vector3.zero, myTarget, myTarget.myRoom, interrupt: true, enemyTargeting: false, exact_Match: false, inAction.myParameters.Bool1 ? Orders_Manager.UnitOrder.WalkOrder.Run : Orders_Manager.UnitOrder.WalkOrder.Walk);
+			Orders_Manager.IssueOrder(foundChars[i].myType_Character, inAction.myParameters.Bool1, Orders_Manager.OrderTypes.Target, ((Object)(object)component != (Object)null) ? Orders_Manager.OrderContext.Pickup : Orders_Manager.OrderContext.Interact, Orders_Manager.OrderUrgency.Combat, Orders_Manager.OrderSource.None, ((Object)(object)interactive_Main != (Object)null) ? interactive_Main.ReturnInteractPoint() : myTarget.Position, Vector3.zero, myTarget, myTarget.myRoom, true, false, false, inAction.myParameters.Bool1 ? Orders_Manager.UnitOrder.WalkOrder.NEVER : Orders_Manager.UnitOrder.WalkOrder.ALWAYS);
 		}
 		return true;
 	}
 
 	public static bool Act_UnitSays(Event_System.Action inAction)
 	{
-		StatCard_Chatter statCard_Chatter = Converter_Event.ReturnCardRef<StatCard_Chatter>(inAction.myParameters);
+		StatCard_Chatter statCard_Chatter = Converter_Event.ReturnCardRef<StatCard_Chatter>(inAction.myParameters) as StatCard_Chatter;
 		VoiceTypes voiceTypes = Converter_SC.ConvertToEnum(inAction.myParameters.Enum_String, VoiceTypes.Dialogue);
 		if ((Object)(object)statCard_Chatter != (Object)null)
 		{
@@ -727,8 +727,8 @@ public class Event_ActionFunctions
 	public static bool Act_PlayMusic(Event_System.Action inAction)
 	{
 		string text = inAction.myParameters.String1;
-		text = ((inAction.myParameters.String1 == null || inAction.myParameters.String1 == "") ? (((Object)(object)Stage_Manager.currentStage != (Object)null && Stage_Manager.currentStage.ReturnTrack(stinger: false) != null) ? Stage_Manager.currentStage.ReturnTrack(stinger: false) : Stage_Manager.currentManager.defaultMusic) : (RuntimeManager.BELVELIA_DoesPathExist("/Music/" + inAction.myParameters.String1) ? ("/Music/" + inAction.myParameters.String1) : inAction.myParameters.String1));
-		Music_Manager.PlayTrack(text, Music_Manager.TrackTypes.Music);
+		text = ((inAction.myParameters.String1 == null || inAction.myParameters.String1 == "") ? (((Object)(object)Stage_Manager.currentStage != (Object)null && Stage_Manager.currentStage.ReturnTrack(false) != null) ? Stage_Manager.currentStage.ReturnTrack(false) : Stage_Manager.currentManager.defaultMusic) : (RuntimeManager.BELVELIA_DoesPathExist("/Music/" + inAction.myParameters.String1) ? ("/Music/" + inAction.myParameters.String1) : inAction.myParameters.String1));
+		Music_Manager.PlayTrack(text, Music_Manager.TrackTypes.Music, 1f);
 		Music_Manager.ForceTrack(Music_Manager.TrackTypes.Music);
 		if (inAction.myParameters.Bool1)
 		{
@@ -924,7 +924,7 @@ public class Event_ActionFunctions
 		string text2 = ((inAction.myParameters.String2 != "") ? inAction.myParameters.String2 : ((Game_Manager.currentCareer != null) ? Game_Manager.currentCareer.StartScene_Entry : ""));
 		if (flag && inAction.myParameters.Bool2)
 		{
-			Game_Manager.currentCareer.CreateMySquad(isPlayerSquad: true);
+			Game_Manager.currentCareer.CreateMySquad(forceNewSquad: true);
 			Spawn_Manager.ClearTransitionSquad();
 			if (text2 != "")
 			{
@@ -950,7 +950,7 @@ public class Event_ActionFunctions
 			if (statCard_Stage_Custom.AmHub || inAction.myParameters.Bool2)
 			{
 				Stage_Manager.StageSelectedFromMenu(statCard_Stage_Custom, Stage_Manager.currentDifficulty);
-				Game_Manager.GameTransitions.LoadScene(Stage_Manager.currentStage.SceneName, Enum.TryParse<Transitions_Main.TransitionType>(inAction.myParameters.Enum_String, out var result) ? result : Transitions_Main.TransitionType.Fade);
+				Game_Manager.GameTransitions.LoadScene(Stage_Manager.currentStage.SceneName, Enum.TryParse<Transitions_Main.TransitionType>(inAction.myParameters.Enum_String, out var result) ? result : Transitions_Main.TransitionType.FadeOut);
 			}
 			else
 			{
@@ -963,7 +963,7 @@ public class Event_ActionFunctions
 
 	public static bool Act_QuitToMenu(Event_System.Action inAction)
 	{
-		Game_Manager.GameTransitions.ReturnToMenu(Enum.TryParse<Transitions_Main.TransitionType>(inAction.myParameters.Enum_String, out var result) ? result : Transitions_Main.TransitionType.Fade);
+		Game_Manager.GameTransitions.ReturnToMenu(Enum.TryParse<Transitions_Main.TransitionType>(inAction.myParameters.Enum_String, out var result) ? result : Transitions_Main.TransitionType.FadeOut);
 		return true;
 	}
 
@@ -1058,7 +1058,7 @@ public class Event_ActionFunctions
 
 	public static bool Act_RunDynamicMethod(Event_System.Action inAction)
 	{
-		List<string> list = ((inAction.myParameters.String2.Replace(" ", "").Length == 0) ? new List<string>() : TextFormatter.ConvertCommasToArray(inAction.myParameters.String2, removeSpaces: false));
+		List<string> list = ((inAction.myParameters.String2.Replace(" ", "").Length == 0) ? new List<string>() : TextFormatter.ConvertCommasToArray(inAction.myParameters.String2, removeAllSpaces: false));
 		Type[] array = new Type[list.Count];
 		object[] array2 = new object[list.Count];
 		for (int i = 0; i < list.Count; i++)

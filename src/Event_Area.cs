@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 
 
@@ -168,8 +167,8 @@ public class Event_Area : Event_Object {
         // area's animation is not undone.
         if (!inUseAnim && inChar.myAnimator.myOverride[Catalog_Animations.DefaultAnimatorClips[Catalog_Animations.OverrideStates.Idle]] != UseAnim) return;
 
-        if (inUseAnim) Catalog_Animations.ApplyAnimationFromClip(inChar, UseAnim, Catalog_Animations.OverrideStates.Idle);
-        else Catalog_Animations.ApplyAnimationFromCard (inChar, inChar.myAnimSet.IdleAnimation, Catalog_Animations.OverrideStates.Idle);
+        if (inUseAnim) Catalog_Animations.ApplyAnimationFromClip(inChar, UseAnim, Catalog_Animations.OverrideStates.Idle, true);
+        else Catalog_Animations.ApplyAnimationFromCard (inChar, inChar.myAnimSet.IdleAnimation, Catalog_Animations.OverrideStates.Idle, true);
     }
 
     /// <summary>
@@ -349,7 +348,7 @@ public class Event_Area : Event_Object {
             else if (!purpose.currentTimer) {
                 // The activator is stored because the timer callback receives no object.
                 purpose.RememberActivator = inObj;
-                purpose.currentTimer = Timer_Main.GenerateTimer (PulseTimer.SecondsToFrames(purpose.TimerLength), purpose.CompleteMe, null, myTimerUI ? myTimerUI.myPopup.myText : null);
+                purpose.currentTimer = Timer_Main.GenerateTimer (PulseTimer.SecondsToFrames(purpose.TimerLength), purpose.CompleteMe, null, myTimerUI ? myTimerUI.myPopup.myText : null, null, false);
             }
         } else {
             purpose.ModifyTrackedObjects(inObj, false);
@@ -448,7 +447,7 @@ public class EventAreaPurpose : EventPurpose
     
 
     /// <summary>
-    /// Copies configuration only; tracked objects, timer and RequiredAmount start fresh.
+    /// Copies configuration only; tracked objects and timer start fresh.
     /// </summary>
     public static EventAreaPurpose ClonePurpose(EventAreaPurpose inPurpose) {
         EventAreaPurpose newPurpose = new EventAreaPurpose();
@@ -462,6 +461,7 @@ public class EventAreaPurpose : EventPurpose
         newPurpose.TrackOutsideArea = inPurpose.TrackOutsideArea;
         newPurpose.DisplayTimer = inPurpose.DisplayTimer;
         newPurpose.DespawnTarget = inPurpose.DespawnTarget;
+        newPurpose.RequiredAmount = inPurpose.RequiredAmount;
 
         return newPurpose;
     }

@@ -1,4 +1,4 @@
-using PriteVan;
+using static PriteVan;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -119,10 +119,10 @@ public class Event_Area_OffLimits : OffLimitZone
             // Teleport is tested before Remove, so a character matching both is only teleported.
             if (CheckMatch(thisDude, Teleport))
             {
-                if (thisDude.myRoom == Cam_Main.currentRoom && DespawnEffect) { thisDude.TeleportPoof(DespawnEffect); }
+                if (thisDude.myRoom == Cam_Main.currentRoom && DespawnEffect) { thisDude.TeleportPoof(DespawnEffect, 0, false); }
                 FindValidEntrance(thisDude);
 
-                var param = (Health_Manager.ReturnCharacterDead(thisDude) ? Combatant_Base.FallIntensity.DeathThroes : Combatant_Base.FallIntensity.Normal);
+                var param = (Health_Manager.ReturnCharacterDead(thisDude) ? Combatant_Base.FallIntensity.Death : Combatant_Base.FallIntensity.SafeFall);
                 // With no valid entrance the character is left where it is.
                 if (targetEntrance) { thisDude.FallToDeath(param, targetEntrance); }
             }

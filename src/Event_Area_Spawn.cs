@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using PriteVan;
-using Evmetor;
+using static PriteVan;
 
 public class Event_Area_Spawn : Event_Area
 {

@@ -1,4 +1,4 @@
-using PriteVan;
+using static PriteVan;
 using UnityEngine;
 
 public class Event_AutoAction : World_Object

@@ -16,7 +16,7 @@ public class Event_Cluster : ScriptableObject
         string inResult = "";
         while (inResult == "" || !ReturnSerialIsUnique(inResult))
         {
-            inResult = TextFormatter.ReturnRandomLettersAndNumbers(6);
+            inResult = TextFormatter.ReturnRandomLettersAndNumbers(6, 0.3f);
         }
         return inResult;
     }

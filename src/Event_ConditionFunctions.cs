@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.AI;
 using static Event_System;
 using static Squad_Main;
 
@@ -231,7 +230,7 @@ public class Event_ConditionFunctions
 
 	public static bool ReturnMatch_TargetType_Character(Event_System.Parameters_Character inCharParams, Target_Object inChar)
 	{
-		return ReturnMatch_TargetType_Character(inCharParams, inChar.amPlayer ? Event_System.TargetType.Player : Event_System.TargetType.Enemy, inChar.ReturnSerialNumber(), inChar.myType_Combatant ? inChar.myType_Combatant.myData.myCardName : "");
+		return ReturnMatch_TargetType_Character(inCharParams, inChar.amPlayer ? Event_System.TargetType.Player : Event_System.TargetType.Any, inChar.ReturnSerialNumber(), inChar.myType_Combatant ? inChar.myType_Combatant.myData.myCardName : "");
 	}
 
 	/// <summary>

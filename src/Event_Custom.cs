@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.AI;
-using SmartData;
 
 
 public class Event_Custom : World_Object

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.AI;
-using SmartData;
 
 /// <summary>
 /// Keeps the base activation. No extra logic runs on start.

@@ -1,7 +1,5 @@
 using static PriteVan;
 using UnityEngine;
-using UnityEngine.AI;
-using SmartData;
 using static Event_System;
 
 
@@ -125,9 +123,9 @@ public class Event_Generator
 		CreateCondition(ConditionTypes.TimedEvent, tempEvent_Ticket).myParameters.String1 = "StorySuccess";
 		// Success is only recorded while the stage is still NotComplete, so a second StorySuccess
 		// cannot complete it again.
-		CreateCondition(ConditionTypes.StageStatusIs, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.NotComplete;
+		CreateCondition(ConditionTypes.StageStatusIs, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.None;
 		
-		CreateAction(ActionTypes.SetStageStatus, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.Complete;
+		CreateAction(ActionTypes.SetStageStatus, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.Victory;
 		
 		Action tempAction = CreateAction(ActionTypes.TimerStart, tempEvent_Ticket);
 		tempAction.myParameters.String1 = "StageComplete";
@@ -172,7 +170,7 @@ public class Event_Generator
 		tempAction.myParameters.String1 = "ArenaPrep";
 		tempAction.myParameters.String2 = "Get Ready!";
 		tempAction.myParameters.String3 = "Timer has been set";
-		tempAction.myParameters.Enum1 =  (int)AnnouncementTypes.OutOfWaves;
+		tempAction.myParameters.Enum1 =  (int)UI_Announcement.AnnouncementTypes.OutOfWaves;
 		
 		tempEvent_Ticket = Event_Ticket.GenerateEvent(tempEvent_Cluster, "Get Ready");
 		CreateCondition(ConditionTypes.TimedEvent, tempEvent_Ticket).myParameters.String1 = "ArenaPrep";
@@ -197,7 +195,7 @@ public class Event_Generator
 		Condition tempCondition = CreateCondition(ConditionTypes.WavesRemaining, tempEvent_Ticket);
 		tempCondition.myParameters.Int1 = 0;
 		tempCondition.myParameters.myOperator = PriteVan.RelationalOps.Greater;
-		CreateCondition(ConditionTypes.StageStatusIs, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.NotComplete;
+		CreateCondition(ConditionTypes.StageStatusIs, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.None;
 		
 		
 		
@@ -205,7 +203,7 @@ public class Event_Generator
 		tempAction.myParameters.String1 = "NextWave";
 		tempAction.myParameters.String2 = "*RANDOM:ARENA_START_TITLE";
 		tempAction.myParameters.String3 = "*RANDOM:ARENA_START_TEXT";
-		tempAction.myParameters.Enum1 =  (int)AnnouncementTypes.NextWave;
+		tempAction.myParameters.Enum1 =  (int)UI_Announcement.AnnouncementTypes.NextWave;
 		
 		// Int1 = 1 is passed to HealSquad before each wave.
 		CreateAction(ActionTypes.HealSquad, tempEvent_Ticket).myParameters.Int1 = 1;
@@ -236,7 +234,7 @@ public class Event_Generator
 		tempAction.myParameters.String1 = "ArenaWaveStart";
 		tempAction.myParameters.String2 = "*RANDOM:ARENA_END_TITLE";
 		tempAction.myParameters.String3 = "*RANDOM:ARENA_END_TEXT";
-		tempAction.myParameters.Enum1 =  (int)AnnouncementTypes.NextWave;
+		tempAction.myParameters.Enum1 =  (int)UI_Announcement.AnnouncementTypes.NextWave;
 		
 		CreateAction(ActionTypes.PauseSpawning, tempEvent_Ticket).myParameters.myBoolOp = BoolOps.True;
 		
@@ -259,7 +257,7 @@ public class Event_Generator
 		tempCondition = CreateCondition(ConditionTypes.WavesRemaining, tempEvent_Ticket);
 		tempCondition.myParameters.Int1 = 0;
 		tempCondition.myParameters.myOperator = PriteVan.RelationalOps.Equals;
-		CreateCondition(ConditionTypes.StageStatusIs, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.NotComplete;
+		CreateCondition(ConditionTypes.StageStatusIs, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.None;
 		
 		
 		tempAction = CreateAction(ActionTypes.Announcement, tempEvent_Ticket);
@@ -272,7 +270,7 @@ public class Event_Generator
 		tempAction.myParameters.Int1 = 300;
 		tempAction.myParameters.Bool1 = false;
 		
-		CreateAction(ActionTypes.SetStageStatus, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.Complete;
+		CreateAction(ActionTypes.SetStageStatus, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.Victory;
 		CreateAction(ActionTypes.PauseSpawning, tempEvent_Ticket).myParameters.myBoolOp = BoolOps.True;
 		
 		
@@ -286,7 +284,7 @@ public class Event_Generator
 		// stops a failure after a victory.
 		tempCondition.myParameters.myOperator = PriteVan.RelationalOps.GEqual;
 		tempCondition.myParameters.Amount = 1;
-		CreateCondition(ConditionTypes.StageStatusIs, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.NotComplete;
+		CreateCondition(ConditionTypes.StageStatusIs, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.None;
 		
 		tempAction = CreateAction(ActionTypes.TimerStart, tempEvent_Ticket);
 		tempAction.myParameters.String1 = "ArenaComplete";

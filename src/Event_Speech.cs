@@ -176,9 +176,8 @@ public class Event_Speech : Event_Area {
 	protected override void DisableMe() {
 		base.DisableMe();
 
-		// Each call shrinks PlayersInMe while the index goes up, so some players may still be
-		// listed after this loop.
-		for (int i = 0; i < PlayersInMe.Count; i++) {
+		// Walks backward, since each call shrinks PlayersInMe.
+		for (int i = PlayersInMe.Count - 1; i >= 0; i--) {
 			DeselectTarget(PlayersInMe[i]);
 		}
 	}

@@ -66,7 +66,7 @@ public class Execution_Manager
     {
         Execution_Manager.FormatExecuteList(ref Execution_Manager.Executes_Universal);
         Execution_Manager.ApplyExecutes(Execution_Manager.Executes_Universal,
-            new StatCard_Execution[] {
+            System.Array.FindAll(new StatCard_Execution[] {
             StatCard_Base.ReturnCardByName<StatCard_Execution>("0_Ragdoll_M"),
             StatCard_Base.ReturnCardByName<StatCard_Execution>("0_Ragdoll_U"),
             StatCard_Base.ReturnCardByName<StatCard_Execution>("0_Sprint_Front"),
@@ -84,7 +84,7 @@ public class Execution_Manager
             StatCard_Base.ReturnCardByName<StatCard_Execution>("0_Standard_U_vSmall"),
             StatCard_Base.ReturnCardByName<StatCard_Execution>("0_Standard_R_vTiny"),
             StatCard_Base.ReturnCardByName<StatCard_Execution>("0_Standard_U_vTiny"),
-            });
+            }, e => e));
         Execution_Manager.Bribe = StatCard_Base.ReturnCardByName<StatCard_Execution>("O_Bribe");
     }
 

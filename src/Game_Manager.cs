@@ -7,12 +7,10 @@ using System.Diagnostics;
 using System.Linq;
 using System.Security.Cryptography;
 using UnityEngine;
-using UnityEngine.Windows;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
-using Mods;
 using SpecialEvents;
 using Cutscene;
 
@@ -25,7 +23,7 @@ public class Game_Manager : MonoBehaviour
 
     public enum ReleaseStatus { Alpha, Beta, Demo, Release, Dev }
 
-    public static ReleaseStatus currentReleaseStatus { get; private set; }
+    public static ReleaseStatus currentReleaseStatus { get; private set; } = ReleaseStatus.Release;
     public static Dictionary<ReleaseStatus, float> gameVersion_ByType = new Dictionary<ReleaseStatus, float>
     {
         { ReleaseStatus.Alpha, 0.01f },
@@ -525,12 +523,12 @@ public class Game_Manager : MonoBehaviour
     }
     
 
-    public static Career_Data NewCareer(bool inSaveGame)
+    public static Career_Data NewCareer(bool inSaveGame = false)
     {
         return NewCareer(new CareerInputData(currentGameMode), inSaveGame);
     }
 
-    public static Career_Data NewCareer(Char_Data inChar, bool inSaveGame)
+    public static Career_Data NewCareer(Char_Data inChar, bool inSaveGame = false)
     {
         return NewCareer(new CareerInputData(currentGameMode, new Char_Data[] { inChar }), inSaveGame);
     }
@@ -596,7 +594,24 @@ public class Game_Manager : MonoBehaviour
         MultiplayerSquadExpand, RoomExitLockout, ShowSquadLeaderOnLoad, CountWornArmor, NeverIncap, WaveLockdown, 
         Market_ItemsFree, Market_ItemsAvailable
     }
-    private static Dictionary<ModeFeatures, HashSet<GameModes>> ModesByFeature = new Dictionary<ModeFeatures, HashSet<GameModes>>();
+    private static Dictionary<ModeFeatures, HashSet<GameModes>> ModesByFeature = new Dictionary<ModeFeatures, HashSet<GameModes>>
+    {
+        { ModeFeatures.UseInventoryMenu, new HashSet<GameModes> { GameModes.Arena, GameModes.Playground } },
+        { ModeFeatures.SaveProgress, new HashSet<GameModes> { GameModes.Story, GameModes.Arena, GameModes.Custom } },
+        { ModeFeatures.EasyModeNoStunlock, new HashSet<GameModes> { GameModes.Story, GameModes.Custom, GameModes.Tutorial } },
+        { ModeFeatures.EasyModeNoRush, new HashSet<GameModes> { GameModes.Story, GameModes.Custom, GameModes.Tutorial } },
+        { ModeFeatures.BonusAmmoByDifficulty, new HashSet<GameModes> { GameModes.Story, GameModes.Custom, GameModes.Tutorial } },
+        { ModeFeatures.SquadResetOnNewStage, new HashSet<GameModes> { GameModes.Story, GameModes.Custom, GameModes.Tutorial } },
+        { ModeFeatures.CompletionAchievements, new HashSet<GameModes> { GameModes.Story, GameModes.Arena } },
+        { ModeFeatures.MultiplayerSquadExpand, new HashSet<GameModes> { GameModes.Story } },
+        { ModeFeatures.RoomExitLockout, new HashSet<GameModes> { GameModes.Story, GameModes.Custom } },
+        { ModeFeatures.ShowSquadLeaderOnLoad, new HashSet<GameModes> { GameModes.Story, GameModes.Custom } },
+        { ModeFeatures.CountWornArmor, new HashSet<GameModes> { GameModes.Arena } },
+        { ModeFeatures.NeverIncap, new HashSet<GameModes> { GameModes.Playground } },
+        { ModeFeatures.WaveLockdown, new HashSet<GameModes> { GameModes.Story, GameModes.Custom } },
+        { ModeFeatures.Market_ItemsFree, new HashSet<GameModes> { GameModes.Playground } },
+        { ModeFeatures.Market_ItemsAvailable, new HashSet<GameModes> { GameModes.Playground } },
+    };
     public static bool IsGameModeFeature(ModeFeatures inFeature)
     {
         return IsGameModeFeature(inFeature, currentGameMode);
@@ -851,7 +866,7 @@ public class Game_Manager : MonoBehaviour
         currentManager.HandleSlowMo();
     }
 
-    public static void SlowMo_SinglePlayerOnly(float inNewScale, float inIncreaseSlowmoCatchup, Target_Object checkDude, Target_Object checkAttacker)
+    public static void SlowMo_SinglePlayerOnly(float inNewScale, float inIncreaseSlowmoCatchup, Target_Object checkDude, Target_Object checkAttacker = null)
     {
         SlowMo_SinglePlayerOnly(inNewScale, inIncreaseSlowmoCatchup, 1, checkDude, checkAttacker);
     }

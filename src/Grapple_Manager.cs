@@ -7,7 +7,7 @@ public class Grapple_Manager
 
     public static void AttemptGrapple(Combatant_Base inChar, bool amHeavy)
     {
-        if (inChar.myState != StateList.None || !inChar.ReturnHandsUnrestrained())
+        if (inChar.myState != StateList.Base || !inChar.ReturnHandsUnrestrained())
         { return;}
 
         inChar.myAnimator.SetLayerAnimationFade("Grapple_Attempt", 0, 0.05f);
@@ -42,7 +42,7 @@ public class Grapple_Manager
         // When the size check fails, only an automatic execution can succeed.
         if (inChar.ReturnSynchPartnerSizeCheck(inTarget) == false)
         {
-            if (Combat_Manager.CheckForExecution(inChar, inTarget, amInteractable: false, isAttacking: true, canAutoDo: true)) 
+            if (Combat_Manager.CheckForExecution(inChar, inTarget, skipDistanceCheck: false, skipSightCheck: true, countTargetAsDizzy: true)) 
             {return true;}
             return false;
         }
@@ -69,7 +69,7 @@ public class Grapple_Manager
         { return false;}
 
 
-        bool weInControl = inChar.ReturnCurrentStateTagIs("grapple");
+        bool weInControl = Anim_EventHandler.ReturnCurrentStateTagIs(inChar, "grapple");
         // The grappler in control ticks at full rate; the defender, when not in control, ticks at
         // a tenth and never reaches MashSuccess.
         if (weInControl || (inChar == inChar.grappleCurrent.myGrapplers[1]))
@@ -169,7 +169,7 @@ public class GrappleEncounter
 
     public void MashSuccess(Combatant_Base inChar)
     {
-        if (!inChar.NotInTransition())
+        if (!Anim_EventHandler.NotInTransition(inChar))
         { return;}
         inChar.myType_Character.ThrowLocation = inChar.synchPartner.myPosition;
 

@@ -87,7 +87,7 @@ public class Hazard_Area : Hazard_Toggleable
 
 		// Only behaviours from StayOnCharacter upward follow the character that set off the
 		// warning.
-		if (activatingCollider && myWarningBehavior >= Hazard_Warning.WarningBehaviorTypes.StayOnCharacter)
+		if (activatingCollider && myWarningBehavior >= Hazard_Warning.WarningBehaviorTypes.StickToTarget)
 			myWarning.myLinkedTarget = activatingCollider.GetComponent<Target_Object>();
 
 		// Turning the area off stops it from starting the warning again.

@@ -72,7 +72,7 @@ public class Hazard_DodgeAI : MonoBehaviour
 		return inChar.HaveBehavior(BehaviorList.Evasive) || PriteVan.RandomChance(dodgeBaseChance * inChar.coreSkill_Acrobatic / 3);
 	}
 
-	public static void HandleGroupDodgePoint(Vector3 inPoint, Room_Main inRoom, float inRange, bool forceFullDodge)
+	public static void HandleGroupDodgePoint(Vector3 inPoint, Room_Main inRoom, float inRange, bool forceFullDodge = false)
 	{
 		HandleGroupDodgePoint(inPoint, inRoom, inRange, Factions.None, false, forceFullDodge);
 	}

@@ -121,7 +121,7 @@ public class Hazard_LaserBeam : Hazard_Toggleable
                     hitPart = thisHit.collider.GetComponent<PartLogger>();
                     if (hitPart.myType_Char && !hitPart.myOwner.amRagdoll && !hitPart.myType_Char.myChar.currentEntrance)
                     {
-                        if (Combat_CharacterHit.HitPart(hitPart, new HitData().SetValues(Damage, Piercing, DamageType, DamageSource.Hazard, myTransform.forward, -1, thisHit.point, -myTransform.forward)))
+                        if (Combat_CharacterHit.HitPart(hitPart, new HitData().SetValues(Damage, Piercing, DamageType, DamageSource.Hazard, myTransform.forward, -1, thisHit.point, -myTransform.forward, Factions.None, null, null)))
                         {
                             Audio_Manager.PlaySound(HitSound, thisHit.point);
                             if (HitEffect)

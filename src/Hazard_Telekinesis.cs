@@ -83,11 +83,11 @@ public class Hazard_Telekinesis : World_Object
         for (int i = 0; i < TotalMandatory; i++)
         {
             // Each slot picks on its own, so the same prefab can appear more than once.
-            hazardsToThrow.Add(RandomElement(MandatoryFlingObjects));
+            hazardsToThrow.Add(PriteVan.RandomElement(MandatoryFlingObjects));
         }
         for (int i = 0; i < TotalRandom; i++)
         {
-            hazardsToThrow.Add(RandomElement(RandomFlingObjects));
+            hazardsToThrow.Add(PriteVan.RandomElement(RandomFlingObjects));
         }
         // The random comparer mixes the order so mandatory hazards are not always thrown first.
         hazardsToThrow.Sort(delegate (Hazard_FlingObject a, Hazard_FlingObject b)
@@ -97,7 +97,7 @@ public class Hazard_Telekinesis : World_Object
 
         for (int i = 0; i < hazardsToThrow.Count; i++)
         {
-            Transform thisSeat = RandomElement(SeatsForHazards);
+            Transform thisSeat = PriteVan.RandomElement(SeatsForHazards);
             // Each seat is used once and leaves the list for good. The trimming above guarantees
             // enough seats.
             SeatsForHazards.Remove(thisSeat);
@@ -160,7 +160,7 @@ public class Hazard_Telekinesis : World_Object
                 targetPoint = myTransform.position + myTransform.forward * 8f;
                 if (allTargets.Count > 0)
                 {
-                    Target_Object randomTarget = RandomElement(allTargets);
+                    Target_Object randomTarget = PriteVan.RandomElement(allTargets);
                     targetPoint = randomTarget.ReturnAimPoint_Head().position;
                     // Leads the head by speed × distance / (ThrowForce / 2). For example, speed 4,
                     // distance 10 and ThrowForce 20 give 4 units ahead.

@@ -52,7 +52,7 @@ public class Hazard_Trap : Static_Object
 
         for (int i = 0; i < myHazards.Count; i++)
         {
-            myHazards[i].SetAutomation(inOn ? BoolOps.OFF : BoolOps.ON);
+            myHazards[i].SetAutomation(inOn ? BoolOps.False : BoolOps.True);
         }
     }
 

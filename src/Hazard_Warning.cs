@@ -52,7 +52,7 @@ public class Hazard_Warning : MonoBehaviour
 
     public int myPhase = 0;
 
-    public static Hazard_Warning NewWarning(Hazard_Warning inPrefab, Room_Main inRoom, Target_Object linkToTarget, Vector3 inPos, float inScale, float inDuration_Seconds, float appearDelay_Seconds, WarningAction inUpdateAction, WarningAction inLateUpdateAction, WarningAction inFinishedAction)
+    public static Hazard_Warning NewWarning(Hazard_Warning inPrefab, Room_Main inRoom, Target_Object linkToTarget, Vector3 inPos, float inScale, float inDuration_Seconds, float appearDelay_Seconds, WarningAction inUpdateAction, WarningAction inLateUpdateAction = null, WarningAction inFinishedAction = null)
     {
         Hazard_Warning newWarning = inPrefab ? Instantiate<Hazard_Warning>(inPrefab, inRoom.allDebris) : ReturnDefaultWarning(inRoom.allDebris);
         newWarning.Init(linkToTarget, inPos, inScale, inDuration_Seconds, appearDelay_Seconds, inUpdateAction, inLateUpdateAction, inFinishedAction);

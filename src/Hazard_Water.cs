@@ -108,7 +108,7 @@ public class Hazard_Water : Static_Object
                 // timer restarts. Before that its ragdoll time keeps being reset.
                 if (PriteVan.ScaledTimerFrameReached(contactDude.myFrame_Water, 3 * 60) && LinkedDeadDrop)
                 {
-                    if (LinkedDeadDrop.CharacterEntersMe(contactDude) == Event_Area_DeadDrop.CargoResponse.Wash && contactDude.currentRepository && !contactDude.AmDespawning)
+                    if (LinkedDeadDrop.CharacterEntersMe(contactDude) == Combatant_Base.FallIntensity.SafeFall && contactDude.currentRepository && !contactDude.AmDespawning)
                     {
                         contactDude.ClearFootprints();
                         Wounds_System.FadeBlood(contactDude, 1f);

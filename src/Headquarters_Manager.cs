@@ -279,7 +279,7 @@ public class Headquarters_Manager : MonoBehaviour
             // and two repositories use indices 0, 1 and 1.
             if (activeCharacter is null)
                 activeCharacter = Combatant_Base.CreateCombatant(Game_Manager.currentCareer.chars_Core[i], allowedRepositories[Mathf.Min(i, allowedRepositories.Count - 1)].myRoom,
-                    Controller_Base.ControllerType.Player, Vector3.zero);
+                    Controller_Base.ControllerType.Player, Vector3.zero, Quaternion.identity);
             var chosenCharacter = activeCharacter;
             if (chosenCharacter.currentEntrance)
                 chosenCharacter.currentEntrance.CancelUse(Controller_Base.PlayerOne, false);
@@ -480,7 +480,7 @@ public class Headquarters_Manager : MonoBehaviour
             inDude.currentVehicle.Leave_Start(inDude);
 
         World_Object target = chosenRep ?? (World_Object)chosenPoint;
-        Orders_Manager.IssueOrder(inDude, true, Orders_Manager.OrderTypes.Move, chosenRep ? Orders_Manager.OrderContext.Enter : Orders_Manager.OrderContext.Object,
+        Orders_Manager.IssueOrder(inDude, true, Orders_Manager.OrderTypes.Move, chosenRep ? Orders_Manager.OrderContext.Entrance : Orders_Manager.OrderContext.None,
             Orders_Manager.OrderUrgency.Idle, Orders_Manager.OrderSource.Player,
             target.Position, chosenRep ? chosenRep.myTransform.forward : chosenPoint.ReturnForward(), chosenRep, target.myRoom, false, false);
     }

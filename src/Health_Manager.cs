@@ -83,7 +83,7 @@ public class Health_Manager {
     /// This overload applies the target's bonuses first and passes no attacker; the other overload
     /// skips bonuses.
     /// </summary>
-    public static bool ApplyDamage(Target_Object inTarget, float inDmg, bool amWeakSpot, bool ignoreThresh = false, bool noKill = false, DamageType inType = DamageType.Normal, DamageSource inSource = DamageSource.Other, bool ignoreInvincible = false) {
+    public static bool ApplyDamage(Target_Object inTarget, float inDmg, bool amWeakSpot, bool ignoreThresh = false, bool noKill = false, DamageType inType = DamageType.None, DamageSource inSource = DamageSource.Terrain, bool ignoreInvincible = false) {
         inDmg = inTarget.ReturnDamageAfterBonuses(inType, inSource, inDmg);
         return ApplyDamage(inTarget, inDmg, amWeakSpot, ignoreThresh, noKill, inType, inSource, null, ignoreInvincible);
     }
@@ -93,7 +93,7 @@ public class Health_Manager {
     /// multiplier; index 0 is the last layer, and when every layer is broken index 0 is still
     /// returned.
     /// </summary>
-    public static bool ApplyDamage(Target_Object inTarget, float inDmg, bool amWeakSpot, bool ignoreThresh = false, bool noKill = false, DamageType inType = DamageType.Normal, DamageSource inSource = DamageSource.Other, Target_Object inAttacker = null, bool ignoreInvincible = false) {
+    public static bool ApplyDamage(Target_Object inTarget, float inDmg, bool amWeakSpot, bool ignoreThresh = false, bool noKill = false, DamageType inType = DamageType.None, DamageSource inSource = DamageSource.Terrain, Target_Object inAttacker = null, bool ignoreInvincible = false) {
         int indexIncomingDamageAffects = ReturnActiveCorpusIndex(inTarget.MyCorpusTrack);
         inDmg *= inTarget.MyCorpusTrack[indexIncomingDamageAffects].myDamageMult;
         if ((!ignoreInvincible && inTarget.ReturnAmInvincible()) || inDmg < 0)
@@ -147,9 +147,7 @@ public class Health_Manager {
             if (inTrack[index1].amBroken)
             { return index1;}
         }
-        // With no broken layer this returns the last index, so the -1 check in RegenerateOneCorpus
-        // never triggers and the top layer is reset instead.
-        return inTrack.Length - 1;
+        return -1;
     }
 
     public static bool CheckTraumaAtThresh(Target_Object inChar) { return CheckTraumaAtPercentOfThresh(inChar, 1); }

@@ -68,7 +68,7 @@ public class Help_Popup : World_Object
       fItems.Add(myPopup.Text);
       List<UI_MenuButtons.ButtonInfo> fButtons = new List<UI_MenuButtons.ButtonInfo>();
       fButtons.Add(new UI_MenuButtons.ButtonInfo(myPopup.ButtonText, null));
-      UI_MenuButtons.NewMenu(fItems, null, fButtons, usesBox: true);
+      UI_MenuButtons.NewMenu(fItems, null, fButtons, pauseGame: true);
       }
     }
   }

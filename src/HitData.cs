@@ -9,7 +9,7 @@ public class HitData
     public float myDamageBonus     = 0.0f;
     public float myArmorPiercing   = 0.0f;
     public DamageType   myDamageType  = DamageType.None;
-    public DamageSource myDamageSource = DamageSource.None;
+    public DamageSource myDamageSource = DamageSource.Ranged;
     public bool         ignoreInvincible;
 
     public Vector3      myDir = Vector3.zero;
@@ -43,7 +43,7 @@ public class HitData
 
     public bool amDashAttack = false;
 
-    public Combat_CharacterHit.HitResult myHitResult = Combat_CharacterHit.HitResult.None;
+    public Combat_CharacterHit.HitResult myHitResult = null;
 
 
     public HitData SetValues(float inDamage, float inArmorPiercing, DamageType inDamageType, DamageSource inDamageSources, Vector3 inDir, int inRangeMod, Vector3 inHitLocation, Vector3 inNormal, Factions inTeam, Target_Object inSource, Weapon_Stats inWeaponSource)

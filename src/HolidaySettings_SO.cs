@@ -41,8 +41,8 @@ public class HolidaySettings_SO : Settings_SO
     }
     static void SpawnChecker_Halloween(Target_Object inTarget)
     {
-        // Only non-neutral combatants in mission mode on a hub stage.
-        if (inTarget.myFaction == Target_Object.Factions.NEUTRAL || !inTarget.myType_Combatant || Game_Manager.currentGameMode != Game_Manager.GameModes.MISSION || !Stage_Manager.currentStage || !Stage_Manager.currentStage.AmHub || !Arena_Manager.Check_GhostValid_Character(inTarget, 0.2f, false))
+        // Only non-neutral combatants in a custom campaign's (mission) hub stage.
+        if (inTarget.myFaction == Factions.Neutral || !inTarget.myType_Combatant || Game_Manager.currentGameMode != GameModes.Custom || !Stage_Manager.currentStage || !Stage_Manager.currentStage.AmHub || !Arena_Manager.Check_GhostValid_Character(inTarget, 0.2f, false))
             return;
 
         // Removing before adding keeps a single subscription when a target is checked more than

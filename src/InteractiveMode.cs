@@ -297,7 +297,7 @@ public class InteractiveMode : MonoBehaviour
 				// Arena fighters are deep-cloned before conversion so the spawned unit does not
 				// share data with the loaded career.
 				newData = Saves_Manager.DeepClone((Char_Data)allUnitSpawn);
-				Char_Data.ConvertFromStorage(newData, ((Char_Data)allUnitSpawn).myCareer, asClone: false);
+				Char_Data.ConvertFromStorage(newData, ((Char_Data)allUnitSpawn).myCareer, showDebug: false);
 			}
 			if (newData != null)
 			{
@@ -431,7 +431,7 @@ public class InteractiveMode : MonoBehaviour
 		}
 		else
 		{
-			Char_DataAssigner.GiveItemToCharacter(item_Data_Held, Controller_Base.PlayerOne);
+			Char_DataAssigner.GiveItemToCharacter(item_Data_Held, Controller_Base.PlayerOne, 0, 0);
 		}
 		return false;
 	}
@@ -506,11 +506,11 @@ public class InteractiveMode : MonoBehaviour
 		// keeping the player's current weaponry and rating.
 		if (currentInteractive.selectedPlayCharacter.GetType().IsAssignableFrom(typeof(StatCard_Character)))
 		{
-			Controller_Base.PlayerOne.MorphCombatant((StatCard_Character)currentInteractive.selectedPlayCharacter);
+			Controller_Base.PlayerOne.MorphCombatant((StatCard_Character)currentInteractive.selectedPlayCharacter, false);
 		}
 		else
 		{
-			Controller_Base.PlayerOne.MorphCombatant((Char_Data)currentInteractive.selectedPlayCharacter, morphWeaponry: false, restoreMaddenRating: false);
+			Controller_Base.PlayerOne.MorphCombatant((Char_Data)currentInteractive.selectedPlayCharacter, false, false, false, true);
 		}
 		// The morphed data replaces the current career's first core character so that slot
 		// reflects the new body.

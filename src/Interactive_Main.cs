@@ -967,7 +967,7 @@ public class Interactive_Main : Interactive_Base
         bool invalid = !UserIsValid(inUser);
         // The purpose color wins over validity: gray always shows no selection color, even for an
         // invalid user.
-        if (currentPurpose.Get_UseColor == ColorCategories.Gray)
+        if (currentPurpose.Get_UseColor == ColorCategories.None)
         {
             inColor = Controller_Player.SelectionColors.NONE;
         }
@@ -1460,11 +1460,11 @@ public class Interactive_Main : Interactive_Base
     {
         for (int i = 0; i < allPurposes.Count; i++)
         {
-            allPurposes[i].SetUseIcon(null);
+            allPurposes[i].SetUseIcon((Sprite)null);
         }
         if (currentPurpose != null)
         {
-            currentPurpose.SetUseIcon(null);
+            currentPurpose.SetUseIcon((Sprite)null);
         }
         RemoveQuestIcon();
     }

@@ -197,9 +197,9 @@ public class Interactive_Target : Interactive_Base
         {
             // Armor is applied first and then the ranged multiplier, and the total is capped at
             // Health. Example: 4 ranged damage after armor with a multiplier of 0.5 adds 2.
-            DamageTaken = Mathf.Min(Health, DamageTaken + Combat_CharacterHit.ReturnDamageAfterArmor(inHit.myDamage, inHit.myArmorPiercing, ArmorValue) * (inHit.myDamageSource == DamageSource.Ranged ? RangedDamageMult : 1));
+            DamageTaken = Mathf.Min(Health, DamageTaken + Combat_CharacterHit.ReturnDamageAfterArmor(inHit.myDamage, inHit.myArmorPiercing, ArmorValue, 0f) * (inHit.myDamageSource == DamageSource.Ranged ? RangedDamageMult : 1));
         }
-        Audio_Manager.PlaySound_ReplacePrevious(ref sfx_Hit, HitSound, inHit.myHitLocation);
+        Audio_Manager.PlaySound_ReplacePrevious(ref sfx_Hit, HitSound, inHit.myHitLocation, 1f);
         if (inHit.myWeaponStats != null && inHit.myDamageSource == DamageSource.Melee)
         {
             Weapon_Stats.PlaySound(inHit.myWeaponStats, WeaponSounds.Hit);

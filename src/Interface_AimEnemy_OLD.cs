@@ -60,7 +60,7 @@ public class Interface_AimEnemy_OLD : MonoBehaviour
 	{
 		// The aim ends as soon as either side dies, they are in different rooms, or the source
 		// leaves Attack or Cover.
-		if (myTarget != null && myTarget.HaveRunKillMe == false && myTarget.myRoom == mySource.myRoom && mySource != null && mySource.HaveRunKillMe == false && (mySource.myState == StateList.Attack || mySource.myState == StateList.Cover))
+		if (myTarget != null && myTarget.HaveRunKillMe == false && myTarget.myRoom == mySource.myRoom && mySource != null && mySource.HaveRunKillMe == false && (mySource.myState == StateList.Melee || mySource.myState == StateList.Cover))
 		{
 			
 		}
@@ -90,7 +90,7 @@ public class Interface_AimEnemy_OLD : MonoBehaviour
 		}
 		if (!amFinished)
     	{
-        	transform.position = myTarget.myBodyPartsBySlot[(int)ModelParts.Body].transform.position;
+        	transform.position = myTarget.myBodyPartsBySlot[ModelParts.Body].transform.position;
     	}
 	}
 	
@@ -150,7 +150,7 @@ public class Interface_AimEnemy_OLD : MonoBehaviour
 	{
 		// Spawned at the player's body and facing away from the camera; the Update after creation
 		// moves it onto the target.
-		Interface_AimEnemy_OLD newAim = ((GameObject)Instantiate(Resources.Load("GUI/EnemyAim"),Controller_Base.PlayerOne.myBodyPartsBySlot[(int)ModelParts.Body].transform.position, Quaternion.LookRotation(Controller_Base.PlayerOne.transform.position-Cam_Main.gameCam.transform.position))).GetComponent<Interface_AimEnemy_OLD>();
+		Interface_AimEnemy_OLD newAim = ((GameObject)Instantiate(Resources.Load("GUI/EnemyAim"),Controller_Base.PlayerOne.myBodyPartsBySlot[ModelParts.Body].transform.position, Quaternion.LookRotation(Controller_Base.PlayerOne.transform.position-Cam_Main.gameCam.transform.position))).GetComponent<Interface_AimEnemy_OLD>();
 		newAim.initAimEnemy(inTime, inTarget, inSource);
 		return newAim;
 	}

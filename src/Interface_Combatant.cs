@@ -97,7 +97,7 @@ public class Interface_Combatant {
         // The priority is kept after the popup expires, until a later line replaces it.
         currentSpeechPriority = inPriority;
 
-        inLine = TextFormatter.ReplaceSerialNumbersWithName(myOwner, inLine);
+        inLine = TextFormatter.ReplaceSerialNumbersWithName(myOwner, inLine, false);
 
  mySpeech = (Popup.Popup_Simple)UI_Popup.CreatePopup(
 			inType,

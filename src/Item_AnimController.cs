@@ -165,7 +165,7 @@ public class Item_AnimController : MonoBehaviour {
 		myRigidbody.MovePosition (Vector3.Lerp (myTransform.position, ReturnPos(), mySnapSpeed * timeIncrement) + ownerVelocity);
         myRigidbody.MoveRotation (Quaternion.Slerp (myTransform.rotation, ReturnRot(), mySnapSpeed * timeIncrement * .65f));
     }
-	public void SetMoveFunction(MoveFunction inMoveFunction, bool inFixedUpdateMovement){
+	public void SetMoveFunction(MoveFunction inMoveFunction, bool inFixedUpdateMovement = false){
 		myMoveFunction = inMoveFunction;
 		runMoveInFixed = inFixedUpdateMovement;
 	}

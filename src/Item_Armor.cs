@@ -64,7 +64,7 @@ public class Item_Armor : Item_Main {
 	}
 
     static Item_Armor CreateArmor_Local(Item_Data_Armor inArmorData) {
-        StatCard_Armor tempCard = inArmorData.myCard ? inArmorData.myCard : StatCard_Base.ReturnCardByName(inArmorData.myCardName, inArmorData.myArmorSlot);
+        StatCard_Armor tempCard = (inArmorData.myCard ? inArmorData.myCard : StatCard_Base.ReturnCardByName(inArmorData.myCardName, inArmorData.myArmorSlot)) as StatCard_Armor;
         // A card that does not produce armour gives an empty GameObject carrying a bare
         // Item_Armor.
         return tempCard.GenerateRefObj() as Item_Armor ?? new GameObject().AddComponent<Item_Armor>();
@@ -223,12 +223,11 @@ public class Item_Armor : Item_Main {
 
     public override void AddBonusesOnEquip(Combatant_Base inChar, bool noBonusBuffs) {
         base.AddBonusesOnEquip(inChar, noBonusBuffs);
-        // Bound hands drop both two-handed and special held items, so no thrown weapon stays in
-        // hand.
+        // Bound hands drop what both hands hold, so no thrown weapon stays in hand.
         if (myData.myArmorTraits.Contains(ArmorTraits.NoHands)) {
             inChar.SetHandsBound(true);
-            inChar.DropHeld(0, Item_Held.WeaponArchetype.Wep_2x);
-            inChar.DropHeld(0, Item_Held.WeaponArchetype.Wep_Special); // janky, but should ensure that player is not holding thrown weapon after having hands bound.
+            inChar.DropHeld(0, 1);
+            inChar.DropHeld(0, 0); // janky, but should ensure that player is not holding thrown weapon after having hands bound.
         }
     }
     public override void RemoveBonusesOnUnequip(Combatant_Base inChar) {

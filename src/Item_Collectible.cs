@@ -14,7 +14,7 @@ public class Item_Collectible : Item_Main {
     }
 
     public static Item_Data_Collectible GenerateCollectible_Data(StatCard_Collectible inCard) {
-        return NewData<StatCard_Collectible, Item_Data_Collectible> (ref inCard);
+        return DataObject.NewData<StatCard_Collectible, Item_Data_Collectible> (ref inCard);
     }
 
     public static Item_Collectible GenerateCollectible(StatCard_Collectible inCard, Vector3 inPos, Quaternion inRot, Room_Main inRoom){

@@ -56,7 +56,7 @@ public class Item_Data_RangedWeapon : Item_Data_RangedCategory
     {
         return (addonsAllowed.Count + addonsCore.Count > 0);
     }
-    public bool AttachAddon(Item_Data_WeaponAddon inAddon, bool allowedOverride)
+    public bool AttachAddon(Item_Data_WeaponAddon inAddon, bool allowedOverride = false)
     {
         //No addon, not addonAllowed, return invalid
         if (inAddon == null || (!allowedOverride && !Catalog_Weapons.ReturnWeaponCanUseAttachment(this, inAddon)))
@@ -76,7 +76,7 @@ public class Item_Data_RangedWeapon : Item_Data_RangedCategory
         //Appended
         return true;
     }
-    public bool RemoveAddon(AddonLocations inLocation, bool updateDetails)
+    public bool RemoveAddon(AddonLocations inLocation, bool updateDetails = true)
     {
         //No match
         if (!myAddons.ContainsKey(inLocation))

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Item_Effect_ReturnThrown : MonoBehaviour {
 
-	public static Item_Effect_ReturnThrown SetReturnEffect(Item_Main inItem, Target_Object inOwner, Transform inHand, float timeTilRecall, int inSlot, bool makeIntangible)
+	public static Item_Effect_ReturnThrown SetReturnEffect(Item_Main inItem, Target_Object inOwner, Transform inHand, float timeTilRecall, int inSlot = 0, bool makeIntangible = false)
 	{
 		// The new component is added before the old one is ended, so the item briefly carries two
 		// effects.

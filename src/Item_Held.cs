@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Madness.Enums;
 
 public class Item_Held : Item_Main
 {
@@ -410,7 +409,7 @@ public class Item_Held : Item_Main
     /// <param name="inStart">The position to place the weapon</param>
     /// <param name="inRotation">The rotation to set the weapon toward</param>
     /// <returns></returns>
-    public static Item_Held CreateHeld(Item_Data_Held inWeaponData, Vector3 inStart, Quaternion inRotation, Room_Main inRoom)
+    public static Item_Held CreateHeld(Item_Data_Held inWeaponData, Vector3 inStart, Quaternion inRotation, Room_Main inRoom = null)
     {
         return CreateHeld(inWeaponData, inStart, inRotation, inRoom, false);
     }
@@ -906,7 +905,7 @@ public class Item_Held : Item_Main
         return AdvancedAnimator != null;
     }
 
-    public void ConnectAdvancedAnimator(Animator inAnimator, float inStowOverride, ParticleSystem inBulletOverride)
+    public void ConnectAdvancedAnimator(Animator inAnimator, float inStowOverride, ParticleSystem inBulletOverride = null)
     {
         AdvancedAnimator = inAnimator;
 
@@ -1391,7 +1390,7 @@ public class Item_Held : Item_Main
                     if (myThrower) hitDamage += myThrower.Bonus_ReturnBonusValue(BonusType.AllDamage, hitDamage);
 
                     //Determine Damage
-                    HitData myHitData = new HitData().SetValues(hitDamage, myStats.MeleePiercing, myStats.MeleeDamageType, DamageSource.Thrown, myRigidbody.velocity.normalized, ignoreLayers, inCollision.contacts[0].point, inCollision.contacts[0].normal, myThrower ? myThrower.myFaction : Factions.NONE, myThrower, myStats);
+                    HitData myHitData = new HitData().SetValues(hitDamage, myStats.MeleePiercing, myStats.MeleeDamageType, DamageSource.Thrown, myRigidbody.velocity.normalized, ignoreLayers, inCollision.contacts[0].point, inCollision.contacts[0].normal, myThrower ? myThrower.myFaction : Factions.None, myThrower, myStats);
 
                     myHitData.amHeavy = !amReturnThrown;
 
@@ -1644,7 +1643,7 @@ public class Item_Held : Item_Main
             inChar.coreSkill_Acrobatic : amRanged ? inChar.coreSkill_Ranged : amHeld ? inChar.coreSkill_Melee : inChar.coreSkill_Unarmed);
     }
 
-    public void PlaySound(Audio_Manager.ReloadSounds inSound, float inVol)
+    public void PlaySound(Audio_Manager.ReloadSounds inSound, float inVol = 1f)
     {
         Audio_Manager.PlaySound(inSound, myTransform.position, inVol);
     }
@@ -1683,10 +1682,10 @@ public class Item_Held : Item_Main
         {
             if (occupyBothHands || !inUser.myData.ReturnCanWieldOneHanded(myData))
                 if (!AmGrenadeSlot())
-                    myNamePopup.AddIcon(Popup.Popup_Name.IconTypes.Twohanded);
+                    myNamePopup.AddIcon(Popup.Popup_Name.IconTypes.Twohanded, false);
 
             if (myStats.WeaponCategory == WeaponCategories.Shield)
-                myNamePopup.AddIcon(Popup.Popup_Name.IconTypes.Shield);
+                myNamePopup.AddIcon(Popup.Popup_Name.IconTypes.Shield, false);
 
             return true;
         }

@@ -253,7 +253,7 @@ public class Item_Main : Mobile_Object {
 		}
 	}
 
-	public void EnableCollision( bool inPhysics , bool inIntangible ) {
+	public void EnableCollision( bool inPhysics , bool inIntangible = false ) {
 		//	If there is no rigidbody, return
 		if ( !myRigidbody ) return;
 		//	If we're trying to enable physics (as well as the collider), upgrade our rigidbody's collision detection mode
@@ -338,7 +338,7 @@ public class Item_Main : Mobile_Object {
 	}
 
 	public override void Select_Assign( Controller_Player.SelectionTypes inType , Controller_Player.SelectionColors inColorIndex , Combatant_Base inUser ) {
-		if ( inType == Controller_Player.SelectionTypes.Cover ) {
+		if ( inType == Controller_Player.SelectionTypes.Item ) {
 			Select_AssignNameAndIcons( inUser );
 		}
 		base.Select_Assign( inType , inColorIndex , inUser );
@@ -348,7 +348,7 @@ public class Item_Main : Mobile_Object {
 		if ( UI_Game.HudLocked() ) return false;
 
 		//	Name Popup
-		myNamePopup = ( Popup.Popup_Name ) UI_Popup.CreatePopup( UI_Popup.PopupType.Name , myTransform , myRoom , null , ReturnPopupName() , yOffset: 1f , offset: Vector3.down * 0.25f );
+		myNamePopup = ( Popup.Popup_Name ) UI_Popup.CreatePopup( UI_Popup.PopupType.Name , myTransform , myRoom , null , ReturnPopupName() , -1 , inSizeMod: 1f , globalDirMod: Vector3.down * 0.25f );
 
 		return true;
 	}

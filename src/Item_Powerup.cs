@@ -260,6 +260,6 @@ public class Item_Powerup : Item_Main {
 
 	protected void CreatePopup( Combatant_Base inChar ) {
 		// The popup follows the collector's head if there is one, otherwise the powerup.
-		UI_Popup.CreatePopup( UI_Popup.PopupType.Bonus , myCollector ? myCollector.ReturnAimPoint_Head() : myTransform , myRoom , inChar , MyPopupString , 60 , yOffset: 1f , offset: Vector3.up * 2f );
+		UI_Popup.CreatePopup( UI_Popup.PopupType.Bonus , myCollector ? myCollector.ReturnAimPoint_Head() : myTransform , myRoom , inChar , MyPopupString , 60 , inSizeMod: 1f , globalDirMod: Vector3.up * 2f );
 	}
 }

@@ -128,8 +128,8 @@ public class Item_Ranged : Item_Held
     public override void RemovePointRenderers()
     {
         base.RemovePointRenderers();
-        Effects_ObjectVisuals.DestroyRenderers(myReloadPoint, myDischargePoint, addonBarrel, addonRail, addonStock,
-            myMagPoint);
+        Effects_ObjectVisuals.DestroyRenderers(new GameObject[] { myReloadPoint, myDischargePoint, addonBarrel, addonRail, addonStock,
+            myMagPoint });
     }
 
     public void ApplyStats_Ranged()
@@ -195,7 +195,7 @@ public class Item_Ranged : Item_Held
     public bool AddonCountsForShotPoint(Item_WeaponAddon inAddon)
     {
         return inAddon.myData.myLocation == AddonLocations.Barrel0 ||
-               inAddon.myData.myLocation == AddonLocations.Muzzle ||
+               inAddon.myData.myLocation == AddonLocations.Barrel1 ||
                (inAddon.myData.myLocation == AddonLocations.Barrel2 &&
                 inAddon.myData.myAddonType != WeaponAddons.Bayonet) ||
                inAddon.myData.myLocation == AddonLocations.Barrel2b;
@@ -303,7 +303,7 @@ public class Item_Ranged : Item_Held
         GameObject h = null;
         if (inLocation == AddonLocations.Barrel0)
             h = addonBarrel;
-        else if (inLocation == AddonLocations.Muzzle)
+        else if (inLocation == AddonLocations.Barrel1)
         {
             if (ReturnAddonExists(AddonLocations.Barrel0))
                 h = ReturnAddonPointByLocation(AddonLocations.Barrel0);
@@ -356,7 +356,7 @@ public class Item_Ranged : Item_Held
                         ? myAddonsByLocation[AddonLocations.Barrel1]
                         : inAddon).transform, AddonLocations.Barrel2b);
         }
-        else if (inLocation == AddonLocations.Muzzle)
+        else if (inLocation == AddonLocations.Barrel1)
         {
             if (ReturnAddonExists(AddonLocations.Barrel2))
                 SetAddonInPlace(myAddonsByLocation[AddonLocations.Barrel2], ReturnAddonAttachPoint(inAddon).transform,
@@ -603,7 +603,7 @@ public class Item_Ranged : Item_Held
         return myOwner.buff_InfAmmo;
     }
 
-    public void FireRound(bool inAutoHit, Target_Object inHeatseek)
+    public void FireRound(bool inAutoHit = false, Target_Object inHeatseek = null)
     {
         FireRound(inAutoHit, inHeatseek, myAnimator.ReturnRot(), myAnimator.ReturnPos(), myAccuracyMod());
     }
@@ -838,7 +838,7 @@ public class Item_Ranged : Item_Held
             myDrop.myRigidbody.AddForce(myOwner ? myOwner.myRigidbody.velocity : myRigidbody.velocity,
                 ForceMode.Impulse);
             myNewDropping.GetComponent<Collider>().isTrigger = false;
-            Effects_ObjectVisuals.ApplyShader(myNewDropping, ReturnMagShader());
+            Effects_ObjectVisuals.ApplyShader(myNewDropping, ReturnMagShader(), true);
             myNewMag.SetActive(false);
         }
         EmptyAmmo();
@@ -876,7 +876,7 @@ public class Item_Ranged : Item_Held
     /// Characters reload in stages through hand grabs; anything else, including thrown weapons,
     /// refills instantly.
     /// </summary>
-    public void BeginReload(bool ignoreAmRealoding)
+    public void BeginReload(bool ignoreAmRealoding = false)
     {
         if (!myOwner.myType_Character || amThrown)
         {
@@ -987,10 +987,10 @@ public class Item_Ranged : Item_Held
                     myOwner.myType_Character.BeginGrabProcess(myDischargePoint.transform,
                         Combatant_Character.GrabList.Reload, 1 - heldHand);
                     PlaySound(myMagPoint
-                        ? Audio_Manager.ReloadSounds.RifleReload0
+                        ? Audio_Manager.ReloadSounds.MagGrab
                         : myStats.WeaponCategory == WeaponCategories.Revolver
-                            ? Audio_Manager.ReloadSounds.RevolverReloadSpin
-                            : Audio_Manager.ReloadSounds.RifleReload2);
+                            ? Audio_Manager.ReloadSounds.Lock1_Revolver
+                            : Audio_Manager.ReloadSounds.Lock1);
                     reloadStep++;
                 }
                 else
@@ -999,8 +999,8 @@ public class Item_Ranged : Item_Held
                     // only here.
                     LoadAmmo();
                     PlaySound(myMagPoint
-                        ? Audio_Manager.ReloadSounds.RifleReload1
-                        : Audio_Manager.ReloadSounds.RifleReload3);
+                        ? Audio_Manager.ReloadSounds.MagInsert
+                        : Audio_Manager.ReloadSounds.Lock2);
                     SetReloadStage(ReloadStages.Loaded);
                     myAnimator.ResetDefaultSpeed();
                     PlayAdvancedAnimation(AdvancedAnimatorStates.Reloaded);
@@ -1274,7 +1274,7 @@ public class Item_Ranged : Item_Held
         if (!base.Select_AssignNameAndIcons(inUser)) return false;
         if (!amThrown)
             for (var i = 0; i < myExtraMags && i < 5; i++)
-                myNamePopup.AddIcon(Popup.Popup_Name.IconTypes.ExtraMag);
+                myNamePopup.AddIcon(Popup.Popup_Name.IconTypes.ExtraMag, false);
         return true;
     }
 }

@@ -68,7 +68,7 @@ public class Joystick_Manager : MonoBehaviour
 		}
 	}
 
-	public static bool CheckJoystickMenuButton(MenuButton_Main inButton, bool registeredJoysticksOnly, bool checkAmHeld)
+	public static bool CheckJoystickMenuButton(MenuButton_Main inButton, bool registeredJoysticksOnly, bool checkAmHeld = false)
 	{
 		if (registeredJoysticksOnly)
 		{
@@ -377,7 +377,7 @@ public class Joystick_Manager : MonoBehaviour
 	}
 	public static bool ReturnPlayerControllable(Combatant_Base inDude)
 	{
-		Career_Main career = Game_Manager.currentCareer;
+		Career_Data career = Game_Manager.currentCareer;
 		return career.chars_Core.Contains(inDude.myData) || career.chars_Hired.Contains(inDude.myData);
 	}
 

@@ -35,20 +35,20 @@ public class Leap_Area : MonoBehaviour
         var character = collider.GetComponent<Combatant_Base>();
         // Vaulting happens only for a character in combat movement that is on the floor, and
         // respects the NPC-only and no-mindless options.
-        if (character.myState != CharacterState.CombatMove || !character.amTouchingFloor 
+        if (character.myState != StateList.Base || !character.amTouchingFloor 
                                                            || (NPCsOnly && !character.myController.AmType_NPC()) 
                                                            || (NoZeds && character.am_Mindless)) return;
         
         // With no attached cover the vault is tried along the character's flat move direction.
         if (AttachedCover.Count == 0)
         {
-            character.AttemptVaulting(character.calculatedDirection.ReturnVectorNoY());
+            character.AttemptVaulting(ReturnVectorNoY(character.calculatedDirection));
             return;
         }
         
         // Chooses the attached cover nearest the character, then the point on it nearest the
         // character.
-        var chosenWorldObject = AttachedCover.ConvertAll(o=>(World_Object)o).ReturnClosestWorldObject(character.Position) as Cover_Main;
+        var chosenWorldObject = ReturnClosestWorldObject(AttachedCover.ConvertAll(o=>(World_Object)o), character.Position) as Cover_Main;
         var closestCoverPoint = chosenWorldObject.ReturnMyClosestCoverPoint(character.Position);
         
         character.BeginVaulting(closestCoverPoint);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 
 public class Lootbox_Generator_Arena : Lootbox_Generator
 {

@@ -18,7 +18,7 @@ public class Mec_Combatant_Base : Mec_Target_Default
         {
             // Entering a Base-tagged state ends whatever action is running, unless the combatant
             // is already idle.
-            if (myCombatant.myState != StateList.Idle)
+            if (myCombatant.myState != StateList.Base)
             {
                 myCombatant.EndAction();
             }

@@ -610,8 +610,8 @@ public class Mod_Manager : MonoBehaviour
             }
 
             // Cards already flagged RegisterSuccess are dropped here as well, even if this pass
-            // did not convert them.
-            allCards.RemoveAll(o => cards_Converted.Contains(o) || o.RegisterSuccess);
+            // did not convert them, and so are cards missing a Filename (already logged as failed).
+            allCards.RemoveAll(o => cards_Converted.Contains(o) || o.RegisterSuccess || o.Filename == "");
 
             // Force add the remaining cards next step if nothing was added in this one
             ForceAdd = cards_Converted.Count <= 0 && allCards.Count > 0;

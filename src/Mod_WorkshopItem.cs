@@ -123,14 +123,13 @@ public class ModItem
     }
 
     /// <summary>
-    /// Basic getter for whether the Mod holds no cards, objects or scenes.
+    /// Basic getter for whether the Mod holds no cards, objects, scenes, events, cutscenes, drivers or missions.
     /// </summary>
     /// <returns>Whether the mod is truly empty.</returns>
     public bool AmEmptyMod()
     {
-        // Throws if MyCards, MyObjs or MyScenes is still null, so call it only after those caches
-        // exist. Events, cutscenes, drivers and missions are not counted.
-        return ((MyCards).Count + (MyObjs).Count + MyScenes.Count == 0);
+        // Throws if a content list is still null, so call it only after those caches exist.
+        return ((MyCards).Count + (MyObjs).Count + MyScenes.Count + MyEvents.Count + MyCutscenes.Count + MyDrivers.Count + MyMissions.Count == 0);
     }
 
     #endregion

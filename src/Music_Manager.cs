@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Audio;
 using FMODUnity;
 using FMOD.Studio;
 

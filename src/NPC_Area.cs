@@ -94,7 +94,7 @@ public class NPC_Area : MonoBehaviour
                 if (StartPoint.myRoom != myChar.ReturnMyCreatedChar().myRoom) { StartPoint.myRoom.GiveToRoom(myChar.ReturnMyCreatedChar()); }
             }
 
-            if (FixedInPlace) { myChar.ReturnMyCreatedChar().SetFrozen(); myChar.ReturnMyCreatedChar().wanderingDisabled = true; }
+            if (FixedInPlace) { myChar.ReturnMyCreatedChar().SetFrozen(true); myChar.ReturnMyCreatedChar().wanderingDisabled = true; }
             // The copy has taken over, so this marker goes away and the handoff cannot run a
             // second time.
             GameObject.Destroy(this);
@@ -130,7 +130,7 @@ public class NPC_Area : MonoBehaviour
         // Applies the given idle clip; with none given but one set before, falls back to the anim
         // set's default idle so the old override is replaced.
         if (inIdle || (anim_Idle && !inIdle))
-        { Catalog_Animations.ApplyAnimationFromClip(linkedCharacter, inIdle ? inIdle : linkedCharacter.myAnimSet.IdleAnimation.ReturnAnimClip(), Catalog_Animations.OverrideStates.Idle); }
+        { Catalog_Animations.ApplyAnimationFromClip(linkedCharacter, inIdle ? inIdle : linkedCharacter.myAnimSet.IdleAnimation.ReturnAnimClip(), Catalog_Animations.OverrideStates.Idle, true); }
         anim_Idle = inIdle;
         anim_Hello = inHello;
         anim_Goodbye = inGoodbye;

@@ -211,7 +211,7 @@ public class Orders_Manager
     /// <param name="inFacing"> Destination facing of order ( leave zeroed if not relevant, such as for target orders) </param>
     /// <param name="inObj"> Object relevant to the order, such as target character, or object to use </param>
     /// <param name="loopingOrders"></param>
-    public static UnitOrder IssueOrder(Combatant_Base inChar, bool removeExistingOrders, OrderTypes inType, OrderContext inContext, OrderUrgency inUrgency,OrderSource inSource, Vector3 inPoint, Vector3 inFacing, World_Object inObj, Room_Main inRoom, bool makePersistent, bool loopingOrders)
+    public static UnitOrder IssueOrder(Combatant_Base inChar, bool removeExistingOrders, OrderTypes inType, OrderContext inContext, OrderUrgency inUrgency,OrderSource inSource, Vector3 inPoint, Vector3 inFacing, World_Object inObj, Room_Main inRoom, bool makePersistent = false, bool loopingOrders = false)
     {
         // Walk mode comes from the urgency and the character's squad, and the order is appended
         // rather than put first.
@@ -630,7 +630,7 @@ public class Orders_Manager
         Debug.DrawRay(checkPos, (Vector3.up + Vector3.right * 0.05f) * 100, Color.cyan, 10f);
 
         // Begin pathfind, determine if we have a target room object or are simply moving towards waypoint, building pivot and the create path mission
-        Pathfind_Main.PathLock newLock = inOrder.mySource == OrderSource.Cutscene? Pathfind_Main.PathLock.Cutscene : Pathfind_Main.PathLock.None;
+        Pathfind_Main.PathLock newLock = inOrder.mySource == OrderSource.Cutscene? Pathfind_Main.PathLock.Locked : Pathfind_Main.PathLock.None;
         // Orders in the character's own room path directly; other rooms go through the path
         // mission that builds pivots out of the current room.
         if (inOrder.targetRoom == inChar.myRoom)

@@ -90,13 +90,13 @@ public class Part_BodyPart : MonoBehaviour {
 
 		try {
 		for(int m=0;m<inCard.AlternateParts.Length;m++) { // Add Character Card Parts First
-			refs_Replace_Parts.AddOrReplaceInDictionary(inCard.AlternateParts[m].myPart,inCard.AlternateParts[m]);
+			PriteVan.AddOrReplaceInDictionary(refs_Replace_Parts, inCard.AlternateParts[m].myPart,inCard.AlternateParts[m]);
 		}
 		for(int n=0;n<inCard.SwapMaterials.Length;n++) {
 			for(int z=0;z<inCard.SwapMaterials[n].parts.Length;z++) {
 				// One material is picked at random per entry, and every part listed there gets the
 				// same one.
-				refs_Replace_Materials.AddOrReplaceInDictionary(inCard.SwapMaterials[n].parts[z],inCard.SwapMaterials[n].materials.RandomElement<Material>());
+				PriteVan.AddOrReplaceInDictionary(refs_Replace_Materials, inCard.SwapMaterials[n].parts[z],inCard.SwapMaterials[n].materials.RandomElement<Material>());
 			}
 		}
 		} catch {Debug.LogError("ERROR: Couldn't populate parts from CHARACTER CARD "+inCard.name);}
@@ -104,11 +104,11 @@ public class Part_BodyPart : MonoBehaviour {
 		try {
 		if(inSkin) {
 			for(int o=0;o<inSkin.AltModels.Length;o++) {
-				refs_Replace_Parts.AddOrReplaceInDictionary(inSkin.AltModels[o].myPart,inSkin.AltModels[o]);
+				PriteVan.AddOrReplaceInDictionary(refs_Replace_Parts, inSkin.AltModels[o].myPart,inSkin.AltModels[o]);
 			}
 			for(int p=0;p<inSkin.AltMaterials.Length;p++) {
 				for(int z=0;z<inSkin.AltMaterials[p].parts.Length;z++) {
-					refs_Replace_Materials.AddOrReplaceInDictionary(inSkin.AltMaterials[p].parts[z],inSkin.AltMaterials[p].materials.RandomElement<Material>());
+					PriteVan.AddOrReplaceInDictionary(refs_Replace_Materials, inSkin.AltMaterials[p].parts[z],inSkin.AltMaterials[p].materials.RandomElement<Material>());
 				}
 			}
 		}
@@ -120,7 +120,7 @@ public class Part_BodyPart : MonoBehaviour {
 			foreach(Part_BodyPart altPart in refs_Replace_Parts.Values) {
 				// Every replacement is built on the skeleton of inDefaultParts[0], whatever slot
 				// it fills.
-				inModelParts.AddOrReplaceInDictionary(altPart.myPart,Part_BodyPart.ReturnReplacementPart(inDefaultParts[0],altPart));
+				PriteVan.AddOrReplaceInDictionary(inModelParts, altPart.myPart,Part_BodyPart.ReturnReplacementPart(inDefaultParts[0],altPart));
 			}
 		}
 		} catch (System.Exception err) {Debug.LogError("ERROR: Couldn't create alt parts for "+inCard.name+"\n"+err);}
@@ -197,8 +197,8 @@ public class Part_BodyPart : MonoBehaviour {
 	#endregion
 
 	#region Colors
-	public static void SwapAllColors(Combatant_Base inDude, bool applyIfEmpty) { SwapAllColors(inDude.myBodyPartsBySlot,inDude.myData,applyIfEmpty); }
-	public static void SwapAllColors(Dictionary<ModelParts,Part_BodyPart> inModelParts, Char_Data inData, bool applyIfEmpty) {
+	public static void SwapAllColors(Combatant_Base inDude, bool applyIfEmpty = false) { SwapAllColors(inDude.myBodyPartsBySlot,inDude.myData,applyIfEmpty); }
+	public static void SwapAllColors(Dictionary<ModelParts,Part_BodyPart> inModelParts, Char_Data inData, bool applyIfEmpty = false) {
 		SwapAllColors(inModelParts,inData.myTint,inData.myTint2,applyIfEmpty);
 	}
 	// Used to clear shader colors across all parts
@@ -217,7 +217,7 @@ public class Part_BodyPart : MonoBehaviour {
 	/// Tint 1 goes to CustomColor on head and hands and to CustomColor2 on body and feet; tint 2
 	/// goes the other way round. The head also gets tint 1 on EightiesColor.
 	/// </summary>
-	public static void SwapAllColors(Dictionary<ModelParts,Part_BodyPart> inModelParts, float[] tint1, float[] tint2, bool applyIfEmpty) {
+	public static void SwapAllColors(Dictionary<ModelParts,Part_BodyPart> inModelParts, float[] tint1, float[] tint2, bool applyIfEmpty = false) {
 		// Check Tint1, if default color is alpha 0, we'll assume we don't need to check this part.
 		if(tint1!=null && (applyIfEmpty || tint1[3]>0))
 		{

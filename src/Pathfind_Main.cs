@@ -223,10 +223,10 @@ public class Pathfind_Main {
 	}
 	#endregion
 	#region MAKE PATH
-	public static void CreatePathMission(Combatant_Base inChar, World_Object inTarget, PathPurpose inPurpose, PathLock pathLock){
+	public static void CreatePathMission(Combatant_Base inChar, World_Object inTarget, PathPurpose inPurpose = PathPurpose.None, PathLock pathLock = PathLock.None){
 		CreatePathMission(inChar, inTarget.Position, inTarget, inPurpose, pathLock);
 	}
-	public static void CreatePathMission(Combatant_Base inChar, Vector3 endPoint, PathPurpose inPurpose, PathLock pathLock){
+	public static void CreatePathMission(Combatant_Base inChar, Vector3 endPoint, PathPurpose inPurpose = PathPurpose.None, PathLock pathLock = PathLock.None){
 		CreatePathMission(inChar, endPoint, null, inPurpose, pathLock);
 	}
 	public static void CreatePathMission(Combatant_Base inChar, WaypointData inWP, PathLock pathLock){
@@ -315,7 +315,7 @@ public class Pathfind_Main {
 		return inTarget.MyScale / 2f;
 	}
 	
-	public static bool CreatePathMission_OutsideRoom(Combatant_Base inChar, Room_Main targetRoom, Vector3 checkPoint, PathLock pathLock){
+	public static bool CreatePathMission_OutsideRoom(Combatant_Base inChar, Room_Main targetRoom, Vector3 checkPoint, PathLock pathLock = PathLock.None){
 		return CreatePathMission_OutsideRoom(inChar, ReturnClosestSeenDoor(targetRoom, checkPoint), pathLock);
 	}
 	
@@ -336,7 +336,7 @@ public class Pathfind_Main {
 		return true;
 	}
 	
-	public static void CreatePathMission_Door(Combatant_Base inChar, Person_Repository targetDoor, PathLock pathLock){
+	public static void CreatePathMission_Door(Combatant_Base inChar, Person_Repository targetDoor, PathLock pathLock = PathLock.None){
 		inChar.SetWaypointPath(ReturnDoorPath(inChar.AssignClosestNode(true) ?? ReturnClosestNode(inChar.myRoom.myNodes, null, inChar.myTransform.position + pathfind_CheckHeight), targetDoor, false));
 		ClearWaypointRedundancy(inChar, false);
 		SealPathfind(inChar, PathPurpose.DoorSeek, targetDoor, pathLock);
@@ -411,7 +411,7 @@ public class Pathfind_Main {
 		return false;
 	}
 	
-	public static void CreatePathMission_Simple(Target_Object inChar, Vector3 inStart, Vector3 inEnd, bool unskippable){
+	public static void CreatePathMission_Simple(Target_Object inChar, Vector3 inStart, Vector3 inEnd, bool unskippable = false){
 		if(CheckForSimplePath(inChar, inStart, inEnd)){
 			return;
 		}
@@ -428,7 +428,7 @@ public class Pathfind_Main {
 		inChar.myWaypoints.RemoveAt(i);
 	}
 	
-	public static void AddWaypoint(Target_Object inChar, Vector3 inVector3, bool unskippable){
+	public static void AddWaypoint(Target_Object inChar, Vector3 inVector3, bool unskippable = false){
 		AddWaypointAt(inChar, inVector3, inChar.myWaypoints.Count, unskippable);
 	}
 	
@@ -539,7 +539,7 @@ public class Pathfind_Main {
 		return !hit;
 	}
 	
-	public static void ClearWaypointRedundancy(Target_Object inChar, bool ignoreLocked){
+	public static void ClearWaypointRedundancy(Target_Object inChar, bool ignoreLocked = false){
 		if(inChar.myWaypoints.Count > 1){
 			
 			// Skipping ahead is allowed only in small rooms or when the next point lies within 15
@@ -666,7 +666,7 @@ public class Pathfind_Main {
 		return ValidatePointAccessibleForCharacter(targetPoint, inChecker.myCollider.bounds.size.x * 0.5f, 0f, mustBeTaggedAsFloor);
 	}
 	
-	public static Vector3 ValidatePointAccessibleForCharacter(Vector3 targetPoint, float testWidth, float checkNumber, bool mustBeTaggedAsFloor){
+	public static Vector3 ValidatePointAccessibleForCharacter(Vector3 targetPoint, float testWidth, float checkNumber, bool mustBeTaggedAsFloor = false){
 		Ray confirmLand = new Ray(targetPoint + Vector3.up * 3f, Vector3.down);
 		Debug.DrawRay(targetPoint, confirmLand.origin - targetPoint, Color.Lerp(Color.white, Color.red, checkNumber * 0.3f), 0.5f);
 		Debug.DrawRay(confirmLand.origin, targetPoint - confirmLand.origin, Color.Lerp(Color.white, Color.red, checkNumber * 0.3f), 0.5f);

@@ -212,7 +212,7 @@ public partial class Room_Main : Static_Object
 						// Occupants not yet within 0.5 of their first waypoint are turned toward
 						// it and given speed right away, so they do not stand still on the first
 						// frame.
-						if (myOccupant.myState == StateList.Normal && myOccupant.myWaypoints.Count > 0 && !PriteVan.CheckInBox(myOccupant.Position, myOccupant.myWaypoints[0].myPoint, 0.5f))
+						if (myOccupant.myState == StateList.Base && myOccupant.myWaypoints.Count > 0 && !PriteVan.CheckInBox(myOccupant.Position, myOccupant.myWaypoints[0].myPoint, 0.5f))
 						{
 							myOccupant.myAnimator.SetFacingGoal(myOccupant.myWaypoints[0].myPoint - myOccupant.myTransform.position);
 							myOccupant.myTransform.forward = myOccupant.myAnimator.myFacingGoal;

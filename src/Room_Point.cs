@@ -34,7 +34,6 @@ public class Room_Point : Static_Object
     }
     public void Init(Room_Main inRoom)
     {
-        Init();
         // Parents under the room's waypoint container unless DontParentToRoom is set.
         Init(inRoom, inRoom.allWaypoints.transform);
     }

@@ -407,7 +407,7 @@ public class Saves_Manager
 
 	public static DirectoryInfo ReturnDirectory( string inPath )
 	{
-		return Directory.CreateDirectory(Application.persistentDataPath + "\\" + inPath + "\\");
+		return Directory.CreateDirectory((Application.persistentDataPath + "/" + inPath + "/").Replace('\\', '/'));
 	}
 
 	//Checks if a career file exists with the name inFilename
@@ -464,7 +464,7 @@ public class Saves_Manager
 	}
 	
 	//Load normal data, usually used right after game opents, maybe in map loads? For non integrated stuff like options, who cares if you save file is not loaded
-	public static Career_Data Load_Career( GameModes inGameMode, string inFilename, bool formatCareerForPlay )
+	public static Career_Data Load_Career( GameModes inGameMode, string inFilename, bool formatCareerForPlay = true )
 	{
 		if (Debugs_MuteLoadCareer == false)
 			Debug.Log("<color=green>Loading Career...</color><color=white>" + inFilename + "</color>");

@@ -184,7 +184,7 @@ public class Saves_SteamCloud{
     static string ReturnCareerInfoForDiscrepencyCheck(Career_Data inCareer)
     {
         if (inCareer.careerGameMode == GameModes.Arena) { return "<color=#99FF99> (" + inCareer.chars_Core[0].myName + ") </color>"; }
-        else if (inCareer.careerGameMode == GameModes.Campaign || inCareer.careerGameMode == GameModes.Custom) { return "<color=#99FF99> (Last Stage Played: " + inCareer.record_LastStage + " as " + inCareer.chars_Core[0].myName + ") </color>"; }
+        else if (inCareer.careerGameMode == GameModes.Story || inCareer.careerGameMode == GameModes.Custom) { return "<color=#99FF99> (Last Stage Played: " + inCareer.record_LastStage + " as " + inCareer.chars_Core[0].myName + ") </color>"; }
         return "";
     }
 

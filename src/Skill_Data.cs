@@ -54,12 +54,12 @@ public class Skill_Data : DataObject
 	}
 	
 	/// <summary>
-	/// Shown only when the prerequisite state is Not_Met or Ready.
+	/// Shown only when the prerequisite state is Next or Ready.
 	/// </summary>
 	public override bool IconValid(Char_Data inBuyer)
 	{
 		UI_Skills.SkillIcon.StepsOfOwnership state = Catalog_Skills.ReturnHaveSkillPrereq(myCard, inBuyer);
-		return state == UI_Skills.SkillIcon.StepsOfOwnership.Not_Met || state == UI_Skills.SkillIcon.StepsOfOwnership.Ready;
+		return state == UI_Skills.SkillIcon.StepsOfOwnership.Next || state == UI_Skills.SkillIcon.StepsOfOwnership.Ready;
 	}
 	
 	/// <summary>

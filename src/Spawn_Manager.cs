@@ -108,7 +108,7 @@ public class Spawn_Manager
 		return ReturnSpawnLocation(inCheckLocation, inDistanceStart, tries, 0.2f, checkCollideCharacter, checkForFloor, 1f, 1f);
     }
 
-	public static Vector3 ReturnSpawnLocation(Vector3 inCheckLocation, float inDistanceStart, int tries, float placeAboveGround, bool checkCollideCharacter, bool checkForFloor)
+	public static Vector3 ReturnSpawnLocation(Vector3 inCheckLocation, float inDistanceStart, int tries, float placeAboveGround = 0.2f, bool checkCollideCharacter = true, bool checkForFloor = true)
 	{
 		return ReturnSpawnLocation(inCheckLocation, inDistanceStart, tries, placeAboveGround, checkCollideCharacter, checkForFloor, 1f, 1f);
 	}
@@ -348,9 +348,8 @@ public class Spawn_Manager
 				person_Repository.GiveCharactersToMe(CreateTransitionCharacters(person_Repository));
 				Cam_Main.gameCam.SnapCameraAreasOnEnterRoom();
 				Cam_Main.SnapToPosition();
-				for (int j = 0; j < destinationEntry_TransitioningSquad.myRoster.Count; j++)
+				foreach (Char_Data c_Data in destinationEntry_TransitioningSquad.myRoster)
 				{
-					Char_Data c_Data = destinationEntry_TransitioningSquad.myRoster[j];
 					if (!Squad_Main.ReturnAmLeader(c_Data) && c_Data.ReturnMyCombatant())
 						Squad_Main.FollowLeader(c_Data.ReturnMyCombatant());
 				}

@@ -64,7 +64,7 @@ public class Squad_DataAssigner : DataAssigner
 	{
 		if (!SpawnEnabled)
 			return;
-		if (!SpawnDuringCutscenes && Cutscene.Cutscene_Instance.currentCutscene && Cutscene.Cutscene_Instance.currentCutscene.DisableControls!=Cutscene.Cutscene.CutsceneControlStates.On)
+		if (!SpawnDuringCutscenes && Cutscene.Cutscene_Instance.currentCutscene && Cutscene.Cutscene_Instance.currentCutscene.DisableControls!=Cutscene.DisableControlsList.None)
 			return;
         // Time only counts while the camera is in this room, or in the first entrance's room when
         // there is no room, and while the focal character is not inside an entrance.
@@ -136,7 +136,7 @@ public class Squad_DataAssigner : DataAssigner
 		switch (inRule)
 		{
 			case (SpawnRules.MyFactionAlerted):
-				return myRoom.ReturnHighestAlertByFaction(myFaction) != AI_Wakeup.AlertStatus.None;
+				return myRoom.ReturnHighestAlertByFaction(myFaction) != AI_Wakeup.AlertStatus.Unaware;
 			case (SpawnRules.MyFactionPresent):
 				return myRoom.ReturnFactionPresentInRoom(myFaction);
 			default:

@@ -370,7 +370,7 @@ public class Squad_Hireling
 	{
 		// A dead hireling still counts as surviving if the stage was completed with honor and his
 		// combatant is only incapacitated.
-		return (!inDude.AmDead() || (inStageData.completion == StageManager.Completion.CompleteWithHonor && inDude.ReturnMyCombatant() && inDude.ReturnMyCombatant().amIncapacitated));
+		return (!inDude.AmDead() || (inStageData.completion == StageCompletion.Victory && inDude.ReturnMyCombatant() && inDude.ReturnMyCombatant().amIncapacitated));
 	}
 
 	private static void EstablishHirelingSkillsAndAttributes(Char_Data inChar, int inLevels)

@@ -495,7 +495,7 @@ public class Squad_Main
 	/// on the next call.
 	/// </summary>
 	List<Combatant_Base> allDudes = new List<Combatant_Base>();
-	public List<Combatant_Base> ReturnSquadmateSprites(Combatant_Base ignoreCharacter, bool ignorePlayers)
+	public List<Combatant_Base> ReturnSquadmateSprites(Combatant_Base ignoreCharacter, bool ignorePlayers = false)
 	{
 		allDudes.Clear();
 		foreach(Char_Data thisDude in myRoster)

@@ -217,22 +217,22 @@ public class Stage_Manager : MonoBehaviour
 		{
 			return;
 		}
-		Event_Generator.PregenEvents[] pregeneratedEvents = currentStage.PregeneratedEvents;
+		Event_Generator.PregenEvents[] pregeneratedEvents = currentStage.PregeneratedEvents.ToArray();
 		foreach (Event_Generator.PregenEvents pregeneratedEvent in pregeneratedEvents)
 		{
 			Event_Manager.currentManager.RegisterEventList(Event_Generator.ReturnPregenEventCluster(pregeneratedEvent).AllEvents);
 		}
-		StatCard_Mission[] missions = currentStage.Missions;
+		StatCard_Mission[] missions = currentStage.Missions.ToArray();
 		foreach (StatCard_Mission inMission in missions)
 		{
 			Mission_Manager.RegisterMission(inMission.Mission);
 		}
-		Mission_Instance[] missions_Modded = currentStage.Missions_Modded;
+		Mission_Instance[] missions_Modded = currentStage.Missions_Modded.ToArray();
 		for (int i = 0; i < missions_Modded.Length; i++)
 		{
 			Mission_Manager.RegisterMission(missions_Modded[i]);
 		}
-		PregeneratedMissions[] pregenMissions = currentStage.PregenMissions;
+		PregeneratedMissions[] pregenMissions = currentStage.PregenMissions.ToArray();
 		for (int j = 0; j < pregenMissions.Length; j++)
 		{
 			Mission_Manager.RegisterMission(Mission_Generator.CreateMission(pregenMissions[j]));
@@ -316,7 +316,7 @@ public class Stage_Manager : MonoBehaviour
 		// Wiping the squad rebuilds it from scratch; otherwise the career is only refreshed.
 		if ((bool)currentManager && currentManager.WipePlayerSquadOnExit && Game_Manager.currentCareer != null)
 		{
-			Game_Manager.currentCareer.CreateMySquad(fromScratch: true);
+			Game_Manager.currentCareer.CreateMySquad(forceNewSquad: true);
 		}
 		else
 		{
@@ -422,7 +422,7 @@ public class Stage_Manager : MonoBehaviour
 			if (completion == StageCompletion.Victory)
 			{
 				// Casting with as assumes every Story and Custom stage is a campaign card.
-				StatCard_Loadout[] prize_Loadout = (currentStage as StatCard_Stage_CAMPAIGN).Prize_Loadout;
+				StatCard_Loadout[] prize_Loadout = (currentStage as StatCard_Stage_CAMPAIGN).Prize_Loadout.ToArray();
 				foreach (StatCard_Loadout statCard_Loadout in prize_Loadout)
 				{
 					// Each prize is added to the career once but is listed on the end screen every
@@ -433,7 +433,7 @@ public class Stage_Manager : MonoBehaviour
 					}
 					list.Add(new UI_StageEnd.BonusData("New Loadout", statCard_Loadout.FullName, UI_StageEnd.BonusCategory.Loadout));
 				}
-				StatCard_Loadout_Wardrobe[] prize_Wardrobe = (currentStage as StatCard_Stage_CAMPAIGN).Prize_Wardrobe;
+				StatCard_Loadout_Wardrobe[] prize_Wardrobe = (currentStage as StatCard_Stage_CAMPAIGN).Prize_Wardrobe.ToArray();
 				foreach (StatCard_Loadout_Wardrobe statCard_Loadout_Wardrobe in prize_Wardrobe)
 				{
 					if (!Game_Manager.currentCareer.myWardrobes.Contains(statCard_Loadout_Wardrobe.name))
@@ -499,7 +499,7 @@ public class Stage_Manager : MonoBehaviour
 		Music_Manager.ForceTrack(Music_Manager.TrackTypes.Music);
 		Music_Manager.PauseTrack(Music_Manager.TrackTypes.Ambience, inPause: true);
 		Music_Manager.PauseTrack(Music_Manager.TrackTypes.Corpus, inPause: true);
-		Audio_Manager.PauseEmitters(pause: true, forceTop: true);
+		Audio_Manager.PauseEmitters(true, true);
 	}
 
 	public static void ApplyTransitionScene(bool inVictory)

@@ -33,7 +33,7 @@ public class StatCard_Item : StatCard_Entity
 	{
 		return null;
 	}
-	public virtual Item_Data GenerateForStore (int inTier)
+	public virtual Item_Data GenerateForStore (int inTier = 0)
 	{
 		return GenerateMe();
 	}

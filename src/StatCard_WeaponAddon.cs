@@ -24,7 +24,7 @@ public class StatCard_WeaponAddon : StatCard_WeaponStats_Additional
     /// <summary>
     /// Unlike the weapon cards, store addons are priced but not registered.
     /// </summary>
-    public override Item_Data GenerateForStore(int inTier)
+    public override Item_Data GenerateForStore(int inTier = 0)
     {
         Item_Data outData = GenerateMe();
         outData.SetPrice();

@@ -615,7 +615,7 @@ public class Stats_Manager
         if (inBuyer.Skill_Weakness == Catalog_Skills.SkillGroups.Melee && inWeightedXP.ContainsKey(XP.Types.Melee)) { inWeightedXP[XP.Types.Melee] /= 2; }
         if (inBuyer.Skill_Weakness == Catalog_Skills.SkillGroups.Ranged && inWeightedXP.ContainsKey(XP.Types.Ranged)) { inWeightedXP[XP.Types.Ranged] /= 2; }
         // A weakness of None halves Unarmed XP, so None stands for the unarmed group here.
-        if (inBuyer.Skill_Weakness == Catalog_Skills.SkillGroups.None && inWeightedXP.ContainsKey(XP.Types.Unarmed)) { inWeightedXP[XP.Types.Unarmed] /= 2; }
+        if (inBuyer.Skill_Weakness == Catalog_Skills.SkillGroups.NONE && inWeightedXP.ContainsKey(XP.Types.Unarmed)) { inWeightedXP[XP.Types.Unarmed] /= 2; }
 
         // Boosts the player based on their focus, weighting XP of that type 25% more.
         if (inBuyer.Skill_Focus == Catalog_Skills.SkillGroups.Acrobatic && inWeightedXP.ContainsKey(XP.Types.Acrobatic)) { inWeightedXP[XP.Types.Acrobatic] *= 1.25f; }
@@ -623,7 +623,7 @@ public class Stats_Manager
         if (inBuyer.Skill_Focus == Catalog_Skills.SkillGroups.Ranged && inWeightedXP.ContainsKey(XP.Types.Ranged)) { inWeightedXP[XP.Types.Ranged] *= 1.25f; }
         // Focus is applied after weakness; if both name the same group, that weight ends at 0.5 ×
         // 1.25 = 0.625 of the input.
-        if (inBuyer.Skill_Focus == Catalog_Skills.SkillGroups.None && inWeightedXP.ContainsKey(XP.Types.Unarmed)) { inWeightedXP[XP.Types.Unarmed] *= 1.25f; }
+        if (inBuyer.Skill_Focus == Catalog_Skills.SkillGroups.NONE && inWeightedXP.ContainsKey(XP.Types.Unarmed)) { inWeightedXP[XP.Types.Unarmed] *= 1.25f; }
 
         float totalWeight = 0;
         foreach (XP.Types t in inWeightedXP.Keys)

@@ -25,6 +25,8 @@ public class Storage_GameAssets {
 		Assets_Particles.Clear();
 		Assets_Sprites.Clear();
 		Assets_Font.Clear();
+		Assets_Textures.Clear();
+		Assets_BodyParts.Clear();
 	}
 
 	

@@ -484,7 +484,7 @@ public class Target_Main : MonoBehaviour
 		ApplyAimLimits(inChar, inTarget, inAimAtFloor, amHeadshot, lockOnAimProportion);
 	}
 
-	public static void ApplyAimLimits(Target_Object inChar, Target_Object inTarget, Vector3 inAimAtFloor, bool amHeadshot, float lerpToLockOnAim)
+	public static void ApplyAimLimits(Target_Object inChar, Target_Object inTarget, Vector3 inAimAtFloor, bool amHeadshot = false, float lerpToLockOnAim = 1f)
 	{
 		Vector3 inAimFinal = inAimAtFloor;
 		if (inChar.pathLock == Pathfind_Main.PathLock.Locked || (!inTarget) || inTarget.failsafe_InitAimColliders==false)

@@ -785,7 +785,7 @@ public class Target_Object : Mobile_Object
 		return null;
 	}
 
-	public virtual Weapon_Stats ReturnUsedWeapon(int inHand)
+	public virtual Weapon_Stats ReturnUsedWeapon(int inHand = 0)
 	{
 		return null;
 	}
@@ -888,7 +888,7 @@ public class Target_Object : Mobile_Object
 		ForceAimAndLookPoints(myTransform.forward, true);
 	}
 
-	public void ForceAimAndLookPoints(Vector3 inForward, bool setFacingGoal)
+	public void ForceAimAndLookPoints(Vector3 inForward, bool setFacingGoal = true)
 	{
 		// The aim points are reset to a spot 20 units ahead and 2 up, scaled by size, so every aim
 		// stage and the look point start equal.
@@ -1003,7 +1003,7 @@ public class Target_Object : Mobile_Object
 	{
 		// The -1 sentinel is excluded here so that permanent invincibility is never reported as
 		// temporary.
-		return myFrame_InvincibleUntil > -1f && !myFrame_InvincibleUntil.ScaledTimerFrameReached();
+		return myFrame_InvincibleUntil > -1f && !PriteVan.ScaledTimerFrameReached(myFrame_InvincibleUntil);
 	}
 
 	public void MakeUnbreakable(float inSeconds)
@@ -1040,7 +1040,7 @@ public class Target_Object : Mobile_Object
 
 	public virtual bool ReturnAmUnbreakable(bool ignoreTemporaryInvincibility)
 	{
-		return myFrame_UnbreakableUntil == -1f || !ignoreTemporaryInvincibility && !myFrame_UnbreakableUntil.ScaledTimerFrameReached();
+		return myFrame_UnbreakableUntil == -1f || !ignoreTemporaryInvincibility && !PriteVan.ScaledTimerFrameReached(myFrame_UnbreakableUntil);
 	}
 
 	public void MakeIntangible(float inSeconds)
@@ -1068,7 +1068,7 @@ public class Target_Object : Mobile_Object
 
 	public virtual bool ReturnAmIntangible(bool ignoreTemporaryInvincibility)
 	{
-		return myFrame_IntangibleUntil == -1f || !ignoreTemporaryInvincibility && !myFrame_IntangibleUntil.ScaledTimerFrameReached();
+		return myFrame_IntangibleUntil == -1f || !ignoreTemporaryInvincibility && !PriteVan.ScaledTimerFrameReached(myFrame_IntangibleUntil);
 	}
 
 	public virtual bool AmTargetable()
@@ -1136,7 +1136,7 @@ public class Target_Object : Mobile_Object
 	{
 		// The streak continues only while hits arrive within AngryFrames of each other. It also
 		// requires that the character is not already Angry, ragdolled, synched or dead.
-		return myFrame_LastHit_H2H.ScaledTimeSinceFrame() < UI_TantrumCounter.AngryFrames && myStunAction != StunAction.Angry && !amRagdoll && !amSynched && !AmDead();
+		return PriteVan.ScaledTimeSinceFrame(myFrame_LastHit_H2H) < UI_TantrumCounter.AngryFrames && myStunAction != StunAction.Angry && !amRagdoll && !amSynched && !AmDead();
 	}
 
 	public void ApplyHitTimer()
@@ -1236,7 +1236,7 @@ public class Target_Object : Mobile_Object
 		return collider_Head;
 	}
 
-	public virtual bool SetLastAttacker(Target_Object inSource, int i)
+	public virtual bool SetLastAttacker(Target_Object inSource, int i = 0)
 	{
 		if (inSource && !inSource.AmDespawning && Combat_Manager.FactionIsAttackable(this, inSource))
 		{
@@ -1337,7 +1337,7 @@ public class Target_Object : Mobile_Object
 
 	}
 
-	public virtual void CondemnMe(Target_Object inKiller, KillSource inSource, bool amHeadshot)
+	public virtual void CondemnMe(Target_Object inKiller, KillSource inSource, bool amHeadshot = false)
 	{
 		SetState(StateList.Dead);
 		SetMyKiller(inKiller);
@@ -1442,7 +1442,7 @@ public class Target_Object : Mobile_Object
 	public virtual bool ReturnAppearDeadAndInert()
 	{
 		// A corpse counts as inert only 45 scaled frames after death.
-		return AmDead() && myFrame_Died.ScaledTimerFrameReached(45);
+		return AmDead() && PriteVan.ScaledTimerFrameReached(myFrame_Died, 45);
 	}
 
 	public virtual bool HaveRunKillMe {
@@ -1487,7 +1487,7 @@ public class Target_Object : Mobile_Object
 		// have no enemies left, this character's AI must have been alerted, and the first tandem's
 		// active and remaining squads must both be empty.
 		bool lastEnemyDown = ((inAttacker && inAttacker.amPlayer) || Game_Manager.currentGameMode == GameModes.Arena)
-			&& myRoom && !myRoom.EnemiesPresent && HaveController() && myController.myAlertStatus != AI_Wakeup.AlertStatus.Base
+			&& myRoom && !myRoom.EnemiesPresent && HaveController() && myController.myAlertStatus != AI_Wakeup.AlertStatus.Unaware
 			&& (Wave_Manager.NoWavesActive() || Wave_Manager.currentManager.TandemsToSpawn[0].activeSquads.Count + Wave_Manager.currentManager.TandemsToSpawn[0].myWaves[0].remainingSquads.Count == 0);
 		if (!amPlayer && !bossDeath && !lastEnemyDown)
 			return;
@@ -1525,12 +1525,12 @@ public class Target_Object : Mobile_Object
 	 *	so be versatile with it.
 	 */
 
-	public virtual bool InActiveDodge(bool mustBeInvincible)
+	public virtual bool InActiveDodge(bool mustBeInvincible = false)
 	{
 		return myState == StateList.Dodge;
 	}
 
-	public virtual bool InLesserDodge(bool mustBeInvincible)
+	public virtual bool InLesserDodge(bool mustBeInvincible = false)
 	{
 		return false;
 	}
@@ -1651,7 +1651,7 @@ public class Target_Object : Mobile_Object
 		return amFalling;
 	}
 
-	public virtual void LandFromFall(int i, float inVol)
+	public virtual void LandFromFall(int i = 0, float inVol = 1f)
 	{
 		// Index 1 skips the camera shake and dust puff and plays only the landing sound.
 		if (i != 1)
@@ -1806,19 +1806,19 @@ public class Target_Object : Mobile_Object
 		return PlayVoice(inVoice, inChance, false, false);
 	}
 
-	public virtual bool PlayVoice(VoiceTypes inVoice, float inChance, bool interruptAlreadyPlaying, bool ignoreDeath)
+	public virtual bool PlayVoice(VoiceTypes inVoice, float inChance, bool interruptAlreadyPlaying, bool ignoreDeath = false)
 	{
 		return PlayVoice(inVoice, inChance, 1f, interruptAlreadyPlaying, ignoreDeath);
 	}
 
-	public virtual bool PlayVoice(VoiceTypes inVoice, float inChance, float volMod, bool interruptAlreadyPlaying, bool ignoreDeath)
+	public virtual bool PlayVoice(VoiceTypes inVoice, float inChance, float volMod, bool interruptAlreadyPlaying, bool ignoreDeath = false)
 	{
 		if (HaveRunKillMe && !ignoreDeath)
 			return false;
 		if (!Audio_Manager.Voices_On)
 			return false;
 		//	Add logarithmic random element to compensate for cluster call outs
-		if (inChance <= 1 && !Mathf.Lerp(inChance, 1, TalkChanceLerpAmount).RandomChance())
+		if (inChance <= 1 && !PriteVan.RandomChance(Mathf.Lerp(inChance, 1, TalkChanceLerpAmount)))
 			return false;
 		volMod *= Audio_Manager.VolumeMult_Voices;
 		// Both tables are indexed directly, so a voice type missing from VoiceList or
@@ -1831,7 +1831,7 @@ public class Target_Object : Mobile_Object
 		return Voice_Box.ReturnAmPlaying(this);
 	}
 
-	public void StopVoice(bool dontInterruptDeathVoice)
+	public void StopVoice(bool dontInterruptDeathVoice = false)
 	{
 		// A voice already at Death priority or higher is left playing when asked, so a death cry
 		// is not cut off.
@@ -1863,7 +1863,7 @@ public class Target_Object : Mobile_Object
 	{
 		// Chatter requires the option to be on, the character to be in the camera's current room
 		// and on screen, and the random chance to pass.
-		return Game_Manager.gameOptions.Game_Chatter_On && myRoom == Cam_Main.currentRoom && inChance.RandomChance() && Cam_Main.ReturnCameraSees(myTransform.position);
+		return Game_Manager.gameOptions.Game_Chatter_On && myRoom == Cam_Main.currentRoom && PriteVan.RandomChance(inChance) && Cam_Main.ReturnCameraSees(myTransform.position);
 	}
 
 	public virtual bool SpeakChatter(ChatterTypes inType, float inChance)
@@ -1901,7 +1901,7 @@ public class Target_Object : Mobile_Object
 
 	private FMOD.Studio.EventInstance sfx_Shot;
 
-	public virtual void PlayHitSound(int i, Vector3 inLoc, float inVol)
+	public virtual void PlayHitSound(int i, Vector3 inLoc, float inVol = 1f)
 	{
 	}
 
@@ -2046,7 +2046,7 @@ public class Target_Object : Mobile_Object
 	public void ShootEvent_Sourced(UnityEngine.Object inObject)
 	{
 		Weapon_Stats fakeWeapon = Weapon_Stats.ConvertStatCardToWeaponStats(inObject as StatCard_WeaponStats_Additional);
-		Effect_WeaponAutoShooter.FireShot(fakeWeapon, this, myFaction, null, myCollider.bounds.center,myTransform.forward,myRoom,(inObject as StatCard_WeaponStats_Additional).mySoundPath, false, ref sfx_Shot);
+		Effect_WeaponAutoShooter.FireShot(fakeWeapon, this, myFaction, null, myCollider.bounds.center,myTransform.forward,myRoom,(inObject as StatCard_WeaponStats_Additional).mySoundPath, false, ref sfx_Shot, null);
 		Effect_WeaponAutoShooter.ShootFlare(fakeWeapon, myTransform.position, myTransform.forward, myRoom);
 	}
 
@@ -2192,7 +2192,7 @@ public class Target_Object : Mobile_Object
 		// Off-room, off-camera or abnormal characters make no footsteps. In Base state a step is
 		// also dropped if the character is barely moving, repeats the same foot, or comes within
 		// speedMath frames of either foot's last step.
-		if (Cam_Main.gameCam == null || myRoom != Cam_Main.currentRoom || !actNormalWhileOffCamera || (myState == StateList.Base && (myAnimator.moveSpeed < MaxSpeed * .1f && myAnimator.moveSpin < .51f && myAnimator.moveSpin > -.15f || inFoot == lastFoot || !myFrames_LastFootstep[inFoot].ScaledTimerFrameReached(speedMath) || !myFrames_LastFootstep[1 - inFoot].ScaledTimerFrameReached(speedMath))))
+		if (Cam_Main.gameCam == null || myRoom != Cam_Main.currentRoom || !actNormalWhileOffCamera || (myState == StateList.Base && (myAnimator.moveSpeed < MaxSpeed * .1f && myAnimator.moveSpin < .51f && myAnimator.moveSpin > -.15f || inFoot == lastFoot || !PriteVan.ScaledTimerFrameReached(myFrames_LastFootstep[inFoot], speedMath) || !PriteVan.ScaledTimerFrameReached(myFrames_LastFootstep[1 - inFoot], speedMath))))
 			return;
 		myFootstpEvent(inFoot, runStep);
 		lastFoot = inFoot;
@@ -2312,7 +2312,7 @@ public class Target_Object : Mobile_Object
 		// The combined intimidation of both parties is halved to give the chance that a scare
 		// happens at all. It is multiplied by 10 afterwards for the scare strength.
 		scareFactor *= .5f;
-		if (!scareFactor.RandomChance())
+		if (!PriteVan.RandomChance(scareFactor))
 			return;
 		List<Controller_Base> myGangedAttackers = new(myTargetClaimer.myClaimants);
 		if (inVictim.myController.myKillTarget && inVictim.myController.myKillTarget.myTargetClaimer)

@@ -10,7 +10,7 @@ public class Target_Selector : MonoBehaviour
 	public Animator myAnimator;
 	public Image[] allImages;
 
-	public static Target_Selector CreateOrSetSelector(World_Object inObj, Color inColor, float inAlpha, float inSpin, bool amPerma)
+	public static Target_Selector CreateOrSetSelector(World_Object inObj, Color inColor, float inAlpha, float inSpin, bool amPerma = false)
 	{
 		return CreateOrSetSelector(inObj, inColor, inAlpha, inSpin, amPerma, "Target_Select");
 	}

@@ -210,7 +210,7 @@ public class TextFormatter
     {
         if (inValue == 0 && inZeroBroke)
         {
-            return PriteVan.RandomElement("BROKE", "DEADBEAT", "BUSTED", "EMPTY POCKETS", "STRAPPED", "CLEANED OUT", "BANKRUPT", "WASHED UP", "DESTITUTE", "CHAPTER 11");
+            return PriteVan.RandomElement(new[] { "BROKE", "DEADBEAT", "BUSTED", "EMPTY POCKETS", "STRAPPED", "CLEANED OUT", "BANKRUPT", "WASHED UP", "DESTITUTE", "CHAPTER 11" });
         }
 
         string actualValue = ConvertToCommas(Mathf.Abs(inValue));

@@ -118,11 +118,11 @@ public class Toggleable_Progressive_TrickyFloors : Toggleable_Progressive
 		}
 		if (myFlameHazard.amUp)
 		{
-			myFlameHazard.SetState(ToActivate: false);
+			myFlameHazard.SetState(false);
 		}
 		if (myElectroHazard.amUp)
 		{
-			myElectroHazard.SetState(ToActivate: false);
+			myElectroHazard.SetState(false);
 		}
 		currentHazard = TileHazard.NONE;
 		currentState = TileState.Safe;
@@ -158,12 +158,12 @@ public class Toggleable_Progressive_TrickyFloors : Toggleable_Progressive
 		myFlameHazard.gameObject.SetActive(value: false);
 		if (myFlameHazard.amUp)
 		{
-			myFlameHazard.SetState(ToActivate: false);
+			myFlameHazard.SetState(false);
 		}
 		myElectroHazard.gameObject.SetActive(value: false);
 		if (myElectroHazard.amUp)
 		{
-			myElectroHazard.SetState(ToActivate: false);
+			myElectroHazard.SetState(false);
 		}
 		myCover.SetActive(value: false);
 		if (currentState == TileState.Pit)
@@ -187,7 +187,7 @@ public class Toggleable_Progressive_TrickyFloors : Toggleable_Progressive
 			myFlameHazard.gameObject.SetActive(value: true);
 			// The flame is placed in its off state with automation disabled, so it cannot fire
 			// until TileReady switches it on.
-			myFlameHazard.SetState(ToActivate: false);
+			myFlameHazard.SetState(false);
 			myFlameHazard.SetAutomation(PriteVan.BoolOps.False);
 			myFlameHazard.enabled = false;
 		}
@@ -224,7 +224,7 @@ public class Toggleable_Progressive_TrickyFloors : Toggleable_Progressive
 			// The turret is spawned at the load point, already hunting, and parented to it so it
 			// rides up with the base animation.
 			myTurret = Combatant_Base.CreateCombatant(Char_Data.CreateCharacter(TurretCard, mySquad), myRoom, Controller_Base.ControllerType.Turret, LoadObjectParent.position, Quaternion.LookRotation(SpawnFacing)) as Combatant_Turret;
-			Char_DataAssigner.GiveItemToCharacter(Catalog_Weapons.GenerateWeapon_Ranged(PriteVan.RandomElement(TurretWeapons)), myTurret);
+			Char_DataAssigner.GiveItemToCharacter(Catalog_Weapons.GenerateWeapon_Ranged(PriteVan.RandomElement(TurretWeapons)), myTurret, 0, 0);
 			Controller_Base.SetAlertStatus(myTurret.myController, AI_Wakeup.AlertStatus.Hunting);
 			myTurret.myTransform.SetParent(LoadObjectParent);
 		}
@@ -236,7 +236,7 @@ public class Toggleable_Progressive_TrickyFloors : Toggleable_Progressive
 		else if (currentHazard == TileHazard.Electric)
 		{
 			myElectroHazard.gameObject.SetActive(value: true);
-			myElectroHazard.SetState(ToActivate: true);
+			myElectroHazard.SetState(true);
 			myElectroHazard.SetAutomation(PriteVan.BoolOps.True);
 			myElectroHazard.enabled = true;
 			myElectroHazard.myTransform.SetParent(LoadObjectParent);

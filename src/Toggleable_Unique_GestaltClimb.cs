@@ -88,7 +88,7 @@ public class Toggleable_Unique_GestaltClimb : Mobile_Object
 	public void SlamEvent(int i)
 	{
 		Vector3[] array = ReturnWallPoint(i);
-		Bullet_Main.CreateAOE(array[0], array[1], ClawHit, myRoom);
+		Bullet_Main.CreateAOE(array[0], array[1], ClawHit, myRoom, null);
 	}
 
 	public void ClawBuilding(int i)
@@ -179,6 +179,6 @@ public class Toggleable_Unique_GestaltClimb : Mobile_Object
 	private void FireballHazard_Done(Hazard_Warning inWarning)
 	{
 		// The round spawns 25 units above the marker and falls straight down.
-		FireballWeapon.FireRound(Shoot: false, null, Vector3.down, inWarning.myTransform.position + Vector3.up * 25f, 0f, myRoom);
+		FireballWeapon.FireRound(false, null, Vector3.down, inWarning.myTransform.position + Vector3.up * 25f, 0f, myRoom, true, false);
 	}
 }

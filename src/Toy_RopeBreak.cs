@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using RootMotion.Dynamics;
 
 public class Toy_RopeBreak : MonoBehaviour
 {

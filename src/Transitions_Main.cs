@@ -32,7 +32,7 @@ public class Transitions_Main : MonoBehaviour { //Component for Assets/Res/Effec
 	/// Only one transition runs at a time; a call made while one is active is dropped along with
 	/// its tasks.
 	/// </summary>
-	public static void CreateTransition(TransitionType inType, TransitionReadyTask inReadyTask, TransitionCompleteTask inCompleteTask) {
+	public static void CreateTransition(TransitionType inType, TransitionReadyTask inReadyTask, TransitionCompleteTask inCompleteTask = null) {
 		if(currentTransition) {
 			return;
 		}
@@ -48,9 +48,9 @@ public class Transitions_Main : MonoBehaviour { //Component for Assets/Res/Effec
         Music_Manager.StopTrack(Music_Manager.TrackTypes.Ambience);
         Music_Manager.StopTrack(Music_Manager.TrackTypes.Corpus);
         //Unless we're going to the same track, in which case... KEEP IT!!!
-        if(Stage_Manager.currentStage && Stage_Manager.currentStage.ReturnTrack() != null
-            && Stage_Manager.currentStage.ReturnTrack() != Music_Manager.track_Music.currentTrackName
-            && Stage_Manager.currentStage.ReturnTrack() != "NONE") {
+        if(Stage_Manager.currentStage && Stage_Manager.currentStage.ReturnTrack(false) != null
+            && Stage_Manager.currentStage.ReturnTrack(false) != Music_Manager.track_Music.currentTrackName
+            && Stage_Manager.currentStage.ReturnTrack(false) != "NONE") {
 
             Music_Manager.StopTrack(Music_Manager.TrackTypes.Music);
         }

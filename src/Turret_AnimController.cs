@@ -23,7 +23,7 @@ public class Turret_AnimController : AnimController_Base
 		base.LateUpdateAnimation(inTimeScaletoUse);
 		// Turns six times faster in combat alert than otherwise.
 		awareSpeedScale = myCombatant.myController.myAlertStatus == AI_Wakeup.AlertStatus.Combat ? 3 : 0.5f;
-		if(myOwner.myState != StateList.Normal)
+		if(myOwner.myState != StateList.Base)
 		{
 			// Outside the normal state the swivel drifts to a fixed forward pose instead of
 			// tracking the aim.

@@ -144,16 +144,16 @@ public class Tutorial_Manager : MonoBehaviour
 
                 case TutorialLessons_Gameplay.AimHeadshot:
                     Orders_Manager.IssueOrder(
-                            inC: linkedTeacher.ReturnMyCreatedChar(),
-                            inImmediate: true,
-                            contextType: Orders_Manager.OrderTypes.Move,
-                            contextVar: Orders_Manager.OrderContext.None,
-                            urgency: Orders_Manager.OrderUrgency.Combat,
+                            inChar: linkedTeacher.ReturnMyCreatedChar(),
+                            removeExistingOrders: true,
+                            inType: Orders_Manager.OrderTypes.Move,
+                            inContext: Orders_Manager.OrderContext.None,
+                            inUrgency: Orders_Manager.OrderUrgency.Combat,
                             inSource: Orders_Manager.OrderSource.Player,
-                            intendedValue: linkedNodes[0].Position,
-                            intendedValue2: linkedNodes[0].ReturnForward(),
-                            myRoom: myRoom,
-                            overrideEqualCheck: true);
+                            inPoint: linkedNodes[0].Position,
+                            inFacing: linkedNodes[0].ReturnForward(),
+                            inObj: null,
+                            inRoom: myRoom);
                     // Teacher is moved to the first node and then locked there, so the demo always
                     // fires from the same spot.
                     linkedTeacher.ReturnMyCreatedChar().pathLock = Pathfind_Main.PathLock.MoveLocked;
@@ -205,7 +205,7 @@ public class Tutorial_Manager : MonoBehaviour
                     // The Attack steps run in order; each break stops the rest of this frame, so
                     // at most one step passes per frame.
                     if (missionProgress == 0 &&
-                    linkedVictim[0].ReturnMyCreatedChar().AmDead(false))
+                    linkedVictim[0].ReturnMyCreatedChar().AmDead())
                         {
                         linkedToggles[0].SetState(false);
                         missionProgress = 1;
@@ -213,8 +213,8 @@ public class Tutorial_Manager : MonoBehaviour
                         }
 
                     if (missionProgress == 1 &&
-                    linkedVictim[1].ReturnMyCreatedChar().AmDead(false) &&
-                    linkedVictim[2].ReturnMyCreatedChar().AmDead(false))
+                    linkedVictim[1].ReturnMyCreatedChar().AmDead() &&
+                    linkedVictim[2].ReturnMyCreatedChar().AmDead())
                         {
                         linkedToggles[1].SetState(false);
                         missionProgress = 2;
@@ -222,10 +222,10 @@ public class Tutorial_Manager : MonoBehaviour
                         }
 
                     if (missionProgress == 2 &&
-                    linkedVictim[3].ReturnMyCreatedChar().AmDead(false) &&
-                    linkedVictim[4].ReturnMyCreatedChar().AmDead(false))
+                    linkedVictim[3].ReturnMyCreatedChar().AmDead() &&
+                    linkedVictim[4].ReturnMyCreatedChar().AmDead())
                         {
-                        linkedDoor.LockMe(PriteVan.BoolOps.False);
+                        linkedDoor.LockMe(PriteVan.BoolOps.False, false, false);
                         linkedToggles[2].SetState(false);
                         missionProgress = 3;
                         this.enabled = false;
@@ -235,9 +235,9 @@ public class Tutorial_Manager : MonoBehaviour
 
                 case TutorialLessons_Gameplay.Takedown:
                     if (missionProgress == 0 &&
-                    linkedVictim[0].ReturnMyCreatedChar().AmDead(false) &&
-                    linkedVictim[1].ReturnMyCreatedChar().AmDead(false) &&
-                    linkedVictim[2].ReturnMyCreatedChar().AmDead(false))
+                    linkedVictim[0].ReturnMyCreatedChar().AmDead() &&
+                    linkedVictim[1].ReturnMyCreatedChar().AmDead() &&
+                    linkedVictim[2].ReturnMyCreatedChar().AmDead())
                         {
                         linkedVictim[3].SpawnCharacter("Tutorial");
                         // The fourth victim starts distracted and at 0.1 health, and refuses
@@ -253,7 +253,7 @@ public class Tutorial_Manager : MonoBehaviour
                         {
                         // If the fourth victim enters combat, it is frozen in the emote and
                         // stunned, to keep it open for a takedown.
-                        if (linkedVictim[3].ReturnMyCreatedChar().myState == StateList.Combat)
+                        if (linkedVictim[3].ReturnMyCreatedChar().myController.myAlertStatus == AI_Wakeup.AlertStatus.Combat)
                             {
                             linkedVictim[3].ReturnMyCreatedChar().PlayAsEmote(Animations[0]);
                             linkedVictim[3].ReturnMyCreatedChar().SetStateLite(StateList.Stun);
@@ -261,9 +261,9 @@ public class Tutorial_Manager : MonoBehaviour
                             linkedVictim[3].ReturnMyCreatedChar().noRagdollInCombat = true;
                             break;
                             }
-                        if (linkedVictim[3].ReturnMyCreatedChar().AmDead(false))
+                        if (linkedVictim[3].ReturnMyCreatedChar().AmDead())
                             {
-                            linkedDoor.LockMe(PriteVan.BoolOps.False);
+                            linkedDoor.LockMe(PriteVan.BoolOps.False, false, false);
                             linkedToggles[0].SetState(false);
                             missionProgress = 2;
                             this.enabled = false;
@@ -281,7 +281,7 @@ public class Tutorial_Manager : MonoBehaviour
                         linkedVictim[0].ReturnMyCreatedChar().DespawnAllItems();
                         linkedVictim[0].ReturnMyCreatedChar().GibMe();
                         Audio_Manager.PlaySound("event:/Menu Sounds/SkillUnlockAlt", 1f);
-                        linkedDoor.LockMe(PriteVan.BoolOps.False);
+                        linkedDoor.LockMe(PriteVan.BoolOps.False, false, false);
                         linkedToggles[1].SetState(false);
                         this.enabled = false;
                         }
@@ -291,9 +291,9 @@ public class Tutorial_Manager : MonoBehaviour
                     break;
 
                 case TutorialLessons_Gameplay.PistolWhip:
-                    if (linkedVictim[0].ReturnMyCreatedChar().AmDead(false))
+                    if (linkedVictim[0].ReturnMyCreatedChar().AmDead())
                         {
-                        linkedDoor.LockMe(PriteVan.BoolOps.False);
+                        linkedDoor.LockMe(PriteVan.BoolOps.False, false, false);
                         linkedToggles[0].SetState(false);
                         this.enabled = false;
                         }
@@ -324,7 +324,7 @@ public class Tutorial_Manager : MonoBehaviour
                         if (missionProgress == 2)
                             {
                             this.enabled = false;
-                            linkedDoor.LockMe(PriteVan.BoolOps.False);
+                            linkedDoor.LockMe(PriteVan.BoolOps.False, false, false);
                             }
                         }
                     break;
@@ -348,8 +348,8 @@ public class Tutorial_Manager : MonoBehaviour
                             linkedTeacher.SpawnCharacter("Tutorial");
                             AI_Manager.SetKillTarget(linkedTeacher.ReturnMyCreatedChar().myController, Controller_Base.PlayerOne);
 
-                            Bonus_Manager.GiveBonus(linkedTeacher.ReturnMyCreatedChar().myData, BonusType.RangedAccuracy, 10, modifier: this);
-                            Bonus_Manager.GiveBonus(linkedTeacher.ReturnMyCreatedChar().myData, BonusType.AllDamage, 10, modifier: this);
+                            Bonus_Manager.GiveBonus(linkedTeacher.ReturnMyCreatedChar().myData, BonusType.RangedAccuracy, 10, false, this);
+                            Bonus_Manager.GiveBonus(linkedTeacher.ReturnMyCreatedChar().myData, BonusType.AllDamage, 10, false, this);
                             // From here the player can be killed; the lesson ends when that
                             // happens.
                             Controller_Base.PlayerOne.EndUnbreakable();
@@ -358,7 +358,7 @@ public class Tutorial_Manager : MonoBehaviour
                         }
                     else if (missionProgress == 2)
                         {
-                        if (Controller_Base.PlayerOne.AmDead(false))
+                        if (Controller_Base.PlayerOne.AmDead())
                             {
                             linkedTeacher.ReturnMyCreatedChar().Emote_Combat(Controller_Base.PlayerOne.Position);
                             linkedTeacher.ReturnMyCreatedChar().SetStateLite(StateList.Stun);
@@ -433,9 +433,9 @@ public class Tutorial_Manager : MonoBehaviour
         inDude.myType_Combatant.myData.myTacbarMax = 100;
         inDude.MyTacBar = 100;
 
-        // Only a melee hit from a Shank weapon counts; anything else is made harmless and the
+        // Only a melee hit from a pistol counts; anything else is made harmless and the
         // victim hops up.
-        if (inHit.myDamageSource != DamageSource.Melee || inHit.myWeaponStats == null || inHit.myWeaponStats.WeaponCategory != WeaponCategoryTypes.Shank)
+        if (inHit.myDamageSource != DamageSource.Melee || inHit.myWeaponStats == null || inHit.myWeaponStats.WeaponCategory != WeaponCategories.Pistol)
             {
             inHit.myRangeMod = 5;
             inHit.myDamage = 0.1f;
@@ -531,7 +531,7 @@ public class Tutorial_Manager : MonoBehaviour
                 AI_Manager.SetKillTarget(Controller_Base.PlayerOne.myController, C.myKillTarget);
                 linkedToggles[0].SetState(false);
                 linkedToggles[1].SetState(true);
-                linkedDoor.LockMe(PriteVan.BoolOps.True);
+                linkedDoor.LockMe(PriteVan.BoolOps.True, false, false);
                 C.myCombatant.ReturnUsedWeapon(0).LinkedHeld.QuestObject_Assign();
                 C.myCombatant.DropAllHeld();
                 DespawnDude(C.myCombatant);

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using System;
-using SubClass.Override;
 using SubClass;
 
 /// <summary>
@@ -22,7 +21,7 @@ public class UI_Announcement : TimedEvent { //Component for Assets/Resources/UI/
 	private float myStartFrame;
 	public float myFinishedFrame;
 	
-	public enum AnnouncementTypes {Mission, Objective, ObjectiveComplete, Wave, Overworld};
+	public enum AnnouncementTypes {Mission, Objective, ObjectiveComplete, Wave, Overworld, Manual, Notice, Standard, NextWave, OutOfWaves};
     public static Dictionary<AnnouncementTypes, UI_Announcement> currentAnnouncements = new Dictionary<AnnouncementTypes, UI_Announcement>();
     public static Dictionary<AnnouncementTypes, List<AnnouncementData>> pendingAnnouncements = new Dictionary<AnnouncementTypes, List<AnnouncementData>>();
     public static bool AnnouncementLock = false;
@@ -171,7 +170,7 @@ public class UI_Announcement : TimedEvent { //Component for Assets/Resources/UI/
 	public static void NewAnnouncement(AnnouncementTypes inType, List<string> inText, List<Color> inColor, int inLifespanBonus, GameObject inSource, Action inCloseAction, string TimedEventString) {
 		NewAnnouncement(inType, inText, inColor, inLifespanBonus, inSource, inCloseAction, TimedEventString, null);
 	}
-    public static void NewAnnouncement(AnnouncementTypes inType, List<string> inText, List<Color> inColor, int inLifespanBonus, GameObject inSource, Action inCloseAction, string TimedEventString, GameObject inRefOverride) {
+    public static void NewAnnouncement(AnnouncementTypes inType, List<string> inText, List<Color> inColor = null, int inLifespanBonus = 0, GameObject inSource = null, Action inCloseAction = null, string TimedEventString = "", GameObject animationOverride = null) {
 		AnnouncementData newData = new AnnouncementData();
 		newData.myType = inType;
 		newData.myText = inText;
@@ -180,7 +179,7 @@ public class UI_Announcement : TimedEvent { //Component for Assets/Resources/UI/
 		newData.mySource = inSource;
 		newData.myCloseAction = inCloseAction;
 		newData.myTimedEventString = TimedEventString;
-		newData.libraryRef = inRefOverride;
+		newData.libraryRef = animationOverride;
 		
 		// Makes sure the type has a pending list, which the Start and Update code use without
 		// checking.

@@ -381,7 +381,7 @@ public class UI_CharCreator : MonoBehaviour
 		// set.
 		if(CareerToImprint != null)
 			inCareer.ImprintCareer(CareerToImprint);
-		Steam_Achievements.SetStat(Steam_Achievements.MPN_Stats.Imprints_Highest, myImprints);
+		Steam_Achievements.SetStat(Steam_Achievements.MPN_Stats.Imprints_Highest, myImprints, true);
 		inCareer.ResetStartScene_Arena(selectedOrigin.myOrigin);
 		Stage_Manager.StageSelectedFromMenu(StatCard_Stage.ReturnCardByName("HQ", GameModes.Arena), Stage_Manager.ReturnDefaultDifficulty(GameModes.Arena));
 		// Saving happens after the start scene and the HQ stage are chosen, so the save holds

@@ -101,8 +101,8 @@ public class UI_CharSelect : MonoBehaviour
     /// </summary>
     public static UI_CharSelect CreateCharSelect(List<Char_Data> inCharData, int inSelected, string inSelectText, 
         CanSelectCharacter inCanSelectFunction, OnSelectCharacter inSelectFunction, 
-        OnCancelSelect inCancelFunction, OnFormatCharacter inFormatCharacterFunction, OnSelectCharacter inDeleteFunction,
-        bool showStats, bool showBrokenCharacters)
+        OnCancelSelect inCancelFunction, OnFormatCharacter inFormatCharacterFunction, OnSelectCharacter inDeleteFunction = null,
+        bool showStats = true, bool showBrokenCharacters = false)
     {
         // Closing first keeps a single menu alive; this runs the old menu's cancel callback.
         if (currentSelect)

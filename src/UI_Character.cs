@@ -292,7 +292,7 @@ public class UI_Character : UI_Window {
 		// Unscaled time keeps the preview animating while the game is paused.
 		inCombatant.myAnimator.myAnim.updateMode = AnimatorUpdateMode.UnscaledTime;
 		// A random start point keeps several menu characters from posing in sync.
-		inCombatant.myAnimator.SetLayerAnimation("Base", PriteVan.randNum(0, 100) / 100f);
+		inCombatant.myAnimator.SetLayerAnimation("Base", PriteVan.randNum(0, 100) / 100f, 0);
 	}
 
 	private void ReallignAllHeldItems()
@@ -382,7 +382,7 @@ public class UI_Character : UI_Window {
 		}
 	}
 
-	public Item_Data_Armor EquipArmor(Item_Data_Armor inArmor, bool ignoreRealCharacter)
+	public Item_Data_Armor EquipArmor(Item_Data_Armor inArmor, bool ignoreRealCharacter = false)
 	{
 		if (inArmor == null) { return null; }
 
@@ -410,7 +410,7 @@ public class UI_Character : UI_Window {
 		{
 			myData.RecalculateArmorValues();
 		}
-		if (linkedInventory)
+		if (linkedInventory != null)
 		{
 			linkedInventory.RemoveItem(inArmor);
 		}
@@ -418,7 +418,7 @@ public class UI_Character : UI_Window {
 		return returnArmor;
 	}
 
-	public Item_Data_Armor UnequipArmor(Catalog_Armor.ArmorSlots inSlot, bool ignoreRealCharacter)
+	public Item_Data_Armor UnequipArmor(Catalog_Armor.ArmorSlots inSlot, bool ignoreRealCharacter = false)
 	{
 		if (!myData.armorSlots.ContainsKey(inSlot)) {
 			return null;
@@ -470,7 +470,7 @@ public class UI_Character : UI_Window {
 	}
 
 	// <--------- THROWN
-	public Item_Data_RangedWeapon EquipThrown(Item_Data_RangedWeapon inWeapon, bool ignoreRealCharacter)
+	public Item_Data_RangedWeapon EquipThrown(Item_Data_RangedWeapon inWeapon, bool ignoreRealCharacter = false)
 	{
 		// Spawn
 		Item_Data_RangedWeapon returnWeapon = null;
@@ -497,7 +497,7 @@ public class UI_Character : UI_Window {
 			}
 			Item_Ranged realWeapon = Char_DataAssigner.GiveThrownToCharacter(inWeapon, myRealWorldCombatant);
 		}
-		if (linkedInventory)
+		if (linkedInventory != null)
 		{
 			linkedInventory.RemoveItem(inWeapon);
 		}
@@ -506,7 +506,7 @@ public class UI_Character : UI_Window {
 		return returnWeapon;
 	}
 
-	public bool UnequipThrown(bool ignoreRealCharacter)
+	public bool UnequipThrown(bool ignoreRealCharacter = false)
 	{
 		Item_Data_RangedWeapon itemData = myData.itemThrown;
 		if (itemData == null) { return false; }
@@ -534,7 +534,7 @@ public class UI_Character : UI_Window {
 
 	private Vector3 RelativeItemScale() { return myDummyClone.myTransform.localScale / myDummyClone.MyScale; }
 
-	public Item_Data_Held[] EquipItem(Item_Data_Held inWeapon, int inSlot, int inHand, bool ignoreRealCharacter)
+	public Item_Data_Held[] EquipItem(Item_Data_Held inWeapon, int inSlot, int inHand, bool ignoreRealCharacter = false)
 	{
 		// The two arrays are fields reused on every call, so the returned array is the same
 		// instance each time; a caller that keeps it sees it overwritten by the next EquipItem.
@@ -596,7 +596,7 @@ public class UI_Character : UI_Window {
 			myData.HoldItem(inSlot, inHand, inWeapon);
 		}
 		itemClone.DisableCollidersForMenu();
-		if (linkedInventory)
+		if (linkedInventory != null)
 		{
 		linkedInventory.RemoveItem(inWeapon);
 		}
@@ -605,7 +605,7 @@ public class UI_Character : UI_Window {
 		return returnWeapon;
 	}
 
-	public bool UnequipItem(int inSlot, int inHand, bool ignoreRealCharacter)
+	public bool UnequipItem(int inSlot, int inHand, bool ignoreRealCharacter = false)
 	{
 
 		// Remove from clone
@@ -643,7 +643,7 @@ public class UI_Character : UI_Window {
 	/// </summary>
 	private void SendItemToInventory(Item_Data inItem, bool registeredOnly) {
 		if (!registeredOnly || inItem.amRegistered) {
-			if (linkedInventory)
+			if (linkedInventory != null)
 			{
 				linkedInventory.AddItem(inItem);
 			}
@@ -654,7 +654,7 @@ public class UI_Character : UI_Window {
 	public Item_Main[] EquipItem_Ghost(Item_Data_Held inWeapon, int inHand, bool inOutlineOnly)
 	{
 		// This needs to be uncoupled since it could match a current weapon, but also not.
-		Item_Held spawnedWeapon = Item_Held.CreateHeld(inWeapon, transform.position + (Vector3.up * transform.lossyScale.y), Quaternion.LookRotation(transform.forward, Vector3.up));
+		Item_Held spawnedWeapon = Item_Held.CreateHeld(inWeapon, transform.position + (Vector3.up * transform.lossyScale.y), Quaternion.LookRotation(transform.forward, Vector3.up), null);
 		spawnedWeapon.name += " GHOST";
 		spawnedWeapon.myTransform.parent = myDummyClone.myTransform.parent;
 		spawnedWeapon.myTransform.localScale = Vector3.one;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 using UnityEngine.EventSystems;
 
 public class UI_InvIcon : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler{

@@ -297,7 +297,7 @@ public class UI_Inventory : UI_Window
             // Icons are greyed out only in the store's Theirs tab, and only when the character
             // cannot afford the price. That price counts items this screen has already sold as
             // resales.
-            icon.SetMyActive(linkUI_Profile.myContext != UI_Profile.ProfileContext.Store || InvTab.currentTab.myType != InvTab.TabType.Theirs || Market_Main.CanAfford(compareChar, Market_Main.ReturnModifiedPlayerResale(compareChar, soldItems.Contains(icon.myLinkedItem), icon.myItemCost)) ? UI_InvIcon.ButtonActive.Active : UI_InvIcon.ButtonActive.Disabled);
+            icon.SetMyActive(linkUI_Profile.myContext != UI_Profile.ProfileContext.Store || InvTab.currentTab.myType != InvTab.TabType.Theirs || Market_Main.CanAfford(compareChar, Market_Main.ReturnModifiedPlayerResale(compareChar, soldItems.Contains(icon.myLinkedItem), icon.myItemCost)) ? UI_InvIcon.ButtonActive.Available : UI_InvIcon.ButtonActive.Unavailable);
         }
     }
     protected HashSet<Item_Data> soldItems;
@@ -726,7 +726,7 @@ public class UI_Inventory : UI_Window
         }
         public bool CanRunEquipEvent(UI_Character inTarget, Item_Data_Held inItem)
         {
-            if (inTarget.myRealWorldCombatant && inTarget.myRealWorldCombatant.myState != Combatant.CombatState.Ready)
+            if (inTarget.myRealWorldCombatant && inTarget.myRealWorldCombatant.myState != StateList.Base)
             {
                 UI_ButtonEvents.MenuSound(Audio_Manager.ButtonSounds.Exit);
                 return false;

@@ -239,7 +239,7 @@ public class UI_ItemList : MonoBehaviour
         AllIcons[i].gameObject.SetActive(false);
     }
 
-    public void RemoveIcon(UI_ItemIcon inIcon, bool sortItemList)
+    public void RemoveIcon(UI_ItemIcon inIcon, bool sortItemList = true)
     {
         if (!inIcon)
         {
@@ -572,7 +572,7 @@ public class UI_ItemList : MonoBehaviour
             return;
         }
 
-        ColorCategories myColor = inItem.ReturnDestroyOnUnequip() || !inItem.CanUnequip() ? ColorCategories.Red : ColorCategories.Green_WithMat;
+        ColorCategories myColor = inItem.ReturnDestroyOnUnequip() || !inItem.CanUnequip() ? ColorCategories.Red : ColorCategories.Green;
         Effects_ObjectVisuals.ApplyColor(inItem.myDummyItem.gameObject, myColor, true, LayerMask.NameToLayer("UI"), 1.5f, true);
         highlightedItem = inItem.myDummyItem.gameObject;
     }

@@ -182,6 +182,6 @@ public class UI_Menu : MonoBehaviour {
             }
 		}
 		Music_Manager.PauseAllTracks(inAction == MenuAction.Open);
-		Audio_Manager.PauseEmitters(inAction == MenuAction.Open);
+		Audio_Manager.PauseEmitters(inAction == MenuAction.Open, true);
 	}
 }

@@ -19,7 +19,7 @@ public class UI_MenuButtons : MonoBehaviour
         public ButtonInteractiveCheck enableCheck;
         public bool disabled;
 
-        public ButtonInfo(string inText, ButtonAction inAction, bool inEnabled)
+        public ButtonInfo(string inText, ButtonAction inAction = null, bool inEnabled = true)
         {
             this.text = inText;
             this.action = inAction;
@@ -27,7 +27,7 @@ public class UI_MenuButtons : MonoBehaviour
             this.enableCheck = null;
         }
 
-        public ButtonInfo(string inText, ButtonAction inAction, ButtonInteractiveCheck inEnableCheck, bool inEnabled)
+        public ButtonInfo(string inText, ButtonAction inAction, ButtonInteractiveCheck inEnableCheck, bool inEnabled = true)
         {
             this.text = inText;
             this.action = inAction;
@@ -105,7 +105,7 @@ public class UI_MenuButtons : MonoBehaviour
         /// Background defaults to Color.clear, which AddListButton treats as "keep the prefab's
         /// button colours".
         /// </summary>
-        public ListButtonInfo(List<string> inText, List<Color> inTextColor, SpriteInfo inIcon, ListButtonAction inAction, ListButtonInteractiveCheck inEnableCheck, object inTarget, ButtonStyle inStyle, bool inEnabled)
+        public ListButtonInfo(List<string> inText, List<Color> inTextColor, SpriteInfo inIcon, ListButtonAction inAction, ListButtonInteractiveCheck inEnableCheck = null, object inTarget = null, ButtonStyle inStyle = ButtonStyle.Small, bool inEnabled = true)
         {
             this.text = inText;
             this.textColor = inTextColor;
@@ -121,7 +121,7 @@ public class UI_MenuButtons : MonoBehaviour
             this.StartSelected = false;
         }
 
-        public ListButtonInfo(List<string> inText, List<Color> inTextColor, Color inBGColor, SpriteInfo inIcon, ListButtonAction inAction, ListButtonInteractiveCheck inEnableCheck, object inTarget, ButtonStyle inStyle, bool inEnabled)
+        public ListButtonInfo(List<string> inText, List<Color> inTextColor, Color inBGColor, SpriteInfo inIcon, ListButtonAction inAction, ListButtonInteractiveCheck inEnableCheck = null, object inTarget = null, ButtonStyle inStyle = ButtonStyle.Small, bool inEnabled = true)
         {
             this.text = inText;
             this.textColor = inTextColor;
@@ -329,7 +329,7 @@ public class UI_MenuButtons : MonoBehaviour
     /// empty. The previous top menu is pushed onto the stack and hidden unless deactivatePrev is
     /// false.
     /// </summary>
-    public static UI_MenuButtons NewMenu(List<string> inText, List<Color> inColor, List<ButtonInfo> inButtons, bool pauseGame, bool deactivatePrev = true)
+    public static UI_MenuButtons NewMenu(List<string> inText, List<Color> inColor = null, List<ButtonInfo> inButtons = null, bool pauseGame = true, bool deactivatePrev = true)
     {
         UI_MenuButtons NewBoy = (Instantiate(Resources.Load("UI/UI_MenuButtons")) as GameObject).GetComponent<UI_MenuButtons>();
         NewBoy.name = "Menu_" + inText[0];
@@ -476,7 +476,7 @@ public class UI_MenuButtons : MonoBehaviour
             CloseMenu();
         }
 
-        UI_ButtonEvents.MenuSound(success ? Audio_Manager.ButtonSounds.Close : Audio_Manager.ButtonSounds.Negative);
+        UI_ButtonEvents.MenuSound(success ? Audio_Manager.ButtonSounds.Close : Audio_Manager.ButtonSounds.SquadError);
     }
 
     public void CheckButtonEnabledStatus()
@@ -508,7 +508,7 @@ public class UI_MenuButtons : MonoBehaviour
     /// selectMax 1 gives single-choice swapping; 0 or less gives no limit. Any earlier entries and
     /// selections are discarded first.
     /// </summary>
-    public void AddFeature_List(List<ListButtonInfo> inButtons, int selectMax)
+    public void AddFeature_List(List<ListButtonInfo> inButtons, int selectMax = 1)
     {
         ClearListButtons();
 
@@ -650,7 +650,7 @@ public class UI_MenuButtons : MonoBehaviour
         return null;
     }
 
-    public void AddFeature_CloseButton(bool amEnabled)
+    public void AddFeature_CloseButton(bool amEnabled = true)
     {
         buttonClose.gameObject.SetActive(amEnabled);
     }
@@ -663,7 +663,7 @@ public class UI_MenuButtons : MonoBehaviour
     /// <summary>
     /// Sets the maximum height and relayouts right away; the list area must already exist.
     /// </summary>
-    public void Modify_Height(int inHeight, bool forceUseMaxHeight)
+    public void Modify_Height(int inHeight, bool forceUseMaxHeight = false)
     {
         MinMaxHeight.y = inHeight;
         UseMaxHeight = forceUseMaxHeight;

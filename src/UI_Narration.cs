@@ -354,11 +354,11 @@ public class UI_Narration : MonoBehaviour
 	private enum LoadStatus { Opening, Loaded, Closing }
 
 	// =-=-= Unit Voice =-=-= //
-	public static NarrationEntry NarrateLine(StatCard_Chatter inChatter, string inName, string inDialog, VoiceTypes inVoiceType, bool closeCurrentLine)
+	public static NarrationEntry NarrateLine(StatCard_Chatter inChatter, string inName, string inDialog, VoiceTypes inVoiceType, bool closeCurrentLine = false)
     {
         return NarrateLine(null, inChatter ? inChatter : StatCard_Base.ReturnCardByName<StatCard_Chatter>("AAHW_Grunt"), inName, inDialog, inVoiceType, closeCurrentLine, false);
     }
-    public static NarrationEntry NarrateLine(Target_Object inSpeaker, string inDialog, VoiceTypes inVoiceType, bool closeCurrentLine)
+    public static NarrationEntry NarrateLine(Target_Object inSpeaker, string inDialog, VoiceTypes inVoiceType, bool closeCurrentLine = false)
     {
         // Speaker lines may play even if the speaker is dead. Lines without a speaker fall back to
         // the grunt chatter style.
@@ -546,7 +546,7 @@ public class UI_Narration : MonoBehaviour
 		UI_Character.SetLayersToUI(currentClone.GetComponentsInChildren<Renderer>());
 
 		//Destroy blood
-		PartLogger[] hitables = currentClone.ReturnHitableParts();
+		PartLogger[] hitables = currentClone.ReturnHitableParts().ToArray();
 		for (int i = 0; i < hitables.Length; i++)
 		{
 			if (hitables[i].myBloodSpurt)
@@ -575,7 +575,7 @@ public class UI_Narration : MonoBehaviour
 		}
 		currentClone.CancelFlash();
 		DoT_Manager.ClearAllDOTs(currentClone);
-		PartLogger[] parts = currentClone.ReturnHitableParts();
+		PartLogger[] parts = currentClone.ReturnHitableParts().ToArray();
 		for (int i = 0; i < parts.Length; i++)
 		{
 			if (parts[i].myBloodSpurt)

@@ -87,7 +87,7 @@ public class UI_PlayerMenu : MonoBehaviour
             Stock = null;
             StartFilter = 0;
         }
-        public MenuData(string inName, MenuTypes inType, Market_Main.Currency inCurrency, DataObject inTarget, Market_Main.ShoppingList inStock, int inStartFilter)
+        public MenuData(string inName, MenuTypes inType, Market_Main.Currency inCurrency = Market_Main.Currency.None, DataObject inTarget = null, Market_Main.ShoppingList inStock = null, int inStartFilter = 0)
         {
             Name = inName;
             Type = inType;
@@ -671,7 +671,7 @@ public class UI_PlayerMenu : MonoBehaviour
             case MenuTypes.Skills:
                 if (!Check_CanBuySkill((Skill_Data)itemToBuy)) { Audio_Manager.PlaySound_Menu("event:/Menu Sounds/Blips For Squad/ERROR", 1f); return; }
 
-                Catalog_Skills.BuySkill(myUser, ((Skill_Data)itemToBuy).myCard, true, true, true);
+                Catalog_Skills.BuySkill(myUser, ((Skill_Data)itemToBuy).myCard, true, true, true, true);
                 ItemList.RemoveIcon(selectedIcon);
                 ItemList_Filter1.Add(selectedIcon.myData);
                 ItemList_Filter2.Remove(selectedIcon.myData);
@@ -862,9 +862,9 @@ public class UI_PlayerMenu : MonoBehaviour
         Dummies[1].myDummyClone.PlayAsEmote(SellerReactions.RandomElement());
 
         // Talk Anim
-        if (frame_LastVendorTalk.RealTimerFrameReached(TimeBetweenVendorSpeak) && !Dummies[1].myDummyClone.VoiceAlreadyPlaying())
+        if (PriteVan.RealTimerFrameReached(frame_LastVendorTalk, TimeBetweenVendorSpeak) && !Dummies[1].myDummyClone.VoiceAlreadyPlaying())
         {
-            Dummies[1].myDummyClone.PlayVoice_Narration(currentMenuType == MenuTypes.Buy ? VoiceTypes.VendorNeutral : (currentMenuType == MenuTypes.Sell ? VoiceTypes.VendorBuy : VoiceTypes.Affirmative));
+            Dummies[1].myDummyClone.PlayVoice_Narration(currentMenuType == MenuTypes.Buy ? VoiceTypes.Buy : (currentMenuType == MenuTypes.Sell ? VoiceTypes.Sell : VoiceTypes.Affirmative));
             frame_LastVendorTalk = Game_Manager.timeInSceneReal;
         }
     }
@@ -897,7 +897,7 @@ public class UI_PlayerMenu : MonoBehaviour
             inItem.ApplyDataToMyWeaponObject();
             for (int i = 0; i < unequippedItems.Length; i++) { if (unequippedItems[i] != null && unequippedItems[i] != inItem) { if (unequippedItems[i].amRegistered) { UnequipAction((Item_Data)unequippedItems[i]); } else { DropAction((Item_Data)unequippedItems[i]); } } }
             if (inItem.linkedIcon) { inItem.linkedIcon.EquipMe(true); }
-            Audio_Manager.PlaySound(((Item_Held)inItem.myDummyItem).myStats.ReturnSound(WeaponSounds.Equip), 0.7f);
+            Audio_Manager.PlaySound(Weapon_Stats.ReturnSound(((Item_Held)inItem.myDummyItem).myStats, WeaponSounds.Equip), 0.7f);
         }
         else if (inItem.AmType_Armor())
         {
@@ -1011,7 +1011,7 @@ public class UI_PlayerMenu : MonoBehaviour
         if (inItem.AmType_Thrown() && Dummies[0].myData.ReturnAmHeldThrowable(inItem)) { Dummies[0].myDummyClone.DestroyThrown(); if (Dummies[0].myRealWorldCombatant) { Dummies[0].myRealWorldCombatant.DropThrowable(); } }
         else if (itemSlot.slot >= 0) { Dummies[0].myDummyClone.DestroyHeld(itemSlot.slot, itemSlot.hand); if (Dummies[0].myRealWorldCombatant) { Dummies[0].myRealWorldCombatant.DropHeld((Item_Held)inItem.myItemObject); } }
         UI_ButtonEvents.MenuSound(Audio_Manager.ButtonSounds.Equip);
-        Audio_Manager.PlaySound(((Item_Held)inItem.myDummyItem).myStats.ReturnSound(WeaponSounds.Stow), 0.7f);
+        Audio_Manager.PlaySound(Weapon_Stats.ReturnSound(((Item_Held)inItem.myDummyItem).myStats, WeaponSounds.Stow), 0.7f);
         RemoveItemFromAllListsAndIcons(inItem);
         return true;
     }

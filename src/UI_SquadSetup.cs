@@ -120,7 +120,7 @@ public class UI_SquadSetup : MonoBehaviour
 	public void CreateCharacter_Default(Char_Data inDude, bool playerSelectable)
 	{
 		UI_Character_StageSelect characterUI = GenerateDummy(inDude, playerSelectable);
-		characterUI.SetLoadoutAndWardrobeVisible(amVisible: false);
+		characterUI.SetLoadoutAndWardrobeVisible(amUnlocked: false);
 		characterUI.UpdateEquipmentIcons();
 		characterUI.ResetCorpus(characterUI.ReturnCurrentWardrobe());
 		characterUI.RemoveSquadmateButton.gameObject.SetActive(!playerSelectable);
@@ -154,7 +154,7 @@ public class UI_SquadSetup : MonoBehaviour
 		foreach (UI_Character_StageSelect characterUI in allCharacterUI)
 		{
 			// Entries with no matching squadmate for the card are skipped.
-			Char_Data character = inCareer.CreateOrReturnSquadmateByCard(characterUI.myData.myCard, amMercenary: false);
+			Char_Data character = inCareer.CreateOrReturnSquadmateByCard(characterUI.myData.myCard, resetStats: false);
 			if (character != null)
 			{
 				character.mySelectedLoadout = characterUI.myData.mySelectedLoadout;
@@ -195,7 +195,7 @@ public class UI_SquadSetup : MonoBehaviour
 		List<Char_Data> availableDudes = linkedMenu.selectedCareer.chars_Hired.FindAll((Char_Data o) => !linkedMenu.selectedCareer.chars_Favorites.Contains(o));
 		if (availableDudes.Count != 0)
 		{
-			UI_CharSelect.CreateCharSelect(availableDudes, 0, "SELECT", null, CharSelectDelegate_SelectDude, CharSelectDelegate_Close, CharSelectDelegate_SetDetails, null, inShowInit: true, inForceGroupSelection: false);
+			UI_CharSelect.CreateCharSelect(availableDudes, 0, "SELECT", null, CharSelectDelegate_SelectDude, CharSelectDelegate_Close, CharSelectDelegate_SetDetails, null, showStats: true, showBrokenCharacters: false);
 			myLinkedMenu.gameObject.SetActive(value: false);
 		}
 	}

@@ -127,7 +127,7 @@ public class UI_StageEnd : MonoBehaviour
 			// Sits 225 units to the right of the modified value's parent, and adds this bonus to
 			// the running figure shown there.
 			base.transform.localPosition = myModifiedValue.transform.parent.localPosition + Vector3.right * 225f;
-			myModifiedValue.text = TextFormatter.ConvertToDollars(TextFormatter.ConvertStringToInt(myModifiedValue.text) + myData.value, inClipDecimal: false);
+			myModifiedValue.text = TextFormatter.ConvertToDollars(TextFormatter.ConvertStringToInt(myModifiedValue.text) + myData.value);
 		}
 
 		private void Update()
@@ -483,7 +483,7 @@ public class UI_StageEnd : MonoBehaviour
 		myUpdate = Update_Done;
 		SetAndPlayLayer("");
 		myAnimator.SetBool("anyKey", value: true);
-		Audio_Manager.PlaySound_Menu(Ding_Complete);
+		Audio_Manager.PlaySound_Menu(Ding_Complete, 1f);
 	}
 
 	protected void SetCountdownIncrement(float fromValue)
@@ -512,7 +512,7 @@ public class UI_StageEnd : MonoBehaviour
 
 	public void Event_Sound_Swoosh()
 	{
-		Audio_Manager.PlaySound_Menu(Ding_Next);
+		Audio_Manager.PlaySound_Menu(Ding_Next, 1f);
 	}
 
 	public void CreateBonusPopup(BonusData inBonus)
@@ -520,13 +520,13 @@ public class UI_StageEnd : MonoBehaviour
 		if ((bool)currentBonusPopup)
 		{
 			// Skipping the popup still on screen means only one bonus popup is active at a time.
-			currentBonusPopup.SkipMe(skipValueDisplay: true);
+			currentBonusPopup.SkipMe(true);
 		}
 		UI_StageEnd_BonusPopup popup = UnityEngine.Object.Instantiate(BonusPopupPrefab);
 		UI_Ref_Storage.MatchNewToOriginal(popup.Transforms[0], BonusPopupPrefab.Transforms[0]);
 		popup.Init(this, inBonus);
 		currentBonusPopup = popup;
-		Audio_Manager.PlaySound_Menu(Ding_Bonus);
+		Audio_Manager.PlaySound_Menu(Ding_Bonus, 1f);
 	}
 
 	public virtual void CheckForNextBonusPopup()

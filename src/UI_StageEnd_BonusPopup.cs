@@ -9,8 +9,8 @@ public class UI_StageEnd_BonusPopup : UI_Ref_Storage
 {
     public Animator myAnimator;
     private UI_StageEnd myStageUI;
-    private BonusCategory myCategory;
-    private BonusData myData;
+    private UI_StageEnd.BonusCategory myCategory;
+    private UI_StageEnd.BonusData myData;
     private bool triggeredNextPopup;
     private bool appliedToValue;
     
@@ -24,7 +24,7 @@ public class UI_StageEnd_BonusPopup : UI_Ref_Storage
             SkipMe(false);
     }
 
-    public void Init(UI_StageEnd inStageUI, BonusData inBonus)
+    public void Init(UI_StageEnd inStageUI, UI_StageEnd.BonusData inBonus)
     {
         myStageUI = inStageUI;
         frame_Born = Game_Manager.timeInSceneReal;

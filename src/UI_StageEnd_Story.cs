@@ -35,7 +35,7 @@ public class UI_StageEnd_Story : UI_StageEnd
     public override void CloseMe()
     {
         UI_ButtonEvents.ScreenEnd_Continue_Static(myStageData.completion);
-        UI_ButtonEvents.MenuSound((myStageData.completion == StageCompletion.None ? Audio_Manager.ButtonSounds.Map : Audio_Manager.ButtonSounds.Restart));
+        UI_ButtonEvents.MenuSound((myStageData.completion == StageCompletion.None ? Audio_Manager.ButtonSounds.Exit : Audio_Manager.ButtonSounds.Restart));
         base.CloseMe();
     }
 }

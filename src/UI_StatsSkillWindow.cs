@@ -77,9 +77,9 @@ public class UI_StatsSkillWindow : MonoBehaviour {
 					// The ownership step is looked up for the whole card, not for the prerequisite
 					// at index i, so every row gets the same icons.
 					UI_Skills.SkillIcon.StepsOfOwnership H = Catalog_Skills.ReturnHaveSkillPrereq(inSkill.myCard, inOwner);
-					// Icon 0 means fully had; icon 1 shows for any step other than None.
+					// Icon 0 means fully had; icon 1 shows for any step other than Invalid.
 					P.Images[0].gameObject.SetActive(H == UI_Skills.SkillIcon.StepsOfOwnership.Have);
-					P.Images[1].gameObject.SetActive(H != UI_Skills.SkillIcon.StepsOfOwnership.None);
+					P.Images[1].gameObject.SetActive(H != UI_Skills.SkillIcon.StepsOfOwnership.Invalid);
 				}
 			}
 		}

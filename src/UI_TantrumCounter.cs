@@ -97,7 +97,7 @@ public class UI_TantrumCounter : MonoBehaviour
 
         // The animation speeds up after a hit and slows over AngryFrames. Right after a hit the
         // speed is 3; after 150 frames it is 1; later it drops below 1.
-        myAnimator.SetFloat("speed", 1 + (AngryFrames - myDude.myFrame_LastHit_H2H.ScaledTimeSinceFrame()) / AngryFrames * 2);
+        myAnimator.SetFloat("speed", 1 + (AngryFrames - PriteVan.ScaledTimeSinceFrame(myDude.myFrame_LastHit_H2H)) / AngryFrames * 2);
     }
 
     private void FadeOut(EndStatus inEnd)

@@ -231,9 +231,9 @@ public class Vehicle_Base : Person_Repository {
         occupantLeaving = true;
         base.Leave_Start(inChar);
         SetOpen(true, false);
-        // A character in the Actions state gets no exit animation here, so the exit finishes right
+        // A character back in the Base state got no exit animation here, so the exit finishes right
         // away.
-        if (inChar.myState == Combatant_Base.CharStates.Actions)
+        if (inChar.myState == StateList.Base)
             Leave_Done(inChar);
     }
     public override void Leave_Done(Combatant_Base inChar)

@@ -10,7 +10,7 @@ public class Vehicle_Modules
 	{ return (!C.IsPulseTime() || C.myCombatant.myRoom != Cam_Main.currentRoom || C.myCombatant.AmDoorPath_Inside()); }
 
 	static bool ReturnAwake(Controller_NPC C)
-	{ return (C.myKillTarget || C.myAlertStatus != AI_Wakeup.AlertStatus.Idle); }
+	{ return (C.myKillTarget || C.myAlertStatus != AI_Wakeup.AlertStatus.Unaware); }
 
 	/// <summary>
 	/// Any foe within 7 units counts as near.

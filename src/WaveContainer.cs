@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Saving;
 /// <summary>
 /// Holds one wave's squads and tracks its units by unique ID, so counts stay correct when a unit
 /// moves between waves or is added twice.
@@ -168,7 +167,7 @@ public class WaveContainer
         if(inDude.HaveBehavior(BehaviorList.UsePatrolPath) && inDude.myRoom.PatrolPaths.Count>0)
         {
             Vector3 endPoint = inDude.currentRepository ? inDude.currentRepository.ReturnExitPoint() : inDude.Position;
-            inDude.ClearAndGiveOrders(Orders_Manager.RestructureOrdersByClosestPoint(Orders_Manager.InterpretOrdersFromPatrolPath(inDude, inDude.myRoom.PatrolPaths.RandomElement(), Orders_Manager.OrderUrgency.Combat), endPoint), Orders_Manager.OrderUrgency.Combat);
+            inDude.ClearAndGiveOrders(Orders_Manager.RestructureOrdersByClosestPoint(Orders_Manager.InterpretOrdersFromPatrolPath(inDude, inDude.myRoom.PatrolPaths.RandomElement(), Orders_Manager.OrderUrgency.Combat, true), endPoint), Orders_Manager.OrderUrgency.Combat);
             Orders_Manager.CementOrders(inDude, Orders_Manager.OrderUrgency.Combat);
         }
         else if(inDude.HaveBehavior(BehaviorList.UseGuardPosts) && inDude.myRoom.GuardPoints.Count>0)
@@ -272,7 +271,7 @@ public class WaveContainer
     public void RecountTotalUnits()
     {
         myUnits.Clear();
-        TotalUnits = KilledUnits = 0;
+        myKilled.Clear();
         for (int i = 0; i < remainingSquads.Count; i++)
         {
             TotalUnits += remainingSquads[i].myRoster.Count;
@@ -306,7 +305,7 @@ public class WaveContainer
     /// </summary>
     public void CancelWave()
     {
-        TotalUnits = 0;
+        myUnits.Clear();
         remainingSquads.Clear();
         NeverendingWave = false;
         amNewArena = false;

@@ -209,8 +209,9 @@ public class Wave_Generator
             // Bosses are spread across the squads. Example: 3 bosses and 5 squads give indexes
             // ceil(4/3)=2, ceil(8/3)=3 and 4.
             float bossRatio = (i + 1) * 1.0f / inWaveData.Bosses.Count;
-            // With no squads, a boss squad is created but never added to the returned list.
-            Squad_Main tempSquad = (_generatedSquads.Count == 0 ? Squad_Main.CreateSquad(inFaction, _generatedSquads.Count + "_BossSquad_" + inFaction) : _generatedSquads[Mathf.CeilToInt((_generatedSquads.Count - 1) * bossRatio)]);
+            // With no squads, a boss squad is created and added to the returned list.
+            if (_generatedSquads.Count == 0) { _generatedSquads.Add(Squad_Main.CreateSquad(inFaction, _generatedSquads.Count + "_BossSquad_" + inFaction)); }
+            Squad_Main tempSquad = _generatedSquads[Mathf.CeilToInt((_generatedSquads.Count - 1) * bossRatio)];
 
             CreateSingleCharacter(inWaveData.Bosses[i], tempSquad).ReserveController(Controller_Base.NewController(Controller_Base.ControllerType.Boss));
         }
@@ -285,7 +286,7 @@ public class Wave_Generator
         return Stats_Manager.HaveTrait(inUser, TraitList.SpawnDual) && (!inWeapon.Traits.Contains(WeaponTraits.TwoHands) || Stats_Manager.HaveTrait(inUser, TraitList.HeftyOverride));
     }
 
-    public static void AssignWeaponToCharacter(Char_Data inDude, List<StatCard_Weapon> inWeapons, WeaponDraft.DraftTypes inDraft, int inSlot, bool removeSelectedWeapon)
+    public static void AssignWeaponToCharacter(Char_Data inDude, List<StatCard_Weapon> inWeapons, WeaponDraft.DraftTypes inDraft, int inSlot = 0, bool removeSelectedWeapon = false)
     {
         //If there are no more weapons to distribute, skip.
         if (inWeapons.Count > 0)
@@ -390,7 +391,7 @@ public class Wave_Generator
         }
     }
 
-    public static void AssignAllDefaultWeapons(Char_Data inDude, int inSlot)
+    public static void AssignAllDefaultWeapons(Char_Data inDude, int inSlot = 0)
     {
         AssignPrimaryToCharacter(inDude, ref inSlot);
         AssignSidearmToCharacter(inDude, inSlot);

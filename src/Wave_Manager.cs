@@ -235,7 +235,7 @@ public class Wave_Manager : MonoBehaviour
 
             if (inTandem.myWaves[0].HaveWaveText_Start())
             {
-                NewAnnouncement(AnnouncementTypes.WAVE, new List<string> { inTandem.myWaves[0].MissionWaveText_Start[0], inTandem.myWaves[0].MissionWaveText_Start[1] });
+                NewAnnouncement(AnnouncementTypes.Wave, new List<string> { inTandem.myWaves[0].MissionWaveText_Start[0], inTandem.myWaves[0].MissionWaveText_Start[1] });
             }
 
             UI_Game.SetKillCounterOn(true);
@@ -286,7 +286,7 @@ public class Wave_Manager : MonoBehaviour
 
         if (inTandem.myWaves[0].HaveWaveText_End())
         {
-            NewAnnouncement(AnnouncementTypes.WAVE, new List<string> { inTandem.myWaves[0].MissionWaveText_End[0], inTandem.myWaves[0].MissionWaveText_End[1] });
+            NewAnnouncement(AnnouncementTypes.Wave, new List<string> { inTandem.myWaves[0].MissionWaveText_End[0], inTandem.myWaves[0].MissionWaveText_End[1] });
         }
 
         inTandem.WaveComplete();
@@ -495,7 +495,7 @@ public class Wave_Manager : MonoBehaviour
 		// squad at the start, even if the roster changes while the units spawn.
 		List<Char_Data> unitsInSquad = new List<Char_Data>(inSquad.myRoster);
 		yield return currentManager.StartCoroutine(currentManager.SpawnUnits_Coroutine(inSquad.myRoster, inSpawnUrgency, skipSafeguard, inTandem));
-        Orders_Manager.GivePatrolOrdersToSquad(unitsInSquad, myPatrols, inTandem.alertStatus == AI_Wakeup.AlertStatus.Asleep ? Orders_Manager.OrderUrgency.Idle : Orders_Manager.OrderUrgency.Normal);
+        Orders_Manager.GivePatrolOrdersToSquad(unitsInSquad, myPatrols, inTandem.alertStatus == AI_Wakeup.AlertStatus.Asleep ? Orders_Manager.OrderUrgency.Idle : Orders_Manager.OrderUrgency.Combat);
         
         Arena_Manager.WaveSquadSpawned(inSquad, inTandem);
 	}
@@ -758,7 +758,7 @@ public class Wave_Manager : MonoBehaviour
 
 					PatrolParameters patrols = PatrolParameters.CreateParamsWithPath(followPath, !neverWander, neverWander);
 					patrols.NeverWander = neverWander;
-					Orders_Manager.GivePatrolOrdersToSquad(nextSquad, patrols, inWave.alertStatus == AI_Wakeup.AlertStatus.Asleep ? Orders_Manager.OrderUrgency.Idle : Orders_Manager.OrderUrgency.Normal);
+					Orders_Manager.GivePatrolOrdersToSquad(nextSquad, patrols, inWave.alertStatus == AI_Wakeup.AlertStatus.Asleep ? Orders_Manager.OrderUrgency.Idle : Orders_Manager.OrderUrgency.Combat);
 				}
 			}
 		}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Saving;
 
 /// <summary>
 /// Runs a queue of waves one after another. Only myWaves[0] is current, and most members index it

@@ -320,7 +320,7 @@ public class Weapon_Stats
     {
         return PlaySound(inStats, inSound, inStats.Transform.position, inVol);
     }
-    public static bool PlaySound(Weapon_Stats inStats, WeaponSounds inSound, Vector3 inLocation, float inVol)
+    public static bool PlaySound(Weapon_Stats inStats, WeaponSounds inSound, Vector3 inLocation, float inVol = 1f)
     {
         // Keeps sounds from playing while a weapon is still being created.
         if (!PriteVan.RealTimerFrameReached(inStats.myRealFrame_Created, 30))

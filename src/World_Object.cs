@@ -498,11 +498,11 @@ public class World_Object : MonoBehaviour
 	{
 		switch (selectionType)
 		{
-			case Controller_Player.SelectionTypes.Use:
+			case Controller_Player.SelectionTypes.Interact:
 				break;
 
 			// Items in Focus
-			case Controller_Player.SelectionTypes.Inspect_Item:
+			case Controller_Player.SelectionTypes.Item:
 				break;
 		}
 	}

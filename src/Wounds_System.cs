@@ -43,7 +43,7 @@ public class Wounds_System : MonoBehaviour
 
 		foreach (ImpactPows i in System.Enum.GetValues(typeof(ImpactPows)))
 			Default_ImpactPows.Add(i, Resources.Load("Effects/Hit_" + i.ToString()) as GameObject);
-		Default_LostCorpusStars = (Resources.Load("Effects/Effect_Knockout") as GameObject).GetComponent<Effect_RagdollStars>();
+		Default_LostCorpusStars = Resources.Load<Effect_RagdollStars>("Effects/Effect_Knockout");
 
 		// DEATH PART
 
@@ -498,7 +498,7 @@ public class Wounds_System : MonoBehaviour
 	#region Sounds
 	public static void PlaySounds_WeaponHit(Target_Object inVictim, PartLogger inPart, Weapon_Stats inWeapon, float inDmg, Vector3 inHitLocation, DamageType inDmgType, DamageSource inDmgSource, Combat_CharacterHit.HitSeverity inSeverity, bool lostCorpus, bool inHeavy)
 	{
-		if (inSeverity == Combat_CharacterHit.HitSeverity.Missed)
+		if (inSeverity == Combat_CharacterHit.HitSeverity.Miss)
 			return;
 		// Volume runs from 0.5 up to 1.0, reached at 20 damage. For example, 8 damage gives 0.7.
 		float levelDown = .5f + Mathf.Min(.5f, inDmg * .025f);
@@ -519,7 +519,7 @@ public class Wounds_System : MonoBehaviour
 			{
 				if (!inVictim.ReturnAmInvincible_Temporary() || inSeverity == Combat_CharacterHit.HitSeverity.Ally)
 				{
-					if (inDmgSource == DamageSource.Weapon)
+					if (inDmgSource == DamageSource.Ranged)
 					{
 						Audio_Manager.PlaySound(Audio_Manager.ArmorSounds.Ricochet, inHitLocation, 2f);
 						if (inVictim.AmBlocking())
@@ -546,7 +546,7 @@ public class Wounds_System : MonoBehaviour
 					Audio_Manager.PlaySound(Audio_Manager.HitSounds.Squirt, inHitLocation, .5f);
 				}
 				// Per-damage-type defaults play only when the weapon has no hit sound of its own.
-				if (inWeapon == null || !Weapon_Stats.PlaySound(inWeapon, (inHeavy ? WeaponSounds.HitHeavy : WeaponSounds.HitLight), inHitLocation, levelDown))
+				if (inWeapon == null || !Weapon_Stats.PlaySound(inWeapon, (inHeavy ? WeaponSounds.Hit : WeaponSounds.HitLight), inHitLocation, levelDown))
 				{
 					switch (inDmgType)
 					{
@@ -650,7 +650,7 @@ public class Wounds_System : MonoBehaviour
 	}
 
 	public static void ApplyGore(Combatant_Base inVictim, float inDmg, Vector3 inHitLocation, Vector3 inHitDir, Vector3 inNormal, DamageType inDmgType,
-		DamageSource inDmgSource, PartLogger inPart, bool lostACorpus, bool dismemberBody, bool amCrit)
+		DamageSource inDmgSource, PartLogger inPart, bool lostACorpus = false, bool dismemberBody = false, bool amCrit = false)
 	{
 		if (Stats_Manager.HaveTrait(inVictim, TraitList.NoGore) || (!lostACorpus && inPart.GoreMultiplier <= 0))
 			return;
@@ -836,7 +836,7 @@ public class Wounds_System : MonoBehaviour
 	}
 
 
-	public static void ApplyBloodSprays(Target_Object inVictim, PartLogger inPart, float inDmg, Vector3 inHitLocation, Vector3 inHitDir, Vector3 inNormal, DamageType inDmgType, bool dismemberBody, bool amCrit)
+	public static void ApplyBloodSprays(Target_Object inVictim, PartLogger inPart, float inDmg, Vector3 inHitLocation, Vector3 inHitDir, Vector3 inNormal, DamageType inDmgType, bool dismemberBody = false, bool amCrit = false)
 	{
 		if (!Game_Manager.gameOptions.Game_Blood_On)
 			return;
@@ -965,19 +965,19 @@ public class Wounds_System : MonoBehaviour
 
 	public static void GenerateImpactPow(Weapon_Stats inWeapon, Vector3 inPoint, Vector3 inHitDir, float inDmg, DamageType inDmgType, DamageSource inDmgSource, bool inLostCorpus, Combat_CharacterHit.HitSeverity inSeverity, Room_Main inRoom)
 	{
-		if (inDmgSource == DamageSource.Terrain || inSeverity == Combat_CharacterHit.HitSeverity.Missed)
+		if (inDmgSource == DamageSource.Terrain || inSeverity == Combat_CharacterHit.HitSeverity.Miss)
 			return;
         GameObject impactPow = null;
 		// Crits always add the crit flash, and it is shrunk to 0.3 for weapon-source hits.
 		if (inSeverity == Combat_CharacterHit.HitSeverity.Crit)
-			CreateEffect(Default_ImpactPows[ImpactPows.CritHit], inPoint, inPoint - Cam_Main.gameCam.myTransform.position, inRoom).transform.localScale = Vector3.one * (inDmgSource == DamageSource.Weapon ? .3f : 1);
+			CreateEffect(Default_ImpactPows[ImpactPows.CritHit], inPoint, inPoint - Cam_Main.gameCam.myTransform.position, inRoom).transform.localScale = Vector3.one * (inDmgSource == DamageSource.Ranged ? .3f : 1);
 
 		if (inWeapon != null)
 		{
             if (inSeverity == Combat_CharacterHit.HitSeverity.Ally)
                 impactPow = (inWeapon.StatCard as StatCard_Weapon).WallHit;
             else if (inSeverity == Combat_CharacterHit.HitSeverity.Blocked || inSeverity == Combat_CharacterHit.HitSeverity.Stopped)
-                impactPow = inDmgSource == DamageSource.Weapon && inWeapon.Data.AmType_Ranged() ? ((inWeapon.Data as Item_Data_RangedWeapon).myAmmoData.myRicochet) : (inWeapon.StatCard as StatCard_Weapon).WallHit;
+                impactPow = inDmgSource == DamageSource.Ranged && inWeapon.Data.AmType_Ranged() ? ((inWeapon.Data as Item_Data_RangedWeapon).myAmmoData.myRicochet) : (inWeapon.StatCard as StatCard_Weapon).WallHit;
             else if (inWeapon.AmRanged && inWeapon.AmmoData.myHitCharEffect)
                 impactPow = inWeapon.AmmoData.myHitCharEffect;
 

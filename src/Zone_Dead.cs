@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Debug = DebugPC;
 using Random = UnityEngine.Random;
 
 /// <summary>

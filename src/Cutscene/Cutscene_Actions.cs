@@ -1,7 +1,6 @@
 using Cutscene;
 using System;
 using System.Collections.Generic;
-using UI.Hero_Card;
 using UnityEngine;
 namespace Cutscene {
     public class Cutscene_Actions {

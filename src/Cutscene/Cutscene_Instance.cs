@@ -300,7 +300,9 @@ namespace Cutscene {
 			CamTimer = 0f;
 			// reset replays
 			if (AmReplayable) {
+				AmCancelled = false;
 				foreach (Step s in Steps) {
+					s.stepComplete = false;
 					if (s.ViewCamera) {
 						Animator a = s.ViewCamera.GetComponent<Animator>();
 						if (a && a.runtimeAnimatorController) {

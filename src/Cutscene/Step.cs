@@ -214,7 +214,7 @@ namespace Cutscene
 
                     if (myActor.myType_Auto)
                     {
-                        myActor.myType_Auto.PlayEmote(SpeakingTo);
+                        myActor.myType_Auto.PlayEmote(SpeakingTo, true);
                     }
                     else if (!myActor.myType_Combatant.currentRepository)
                     {

@@ -82,10 +82,9 @@ namespace SpecialEvents
 				// top up to one or two.
 				int numToSpawn = PriteVan.randNum(SpawnCount.x, SpawnCount.y);
 
-				// Spawns the full numToSpawn, not the shortfall, so the live count can exceed the
-				// target.
+				// Spawns only the shortfall, so the live count tops up to the target.
 				if(myDudes.Count < numToSpawn && !Game_Manager.ReturnPaused() && !Cutscene.Cutscene_Instance.currentCutscene)//Spawn some dudes
-					StartCoroutine(SpawnCharacters(numToSpawn));
+					StartCoroutine(SpawnCharacters(numToSpawn - myDudes.Count));
 
 				yield return new WaitForSeconds(PriteVan.randNum(WaitToSpawn_Seconds.x, WaitToSpawn_Seconds.y));//Wait a bit to spawn in squad
 			}

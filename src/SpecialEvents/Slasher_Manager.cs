@@ -1493,7 +1493,7 @@ namespace SpecialEvents
                     Game_Manager.currentCareer.myWardrobes.Add(o.name);
             }
             if (linkedQuestData != null)
-                Game_Manager.currentCareer.EndQuest(linkedQuestData);
+                Game_Manager.currentCareer.EndQuest(linkedQuestData, true);
             if (activeShrineDoor != null)
             {
                 activeShrineDoor.CloseMe();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Map_Pieces;
 
 namespace SpecialEvents {
     public class Slasher_Shrine : MonoBehaviour {
@@ -80,7 +79,7 @@ namespace SpecialEvents {
             forgeLights.SetActive((int)Slasher_Manager.activeProgress >= (int)Slasher_Manager.SlasherProgress.SLSHR_Completed);
 
 
-            if ((int)Slasher_Manager.activeProgress >= (int)Slasher_Manager.SlasherProgress.SLSHR_Phase3_FINAL) {//an assurance; only needed if the player manages to lose the sword
+            if ((int)Slasher_Manager.activeProgress >= (int)Slasher_Manager.SlasherProgress.SLSHR_Shrine_3) {//an assurance; only needed if the player manages to lose the sword
                 weaponHolder.SetState(true);//open the suspended weapon
             }
 

@@ -67,7 +67,7 @@ namespace SubClass
 			for (int i = 0; i < 1000; i++)
 			{
 				Thread.Sleep(10);
-				Debug.Log(stopwatch.ElapsedTicks);
+				UnityEngine.Debug.Log(stopwatch.ElapsedTicks);
 			}
 		}
 

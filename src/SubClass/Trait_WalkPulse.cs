@@ -37,7 +37,7 @@ namespace SubClass
 				this.mod = -1;
 			}
 			// Moves 0.02 per scaled tick while walking; any other state resets the pulse to 1.
-			this.myChar.speedPulse = ((this.myChar.myState == Combatant_Base.CharState.Walking && !this.myChar.amSprinting) ? (this.myChar.speedPulse + Game_Manager.timeScaled * 0.02f * (float)this.mod) : 1f);
+			this.myChar.speedPulse = ((this.myChar.myState == StateList.Base && !this.myChar.amSprinting) ? (this.myChar.speedPulse + Game_Manager.timeScaled * 0.02f * (float)this.mod) : 1f);
 		}
 
 		private Combatant_Base myChar;

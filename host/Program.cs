@@ -1,0 +1,51 @@
+// The start: does the Unity player's part. It loads the boot scene by creating the objects that scene holds
+// (the boot managers, with the fields the code reads set as the scene sets them), leaves the command line to
+// LaunchParameters_Manager (which reads it itself), and runs the engine loop until Application.Quit or a frame limit.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	public const string BootScene = "0_Intro";
+
+	public static int Main(string[] args)
+	{
+		int frames = 600;
+		int at = Array.IndexOf(args, "--frames");
+		if (at >= 0 && at + 1 < args.Length)
+			frames = int.Parse(args[at + 1]);
+
+		EngineLoop.Reset(BootScene);
+		LoadBootScene();
+		int ran = EngineLoop.Run(frames);
+		Debug.Log("Engine loop ended after " + ran + " frame(s)" + (ran < frames ? ": the game quit." : ": the frame limit."));
+		return 0;
+	}
+
+	// The boot scene's objects, created inactive and then activated together, as a loaded scene wakes.
+	public static void LoadBootScene()
+	{
+		GameObject settings = new GameObject("Dev_Settings");
+		settings.SetActive(false);
+		settings.AddComponent<Dev_Settings>();
+
+		GameObject launch = new GameObject("LaunchParameters_Manager");
+		launch.SetActive(false);
+		launch.AddComponent<LaunchParameters_Manager>();
+
+		GameObject manager = new GameObject("Game_Manager");
+		manager.SetActive(false);
+		Game_Manager game = manager.AddComponent<Game_Manager>();
+		game.sceneIsMenu = true;
+		manager.AddComponent<Stage_Manager>();
+
+		GameObject steam = new GameObject("SteamManager");
+		steam.SetActive(false);
+		steam.AddComponent<SteamManager>();
+
+		settings.SetActive(true);
+		launch.SetActive(true);
+		manager.SetActive(true);
+		steam.SetActive(true);
+	}
+}

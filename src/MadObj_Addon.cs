@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MadObj_Addon : MadObj
+{
+	public GameObject Point_Addon;
+	[Tooltip("Grip points: index 0 is the right hand, index 1 the left.")]
+	public GameObject[] Grip = new GameObject[0];
+}

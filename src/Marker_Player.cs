@@ -1,0 +1,6 @@
+/// <summary>
+/// A character marker that always spawns under the player's control and faction.
+/// </summary>
+public class Marker_Player : Marker_Character
+{
+}

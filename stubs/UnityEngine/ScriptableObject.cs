@@ -1,0 +1,12 @@
+// Stand-in for Unity's engine API (not the engine): ScriptableObject data objects.
+using System;
+
+namespace UnityEngine
+{
+	public partial class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+		internal static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
+	}
+}

@@ -1,0 +1,197 @@
+// Stand-in for Unity's UnityEngine.UI (not the engine): the controls, whose values and events really invoke their listeners.
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public partial struct ColorBlock
+	{
+		public Color normalColor;
+		public Color highlightedColor;
+		public Color pressedColor;
+		public Color selectedColor;
+		public Color disabledColor;
+	}
+
+	public partial struct Navigation
+	{
+		public Selectable selectOnUp;
+		public Selectable selectOnDown;
+		public Selectable selectOnLeft;
+		public Selectable selectOnRight;
+	}
+
+	public partial class Selectable : UIBehaviour
+	{
+		public bool interactable = true;
+		public ColorBlock colors;
+		public Navigation navigation;
+		public Image image;
+
+		public virtual bool IsInteractable() { return interactable; }
+
+		public virtual void Select()
+		{
+			if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
+		}
+	}
+
+	public partial class Button : Selectable
+	{
+		public partial class ButtonClickedEvent : UnityEvent { }
+
+		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+	}
+
+	public partial class Toggle : Selectable
+	{
+		public partial class ToggleEvent : UnityEvent<bool> { }
+
+		public ToggleEvent onValueChanged = new ToggleEvent();
+		private bool _isOn;
+
+		public bool isOn
+		{
+			get { return _isOn; }
+			set { Set(value, true); }
+		}
+
+		public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
+
+		private void Set(bool value, bool notify)
+		{
+			if (_isOn == value) return;
+			_isOn = value;
+			if (notify) onValueChanged.Invoke(value);
+		}
+	}
+
+	public partial class ToggleGroup : UIBehaviour
+	{
+		public bool allowSwitchOff;
+	}
+
+	public partial class Slider : Selectable
+	{
+		public partial class SliderEvent : UnityEvent<float> { }
+
+		public SliderEvent onValueChanged = new SliderEvent();
+		public float minValue;
+		public float maxValue = 1f;
+		public bool wholeNumbers;
+		private float _value;
+
+		public float value
+		{
+			get { return _value; }
+			set
+			{
+				float v = Mathf.Clamp(value, minValue, maxValue);
+				if (wholeNumbers) v = Mathf.Round(v);
+				if (v == _value) return;
+				_value = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+	}
+
+	public partial class Scrollbar : Selectable
+	{
+		public partial class ScrollEvent : UnityEvent<float> { }
+
+		public ScrollEvent onValueChanged = new ScrollEvent();
+		public RectTransform handleRect;
+		public float size = 0.2f;
+		public int numberOfSteps;
+		private float _value;
+
+		public float value
+		{
+			get { return _value; }
+			set { Set(value, true); }
+		}
+
+		public void SetValueWithoutNotify(float input) { Set(input, false); }
+
+		private void Set(float input, bool notify)
+		{
+			float v = Mathf.Clamp01(input);
+			if (numberOfSteps > 1) v = Mathf.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
+			if (v == _value) return;
+			_value = v;
+			if (notify) onValueChanged.Invoke(v);
+		}
+	}
+
+	public partial class ScrollRect : UIBehaviour
+	{
+		public Scrollbar verticalScrollbar;
+	}
+
+	public partial class InputField : Selectable
+	{
+		public partial class OnChangeEvent : UnityEvent<string> { }
+		public partial class SubmitEvent : UnityEvent<string> { }
+
+		public OnChangeEvent onValueChanged = new OnChangeEvent();
+		public SubmitEvent onEndEdit = new SubmitEvent();
+		private string _text = "";
+
+		public string text
+		{
+			get { return _text; }
+			set
+			{
+				string v = value ?? "";
+				if (v == _text) return;
+				_text = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+	}
+
+	public partial class Dropdown : Selectable
+	{
+		public partial class OptionData
+		{
+			public string text;
+
+			public OptionData(string text) { this.text = text; }
+		}
+
+		public partial class DropdownEvent : UnityEvent<int> { }
+
+		public DropdownEvent onValueChanged = new DropdownEvent();
+		public List<OptionData> options = new List<OptionData>();
+		public Text captionText;
+		private int _value;
+
+		public int value
+		{
+			get { return _value; }
+			set
+			{
+				int v = Mathf.Clamp(value, 0, Mathf.Max(options.Count - 1, 0));
+				if (v == _value) return;
+				_value = v;
+				RefreshShownValue();
+				onValueChanged.Invoke(v);
+			}
+		}
+
+		public void AddOptions(List<OptionData> newOptions) { options.AddRange(newOptions); RefreshShownValue(); }
+
+		public void ClearOptions()
+		{
+			options.Clear();
+			_value = 0;
+			RefreshShownValue();
+		}
+
+		public void RefreshShownValue()
+		{
+			if (captionText != null) captionText.text = options.Count > 0 ? options[_value].text : "";
+		}
+	}
+}
