@@ -27,7 +27,8 @@ public static class Program
 	{
 		GameObject settings = new GameObject("Dev_Settings");
 		settings.SetActive(false);
-		settings.AddComponent<Dev_Settings>();
+		// The settings cards the scene's Dev_Settings launches: the holiday card, with no holiday live.
+		settings.AddComponent<Dev_Settings>().AllSettings.Add(ScriptableObject.CreateInstance<HolidaySettings_SO>());
 
 		GameObject launch = new GameObject("LaunchParameters_Manager");
 		launch.SetActive(false);
@@ -37,7 +38,8 @@ public static class Program
 		manager.SetActive(false);
 		Game_Manager game = manager.AddComponent<Game_Manager>();
 		game.sceneIsMenu = true;
-		manager.AddComponent<Stage_Manager>();
+		// A scene stores an unset string as "", not null.
+		manager.AddComponent<Stage_Manager>().defaultMusic = "";
 
 		GameObject steam = new GameObject("SteamManager");
 		steam.SetActive(false);

@@ -22,6 +22,12 @@ public partial class Combatant_Base : Target_Object
         set { speedMax = value; }
     }
 
+    public override bool AmMelee { get; set; }
+
+    public override bool AmUnarmed { get; set; }
+
+    public override bool AmRanged => !AmMeleeOrUnarmed;
+
     public override float MyScale
     {
         get { return myData.myScale; }

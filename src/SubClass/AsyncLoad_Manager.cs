@@ -139,7 +139,9 @@ namespace SubClass
 			if (this.loadingModScene)
 			{
 				yield return new WaitForSecondsRealtime(0.1f);
-				// The empty mod scene is loaded additively and then merged into the loaded scene.
+				// The stage's roots are staged for conversion before the empty mod scene, whose loader converts them, is loaded
+				// additively and then merged into the loaded scene.
+				CustomStageLoader.PreInit();
 				SceneManager.LoadScene(AsyncLoad_Manager.ModScene, LoadSceneMode.Additive);
 				yield return new WaitForSecondsRealtime(0.1f);
 				while (!SceneManager.GetSceneByName(AsyncLoad_Manager.ModScene).isLoaded)

@@ -21,6 +21,8 @@ namespace UnityEngine
 		public static readonly HashSet<KeyCode> PressedKeys = new HashSet<KeyCode>();
 		// Exceptions thrown by messages and coroutines (logged and survived, as Unity does).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
+		// What the player's Resources folders hold (prefabs and cards are engine data): the host or a test puts them here by path.
+		public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
 		// Raised when a scene has loaded; the host puts the scene's objects into it here.
 		public static event Action<Scene> SceneLoaded;
 
@@ -100,6 +102,7 @@ namespace UnityEngine
 			behaviours.Clear();
 			coroutines.Clear();
 			destroyQueue.Clear();
+			Assets.Clear();
 			PressedKeys.Clear();
 			Input.held.Clear();
 			Input.heldBefore.Clear();

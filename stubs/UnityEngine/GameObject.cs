@@ -51,6 +51,7 @@ namespace UnityEngine
 
 		internal Component AddComponentUnwoken(Type componentType)
 		{
+			// A component added at run time in a player is not deserialized: its custom-class fields keep the constructor's nulls.
 			var c = (Component)Activator.CreateInstance(componentType);
 			c.gameObject = this;
 			if (c is Transform t && components.Count > 0)
@@ -100,8 +101,22 @@ namespace UnityEngine
 			RefreshActive();
 		}
 
-		// Recomputes active-in-hierarchy after SetActive or a parent change and sends the messages that follow from it.
+		// Recomputes active-in-hierarchy after SetActive or a parent change for the whole hierarchy below, then sends the
+		// messages that follow from it, parents first, as Unity does.
 		internal void RefreshActive()
+		{
+			var changed = new List<(GameObject, bool)>();
+			Recompute(changed);
+			foreach ((GameObject g, bool now) in changed)
+				foreach (Component c in g.components.ToArray())
+				{
+					if (g.activeCached != now || c.destroyed)
+						break;
+					if (now) c.EngineActivate(); else c.EngineDeactivate();
+				}
+		}
+
+		void Recompute(List<(GameObject, bool)> changed)
 		{
 			if (building)
 				return;
@@ -110,14 +125,9 @@ namespace UnityEngine
 			if (now == activeCached)
 				return;
 			activeCached = now;
-			foreach (Component c in components.ToArray())
-			{
-				if (activeCached != now || c.destroyed)
-					break;
-				if (now) c.EngineActivate(); else c.EngineDeactivate();
-			}
+			changed.Add((this, now));
 			foreach (Transform child in transform)
-				child.gameObject.RefreshActive();
+				child.gameObject.Recompute(changed);
 		}
 
 		public static GameObject Find(string name)

@@ -25,7 +25,7 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(json))
 				return default;
 			T result = JsonConvert.DeserializeObject<T>(json, settings);
-			FillNulls(result, 0);
+			SerializedFields.FillNulls(result, 0);
 			return result;
 		}
 
@@ -35,31 +35,7 @@ namespace UnityEngine
 				throw new ArgumentNullException(nameof(objectToOverwrite));
 			if (!string.IsNullOrEmpty(json))
 				JsonConvert.PopulateObject(json, objectToOverwrite, settings);
-			FillNulls(objectToOverwrite, 0);
-		}
-
-		// Unity's serializer has no null for a serialized custom class, list or array: reading leaves each one an
-		// (empty) instance, nested to its depth limit of 10.
-		static void FillNulls(object obj, int depth)
-		{
-			if (obj == null || depth > 10)
-				return;
-			foreach (FieldInfo f in SerializedFields.Of(obj.GetType()))
-			{
-				Type t = f.FieldType;
-				object v = f.GetValue(obj);
-				if (v == null && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
-					&& (t.IsArray || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null))
-					f.SetValue(obj, v = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true));
-				if (v is System.Collections.IList list)
-				{
-					foreach (object item in list)
-						if (item != null && !item.GetType().IsValueType && !(item is string) && !(item is Object))
-							FillNulls(item, depth + 1);
-				}
-				else if (v != null && !t.IsValueType && t != typeof(string) && !(v is Object))
-					FillNulls(v, depth + 1);
-			}
+			SerializedFields.FillNulls(objectToOverwrite, 0);
 		}
 
 		// Unity's members: the serialized fields (engine value types: their public fields), never properties.

@@ -77,7 +77,11 @@ namespace UnityEngine
 			}
 			foreach (var pair in map)
 				if (pair.Key is Component from)
+				{
+					// The copy is read back through the serializer, which leaves no serialized string, list, array or class null.
 					SerializedFields.Copy(from, pair.Value, map);
+					SerializedFields.FillNulls(pair.Value, 0);
+				}
 				else if (pair.Value is GameObject g)
 					g.building = false;
 			root.RefreshActive();

@@ -7,6 +7,11 @@ namespace UnityEngine
 	{
 		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 
-		internal static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
+		internal static ScriptableObject CreateInstance(Type type)
+		{
+			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			SerializedFields.FillNulls(so, 0);
+			return so;
+		}
 	}
 }

@@ -43,6 +43,32 @@ namespace UnityEngine
 			|| (t.Assembly == typeof(Object).Assembly && t.IsValueType)
 			|| (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericTypeDefinition && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t));
 
+		// Unity's serializer has no null for a serialized string, custom class, list or array: reading leaves each one an
+		// (empty) instance, nested to its depth limit of 10; so do new ScriptableObjects.
+		internal static void FillNulls(object obj, int depth)
+		{
+			if (obj == null || depth > 10)
+				return;
+			foreach (FieldInfo f in SerializedFields.Of(obj.GetType()))
+			{
+				Type t = f.FieldType;
+				object v = f.GetValue(obj);
+				if (v == null && t == typeof(string))
+					f.SetValue(obj, "");
+				else if (v == null && !typeof(Object).IsAssignableFrom(t)
+					&& (t.IsArray || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null))
+					f.SetValue(obj, v = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true));
+				if (v is System.Collections.IList list)
+				{
+					foreach (object item in list)
+						if (item != null && !item.GetType().IsValueType && !(item is string) && !(item is Object))
+							FillNulls(item, depth + 1);
+				}
+				else if (v != null && !t.IsValueType && t != typeof(string) && !(v is Object))
+					FillNulls(v, depth + 1);
+			}
+		}
+
 		// Copies the serialized fields of one object onto another of the same type; engine objects found in map are replaced by their copies.
 		// A component also takes its engine state: the enabled flag and the fields of stand-in component classes (renderers, colliders…).
 		internal static void Copy(object from, object to, Dictionary<Object, Object> map)
