@@ -743,7 +743,7 @@ public partial class Combatant_Base : Target_Object
     {
         // A character already in an execution can be taken over, unless dead, dodging, in a
         // vehicle or entrance, or within 10 frames of leaving an entrance.
-        return (ReturnCanSynched() || AmInExecute) && myState != StateList.Dead && myState != StateList.Dodge && PriteVan.ScaledTimerFrameReached(myFrame_LastLeaveEntrance, 10f) && !currentVehicle && !currentEntrance;
+        return (ReturnCanSynched() || AmInExecute) && myState != StateList.Dead && myState != StateList.Dodge && !PriteVan.ScaledTimerFrameNotReached(myFrame_LastLeaveEntrance, 10f) && !currentVehicle && !currentEntrance;
     }
     public bool CanBribe(Combatant_Base inTarget) { return !inTarget.myController.AmType_Complex() && !inTarget.myController.AmType_Boss() && !inTarget.HaveTrait(TraitList.Unconvertable) && Health_Manager.ReturnActiveCorpusIndex(inTarget) == 0; }
     #endregion

@@ -45,6 +45,7 @@ public class Joystick_Manager : MonoBehaviour
 		// The state dictionaries are filled with empty entries first, so lookups by index succeed
 		// before the first Update.
 		ResetJoystickStates();
+		ResetAndSortActiveControlsList();
 		new GameObject("Joystick_Manager").AddComponent<Joystick_Manager>().Init();
 	}
 	private void Init()

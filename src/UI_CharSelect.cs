@@ -467,13 +467,13 @@ public class UI_CharSelect : MonoBehaviour
         }
 
         Char_Data charData = currentSelect.allCharacterData[currentSelect.selected];
-        Saves_Manager.Delete_Career(charData.myCareer);
         // If the deleted career was the last one played, the log entry is replaced with the
         // "CLEARED" marker, so it no longer points at a missing save.
         if (Saves_Manager.CheckExists_PlayerLog(charData.myCareer.careerGameMode) && charData.myCareer.uniqueID == Saves_Manager.Load_PlayerLog(charData.myCareer.careerGameMode).lastPlayedCareer)
         {
             Saves_Manager.Save_PlayerLog(charData.myCareer.careerGameMode, "CLEARED");
         }
+        Saves_Manager.Delete_Career(charData.myCareer);
         if (UI_TitleMenu.currentMenu)
         {
             UI_TitleMenu.currentMenu.ResetButtons();

@@ -231,7 +231,7 @@ public class UI_Character : UI_Window {
 		}
 		myRealWorldCombatant = inData.ReturnMyCombatant();
 		// The clone gets an empty controller so it never acts on its own input.
-		myDummyClone = Combatant_Base.CreateCombatant(inData, null, Controller_Base.ControllerType.Empty, myDummy.transform.position, myDummy.transform.rotation) as Combatant_Character;
+		myDummyClone = Combatant_Base.CreateCombatant(inData, null, Controller_Base.ControllerType.Empty, myDummy.transform.position, myDummy.transform.rotation, true) as Combatant_Character;
 		UI_Ref_Storage.MatchNewToOriginal(myDummyClone.myTransform, myDummy.transform);
 
 		myDummyClone.myTransform.localScale *= ReturnWeaponScaleForUI(inData.myScale);

@@ -10,19 +10,11 @@ public class CareerTests : GameTest
 {
 	string CareerDir(GameModes inMode) => Path.Combine(DataPath, "Careers", inMode.ToString());
 
-	// Back at the main menu (the game boots once per process): no career or stage left from before, boot scene loaded.
+	// At the main menu: the boot scene loaded.
 	static void MainMenu()
 	{
-		Game_Manager.DeselectCareer();
-		Stage_Manager.ClearStage(false);
 		Boot();
 		Frames(2);
-	}
-
-	public override void Dispose()
-	{
-		Game_Manager.DeselectCareer();
-		base.Dispose();
 	}
 
 	// A card as the player's Resources folder holds it.

@@ -2,49 +2,11 @@ using System.Collections.Generic;
 using Cutscene;
 using UnityEngine;
 using Xunit;
+using static SceneBuilder;
 
 // Rooms and areas (job 34) and cutscenes (job 35).
 public class RoomTests : GameTest
 {
-	static GameObject Child(GameObject parent, string name, Vector3 pos = default)
-	{
-		GameObject g = new GameObject(name);
-		g.transform.SetParent(parent.transform);
-		g.transform.position = pos;
-		return g;
-	}
-
-	// A room as a scene holds it (as SceneTests builds one), left inactive for the test to fill.
-	static Room_Main MakeRoom()
-	{
-		GameObject go = new GameObject("Room");
-		go.SetActive(false);
-		Room_Main room = go.AddComponent<Room_Main>();
-		room.startCamera = Child(go, "StartCam", new Vector3(0, 10, -10)).AddComponent<Camera>();
-		room.cameraTarget = Child(go, "CamTarget");
-		room.borderX = new[] { Child(go, "X0", new Vector3(-10, 0, 0)), Child(go, "X1", new Vector3(10, 0, 0)) };
-		room.borderZ = new[] { Child(go, "Z0", new Vector3(0, 0, -10)), Child(go, "Z1", new Vector3(0, 0, 10)) };
-		room.allCharacters = Child(go, "Characters");
-		room.allDoors = Child(go, "Doors");
-		room.allWaypoints = Child(go, "Waypoints");
-		room.allEvents = Child(go, "Events");
-		room.myEntrances = new List<Entrance_Base>();
-		room.myVehicles = new List<Vehicle_Base>();
-		room.myInteractives = new List<Interactive_Main>();
-		room.myBreakables = new List<Interactive_Target>();
-		room.myNodes = new List<Path_Node>();
-		return room;
-	}
-
-	static void NoExceptions() => Assert.True(EngineLoop.Exceptions.Count == 0, string.Join("\n", EngineLoop.Exceptions));
-
-	static void BootInto()
-	{
-		Boot();
-		Frames(2);
-		EngineLoop.Exceptions.Clear();
-	}
-
 	// A target dummy as a scene places it in the room's characters: it gives itself to the room on Start.
 	static Automaton_Empty Dummy(Room_Main room, string serial)
 	{
@@ -66,9 +28,9 @@ public class RoomTests : GameTest
 	public void Room_takes_characters_and_area_purpose_completes()
 	{
 		BootInto();
-		Room_Main room = MakeRoom();
+		Room_Main room = Room();
 		Automaton_Empty dummy = Dummy(room, "Dummy1");
-		Event_Area area = Area(room);
+		Event_Area area = Area<Event_Area>(room);
 		area.allPurposes.Add(new EventAreaPurpose { TrackThisType = EventAreaPurpose.TrackType.SerialNumber, Track_SerialNumber = "Dummy1" });
 		room.gameObject.SetActive(true);
 		Frames(2);
@@ -83,13 +45,62 @@ public class RoomTests : GameTest
 		NoExceptions();
 	}
 
-	static Event_Area Area(Room_Main room)
+	static T Area<T>(Room_Main room) where T : Event_Area
 	{
 		GameObject g = Child(room.allEvents, "Area");
 		g.AddComponent<BoxCollider>();
-		Event_Area area = g.AddComponent<Event_Area>();
+		T area = g.AddComponent<T>();
 		area.PlayerOnly = false;
 		return area;
+	}
+
+	// Job 34, off-limits kind: a stray matching Teleport goes back in through a linked entrance; one matching only
+	// Remove leaves the game.
+	[Fact]
+	public void Off_limits_area_returns_essentials_through_its_entrance_and_removes_the_rest()
+	{
+		Room_Main room = Stage(open: false);
+		Entrance_Base door = Door(room, "Gate", new Vector3(0, 0, 9), new Vector3(0, 0, 8));
+		Event_Area_OffLimits area = Area<Event_Area_OffLimits>(room);
+		area.Teleport = OffLimitZone.AffectCharacters.Essentials;
+		area.Remove = OffLimitZone.AffectCharacters.Everyone;
+		area.linkedEntrances.Add(door);
+		Open(room);
+		Combatant_Character vip = Spawn(room, "Vip", Vector3.zero), grunt = Spawn(room, "Grunt", new Vector3(2, 0, 0));
+		vip.amEssential = true;
+
+		Assert.True(area.TriggerEnter(vip.myCollider));
+		Assert.True(area.TriggerEnter(grunt.myCollider));
+		Frames(2);
+		Assert.Same(door, vip.lastEntrance);
+		Assert.True(Vector3.Distance(door.SpawnPoints[0].position, vip.Position) < 1f, vip.Position.ToString());
+		Assert.False(grunt);
+		NoExceptions();
+	}
+
+	// Job 34, dead-drop kind: the fall breaks a corpus block; a survivor is sent to the linked entrance, one the fall
+	// kills dies there.
+	[Fact]
+	public void Dead_drop_sends_survivors_to_its_entrance_and_kills_the_rest()
+	{
+		Room_Main room = Stage(open: false);
+		Entrance_Base door = Door(room, "Chute", new Vector3(0, 0, 9), new Vector3(0, 0, 8));
+		Event_Area_DeadDrop area = Area<Event_Area_DeadDrop>(room);
+		area.linkedEntrances.Add(door);
+		Open(room);
+		StatCard_Character tough = CharacterCard("Tough");
+		tough.CorpusBlocks = new[] { Card<StatCard_Corpus>("Flesh"), Card<StatCard_Corpus>("Guard") };
+		Combatant_Character survivor = Spawn(room, tough, Vector3.zero), victim = Spawn(room, "Victim", new Vector3(2, 0, 0));
+
+		Assert.True(area.TriggerEnter(survivor.myCollider));
+		Assert.True(area.TriggerEnter(victim.myCollider));
+		Frames(2);
+		Assert.False(survivor.AmDead());
+		Assert.True(survivor.MyCorpusTrack[1].amBroken && !survivor.MyCorpusTrack[0].amBroken);
+		Assert.Same(door, survivor.lastEntrance);
+		Assert.True(victim.AmDead());
+		Assert.Null(victim.lastEntrance);
+		NoExceptions();
 	}
 
 	// A purpose handed to an area at run time keeps its required count: it waits for the second occupant.
@@ -97,9 +108,9 @@ public class RoomTests : GameTest
 	public void Cloned_purpose_waits_for_its_required_amount()
 	{
 		BootInto();
-		Room_Main room = MakeRoom();
+		Room_Main room = Room();
 		Automaton_Empty a = Dummy(room, "DummyA"), b = Dummy(room, "DummyB");
-		Event_Area area = Area(room);
+		Event_Area area = Area<Event_Area>(room);
 		room.gameObject.SetActive(true);
 		Frames(2);
 		var template = new EventAreaPurpose { TrackThisType = EventAreaPurpose.TrackType.Faction, Track_Faction = Factions.Enemy, RequiredAmount = 2 };
@@ -118,7 +129,7 @@ public class RoomTests : GameTest
 	public void Room_point_registers_its_serial_once()
 	{
 		BootInto();
-		Room_Main room = MakeRoom();
+		Room_Main room = Room();
 		Child(room.allWaypoints, "Node").AddComponent<Path_Node>().SerialNumber = "NodeOnce";
 		room.gameObject.SetActive(true);
 		Frames(2);
@@ -132,7 +143,7 @@ public class RoomTests : GameTest
 	public void Spawn_area_releases_spawners_in_turn_for_the_player_squad()
 	{
 		BootInto();
-		Room_Main room = MakeRoom();
+		Room_Main room = Room();
 		GameObject g = Child(room.allEvents, "SpawnArea");
 		g.AddComponent<BoxCollider>();
 		Event_Area_Spawn area = g.AddComponent<Event_Area_Spawn>();
@@ -169,22 +180,6 @@ public class RoomTests : GameTest
 		NoExceptions();
 	}
 
-	// The stage's game camera, as SceneTests builds it.
-	static void GameCam()
-	{
-		Game_Manager.currentManager.sceneIsMenu = false;
-		GameObject c = new GameObject("GameCam");
-		c.SetActive(false);
-		Cam_Main cam = c.AddComponent<Cam_Main>();
-		cam.myCamera = c.AddComponent<Camera>();
-		cam.myUICam = Child(c, "UICam").AddComponent<Camera>();
-		cam.myUICam.gameObject.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
-		cam.myUICam.gameObject.AddComponent<UnityStandardAssets.ImageEffects.NoiseAndGrain>();
-		cam.myGlobalFog = c.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
-		cam.myDepthofFieldEffect = c.AddComponent<UnityStandardAssets.ImageEffects.DepthOfField>();
-		c.SetActive(true);
-	}
-
 	static Step Line(string actor, Event_Ticket done)
 	{
 		return new Step { ActorSerial = actor, Blurb = "", Timespan = 0.1f, CompletionEvent = done };
@@ -216,20 +211,20 @@ public class RoomTests : GameTest
 		return scene;
 	}
 
-	static Room_Main Stage()
+	static Room_Main CutsceneStage()
 	{
 		BootInto();
 		Event_ActionFunctions.DefineActionFunctions();
 		Event_Manager.ResetGlobalValues();
-		GameCam();
-		return MakeRoom();
+		GameCamera();
+		return Room();
 	}
 
 	// Job 35: an actor entering the room starts its cutscene, whose steps run in turn and fire their events.
 	[Fact]
 	public void Cutscene_starts_when_its_actor_is_in_the_room_and_runs_its_steps()
 	{
-		Room_Main room = Stage();
+		Room_Main room = CutsceneStage();
 		Cutscene_Instance scene = Scene(room, "Intro");
 		bool ended = false;
 		scene.AssignCompletionEvent(() => ended = true);
@@ -248,7 +243,7 @@ public class RoomTests : GameTest
 	[Fact]
 	public void Replayed_cutscene_fires_its_steps_again_and_can_be_cancelled()
 	{
-		Room_Main room = Stage();
+		Room_Main room = CutsceneStage();
 		Cutscene_Instance scene = Scene(room, "Replay");
 		scene.AmReplayable = true;
 		Dummy(room, "Talker");
@@ -279,7 +274,7 @@ public class RoomTests : GameTest
 	[InlineData(2, true)]
 	public void Higher_priority_cutscene_replaces_the_running_one(int priority, bool replaces)
 	{
-		Room_Main room = Stage();
+		Room_Main room = CutsceneStage();
 		Cutscene_Instance first = Scene(room, "First", 1);
 		Cutscene_Instance second = Scene(room, "Second", priority);
 		second.StartCondition = StartConditions.None;

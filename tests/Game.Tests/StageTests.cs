@@ -8,18 +8,6 @@ using Xunit;
 // Stages and progression: launch, end, skills, headquarters, cloud saves and achievements (jobs 8-12).
 public class StageTests : GameTest
 {
-	// The game keeps pauses, the running stage and the squad heading to the next scene in statics; the next
-	// scene's start would take them up.
-	public StageTests() => Spawn_Manager.ClearTransitionSquad();
-
-	public override void Dispose()
-	{
-		Game_Manager.ClearPauseGame();
-		Stage_Manager.currentStage = Stage_Manager.previousStage = null;
-		Spawn_Manager.ClearTransitionSquad();
-		base.Dispose();
-	}
-
 	static T Card<T>(string name) where T : StatCard_Base
 	{
 		T card = ScriptableObject.CreateInstance<T>();
@@ -124,8 +112,8 @@ public class StageTests : GameTest
 		return Game_Manager.NewCareer(new Game_Manager.CareerInputData(GameModes.Story), true);
 	}
 
-	// Job 8: using a stage starter opens the stage menu; picking a difficulty and launching selects the stage, saves
-	// the career and starts the transition to the stage's scene.
+	// Job 8: the stage menu (as a stage starter's Use or the mission map opens it) lists the objectives; picking a
+	// difficulty and launching selects the stage at it and starts the transition to the stage's scene.
 	[Fact]
 	public void Stage_menu_launch_selects_stage_and_loads_its_scene()
 	{
@@ -340,18 +328,7 @@ public class StageTests : GameTest
 	// The headquarters scene's game camera and the floating text prefab that purchases pop up.
 	static void CameraAndPopupPrefab()
 	{
-		GameObject cam = new GameObject("GameCamera");
-		cam.SetActive(false);
-		Cam_Main main = cam.AddComponent<Cam_Main>();
-		main.myCamera = cam.AddComponent<Camera>();
-		GameObject ui = new GameObject("UICamera");
-		ui.transform.SetParent(cam.transform, false);
-		main.myUICam = ui.AddComponent<Camera>();
-		ui.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
-		ui.AddComponent<UnityStandardAssets.ImageEffects.NoiseAndGrain>();
-		main.myGlobalFog = cam.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
-		main.myDepthofFieldEffect = cam.AddComponent<UnityStandardAssets.ImageEffects.DepthOfField>();
-		cam.SetActive(true);
+		SceneBuilder.GameCamera();
 		UI_Popup popup = Prefab<UI_Popup>("UI/UI_Popup_Simple");
 		popup.myCanvas = UI<Canvas>("Canvas");
 		popup.myCanvas.gameObject.AddComponent<RectTransform>();

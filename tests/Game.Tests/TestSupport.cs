@@ -11,6 +11,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	protected readonly string DataPath;
+	static string firstBoot;
 
 	protected GameTest()
 	{
@@ -18,6 +19,28 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(DataPath);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
 		EngineLoop.Reset(Program.BootScene);
+		SceneBuilder.RegisterResources();
+		firstBoot ??= FirstBoot();
+		Assert.True(firstBoot == "", "The process's first boot failed:\n" + firstBoot);
+		// As in a fresh process: no career, scene name, stage, pause or squad heading to a scene left from a test before;
+		// and the same random draws for each test, whatever ran before it.
+		Game_Manager.DeselectCareer();
+		Game_Manager.currentScene = null;
+		Stage_Manager.currentStage = Stage_Manager.previousStage = null;
+		Game_Manager.ClearPauseGame();
+		Spawn_Manager.ClearTransitionSquad();
+		UnityEngine.Random.InitState(1);
+	}
+
+	// The game fills its catalogs once a process, on its first boot, from what the resources hold then (and a failed
+	// first boot breaks every later one): it runs here, with only the shared resources, whichever test comes first.
+	static string FirstBoot()
+	{
+		Program.LoadBootScene();
+		string failure = Game_Manager.GameInitialized ? "" : string.Join("\n", EngineLoop.Exceptions);
+		EngineLoop.Reset(Program.BootScene);
+		SceneBuilder.RegisterResources();
+		return failure;
 	}
 
 	// Loads the boot scene as the start program does.

@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using static SceneBuilder;
+
+// Jobs 36-40: doors and transitions, timers and toggleables, announcements, special events, camera.
+public class SceneTests : GameTest
+{
+	// Job 36: a door names the entry door of the next scene; the squad transition finds that door by serial once,
+	// and a checkpoint stores its serial with the scene for a retry.
+	[Fact]
+	public void Door_TransitionFindsEntryDoorAndCheckpointSaves()
+	{
+		BootInto();
+		Room_Main room = Room();
+		Entrance_Base door = Door(room, "DoorB", new Vector3(0, 0, 9), new Vector3(0, 0, 8));
+		Checkpoint_Start checkpoint = Child(room.gameObject, "Checkpoint").AddComponent<Checkpoint_Start>();
+		checkpoint.SerialNumber = "CP1";
+		room.gameObject.SetActive(true);
+		Frames(3);
+
+		Spawn_Manager.TransitionSquad("DoorB");
+		Assert.Same(door, Spawn_Manager.ReturnTransitionDoor(true));
+		Assert.Null(Spawn_Manager.ReturnTransitionDoor(true));
+
+		Checkpoint_Start.StartNewStageProgress();
+		Checkpoint_Start.stageProgress_Current.totalKills = 4;
+		Checkpoint_Start.SaveStageProgress(checkpoint);
+		Checkpoint_Start.stageProgress_Current.totalKills = 9;
+		Checkpoint_Start.LoadStageProgressFromPrev();
+		Assert.Equal("CP1", Checkpoint_Start.stageProgress_Current.RestartCheckpoint);
+		Assert.Equal(4, Checkpoint_Start.stageProgress_Current.totalKills);
+		NoExceptions();
+	}
+
+	// Job 37: a timer counts down in scaled frames and runs its action once; pausing it holds it.
+	[Fact]
+	public void Timer_CountsDownScaledFramesAndHoldsWhenPaused()
+	{
+		BootInto();
+		int done = 0;
+		Timer_Main t = Timer_Main.GenerateTimer(60, () => done++, null, null, "", false);
+		Frames(30);
+		t.SetPaused(true);
+		Frames(60);
+		Assert.Equal(0, done);
+		t.SetPaused(false);
+		Frames(40);
+		Assert.Equal(1, done);
+		Frames(5);
+		Assert.False(t);
+		NoExceptions();
+	}
+
+	// Job 37: a toggleable switches its Up and Down objects; Timer_Main.ClearAllTimers cancels pending timers.
+	[Fact]
+	public void Toggleable_SwitchesUpDownObjects()
+	{
+		BootInto();
+		GameObject g = new GameObject("Toggle");
+		g.SetActive(false);
+		Toggleable_Main toggle = g.AddComponent<Toggleable_Main>();
+		GameObject up = new GameObject("Up"), down = new GameObject("Down");
+		toggle.UpObjects.Add(up);
+		toggle.DownObjects.Add(down);
+		g.SetActive(true);
+		Assert.False(up.activeSelf);
+		Assert.True(down.activeSelf);
+		toggle.SetState(PriteVan.BoolOps.Toggle);
+		Assert.True(toggle.amUp);
+		Assert.True(up.activeSelf);
+		Assert.False(down.activeSelf);
+		Frames(3);
+		Assert.True(toggle.ActionComplete);
+		NoExceptions();
+	}
+
+	// Job 38: an announcement shows, lives out its span, runs its close action and lets the next of its type show.
+	[Fact]
+	public void Announcement_ShowsThenClosesAndShowsNext()
+	{
+		BootInto();
+		Cam_UI camUI = new GameObject("UICam").AddComponent<Cam_UI>();
+		camUI.myCam = camUI.gameObject.AddComponent<Camera>();
+		camUI.enabled = false;
+		GameObject prefab = Asset("UI_Announcement_Manual");
+		prefab.AddComponent<Canvas>();
+		UI_Announcement a = prefab.AddComponent<UI_Announcement>();
+		a.myTitle = Child(prefab, "Title").AddComponent<UnityEngine.UI.Text>();
+		a.myText = Child(prefab, "Text").AddComponent<UnityEngine.UI.Text>();
+
+		var closed = new List<string>();
+		UI_Announcement.NewAnnouncement(UI_Announcement.AnnouncementTypes.Manual, new List<string> { "One", "First" }, inCloseAction: () => closed.Add("One"), animationOverride: prefab);
+		UI_Announcement.NewAnnouncement(UI_Announcement.AnnouncementTypes.Manual, new List<string> { "Two", "Second" }, inCloseAction: () => closed.Add("Two"), animationOverride: prefab);
+		Frames(2);
+		Assert.Equal("One", UI_Announcement.currentAnnouncements[UI_Announcement.AnnouncementTypes.Manual].myTitle.text);
+		Frames(600);
+		Assert.Equal(new[] { "One", "Two" }, closed);
+		Assert.False(UI_Announcement.HaveAnnouncements());
+		NoExceptions();
+	}
+
+	// Job 39: the boot scene's Dev_Settings launches the holiday card; holiday removers keep or drop their objects.
+	[Fact]
+	public void Holiday_LiveEventsDecideRemovers()
+	{
+		HolidaySettings_SO holiday = ScriptableObject.CreateInstance<HolidaySettings_SO>();
+		holiday.LiveEvents.Add(HolidayEvents.Christmas);
+		GameObject s = new GameObject("Dev_Settings");
+		s.SetActive(false);
+		s.AddComponent<Dev_Settings>().AllSettings.Add(holiday);
+		s.SetActive(true);
+		Assert.True(HolidaySettings_SO.EventIsLive(HolidayEvents.Christmas));
+		Assert.False(HolidaySettings_SO.EventIsLive(HolidayEvents.Halloween));
+
+		Object_Holiday_Remover xmas = new GameObject("Xmas").AddComponent<Object_Holiday_Remover>();
+		xmas.RequiredHoliday.Add(HolidayEvents.Christmas);
+		Object_Holiday_Remover spooky = new GameObject("Spooky").AddComponent<Object_Holiday_Remover>();
+		spooky.RequiredHoliday.Add(HolidayEvents.Halloween);
+		xmas.RemoveMyObjects();
+		spooky.RemoveMyObjects();
+		Assert.True(xmas);
+		Assert.False(spooky);
+	}
+
+	// Job 40: the game camera takes the focused room, settles on its pose, and a shake moves it off that pose.
+	[Fact]
+	public void Camera_SnapsToFocusedRoomAndShakes()
+	{
+		BootInto();
+		Cam_Main cam = GameCamera();
+		Room_Main room = Room();
+		room.gameObject.SetActive(true);
+		Frames(2);
+		room.RoomBecomesFocus("test");
+		Assert.Same(room, Cam_Main.currentRoom);
+		Frames(30);
+		Vector3 settled = cam.transform.position;
+		Frames(5);
+		Assert.True(Vector3.Distance(settled, cam.transform.position) < 0.01f, settled + " " + cam.transform.position);
+		Cam_Main.CamShake(5f);
+		Frames(1);
+		Assert.True(Vector3.Distance(settled, cam.transform.position) > 0.01f);
+		NoExceptions();
+	}
+}
