@@ -44,23 +44,32 @@ public class AgentTests : GameTest
 	}
 
 	// Job 22: an NPC woken by a foe claims it as its kill target; its ranged attack module decides to attack and
-	// EngageAttack lines the shot up in the fire queue.
+	// EngageAttack fires a round. It must be on camera (a start camera tilted down onto it): off camera its gun stays
+	// raised and the fire queue waits.
 	[Fact]
-	public void Npc_woken_by_a_foe_targets_and_engages_it()
+	public void Npc_woken_by_a_foe_targets_and_shoots_it()
 	{
-		Room_Main room = Stage();
-		Stage_Manager.currentDifficulty = GameDifficulty.Madness; // no combat emotes (their ends are animation events)
-		Combatant_Character npc = Spawn(room, "Grunt", Vector3.zero, Factions.AAHW, Controller_Base.ControllerType.NPC, Gun(30));
+		Room_Main room = Stage(false);
+		room.startCamera.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
+		Open(room);
+		// Madness, through the stage's setter (the attacker-rank limit too): no wakeup or combat emotes, whose ends are
+		// animation events.
+		Stage_Manager.SetDifficulty(GameDifficulty.Madness);
+		StatCard_Ranged card = Gun(30);
+		card.AmmoType.Bullet = Asset("Bullet");
+		Combatant_Character npc = Spawn(room, "Grunt", Vector3.zero, Factions.AAHW, Controller_Base.ControllerType.NPC, card);
 		Combatant_Character foe = Spawn(room, "Hero", new Vector3(0, 0, 4), Factions.Player, Controller_Base.ControllerType.NPC);
+		Item_Ranged gun = npc.ReturnHeld_Item(0).amRanged;
 		Frames(2);
 		AI_Wakeup.ApplyWakeup(npc, foe, foe.Position, false, "attacked");
 		Assert.Equal(AI_Wakeup.AlertStatus.Combat, npc.myController.myAlertStatus);
 		Assert.Same(foe, npc.myController.myKillTarget);
 		Assert.Contains(npc.myController, foe.myTargetClaimer.myClaimants);
-		for (int i = 0; i < 600 && npc.myFrame_FireQueue[0] == -1f; i++)
+		for (int i = 0; i < 600 && gun.myAmmo == 30; i++)
 			Frames(1);
-		Assert.True(npc.myFrame_FireQueue[0] > -1f);
-		Assert.True(npc.myController.myPriority > 0f);
+		Assert.Equal(29, gun.myAmmo);
+		Assert.NotNull(room.allDebris.GetComponentInChildren<Bullet_Main>());
+		NoExceptions();
 	}
 
 	// A reload is refused when the gun has no rounds anywhere: none loaded, none in limbo, no spare mags.

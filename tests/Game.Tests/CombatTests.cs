@@ -267,4 +267,87 @@ public class CombatTests : GameTest
 		Frames(2);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	// Job 18: a hazard hurts a character whose part stays in its trigger (the stay message the engine sends each
+	// frame), once per FramesBetweenHits however many of its parts are inside, and never its linked owner.
+	[Fact]
+	public void Hazard_hurts_a_part_inside_it_once_per_interval()
+	{
+		Room_Main room = Arena();
+		Combatant_Character owner = Spawn(room, "Boss", new Vector3(3, 0, 0), Factions.Player);
+		Combatant_Character dude = Spawn(room, "Victim", Vector3.zero);
+		GameObject area = Child(room.allObstacles, "Spikes");
+		area.AddComponent<BoxCollider>().isTrigger = true;
+		Hazard_Core spikes = area.AddComponent<Hazard_Core>();
+		spikes.Damage = 2f;
+		spikes.FramesBetweenHits = 10f;
+		spikes.LinkToOwner(owner);
+		Frames(2);
+		Collider chest = dude.myAnimator.myChest.GetComponent<Collider>(), head = dude.myAnimator.myHead.GetComponent<Collider>();
+		Collider ownChest = owner.myAnimator.myChest.GetComponent<Collider>();
+		chest.tag = head.tag = ownChest.tag = "CharacterPart";
+		int hits = 0;
+		for (int i = 0; i < 30; i++)
+		{
+			float before = dude.myTrauma;
+			Send(spikes, "OnTriggerStay", chest);
+			Send(spikes, "OnTriggerStay", head);
+			Send(spikes, "OnTriggerStay", ownChest);
+			if (dude.myTrauma > before)
+				hits++;
+			Frames(1);
+		}
+		Assert.Equal(3, hits);
+		Assert.Equal(0f, owner.myTrauma);
+		NoExceptions();
+	}
+
+	// The player's aiming reticle, a prefab the player controller loads: each part Target_Main holds, drawn by a renderer.
+	static void Reticle()
+	{
+		GameObject root = Asset("Target_Reticle");
+		Target_Main reticle = root.AddComponent<Target_Main>();
+		foreach (var f in typeof(Target_Main).GetFields())
+		{
+			GameObject part = Child(root, f.Name);
+			if (f.FieldType == typeof(SpriteRenderer) || f.FieldType == typeof(ParticleSystem) || f.FieldType == typeof(Projector) || f.FieldType == typeof(XftWeapon.XWeaponTrail))
+				f.SetValue(reticle, part.AddComponent(f.FieldType));
+			else
+				part.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+			if (f.FieldType == typeof(GameObject))
+				f.SetValue(reticle, part);
+			else if (f.FieldType == typeof(Transform) || f.FieldType == typeof(Renderer))
+				f.SetValue(reticle, f.FieldType == typeof(Transform) ? part.transform : part.GetComponent<Renderer>());
+		}
+		reticle.myTrail.MyMaterial = new Material((Shader)null);
+		EngineLoop.Assets["GUI/Target_Reticle"] = root;
+	}
+
+	// Job 15: a duelist with Parry (the player, facing where the mouse aims) who clicks block just before a sword swing
+	// lands takes none of it and stuns the swordsman.
+	[Fact]
+	public void Parry_takes_no_damage_and_stuns_the_attacker()
+	{
+		Room_Main room = Arena();
+		Reticle();
+		EngineLoop.Assets["Effects/Particles_RicochetBlock"] = Asset("Ricochet");
+		StatCard_Character card = CharacterCard("Duelist");
+		card.Skills = new[] { SkillsList.BasicBlock, SkillsList.Parry };
+		Combatant_Character swordsman = Spawn(room, "Swordsman", Vector3.zero, held: Melee("Sword", WeaponCategories.Melee));
+		Combatant_Character duelist = Spawn(room, card, new Vector3(0, 0, 1f), Factions.Player, Controller_Base.ControllerType.Player, Melee("Sabre", WeaponCategories.Melee));
+		Frames(30);
+		GameObject hud = new GameObject("UI_Game");
+		hud.SetActive(false);
+		UI_Game.currentUI_Game = hud.AddComponent<UI_Game>();
+		// The swordsman steps in where the duelist aims, facing him.
+		Vector3 aim = (duelist.aim_Final - duelist.Position).normalized;
+		swordsman.myTransform.position = duelist.Position + aim;
+		swordsman.myTransform.rotation = Quaternion.LookRotation(-aim);
+		Combat_Manager.EngageBlock(duelist, true);
+		Combat_Manager.HitContact(swordsman, duelist, 1f, DamageSource.Melee, swordsman.ReturnUsedWeapon(0), Combat_Manager.H2H_HitTypes.Default, Combat_Manager.H2H_SwingTypes.Default);
+		Assert.Equal(0f, duelist.myTrauma);
+		Assert.Equal(StateList.Stun, swordsman.myState);
+		Frames(2);
+		NoExceptions();
+	}
 }

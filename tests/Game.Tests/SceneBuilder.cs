@@ -271,7 +271,7 @@ public static class SceneBuilder
 		GameObject stars = Asset("Effect_Knockout");
 		Wounds_System.Default_LostCorpusStars = stars.AddComponent<Effect_RagdollStars>();
 		Wounds_System.Default_LostCorpusStars.myParticle = stars.AddComponent<ParticleSystem>();
-		Stage_Manager.currentDifficulty = GameDifficulty.Normal;
+		Stage_Manager.SetDifficulty(GameDifficulty.Normal);
 		Holiday();
 		GameCamera();
 		Room_Main room = Room();

@@ -30,6 +30,7 @@ public abstract class GameTest : IDisposable
 		Game_Manager.ClearPauseGame();
 		Spawn_Manager.ClearTransitionSquad();
 		UnityEngine.Random.InitState(1);
+		PulseTimer.tick = PulseTimer.tick_slow = PulseTimer.tick_combat = 0;
 	}
 
 	// The game fills its catalogs once a process, on its first boot, from what the resources hold then (and a failed
