@@ -186,7 +186,7 @@ public class AI_OneShots
 		if (C.myCombatant.InUninterruptableAnimation() || !Anim_EventHandler.NotInTransition(C.myCombatant))
 			return false;
 
-		if (C.myAlertStatus != AI_Wakeup.AlertStatus.Unaware)
+		if (C.myAlertStatus != AI_Wakeup.AlertStatus.Asleep)
 		{
 			C.RemoveOneShot(OS_Swap_Asleep);
 			return true;
@@ -222,7 +222,7 @@ public class AI_OneShots
 		if (C.myCombatant.InUninterruptableAnimation() || !Anim_EventHandler.NotInTransition(C.myCombatant))
 			return false;
 		
-		if (C.myAlertStatus == AI_Wakeup.AlertStatus.Unaware)
+		if (C.myAlertStatus == AI_Wakeup.AlertStatus.Asleep)
 		{
 			C.RemoveOneShot(OS_Swap_Aware);
 			return true;

@@ -556,7 +556,7 @@ public class Career_Data
         Debug.Log("<color=orange>----------CAREER INIT [POST]</color>");
     }
 
-    public static bool SetStoryModeSquadForNewStage(bool useDefaultLoadouts = false)
+    public static bool SetStoryModeSquadForNewStage(bool useDefaultLoadouts = true)
     {
         if (Game_Manager.currentCareer == null || !Game_Manager.IsGameModeFeature(Game_Manager.ModeFeatures.SquadResetOnNewStage, Game_Manager.currentCareer.careerGameMode)) return false;
         

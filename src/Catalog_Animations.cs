@@ -398,7 +398,7 @@ public class Catalog_Animations
     /// </summary>
     public static void DefineDefaultAnimations()
     {
-        // The as cast yields null if the asset is missing or of another type, and the indexer
+        // Load yields null if the asset is missing or of another type, and the indexer
         // calls that follow then throw.
         Default_AOC = Resources.Load<AnimatorOverrideController>("AnimOverride/EmptyAOCs/AOC_Empty");
         // Add throws on a duplicate key, so each state may appear only once in this table.

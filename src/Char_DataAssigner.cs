@@ -164,7 +164,7 @@ public class Char_DataAssigner : DataAssigner
                 else if (Game_Manager.currentCareer.mySquad == null
                     || Game_Manager.currentCareer.mySquad.myRoster.Count == 0)
                 {
-                    Career_Data.SetStoryModeSquadForNewStage(true);
+                    Career_Data.SetStoryModeSquadForNewStage();
                     Game_Manager.SaveCareer();
                 }
             }
@@ -178,7 +178,7 @@ public class Char_DataAssigner : DataAssigner
 				{
                     Game_Manager.NewCareer();
                     Career_Data.SetStoryModeSquadForNewStage(true);
-                    Game_Manager.currentCareer.ApplyLoadoutsToSquad(true, true);
+                    Game_Manager.currentCareer.ApplyLoadoutsToSquad(true);
 				}
                 else
                 {
@@ -425,7 +425,7 @@ public class Char_DataAssigner : DataAssigner
 
         SnapToFloor();
 
-        myCreatedChar = Combatant_Base.CreateCombatant(myChar, myRoom, myControlType, transform.position, transform.rotation, false);
+        myCreatedChar = Combatant_Base.CreateCombatant(myChar, myRoom, myControlType, transform.position, transform.rotation);
 		if (!myCreatedChar.HasSerialNumber())
 		{
 			myCreatedChar.SetSerialNumber(AssignSerialNumber);

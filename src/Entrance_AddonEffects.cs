@@ -14,11 +14,8 @@ public class Entrance_AddonEffects : MonoBehaviour
 	public List<ParticleSystem> Particles = new List<ParticleSystem>();
 	public bool StopWhenSpawningDone = true;
 
-	protected Entrance_Base myEntrance;
-
 	public virtual void Init(Entrance_Base inEntrance)
 	{
-		myEntrance = inEntrance;
 		SetEffects(false);
 	}
 

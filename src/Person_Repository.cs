@@ -481,7 +481,7 @@ public class Person_Repository : Useable_Object
             inChar.myAnimator.SetLayerAnimationFade(inOverrideState.ToString(), 0, 0.1f, useStartTime);
 
         else
-            inChar.myAnimator.SetLayerAnimation(inOverrideState.ToString(), useStartTime, 0);
+            inChar.myAnimator.SetLayerAnimation(inOverrideState.ToString(), useStartTime);
 
         // Evaluates the animator immediately so the new pose applies this frame.
         inChar.myAnimator.myAnim.Update(0f);

@@ -292,7 +292,7 @@ public class UI_Character : UI_Window {
 		// Unscaled time keeps the preview animating while the game is paused.
 		inCombatant.myAnimator.myAnim.updateMode = AnimatorUpdateMode.UnscaledTime;
 		// A random start point keeps several menu characters from posing in sync.
-		inCombatant.myAnimator.SetLayerAnimation("Base", PriteVan.randNum(0, 100) / 100f, 0);
+		inCombatant.myAnimator.SetLayerAnimation("Base", PriteVan.randNum(0, 100) / 100f);
 	}
 
 	private void ReallignAllHeldItems()
@@ -654,7 +654,7 @@ public class UI_Character : UI_Window {
 	public Item_Main[] EquipItem_Ghost(Item_Data_Held inWeapon, int inHand, bool inOutlineOnly)
 	{
 		// This needs to be uncoupled since it could match a current weapon, but also not.
-		Item_Held spawnedWeapon = Item_Held.CreateHeld(inWeapon, transform.position + (Vector3.up * transform.lossyScale.y), Quaternion.LookRotation(transform.forward, Vector3.up), null);
+		Item_Held spawnedWeapon = Item_Held.CreateHeld(inWeapon, transform.position + (Vector3.up * transform.lossyScale.y), Quaternion.LookRotation(transform.forward, Vector3.up));
 		spawnedWeapon.name += " GHOST";
 		spawnedWeapon.myTransform.parent = myDummyClone.myTransform.parent;
 		spawnedWeapon.myTransform.localScale = Vector3.one;

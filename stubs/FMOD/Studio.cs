@@ -7,10 +7,7 @@ namespace FMOD.Studio
 	public enum PLAYBACK_STATE
 	{
 		PLAYING,
-		SUSTAINING,
-		STOPPED,
-		STARTING,
-		STOPPING
+		STOPPED
 	}
 
 	public enum STOP_MODE
@@ -21,7 +18,6 @@ namespace FMOD.Studio
 
 	public enum LOADING_STATE
 	{
-		UNLOADING,
 		UNLOADED,
 		LOADING,
 		LOADED,
@@ -80,34 +76,39 @@ namespace FMOD.Studio
 			return data != null;
 		}
 
+		RESULT Check()
+		{
+			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+		}
+
 		public RESULT getPath(out string path)
 		{
 			path = data?.path;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+			return Check();
 		}
 
 		public RESULT isOneshot(out bool oneshot)
 		{
 			oneshot = false;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+			return Check();
 		}
 
 		public RESULT is3D(out bool is3D)
 		{
 			is3D = false;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+			return Check();
 		}
 
 		public RESULT getLength(out int length)
 		{
 			length = 0;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+			return Check();
 		}
 
 		public RESULT createInstance(out EventInstance instance)
 		{
 			instance = data == null ? default(EventInstance) : new EventInstance(new InstanceData { description = data });
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+			return Check();
 		}
 
 		public RESULT loadSampleData()
@@ -127,7 +128,7 @@ namespace FMOD.Studio
 		public RESULT getSampleLoadingState(out LOADING_STATE state)
 		{
 			state = data == null ? LOADING_STATE.ERROR : data.sampleState;
-			return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+			return Check();
 		}
 	}
 

@@ -15,18 +15,10 @@ namespace Steamworks
 	[Serializable]
 	public partial struct AppId_t
 	{
-		public uint m_AppId;
-
-		public AppId_t(uint value)
-		{
-			m_AppId = value;
-		}
-
-		public static explicit operator AppId_t(uint value) => new AppId_t(value);
 	}
 
 	[Serializable]
-	public partial struct CSteamID : IEquatable<CSteamID>
+	public partial struct CSteamID
 	{
 		public ulong m_SteamID;
 
@@ -36,8 +28,7 @@ namespace Steamworks
 		}
 
 		public override string ToString() => m_SteamID.ToString();
-		public bool Equals(CSteamID other) => m_SteamID == other.m_SteamID;
-		public override bool Equals(object other) => other is CSteamID id && Equals(id);
+		public override bool Equals(object other) => other is CSteamID id && m_SteamID == id.m_SteamID;
 		public override int GetHashCode() => m_SteamID.GetHashCode();
 		public static bool operator ==(CSteamID x, CSteamID y) => x.m_SteamID == y.m_SteamID;
 		public static bool operator !=(CSteamID x, CSteamID y) => !(x == y);
@@ -45,7 +36,7 @@ namespace Steamworks
 	}
 
 	[Serializable]
-	public partial struct PublishedFileId_t : IEquatable<PublishedFileId_t>
+	public partial struct PublishedFileId_t
 	{
 		public ulong m_PublishedFileId;
 
@@ -55,8 +46,7 @@ namespace Steamworks
 		}
 
 		public override string ToString() => m_PublishedFileId.ToString();
-		public bool Equals(PublishedFileId_t other) => m_PublishedFileId == other.m_PublishedFileId;
-		public override bool Equals(object other) => other is PublishedFileId_t id && Equals(id);
+		public override bool Equals(object other) => other is PublishedFileId_t id && m_PublishedFileId == id.m_PublishedFileId;
 		public override int GetHashCode() => m_PublishedFileId.GetHashCode();
 		public static bool operator ==(PublishedFileId_t x, PublishedFileId_t y) => x.m_PublishedFileId == y.m_PublishedFileId;
 		public static bool operator !=(PublishedFileId_t x, PublishedFileId_t y) => !(x == y);
@@ -74,7 +64,6 @@ namespace Steamworks
 		{
 			m_SteamAPICall = value;
 		}
-
 	}
 
 	public partial struct UGCQueryHandle_t

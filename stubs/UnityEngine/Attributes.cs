@@ -49,7 +49,6 @@ namespace UnityEngine
 
 	public enum HideFlags
 	{
-		None = 0,
 		HideInHierarchy = 1
 	}
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		public static Object Instantiate(Object original) => Instantiate(original, null, false);
-		public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
 		static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
 		{
 			Transform source = SourceTransform(original);
@@ -128,11 +127,10 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
 			if (!IsNull(obj))
-				EngineLoop.QueueDestroy(obj, t);
+				EngineLoop.QueueDestroy(obj, 0f);
 		}
 
 		public static void DestroyImmediate(Object obj)

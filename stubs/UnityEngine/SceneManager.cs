@@ -30,7 +30,6 @@ namespace UnityEngine.SceneManagement
 
 	public enum UnloadSceneOptions
 	{
-		None = 0,
 		UnloadAllEmbeddedSceneObjects = 1
 	}
 

@@ -10,9 +10,7 @@ namespace UnityEngine
 
 	public enum FullScreenMode
 	{
-		ExclusiveFullScreen = 0,
 		FullScreenWindow = 1,
-		MaximizedWindow = 2,
 		Windowed = 3
 	}
 
@@ -40,8 +38,6 @@ namespace UnityEngine
 
 	public enum CursorLockMode
 	{
-		None = 0,
-		Locked = 1,
 		Confined = 2
 	}
 

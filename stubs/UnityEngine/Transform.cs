@@ -135,8 +135,6 @@ namespace UnityEngine
 				rotation = Quaternion.LookRotation(d, worldUp);
 		}
 
-		public void Translate(Vector3 translation) => position += TransformDirection(translation);
-
 		// A direct child by name, or a path of names separated by '/'.
 		public Transform Find(string n)
 		{

@@ -22,7 +22,7 @@ namespace XInputDotNetPure
 	{
 		bool start, back, leftStick, rightStick, leftShoulder, rightShoulder, a, b, x, y;
 
-		static ButtonState Of(bool pressed) => pressed ? ButtonState.Pressed : ButtonState.Released;
+		internal static ButtonState Of(bool pressed) => pressed ? ButtonState.Pressed : ButtonState.Released;
 
 		public ButtonState Start => Of(start);
 		public ButtonState Back => Of(back);
@@ -40,12 +40,10 @@ namespace XInputDotNetPure
 	{
 		bool up, down, left, right;
 
-		static ButtonState Of(bool pressed) => pressed ? ButtonState.Pressed : ButtonState.Released;
-
-		public ButtonState Up => Of(up);
-		public ButtonState Down => Of(down);
-		public ButtonState Left => Of(left);
-		public ButtonState Right => Of(right);
+		public ButtonState Up => GamePadButtons.Of(up);
+		public ButtonState Down => GamePadButtons.Of(down);
+		public ButtonState Left => GamePadButtons.Of(left);
+		public ButtonState Right => GamePadButtons.Of(right);
 	}
 
 	public partial struct GamePadThumbSticks

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static SceneBuilder;
 
 // Start, menus, careers (jobs 1-7): boot, new Story and Arena careers, continue, load, delete, options and key bindings.
 public class CareerTests : GameTest
@@ -48,18 +49,6 @@ public class CareerTests : GameTest
 		return career;
 	}
 
-	// The screen transition prefab; its animation would call RunTask_Ready, which loads the scene.
-	static void TransitionPrefab()
-	{
-		GameObject shelf = new GameObject("Prefabs");
-		shelf.SetActive(false);
-		GameObject fade = new GameObject("Trans_FadeOut");
-		fade.transform.SetParent(shelf.transform);
-		fade.AddComponent<Canvas>();
-		fade.AddComponent<Transitions_Main>().myAnimators = new Transition_AnimatorEvent[0];
-		EngineLoop.Assets["Effects/Transitions/Trans_FadeOut"] = fade;
-	}
-
 	// Job 1: the start program boots once per process, as the player does: catalogs, options created in the data
 	// folder, controllers; SteamManager's check (the game was not started by Steam) then quits the game.
 	[Fact]
@@ -86,7 +75,7 @@ public class CareerTests : GameTest
 		MainMenu();
 		StatCard_Stage_CAMPAIGN first = Card<StatCard_Stage_CAMPAIGN>("Stats/Stage/Story/S_Outs_1");
 		first.RequiredCharacters.Add(new StageCharacterSet { MyCharacter = HeroCard("Hank") });
-		TransitionPrefab();
+		SceneBuilder.TransitionPrefab();
 
 		Game_Manager.GameTransitions.NewGame(GameModes.Story);
 		Transitions_Main.currentTransition.RunTask_Ready();
@@ -109,7 +98,7 @@ public class CareerTests : GameTest
 		MainMenu();
 		Career_Data made = NewArenaCareer("Hank");
 		Game_Manager.DeselectCareer();
-		TransitionPrefab();
+		SceneBuilder.TransitionPrefab();
 
 		Assert.True(Game_Manager.GameTransitions.ContinueGame(GameModes.Arena));
 

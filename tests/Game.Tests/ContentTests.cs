@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static SceneBuilder;
 
 // Jobs 26-30: card catalogs and lookup, mods, custom stages, sound and music, workshop items.
 public class ContentTests : GameTest

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static SceneBuilder;
 
 // Custom stages (job 28): a mod's scene loads through AsyncLoad_Manager, CustomStageLoader stages its roots, and
 // Converter_Proxy / Converter_Marker turn the modder's placeholders into the game's own objects.

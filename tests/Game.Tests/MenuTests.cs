@@ -17,8 +17,6 @@ public class MenuTests : GameTest
 		base.Dispose();
 	}
 
-	static T UI<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
-
 	static UI_MainMenu_Button MenuButton(GameObject go)
 	{
 		UI_MainMenu_Button b = go.AddComponent<UI_MainMenu_Button>();
@@ -74,10 +72,7 @@ public class MenuTests : GameTest
 		menu.prefabListButton_Small = Slot(p, "ListSmall");
 		menu.prefabListButton_Med = Slot(p, "ListMed");
 		EngineLoop.Assets["UI/UI_MenuButtons"] = p;
-		GameObject fade = Asset("Trans_FadeOut");
-		fade.AddComponent<Canvas>();
-		fade.AddComponent<Transitions_Main>().myAnimators = new Transition_AnimatorEvent[0];
-		EngineLoop.Assets["Effects/Transitions/Trans_FadeOut"] = fade;
+		TransitionPrefab();
 		CharSelectPrefab();
 	}
 

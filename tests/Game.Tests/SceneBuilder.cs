@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The scene pieces tests share (prefabs and cards are engine data, so tests build them): import with
@@ -31,6 +33,77 @@ public static class SceneBuilder
 		T card = ScriptableObject.CreateInstance<T>();
 		card.name = name;
 		return card;
+	}
+
+	// A UI prefab's references as the inspector sets them: each empty UI field gets a child with that component;
+	// a reference store gets five of each kind and one nested store.
+	public static T Fill<T>(T c, int depth = 1) where T : Component
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			Type t = f.FieldType;
+			if (f.GetValue(c) is UnityEngine.Object o && o)
+				continue;
+			if (t == typeof(GameObject))
+				f.SetValue(c, Child(c.gameObject, f.Name));
+			else if (t == typeof(UI_Ref_Storage) && depth > 0)
+				f.SetValue(c, Fill(Ref(c.gameObject, f.Name), depth - 1));
+			else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Namespace != null && t.Namespace.StartsWith("UnityEngine") && t != typeof(Transform) && t != typeof(RectTransform))
+				f.SetValue(c, Child(c.gameObject, f.Name).AddComponent(t));
+		}
+		if (c is UI_Ref_Storage refs)
+		{
+			refs.Text = new List<Text>(); refs.Images = new List<Image>(); refs.RawImages = new List<RawImage>(); refs.Buttons = new List<Button>();
+			refs.Animators = new List<Animator>(); refs.Transforms = new List<RectTransform>(); refs.StatCards = new List<StatCard_Base>(); refs.AdditionalRefs = new List<UI_Ref_Storage>();
+			for (int i = 0; i < 5; i++)
+			{
+				Text text = Child(c.gameObject, "T" + i).AddComponent<Text>();
+				text.gameObject.AddComponent<LayoutElement>();
+				refs.Text.Add(text);
+				refs.Images.Add(Child(c.gameObject, "I" + i).AddComponent<Image>());
+				refs.RawImages.Add(Child(c.gameObject, "R" + i).AddComponent<RawImage>());
+				refs.Buttons.Add(Child(c.gameObject, "B" + i).AddComponent<Button>());
+				refs.Animators.Add(Child(c.gameObject, "A" + i).AddComponent<Animator>());
+				refs.Transforms.Add(Child(c.gameObject, "X" + i).AddComponent<Image>().rectTransform);
+				refs.StatCards.Add(Card<StatCard_Textures>("Icons"));
+				if (depth > 0)
+					refs.AdditionalRefs.Add(Fill(Ref(c.gameObject, "Ref" + i), depth - 1));
+			}
+		}
+		return c;
+	}
+
+	public static UI_Ref_Storage Ref(GameObject parent, string name)
+	{
+		GameObject g = Child(parent, name);
+		g.AddComponent<Image>();
+		return g.AddComponent<UI_Ref_Storage>();
+	}
+
+	public static T UI<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
+
+	// A popup prefab as the player's Resources hold it (UI/UI_Popup_<type>, its references filled), loaded into the
+	// game's popup table as the game does; the type's own entry is this prefab.
+	public static GameObject PopupPrefab(UI_Popup.PopupType type = UI_Popup.PopupType.Simple)
+	{
+		GameObject prefab = Asset("UI_Popup_" + type);
+		UI_Popup p = prefab.AddComponent<UI_Popup>();
+		p.myCanvas = prefab.AddComponent<Canvas>();
+		Fill(p);
+		p.imageAssets = new[] { p.myFrame, p.myBG };
+		EngineLoop.Assets["UI/UI_Popup_" + type] = prefab;
+		UI_Popup.DefinePopups();
+		UI_Popup.Default_Popups[type] = prefab;
+		return prefab;
+	}
+
+	// A screen transition prefab; its animation would call RunTask_Ready, which loads the scene.
+	public static void TransitionPrefab(Transitions_Main.TransitionType type = Transitions_Main.TransitionType.FadeOut)
+	{
+		GameObject fade = Asset("Trans_" + type);
+		fade.AddComponent<Canvas>();
+		fade.AddComponent<Transitions_Main>().myAnimators = new Transition_AnimatorEvent[0];
+		EngineLoop.Assets["Effects/Transitions/Trans_" + type] = fade;
 	}
 
 	// A character prefab as the engine holds it: the rig's bones, pivots and hit parts Char_AnimController reads.

@@ -238,18 +238,6 @@ public class SquadTests : GameTest
 		NoExceptions();
 	}
 
-	// The floating text prefab a hired recruit's line pops up in (engine data, built as the inspector holds it).
-	static void ChatterPrefab()
-	{
-		GameObject p = Asset("UI_Popup_Simple");
-		UI_Popup popup = p.AddComponent<UI_Popup>();
-		popup.myCanvas = Child(p, "Canvas").AddComponent<Canvas>();
-		popup.myTitle = Child(p, "Title").AddComponent<UnityEngine.UI.Text>();
-		popup.myText = Child(p, "Text").AddComponent<UnityEngine.UI.Text>();
-		EngineLoop.Assets["UI/UI_Popup_Simple"] = p;
-		UI_Popup.DefinePopups();
-	}
-
 	// Job 23: hiring a recruit from the career's pool charges the leader, spawns him at a door of the leader's
 	// room, adds him to the player squad and orders him to follow the leader.
 	[Fact]
@@ -258,7 +246,7 @@ public class SquadTests : GameTest
 		Room_Main room = Stage(false);
 		Door(room, "D1", new Vector3(-8, 0, 0), new Vector3(1, 0, 0));
 		Open(room);
-		ChatterPrefab();
+		PopupPrefab();
 		Char_Data boss = Char_Data.CreateCharacter(CharacterCard("Boss"));
 		Game_Manager.currentCareer = Career_Data.CreateCareer(GameModes.Arena, new[] { boss });
 		Game_Manager.currentCareer.InitPlayerSquad(true);
@@ -282,8 +270,6 @@ public class SquadTests : GameTest
 		Assert.Empty(Squad_Hireling.hirelingsToAffect);
 		NoExceptions();
 	}
-
-	static T UI<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
 
 	// Job 21 (inventory menu): the storage profile's inventory window lists the storage's items as icons; a
 	// clicked icon and the Take button move the item out of the storage inventory.

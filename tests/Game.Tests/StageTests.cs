@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using FMODUnity;
 using Xunit;
+using static SceneBuilder;
 
 // Stages and progression: launch, end, skills, headquarters, cloud saves and achievements (jobs 8-12).
 public class StageTests : GameTest
@@ -58,10 +59,7 @@ public class StageTests : GameTest
 		end.BonusPopupPrefab = UI<UI_StageEnd_BonusPopup>("BonusPopup");
 		end.CountUpDing = root.AddComponent<StudioEventEmitter_Belvelia>();
 		foreach (Transitions_Main.TransitionType type in Enum.GetValues(typeof(Transitions_Main.TransitionType)))
-		{
-			Prefab<Transitions_Main>("Effects/Transitions/Trans_" + type).myAnimators = new Transition_AnimatorEvent[0];
-			root.AddComponent<Canvas>();
-		}
+			SceneBuilder.TransitionPrefab(type);
 		root = null;
 	}
 
@@ -325,19 +323,6 @@ public class StageTests : GameTest
 		Assert.True(fighter.pendingAttributeIncrease == null || fighter.pendingAttributeIncrease.Count == 0);
 	}
 
-	// The headquarters scene's game camera and the floating text prefab that purchases pop up.
-	static void CameraAndPopupPrefab()
-	{
-		SceneBuilder.GameCamera();
-		UI_Popup popup = Prefab<UI_Popup>("UI/UI_Popup_Simple");
-		popup.myCanvas = UI<Canvas>("Canvas");
-		popup.myCanvas.gameObject.AddComponent<RectTransform>();
-		popup.myTitle = UI<Text>("Title");
-		popup.myText = UI<Text>("Text");
-		root = null;
-		UI_Popup.DefinePopups();
-	}
-
 	// Job 11: buying a headquarters upgrade charges the career's cash, raises its arena rank and switches the
 	// level's objects; a level the career cannot afford is refused without charge.
 	[Fact]
@@ -346,7 +331,8 @@ public class StageTests : GameTest
 		Char_Data boss = Fighter();
 		boss.myCash = 500;
 		Career_Data career = Game_Manager.NewCareer(new Game_Manager.CareerInputData(GameModes.Arena, new[] { boss }), false);
-		CameraAndPopupPrefab();
+		SceneBuilder.GameCamera();
+		SceneBuilder.PopupPrefab();
 		GameObject built = new GameObject("Bunks"), scaffold = new GameObject("Scaffold");
 		Headquarters_Upgradeable bunks = new GameObject("BunkUpgrade").AddComponent<Headquarters_Upgradeable>();
 		bunks.myUpgradeValue = Headquarters_Upgradeable.UpgradeValues.HirelingCap;

@@ -47,12 +47,6 @@ public abstract class GameTest : IDisposable
 	// Loads the boot scene as the start program does.
 	protected static void Boot() => Program.LoadBootScene();
 
-	protected static void Frames(int count)
-	{
-		for (int i = 0; i < count; i++)
-			EngineLoop.Step();
-	}
-
 	public virtual void Dispose()
 	{
 		EngineLoop.Reset();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneBuilder;
 
 // World: scripted events, mission and arena waves, rooms and areas, cutscenes (jobs 31-35).
 public class WorldTests : GameTest

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
+	public enum AnimatorCullingMode { AlwaysAnimate = 0 }
 
 	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
@@ -26,7 +26,6 @@ namespace UnityEngine
 	public struct AnimatorClipInfo
 	{
 		public AnimationClip clip { get; set; }
-		public float weight { get; set; }
 	}
 
 	public struct AnimatorStateInfo
@@ -34,8 +33,6 @@ namespace UnityEngine
 		public int fullPathHash { get; set; }
 		public int shortNameHash { get; set; }
 		public float normalizedTime { get; set; }
-		public float length { get; set; }
-		public float speed { get; set; }
 		public bool loop { get; set; }
 		public bool IsName(string name) { int h = Animator.StringToHash(name); return h == fullPathHash || h == shortNameHash; }
 		// Tags are set in the controller's data, which is not here.
@@ -44,9 +41,7 @@ namespace UnityEngine
 
 	public struct AnimatorTransitionInfo
 	{
-		public int fullPathHash { get; set; }
 		public int userNameHash { get; set; }
-		public float normalizedTime { get; set; }
 	}
 
 	public partial class RuntimeAnimatorController : Object
@@ -232,25 +227,17 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string name, float value) { Note(name, AnimatorControllerParameterType.Float); floats[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { floats[id] = value; }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-		public float GetFloat(int id) { return floats.TryGetValue(id, out float v) ? v : 0f; }
+		public float GetFloat(string name) { return floats.TryGetValue(StringToHash(name), out float v) ? v : 0f; }
 
 		public void SetInteger(string name, int value) { Note(name, AnimatorControllerParameterType.Int); ints[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { ints[id] = value; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public int GetInteger(int id) { return ints.TryGetValue(id, out int v) ? v : 0; }
+		public int GetInteger(string name) { return ints.TryGetValue(StringToHash(name), out int v) ? v : 0; }
 
 		public void SetBool(string name, bool value) { Note(name, AnimatorControllerParameterType.Bool); bools[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { bools[id] = value; }
-		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public bool GetBool(int id) { return bools.TryGetValue(id, out bool v) && v; }
+		public bool GetBool(string name) { return bools.TryGetValue(StringToHash(name), out bool v) && v; }
 
 		// A trigger stays set until a transition would consume it; none runs here.
 		public void SetTrigger(string name) { Note(name, AnimatorControllerParameterType.Trigger); bools[StringToHash(name)] = true; }
-		public void SetTrigger(int id) { bools[id] = true; }
 		public void ResetTrigger(string name) { Note(name, AnimatorControllerParameterType.Trigger); bools[StringToHash(name)] = false; }
-		public void ResetTrigger(int id) { bools[id] = false; }
 
 		public void SetLayerWeight(int layerIndex, float weight) { GetLayer(layerIndex).weight = weight; }
 		// Layer names live in the controller's data, which is not here.
@@ -284,7 +271,7 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			Layer l = GetLayer(layerIndex);
-			return new AnimatorStateInfo { fullPathHash = l.stateHash, shortNameHash = l.stateHash, normalizedTime = NormalizedTime(l), length = 1f, speed = playSpeed };
+			return new AnimatorStateInfo { fullPathHash = l.stateHash, shortNameHash = l.stateHash, normalizedTime = NormalizedTime(l) };
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+	public enum ParticleSystemStopBehavior { StopEmitting = 1 }
 
-	public enum ParticleSystemStopAction { None = 0, Disable = 1, Destroy = 2, Callback = 3 }
+	public enum ParticleSystemStopAction { None = 0, Disable = 1, Destroy = 2 }
 
 	public partial class ParticleSystemRenderer : Renderer { }
 
@@ -48,8 +48,6 @@ namespace UnityEngine
 
 		public struct Particle
 		{
-			public Vector3 position { get; set; }
-			public Vector3 velocity { get; set; }
 			public float remainingLifetime { get; set; }
 		}
 

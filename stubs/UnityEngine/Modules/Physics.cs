@@ -5,18 +5,18 @@ namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
-	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+	public enum QueryTriggerInteraction { UseGlobal = 0, Collide = 2 }
 
 	[System.Flags]
 	public enum RigidbodyConstraints
 	{
 		None = 0,
-		FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+		FreezePositionX = 2, FreezePositionZ = 8,
 		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
 		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
 	}
 
-	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
+	public enum RigidbodyInterpolation { None = 0, Interpolate = 1 }
 
 	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
 
@@ -65,7 +65,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		public PhysicMaterial material { get; set; }
-		public PhysicMaterial sharedMaterial { get { return material; } set { material = value; } }
 
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
@@ -152,7 +151,6 @@ namespace UnityEngine
 		public Collider collider { get; set; }
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
 		public Vector3 relativeVelocity { get; set; }
-		public Vector3 impulse { get; set; }
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
@@ -172,7 +170,6 @@ namespace UnityEngine
 	{
 		public float limit { get; set; }
 		public float bounciness { get; set; }
-		public float contactDistance { get; set; }
 	}
 
 	public struct SoftJointLimitSpring
@@ -185,10 +182,8 @@ namespace UnityEngine
 	{
 		public Rigidbody connectedBody { get; set; }
 		public float breakForce { get; set; } = float.PositiveInfinity;
-		public Vector3 anchor { get; set; }
 		public Vector3 connectedAnchor { get; set; }
 		public bool autoConfigureConnectedAnchor { get; set; } = true;
-		public Vector3 axis { get; set; } = Vector3.right;
 	}
 
 	public partial class FixedJoint : Joint { }

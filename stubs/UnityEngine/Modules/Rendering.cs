@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { ARGB32 = 5, RGBA32 = 4, RGB24 = 3 }
+	public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
 
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
+	public enum RenderTextureFormat { ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
 
 	[System.Flags]
-	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+	public enum DepthTextureMode { Depth = 1, DepthNormals = 2 }
 
 	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
 
@@ -71,7 +71,6 @@ namespace UnityEngine
 		public Color GetColor(string name) { return props.Get<Color>(name); }
 		public void SetFloat(string name, float value) { props.values[name] = value; }
 		public float GetFloat(string name) { return props.Get<float>(name); }
-		public void SetInt(string name, int value) { props.values[name] = (float)value; }
 		public void SetVector(string name, Vector4 value) { props.values[name] = value; }
 		public void SetTexture(string name, Texture value) { props.values[name] = value; }
 		public Texture GetTexture(string name) { return props.Get<Texture>(name); }
@@ -87,10 +86,6 @@ namespace UnityEngine
 		internal bool isEmpty { get { return props.values.Count == 0; } }
 		public void Clear() { props.values.Clear(); }
 		public void SetColor(string name, Color value) { props.values[name] = value; }
-		public Color GetColor(string name) { return props.Get<Color>(name); }
-		public void SetFloat(string name, float value) { props.values[name] = value; }
-		public float GetFloat(string name) { return props.Get<float>(name); }
-		public void SetTexture(string name, Texture value) { props.values[name] = value; }
 	}
 
 	public partial class Texture : Object
@@ -141,7 +136,6 @@ namespace UnityEngine
 					pixels[(y + j) * width + x + i] = colors[j * blockWidth + i];
 		}
 		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 	}
 
 	public static partial class ImageConversion
@@ -192,11 +186,9 @@ namespace UnityEngine
 
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public int antiAliasing { get; set; } = 1;
 		public static RenderTexture active { get; set; }
 
 		public bool Create() { return true; }
-		public void Release() { }
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
 		{
@@ -236,12 +228,6 @@ namespace UnityEngine
 		public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
 		public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
 		public int vertexCount { get { return vertices.Length; } }
-
-		public void Clear()
-		{
-			vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; triangles = new int[0];
-			uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; boneWeights = new BoneWeight[0];
-		}
 
 		void RecalculateBounds()
 		{
@@ -310,7 +296,6 @@ namespace UnityEngine
 		Dictionary<int, MaterialPropertyBlock> blocks { get { return S.blocks; } }
 
 		public bool enabled { get; set; } = true;
-		public int sortingOrder { get; set; }
 		public bool isPartOfStaticBatch { get { return false; } }
 
 		// The mesh drawn, if any; its box in the renderer's space gives the world bounds.
@@ -365,7 +350,6 @@ namespace UnityEngine
 		}
 
 		public bool HasPropertyBlock() { return blocks.Count > 0; }
-		public void GetPropertyBlock(MaterialPropertyBlock properties) { GetPropertyBlock(properties, -1); }
 		public void SetPropertyBlock(MaterialPropertyBlock properties) { SetPropertyBlock(properties, -1); }
 
 		// Blocks are kept per material slot; -1 is the block for the whole renderer.
@@ -395,7 +379,6 @@ namespace UnityEngine
 
 	public partial class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Vector2 size { get; set; }
 	}
@@ -417,7 +400,6 @@ namespace UnityEngine
 	{
 		// No trail is laid down as the object moves; only points set here are held.
 		Vector3[] points = new Vector3[0];
-		public float time { get; set; } = 5f;
 		public int positionCount { get { return points.Length; } }
 		public int GetPositions(Vector3[] positions)
 		{
@@ -426,14 +408,12 @@ namespace UnityEngine
 			return n;
 		}
 		public void SetPositions(Vector3[] positions) { points = (Vector3[])positions.Clone(); }
-		public void Clear() { points = new Vector3[0]; }
 	}
 
 	public partial class Light : Behaviour
 	{
 		public Color color { get; set; } = Color.white;
 		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
 	}
 
 	public partial class Projector : Behaviour
@@ -472,9 +452,7 @@ namespace UnityEngine
 	{
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public int cullingMask { get; set; } = -1;
-		public float depth { get; set; }
 		public RenderTexture targetTexture { get; set; }
 		public DepthTextureMode depthTextureMode { get; set; }
 		// The viewport rectangle, in 0..1 of the target.

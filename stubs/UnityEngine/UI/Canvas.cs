@@ -1,9 +1,9 @@
 // Stand-in for Unity's UI module (not the engine): canvases, rect transforms, sprites, fonts and layout padding, holding what is set.
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum RenderMode { ScreenSpaceCamera = 1 }
+	public enum FontStyle { Normal, Bold, Italic }
+	public enum TextAnchor { UpperLeft }
 
 	[RequireComponent(typeof(RectTransform))]
 	public sealed partial class Canvas : Behaviour

@@ -74,33 +74,17 @@ namespace UnityEngine.UI
 
 	public partial class Slider : Selectable
 	{
-		public partial class SliderEvent : UnityEvent<float> { }
-
-		public SliderEvent onValueChanged = new SliderEvent();
-		public float minValue;
-		public float maxValue = 1f;
-		public bool wholeNumbers;
 		private float _value;
 
 		public float value
 		{
 			get { return _value; }
-			set
-			{
-				float v = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers) v = Mathf.Round(v);
-				if (v == _value) return;
-				_value = v;
-				onValueChanged.Invoke(v);
-			}
+			set { _value = Mathf.Clamp01(value); }
 		}
 	}
 
 	public partial class Scrollbar : Selectable
 	{
-		public partial class ScrollEvent : UnityEvent<float> { }
-
-		public ScrollEvent onValueChanged = new ScrollEvent();
 		public RectTransform handleRect;
 		public float size = 0.2f;
 		public int numberOfSteps;
@@ -109,18 +93,14 @@ namespace UnityEngine.UI
 		public float value
 		{
 			get { return _value; }
-			set { Set(value, true); }
+			set { SetValueWithoutNotify(value); }
 		}
 
-		public void SetValueWithoutNotify(float input) { Set(input, false); }
-
-		private void Set(float input, bool notify)
+		public void SetValueWithoutNotify(float input)
 		{
 			float v = Mathf.Clamp01(input);
 			if (numberOfSteps > 1) v = Mathf.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
-			if (v == _value) return;
 			_value = v;
-			if (notify) onValueChanged.Invoke(v);
 		}
 	}
 
@@ -131,23 +111,12 @@ namespace UnityEngine.UI
 
 	public partial class InputField : Selectable
 	{
-		public partial class OnChangeEvent : UnityEvent<string> { }
-		public partial class SubmitEvent : UnityEvent<string> { }
-
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
-		public SubmitEvent onEndEdit = new SubmitEvent();
 		private string _text = "";
 
 		public string text
 		{
 			get { return _text; }
-			set
-			{
-				string v = value ?? "";
-				if (v == _text) return;
-				_text = v;
-				onValueChanged.Invoke(v);
-			}
+			set { _text = value ?? ""; }
 		}
 	}
 
@@ -160,38 +129,21 @@ namespace UnityEngine.UI
 			public OptionData(string text) { this.text = text; }
 		}
 
-		public partial class DropdownEvent : UnityEvent<int> { }
-
-		public DropdownEvent onValueChanged = new DropdownEvent();
 		public List<OptionData> options = new List<OptionData>();
-		public Text captionText;
 		private int _value;
 
 		public int value
 		{
 			get { return _value; }
-			set
-			{
-				int v = Mathf.Clamp(value, 0, Mathf.Max(options.Count - 1, 0));
-				if (v == _value) return;
-				_value = v;
-				RefreshShownValue();
-				onValueChanged.Invoke(v);
-			}
+			set { _value = Mathf.Clamp(value, 0, Mathf.Max(options.Count - 1, 0)); }
 		}
 
-		public void AddOptions(List<OptionData> newOptions) { options.AddRange(newOptions); RefreshShownValue(); }
+		public void AddOptions(List<OptionData> newOptions) { options.AddRange(newOptions); }
 
 		public void ClearOptions()
 		{
 			options.Clear();
 			_value = 0;
-			RefreshShownValue();
-		}
-
-		public void RefreshShownValue()
-		{
-			if (captionText != null) captionText.text = options.Count > 0 ? options[_value].text : "";
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace UnityEngine.EventSystems
 
 	public partial class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
+		public enum InputButton { Right = 1 }
 
 		public InputButton button;
 

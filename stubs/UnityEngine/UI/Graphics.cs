@@ -7,7 +7,6 @@ namespace UnityEngine.UI
 	public abstract partial class Graphic : UIBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
-		public virtual Material material { get; set; }
 
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
@@ -25,10 +24,7 @@ namespace UnityEngine.UI
 
 	public partial class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-
 		public Sprite sprite;
-		public Type type;
 
 		private float _fillAmount = 1f;
 		public float fillAmount
