@@ -11,10 +11,10 @@ public class UI_StageEnd_Story : UI_StageEnd
         base.Init(inData);
         
         myTextObjects[0].text = "STAGE " + myStageData.completion.ToString().ToUpper();
-        Audio_Manager.PlaySound((myStageData.completion == StageCompletion.None ? "/Menu Sounds/GunHandleExtra" : "/Vehicles/Helicopter/HeliOff"), 1);
+        Audio_Manager.PlaySound((myStageData.completion == StageCompletion.Victory ? "/Menu Sounds/GunHandleExtra" : "/Vehicles/Helicopter/HeliOff"), 1);
 
-        myTextObjects[1].text = (myStageData.completion == StageCompletion.None ? "[ PRESS ANY KEY ]" : "[ PRESS ANY KEY TO RETRY ]");
-        myTextObjects[2].text = (myStageData.completion == StageCompletion.None ? "" : "[ PRESS (ESC) TO GIVE UP ]");
+        myTextObjects[1].text = (myStageData.completion == StageCompletion.Victory ? "[ PRESS ANY KEY ]" : "[ PRESS ANY KEY TO RETRY ]");
+        myTextObjects[2].text = (myStageData.completion == StageCompletion.Victory ? "" : "[ PRESS (ESC) TO GIVE UP ]");
         
         // Forces the animator to evaluate now so the first frame shows the initial state.
         myAnimator.Update(0);
@@ -35,7 +35,7 @@ public class UI_StageEnd_Story : UI_StageEnd
     public override void CloseMe()
     {
         UI_ButtonEvents.ScreenEnd_Continue_Static(myStageData.completion);
-        UI_ButtonEvents.MenuSound((myStageData.completion == StageCompletion.None ? Audio_Manager.ButtonSounds.Exit : Audio_Manager.ButtonSounds.Restart));
+        UI_ButtonEvents.MenuSound((myStageData.completion == StageCompletion.Victory ? Audio_Manager.ButtonSounds.Exit : Audio_Manager.ButtonSounds.Restart));
         base.CloseMe();
     }
 }

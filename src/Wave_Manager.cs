@@ -608,7 +608,7 @@ public class Wave_Manager : MonoBehaviour
 					spawnNearRoom = (inTandem.myWaves[0].sourceRoom ? inTandem.myWaves[0].sourceRoom : ((sourceNode ? sourceNode.myRoom : Controller_Base.PlayerOne.myRoom)));
 					if (spawnNearRoom.myEntrances.Count > 0)
 					{
-						aRepo = Spawn_Manager.ReturnConnectedEntrance(sourceNode, true, spawnUnits[i]);
+						aRepo = spawnNearRoom.myEntrances.RandomElement();
 					}
 
 					if (!aRepo && spawnNearRoom.myNodes.Count > 0)

@@ -170,15 +170,20 @@ public class CareerTests : GameTest
 		return panel;
 	}
 
-	// Job 7: a toggle and a rebound key are saved by the panel's Save and read back when the panel opens again.
+	// Job 7: a volume, a toggle and a rebound key are saved by the panel's Save and read back when the panel opens
+	// again.
 	[Fact]
 	public void Options_ToggleAndKeybind_SavedAndReloadedOnOpen()
 	{
 		MainMenu();
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		UI_MainMenu_Panel_Options panel = Panel<UI_MainMenu_Panel_Options>();
+		panel.Slider_MasterVol.maxValue = 100;
 		panel.gameObject.SetActive(true);
 		Assert.True(panel.Toggle_Blood.isOn);
+
+		panel.Slider_MasterVol.value = 75;
+		panel.Main_Menu_Options_MasterVolume(panel.Slider_MasterVol);
 
 		panel.Toggle_Blood.isOn = false;
 		panel.Event_Options_Game_Blood(panel.Toggle_Blood);
@@ -198,11 +203,13 @@ public class CareerTests : GameTest
 		Assert.False(panel.ApplyTab.button.interactable);
 		UI_Options.key_Dodge = KeyCode.Space;
 		Game_Manager.gameOptions.Game_Blood_On = true;
+		panel.Slider_MasterVol.value = 100;
 
 		panel.gameObject.SetActive(false);
 		panel.gameObject.SetActive(true);
 		Assert.False(panel.Toggle_Blood.isOn);
 		Assert.False(Game_Manager.gameOptions.Game_Blood_On);
+		Assert.Equal(75f, panel.Slider_MasterVol.value);
 		Assert.Equal(KeyCode.V, UI_Options.key_Dodge);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

@@ -139,8 +139,8 @@ public class StageTests : GameTest
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
-	// Job 9: a won story stage is recorded with its time and prize, the end screen opens, and closing it leaves the
-	// stage: the career is saved with the win and the game heads back to the career's start scene.
+	// Job 9: a won story stage is recorded with its time and prize, the end screen opens offering to go on, and
+	// closing it leaves the stage: the career is saved with the win and the game heads back to the career's start scene.
 	[Fact]
 	public void Stage_end_records_win_and_prize_then_continue_saves_and_leaves()
 	{
@@ -158,6 +158,7 @@ public class StageTests : GameTest
 		Assert.Equal(90f, career.ReturnStageDataByCard(stage).bestTime);
 		Assert.Contains("L_Prize", career.myLoadouts);
 		Assert.Equal(StageCompletion.Victory, Stage_Manager.lastStageData.completion);
+		Assert.Equal("[ PRESS ANY KEY ]", UI_StageEnd.currentEndScreen.myTextObjects[1].text);
 
 		UI_StageEnd.currentEndScreen.CloseMe();
 		Frames(2);

@@ -149,6 +149,27 @@ public class WorldTests : GameTest
 		Assert.Equal(2, tandem.ReturnKillsRemaining());
 	}
 
+	// Job 32: with no path node near the player, a wave's units come in through a door of the player's room.
+	[Fact]
+	public void Mission_wave_spawns_through_a_door_when_the_player_has_no_node()
+	{
+		Room_Main room = Stage(open: false);
+		Entrance_Base door = Door(room, "Door", new Vector3(0, 0, 9), new Vector3(0, 0, 8));
+		Open(room);
+		PopupPrefab(UI_Popup.PopupType.Alert);
+		Controller_Base.PlayerOne = Spawn(room, "Player", Vector3.zero, Factions.Player);
+		Events();
+		new GameObject("Wave_Manager").AddComponent<Wave_Manager>();
+		StatCard_Character grunt = CharacterCard("Grunt");
+		grunt.ShortName = "Grunt";
+		Wave_Tandem tandem = Wave_Manager.GiveWaves(new[] { Wave(grunt, 1) }, Factions.Enemy, null, Wave_Manager.TandemTypes.NewTandem, null, AI_Wakeup.AlertStatus.Alert);
+		Wave_Manager.BeginWaves(tandem);
+		Frames(30);
+
+		Assert.Same(door, new List<Char_Data>(tandem.activeSquads[0].myRoster)[0].ReturnMyCombatant().lastEntrance);
+		NoExceptions();
+	}
+
 	// Job 33: the player starts an arena wave from the stage's sequence; clearing it pays out and readies the next.
 	[Fact]
 	public void Arena_wave_cleared_ends_the_run_of_that_wave()

@@ -74,12 +74,14 @@ namespace UnityEngine.UI
 
 	public partial class Slider : Selectable
 	{
+		public float minValue = 0f;
+		public float maxValue = 1f;
 		private float _value;
 
 		public float value
 		{
 			get { return _value; }
-			set { _value = Mathf.Clamp01(value); }
+			set { _value = Mathf.Clamp(value, minValue, maxValue); }
 		}
 	}
 
