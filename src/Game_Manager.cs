@@ -23,7 +23,7 @@ public class Game_Manager : MonoBehaviour
 
     public enum ReleaseStatus { Alpha, Beta, Demo, Release, Dev }
 
-    public static ReleaseStatus currentReleaseStatus { get; private set; } = ReleaseStatus.Release;
+    public static ReleaseStatus currentReleaseStatus { get; private set; } = ReleaseStatus.Beta;
     public static Dictionary<ReleaseStatus, float> gameVersion_ByType = new Dictionary<ReleaseStatus, float>
     {
         { ReleaseStatus.Alpha, 0.01f },

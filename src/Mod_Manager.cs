@@ -165,6 +165,7 @@ public class Mod_Manager : MonoBehaviour
         DirectoryInfo[] directories = Saves_Manager.ReturnDirectory(ModDirectory).GetDirectories();
 
         HashSet<string> AlreadyLoaded = new HashSet<string>();
+        AllMods_Local.Clear();
 
         // Scan Every Folder for Info Cards
         for (int i = 0; i < directories.Length; i++)

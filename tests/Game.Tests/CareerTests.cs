@@ -49,11 +49,15 @@ public class CareerTests : GameTest
 		return career;
 	}
 
-	// Job 1: the start program boots once per process, as the player does: catalogs, options created in the data
-	// folder, controllers; SteamManager's check (the game was not started by Steam) then quits the game.
+	// Job 1: the start program boots once per process, as the player does: catalogs, the Beta build's mods from the
+	// data folder's Mods, options created in the data folder, controllers; SteamManager's check (the game was not
+	// started by Steam) then quits the game.
 	[Fact]
 	public void Boot_StartProgram_InitializesThenSteamCheckQuits()
 	{
+		string mod = Directory.CreateDirectory(Path.Combine(DataPath, "Mods", "EventMod")).FullName;
+		File.WriteAllText(Path.Combine(mod, "info.json"), "{\"Name\":\"EventMod\",\"Description\":\"test mod\"}");
+		File.WriteAllText(Path.Combine(mod, "events.txt"), "{\"Type\":\"Event\",\"Filename\":\"ModEvent\"}");
 		var start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\" -nosplash --frames 100") { RedirectStandardOutput = true };
 		start.Environment["GAME_DATA_PATH"] = DataPath;
 		using Process host = Process.Start(start);
@@ -65,6 +69,7 @@ public class CareerTests : GameTest
 		Assert.Contains("the game quit", log);
 		Assert.DoesNotContain("Exception", log);
 		Assert.True(File.Exists(Path.Combine(DataPath, "GameOptions", "GameOptions.dat")));
+		Assert.Contains("EventMod", File.ReadAllText(Path.Combine(DataPath, "Mods", "enabled.txt")));
 	}
 
 	// Job 2: a new Story career is selected, the first stage is picked and puts its character in the squad, the

@@ -35,7 +35,6 @@ public class ContentTests : GameTest
 	// What the mod scene's preload and the mod menu's Apply do: scan the Mods folder, then commit.
 	static void LoadAndCommitMods()
 	{
-		Mod_Manager.AllMods_Local.Clear();
 		IEnumerator load = Mod_Manager.LoadItems();
 		while (load.MoveNext()) ;
 		Mod_Manager.CommitAllModsIfPending(false);
@@ -221,8 +220,8 @@ public class ContentTests : GameTest
 		Assert.False(music.currentTrack.isValid());
 	}
 
-	// Job 30: the mod-loading scene's workshop integration scans local and workshop items (Steam is off, none
-	// subscribed) and moves on to the main menu.
+	// Job 30: the mod-loading scene's workshop integration scans local and workshop items again after boot's scan
+	// (Steam is off, none subscribed), lists each local mod once and moves on to the main menu.
 	[Fact]
 	public void Workshop_PreloadWithNoneSubscribed_GoesToMainMenu()
 	{
@@ -230,7 +229,7 @@ public class ContentTests : GameTest
 		Frames(2);
 		SceneLibrary();
 		Mod("AxeMod", ("weapons.json", "{\"Melee\": [ {\"Filename\":\"ModAxe\"} ]}"));
-		Mod_Manager.AllMods_Local.Clear();
+		LoadAndCommitMods();	// boot's scan, before the scene scans again
 		GameObject scene = new GameObject("Workshop");
 		scene.SetActive(false);
 		Steam_WorkshopIntegration workshop = scene.AddComponent<Steam_WorkshopIntegration>();
