@@ -5,11 +5,31 @@ public partial class Combatant_Base : Target_Object
 {
     public delegate void DeathAction(Combatant_Base inVictim);
     public delegate void UpdateFunction();
-    [HideInInspector] public UpdateFunction myUpdateFunction, myFixedUpdateFunction, myLateUpdateFunction;
+    [HideInInspector] public UpdateFunction myUpdateFunction;
+    [HideInInspector] public UpdateFunction myFixedUpdateFunction;
+    [HideInInspector] public UpdateFunction myLateUpdateFunction;
 
-    private void Update() { if (myUpdateFunction != null) myUpdateFunction(); }
-    private void FixedUpdate() { if (myFixedUpdateFunction != null) myFixedUpdateFunction(); }
-    private void LateUpdate() { if (myLateUpdateFunction != null) myLateUpdateFunction(); }
+    private void Update()
+    {
+        if (myUpdateFunction != null)
+        {
+            myUpdateFunction();
+        }
+    }
+    private void FixedUpdate()
+    {
+        if (myFixedUpdateFunction != null)
+        {
+            myFixedUpdateFunction();
+        }
+    }
+    private void LateUpdate()
+    {
+        if (myLateUpdateFunction != null)
+        {
+            myLateUpdateFunction();
+        }
+    }
     public void AddLateUpdateFunction(UpdateFunction inFunction) { myLateUpdateFunction += inFunction; }
 
     public enum FallIntensity { SafeFall, Death, Removal }
@@ -86,11 +106,14 @@ public partial class Combatant_Base : Target_Object
     [HideInInspector] public StatCard_AnimSet myAnimSet;
     [HideInInspector] public StatCard_Animation MyCard_Dodge;
     [HideInInspector] public StatCard_Chatter myChatter;
-    [HideInInspector] public StatCard_Textures myBloodSpray, myGibs;
+    [HideInInspector] public StatCard_Textures myBloodSpray;
+    [HideInInspector] public StatCard_Textures myGibs;
     [HideInInspector] public StatCard_Character stored_ConvertToCharacter;
     [HideInInspector] public Factions stored_ConvertToFaction;
     [HideInInspector] public Person_Repository currentRepository;
-    [HideInInspector] public Entrance_Base currentEntrance, lastEntrance, overrideNextEntrance;
+    [HideInInspector] public Entrance_Base currentEntrance;
+    [HideInInspector] public Entrance_Base lastEntrance;
+    [HideInInspector] public Entrance_Base overrideNextEntrance;
     [HideInInspector] public Vehicle_Base currentVehicle;
     [HideInInspector] public Cover_Point myCoverPoint;
     [HideInInspector] public Pathfind_Main.PathPurpose myPathfindPurpose;
@@ -108,26 +131,93 @@ public partial class Combatant_Base : Target_Object
     [HideInInspector] public SubClass.BloodTrickleEffect myBloodTrickle;
     [HideInInspector] public Item_Collectible myItemCollectible;
     [HideInInspector] public Popup.Popup_Base myIncapPopup;
-    [HideInInspector] public Transform myLifeEffect, myDeathEffect, mySnapObject, myPlatform;
+    [HideInInspector] public Transform myLifeEffect;
+    [HideInInspector] public Transform myDeathEffect;
+    [HideInInspector] public Transform mySnapObject;
+    [HideInInspector] public Transform myPlatform;
     [HideInInspector] public ParticleSystem myBladelockEffect;
-    [HideInInspector] public static PhysicMaterial PhysMat_Stopped, PhysMat_Moving;
+    [HideInInspector] public static PhysicMaterial PhysMat_Stopped;
+    [HideInInspector] public static PhysicMaterial PhysMat_Moving;
     [HideInInspector] public PhysicMaterial targetMaterial;
-    [HideInInspector] public int prevMaterialID, teleportsInARow, emoteState;
-    [HideInInspector] public Dictionary<Execution_Manager.Source, List<StatCard_Execution>> myExecutes_Offensive, myExecutes_Defensive;
-    [HideInInspector] public DeathAction myAction_Death, myAction_Deactivate;
+    [HideInInspector] public int prevMaterialID;
+    [HideInInspector] public int teleportsInARow;
+    [HideInInspector] public int emoteState;
+    [HideInInspector] public Dictionary<Execution_Manager.Source, List<StatCard_Execution>> myExecutes_Offensive;
+    [HideInInspector] public Dictionary<Execution_Manager.Source, List<StatCard_Execution>> myExecutes_Defensive;
+    [HideInInspector] public DeathAction myAction_Death;
+    [HideInInspector] public DeathAction myAction_Deactivate;
     [HideInInspector] public Stage_Manager.GainXpDelegate myGainXPMethod;
     [HideInInspector] public StateList autofireState;
     [HideInInspector] public Vector3 myStoredDodgeDirection;
-    [HideInInspector] public float speedMax, speedAccel, speedDeAccel, speedSprintMult = 1f, speedSprintBuildup, aimMovePenalty;
-    [HideInInspector] public float mySnapSpeed = snapSpeed_Default, myRecoil, myTacTrauma, myMeleeDistance, healWaitTime, emoteLength;
-    [HideInInspector] public float myFrame_RagdollUntil = -1f, myFrame_LastLeaveEntrance = -1f, autofire_ReleaseTriggerTime = -1f;
-    [HideInInspector] public float traumaRecoverMult = 1f, tacDamageMult = 1f, rangeDamageMod = 1f, h2hAttackRangeIncrease, chargeUpRangeIncrease;
-    [HideInInspector] public bool amMenuDummy, amIncapacitated, incapForced, amBlocking_Active, amCombatIdle, amTeleporting, amDodgeInvincible, amSwapping, amInExecute;
-    [HideInInspector] public bool wanderingDisabled, scaleDownOnDeath, dieImmediately, haveBeenKilled, handsBound, infAmmo, emotiveRagdoll, disarmForceDrop, removeAfterUseEntrance;
-    [HideInInspector] public bool noRagdollInCombat, noHeavyAttacks, noLightAttacks, noCombo, noPathing, noMeleePursue, noGore_Helmet, noGore_Armor, lightAttacksCountAsHeavy, ignoreMeleeSpeed;
-    [HideInInspector] public bool can_BlockWithSkill, can_QuickLightAttack, can_BlockMeleeWithUnarmed, autofireCompOn, sprintLock, forceSprintASAP, alreadyStanding, emoteIsLoop, snapEndOnArrival;
-    [HideInInspector] public bool am_Robotic, am_NoExecute, am_Catlike, am_StableRanged, am_SlowWitted, am_NoFallDamage, am_MovingTacBarBonus, am_Lumbering, am_AutoExecuteImmune;
-    [HideInInspector] public bool ignoreSquadLockForGibbing, giveStarsOnRagdoll, myBulletsAutoHit;
+    [HideInInspector] public float speedMax;
+    [HideInInspector] public float speedAccel;
+    [HideInInspector] public float speedDeAccel;
+    [HideInInspector] public float speedSprintMult = 1f;
+    [HideInInspector] public float speedSprintBuildup;
+    [HideInInspector] public float aimMovePenalty;
+    [HideInInspector] public float mySnapSpeed = snapSpeed_Default;
+    [HideInInspector] public float myRecoil;
+    [HideInInspector] public float myTacTrauma;
+    [HideInInspector] public float myMeleeDistance;
+    [HideInInspector] public float healWaitTime;
+    [HideInInspector] public float emoteLength;
+    [HideInInspector] public float myFrame_RagdollUntil = -1f;
+    [HideInInspector] public float myFrame_LastLeaveEntrance = -1f;
+    [HideInInspector] public float autofire_ReleaseTriggerTime = -1f;
+    [HideInInspector] public float traumaRecoverMult = 1f;
+    [HideInInspector] public float tacDamageMult = 1f;
+    [HideInInspector] public float rangeDamageMod = 1f;
+    [HideInInspector] public float h2hAttackRangeIncrease;
+    [HideInInspector] public float chargeUpRangeIncrease;
+    [HideInInspector] public bool amMenuDummy;
+    [HideInInspector] public bool amIncapacitated;
+    [HideInInspector] public bool incapForced;
+    [HideInInspector] public bool amBlocking_Active;
+    [HideInInspector] public bool amCombatIdle;
+    [HideInInspector] public bool amTeleporting;
+    [HideInInspector] public bool amDodgeInvincible;
+    [HideInInspector] public bool amSwapping;
+    [HideInInspector] public bool amInExecute;
+    [HideInInspector] public bool wanderingDisabled;
+    [HideInInspector] public bool scaleDownOnDeath;
+    [HideInInspector] public bool dieImmediately;
+    [HideInInspector] public bool haveBeenKilled;
+    [HideInInspector] public bool handsBound;
+    [HideInInspector] public bool infAmmo;
+    [HideInInspector] public bool emotiveRagdoll;
+    [HideInInspector] public bool disarmForceDrop;
+    [HideInInspector] public bool removeAfterUseEntrance;
+    [HideInInspector] public bool noRagdollInCombat;
+    [HideInInspector] public bool noHeavyAttacks;
+    [HideInInspector] public bool noLightAttacks;
+    [HideInInspector] public bool noCombo;
+    [HideInInspector] public bool noPathing;
+    [HideInInspector] public bool noMeleePursue;
+    [HideInInspector] public bool noGore_Helmet;
+    [HideInInspector] public bool noGore_Armor;
+    [HideInInspector] public bool lightAttacksCountAsHeavy;
+    [HideInInspector] public bool ignoreMeleeSpeed;
+    [HideInInspector] public bool can_BlockWithSkill;
+    [HideInInspector] public bool can_QuickLightAttack;
+    [HideInInspector] public bool can_BlockMeleeWithUnarmed;
+    [HideInInspector] public bool autofireCompOn;
+    [HideInInspector] public bool sprintLock;
+    [HideInInspector] public bool forceSprintASAP;
+    [HideInInspector] public bool alreadyStanding;
+    [HideInInspector] public bool emoteIsLoop;
+    [HideInInspector] public bool snapEndOnArrival;
+    [HideInInspector] public bool am_Robotic;
+    [HideInInspector] public bool am_NoExecute;
+    [HideInInspector] public bool am_Catlike;
+    [HideInInspector] public bool am_StableRanged;
+    [HideInInspector] public bool am_SlowWitted;
+    [HideInInspector] public bool am_NoFallDamage;
+    [HideInInspector] public bool am_MovingTacBarBonus;
+    [HideInInspector] public bool am_Lumbering;
+    [HideInInspector] public bool am_AutoExecuteImmune;
+    [HideInInspector] public bool ignoreSquadLockForGibbing;
+    [HideInInspector] public bool giveStarsOnRagdoll;
+    [HideInInspector] public bool myBulletsAutoHit;
 
     [HideInInspector] public StateList inMeleeCancelState = StateList.NONE; // If we perform a weapon pickup during a Melee Attack, cache the previous melee state and resume post-pickup
     #endregion

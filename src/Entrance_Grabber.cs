@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Catalog;
 
 /// <summary>
 /// Pulls characters standing in its zone into the entrance, or forces them out when the entrance is

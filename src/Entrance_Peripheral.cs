@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Catalog;
 
 /// <summary>
 /// Base for trigger components that act on behalf of an Entrance_Base found in a parent; subclasses

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Catalog;
 
 /// <summary>
 /// Opens the door and makes nearby characters intangible so they can walk through it.

@@ -121,7 +121,7 @@ public class Event_Generator
 		
 		Event_Ticket tempEvent_Ticket = Event_Ticket.GenerateEvent(tempEvent_Cluster, "<color=green>Story Mode SUCCESS</color>");
 		CreateCondition(ConditionTypes.TimedEvent, tempEvent_Ticket).myParameters.String1 = "StorySuccess";
-		// Success is only recorded while the stage is still NotComplete, so a second StorySuccess
+		// Success is only recorded while the stage status is still None, so a second StorySuccess
 		// cannot complete it again.
 		CreateCondition(ConditionTypes.StageStatusIs, tempEvent_Ticket).myParameters.Enum1 = (int)StageCompletion.None;
 		

@@ -85,7 +85,7 @@ public class Hazard_Area : Hazard_Toggleable
 		myWarning.gameObject.SetActive(true);
 		myWarning.myTransform.SetParent(myRoom.allDebris);
 
-		// Only behaviours from StayOnCharacter upward follow the character that set off the
+		// Only behaviours from StickToTarget upward follow the character that set off the
 		// warning.
 		if (activatingCollider && myWarningBehavior >= Hazard_Warning.WarningBehaviorTypes.StickToTarget)
 			myWarning.myLinkedTarget = activatingCollider.GetComponent<Target_Object>();

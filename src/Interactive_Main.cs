@@ -965,7 +965,7 @@ public class Interactive_Main : Interactive_Base
     public override void Select_Assign(Controller_Player.SelectionTypes inType, Controller_Player.SelectionColors inColor, Combatant_Base inUser)
     {
         bool invalid = !UserIsValid(inUser);
-        // The purpose color wins over validity: gray always shows no selection color, even for an
+        // The purpose color wins over validity: None always shows no selection color, even for an
         // invalid user.
         if (currentPurpose.Get_UseColor == ColorCategories.None)
         {

@@ -59,7 +59,7 @@ public class Interface_AimEnemy_OLD : MonoBehaviour
 	void Update ()
 	{
 		// The aim ends as soon as either side dies, they are in different rooms, or the source
-		// leaves Attack or Cover.
+		// leaves Melee or Cover.
 		if (myTarget != null && myTarget.HaveRunKillMe == false && myTarget.myRoom == mySource.myRoom && mySource != null && mySource.HaveRunKillMe == false && (mySource.myState == StateList.Melee || mySource.myState == StateList.Cover))
 		{
 			

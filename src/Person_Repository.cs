@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using FMODUnity;
 using SubClass;
-using Catalog;
 
 /// <summary>
 /// Base for things characters can enter and leave, such as entrances and vehicles; drives enter and

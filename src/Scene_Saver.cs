@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Catalog;
 
 /// <summary>
 /// Placeholder component with no behaviour of its own.

@@ -114,9 +114,9 @@ public class Squad_Main
 		// needs at least three entries. Modes without values (Arena, Playground) keep the squad's own.
 		if (Game_Manager.ModeVal_SquadValues.ContainsKey(inMode))
 		{
-		playerSquad.squadDifficulty = Game_Manager.ModeVal_SquadValues[inMode][0];
-        playerSquad.squadDefense = Game_Manager.ModeVal_SquadValues[inMode][1];
-		playerSquad.attackSpeedMult = Game_Manager.ModeVal_SquadValues[inMode][2];
+			playerSquad.squadDifficulty = Game_Manager.ModeVal_SquadValues[inMode][0];
+			playerSquad.squadDefense = Game_Manager.ModeVal_SquadValues[inMode][1];
+			playerSquad.attackSpeedMult = Game_Manager.ModeVal_SquadValues[inMode][2];
 		}
 		playerSquad.speakDelayMult = 3f;
 		playerSquad.SquadKilledTarget = playerSquad.SquadKill_Player;

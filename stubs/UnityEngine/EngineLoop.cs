@@ -14,16 +14,16 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<(Object target, float time)> destroyQueue = new List<(Object, float)>();
 		static float fixedTime;
-
 		// Unscaled seconds each frame lasts; by default one FixedUpdate a frame.
-		public static float FrameTime = 0.02f;
-		// Keys the host or a test holds down; Input reads them frame by frame.
+		const float frameTime = 0.02f;
+
+		// Keys a test holds down; Input reads them frame by frame.
 		public static readonly HashSet<KeyCode> PressedKeys = new HashSet<KeyCode>();
 		// Exceptions thrown by messages and coroutines (logged and survived, as Unity does).
 		public static readonly List<Exception> Exceptions = new List<Exception>();
-		// What the player's Resources folders hold (prefabs and cards are engine data): the host or a test puts them here by path.
+		// What the player's Resources folders hold (prefabs and cards are engine data): a test puts them here by path; the host puts none.
 		public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
-		// Raised when a scene has loaded; the host puts the scene's objects into it here.
+		// Raised when a scene has loaded; a test puts the scene's objects into it here (the host loads no scene: it builds the boot scene itself).
 		public static event Action<Scene> SceneLoaded;
 
 		internal static void RaiseSceneLoaded(Scene scene) => SceneLoaded?.Invoke(scene);
@@ -35,9 +35,9 @@ namespace UnityEngine
 		public static void Step()
 		{
 			Time.frameCount++;
-			Time.unscaledDeltaTime = FrameTime;
-			Time.unscaledTime += FrameTime;
-			Time.time += FrameTime * Time.timeScale;
+			Time.unscaledDeltaTime = frameTime;
+			Time.unscaledTime += frameTime;
+			Time.time += frameTime * Time.timeScale;
 			Input.heldBefore.Clear();
 			Input.heldBefore.UnionWith(Input.held);
 			Input.held.Clear();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine API (not the engine): input with no device attached — only keys a test or host presses through EngineLoop.PressedKeys.
+// Stand-in for Unity's engine API (not the engine): input with no device attached — only keys a test presses through EngineLoop.PressedKeys.
 using System.Collections.Generic;
 
 namespace UnityEngine

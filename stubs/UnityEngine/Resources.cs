@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine API (not the engine): Resources. Asset files are engine data not held here: a typed load of an
-// art type (texture, sprite, material, mesh, clip, font…) gives a blank placeholder; prefabs, cards, untyped loads and LoadAll give what the host or a test put in EngineLoop.Assets, else nothing.
+// art type (texture, sprite, material, mesh, clip, font…) gives a blank placeholder; prefabs, cards, untyped loads and LoadAll give what a test put in EngineLoop.Assets, else nothing.
 using System;
 using System.Collections.Generic;
 
@@ -33,7 +33,7 @@ namespace UnityEngine
 
 		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 
-		// What the host or a test put in EngineLoop.Assets under the folder (and its subfolders), of the type asked for.
+		// What a test put in EngineLoop.Assets under the folder (and its subfolders), of the type asked for.
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			string folder = path.TrimEnd('/') + "/";

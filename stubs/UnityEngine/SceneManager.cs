@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine API (not the engine): scenes. Which objects a scene holds is engine data not written here:
-// a loaded scene starts empty (the host fills it through EngineLoop.SceneLoaded); loading one in Single mode destroys the
+// a loaded scene starts empty (a test fills it through EngineLoop.SceneLoaded); loading one in Single mode destroys the
 // objects of the scenes before it, except DontDestroyOnLoad ones, at the end of the frame.
 using System;
 using System.Collections.Generic;

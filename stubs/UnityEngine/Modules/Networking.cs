@@ -40,7 +40,6 @@ namespace UnityEngine.Networking
 		public string error { get; private set; }
 		public bool isNetworkError { get; private set; }
 		public bool isHttpError { get; private set; }
-		public bool isDone { get; private set; }
 
 		// Completes at once: a file: address is read from disk; there is no network for any other.
 		public UnityWebRequestAsyncOperation SendWebRequest()
@@ -64,7 +63,6 @@ namespace UnityEngine.Networking
 				isNetworkError = true;
 				error = "Cannot resolve destination host";
 			}
-			isDone = true;
 			return new UnityWebRequestAsyncOperation();
 		}
 	}

@@ -98,45 +98,26 @@ namespace UnityEngine
 
 	public partial class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
-		protected override Vector3 LocalCenter { get { return center; } }
 		protected override Vector3 LocalSize { get { return size; } }
 	}
 
+	// Centred, with the default radius 0.5.
 	public partial class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		protected override Vector3 LocalCenter { get { return center; } }
-		protected override Vector3 LocalSize { get { return Vector3.one * (radius * 2f); } }
+		protected override Vector3 LocalSize { get { return Vector3.one; } }
 	}
 
+	// The default shape: radius 0.5, height 2, along Y.
 	public partial class CapsuleCollider : Collider
 	{
 		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
-		public int direction { get; set; } = 1;
 		protected override Vector3 LocalCenter { get { return center; } }
-		protected override Vector3 LocalSize
-		{
-			get
-			{
-				Vector3 s = Vector3.one * (radius * 2f);
-				float h = Mathf.Max(height, radius * 2f);
-				if (direction == 0) s.x = h; else if (direction == 1) s.y = h; else s.z = h;
-				return s;
-			}
-		}
+		protected override Vector3 LocalSize { get { return new Vector3(1f, 2f, 1f); } }
 	}
 
-	public partial class MeshCollider : Collider
-	{
-		public Mesh sharedMesh { get; set; }
-		protected override Vector3 LocalCenter { get { return sharedMesh != null ? sharedMesh.bounds.center : Vector3.zero; } }
-		protected override Vector3 LocalSize { get { return sharedMesh != null ? sharedMesh.bounds.size : Vector3.zero; } }
-	}
+	// No mesh is set: its box is empty, at the transform.
+	public partial class MeshCollider : Collider { }
 
 	public partial class Collider2D : Behaviour { }
 

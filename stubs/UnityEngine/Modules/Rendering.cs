@@ -50,7 +50,8 @@ namespace UnityEngine
 
 		internal Material() { }
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source)
+		// A renderer's own copy of a shared material.
+		internal Material(Material source)
 		{
 			shader = source.shader;
 			renderQueue = source.renderQueue;
@@ -84,7 +85,6 @@ namespace UnityEngine
 	{
 		internal readonly ShaderValues props = new ShaderValues();
 		internal bool isEmpty { get { return props.values.Count == 0; } }
-		public void Clear() { props.values.Clear(); }
 		public void SetColor(string name, Color value) { props.values[name] = value; }
 	}
 
@@ -102,11 +102,8 @@ namespace UnityEngine
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{
-			format = textureFormat;
 			Resize(width, height);
 		}
-
-		public TextureFormat format { get; private set; }
 
 		internal void Resize(int w, int h)
 		{
@@ -181,11 +178,9 @@ namespace UnityEngine
 			this.width = width;
 			this.height = height;
 			this.depth = depth;
-			this.format = format;
 		}
 
 		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
 		public static RenderTexture active { get; set; }
 
 		public bool Create() { return true; }
@@ -326,8 +321,8 @@ namespace UnityEngine
 			set { Material[] m = shared.Length == 0 ? new Material[1] : (Material[])shared.Clone(); m[0] = value; shared = m; instanced = false; }
 		}
 
-		// As in Unity, reading the instance materials copies the shared ones for this renderer alone.
-		public Material[] materials
+		// As in Unity, reading the instance material copies the shared ones for this renderer alone.
+		public Material material
 		{
 			get
 			{
@@ -339,13 +334,8 @@ namespace UnityEngine
 					shared = own;
 					instanced = true;
 				}
-				return (Material[])shared.Clone();
+				return shared.Length > 0 ? shared[0] : null;
 			}
-			set { sharedMaterials = value; instanced = true; }
-		}
-		public Material material
-		{
-			get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
 			set { sharedMaterial = value; instanced = true; }
 		}
 
@@ -355,7 +345,7 @@ namespace UnityEngine
 		// Blocks are kept per material slot; -1 is the block for the whole renderer.
 		public void GetPropertyBlock(MaterialPropertyBlock properties, int materialIndex)
 		{
-			if (blocks.TryGetValue(materialIndex, out MaterialPropertyBlock b)) properties.props.CopyFrom(b.props); else properties.Clear();
+			if (blocks.TryGetValue(materialIndex, out MaterialPropertyBlock b)) properties.props.CopyFrom(b.props); else properties.props.values.Clear();
 		}
 		public void SetPropertyBlock(MaterialPropertyBlock properties, int materialIndex)
 		{
@@ -455,8 +445,6 @@ namespace UnityEngine
 		public int cullingMask { get; set; } = -1;
 		public RenderTexture targetTexture { get; set; }
 		public DepthTextureMode depthTextureMode { get; set; }
-		// The viewport rectangle, in 0..1 of the target.
-		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
 		float? aspectSet;
 		public float aspect
@@ -465,14 +453,9 @@ namespace UnityEngine
 			set { aspectSet = value; }
 		}
 
-		int TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
-		int TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-		public Rect pixelRect
-		{
-			get { Rect r = rect; return new Rect(r.x * TargetWidth, r.y * TargetHeight, r.width * TargetWidth, r.height * TargetHeight); }
-		}
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
+		// The viewport fills the target.
+		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
 		// Nothing is drawn.
 		public void Render() { }
@@ -502,14 +485,12 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 v = WorldToViewportPoint(position);
-			Rect p = pixelRect;
-			return new Vector3(p.x + v.x * p.width, p.y + v.y * p.height, v.z);
+			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
-			Rect p = pixelRect;
-			return ViewportToWorldPoint(new Vector3((position.x - p.x) / p.width, (position.y - p.y) / p.height, position.z));
+			return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)

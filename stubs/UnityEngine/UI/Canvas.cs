@@ -22,26 +22,8 @@ namespace UnityEngine
 	{
 		public Vector2 anchoredPosition;
 		public Vector2 sizeDelta;
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-
-		/// <summary>The local rectangle: its size is sizeDelta plus the anchors' share of the parent's rectangle.</summary>
-		public Rect rect
-		{
-			get
-			{
-				float w = sizeDelta.x, h = sizeDelta.y;
-				RectTransform parentRect = parent as RectTransform;
-				if (parentRect != null)
-				{
-					Rect parentArea = parentRect.rect;
-					w += (anchorMax.x - anchorMin.x) * parentArea.width;
-					h += (anchorMax.y - anchorMin.y) * parentArea.height;
-				}
-				return new Rect(-pivot.x * w, -pivot.y * h, w, h);
-			}
-		}
+		/// <summary>The local rectangle: sizeDelta, centred (anchors and pivot stand at the centre).</summary>
+		public Rect rect { get { return new Rect(-0.5f * sizeDelta.x, -0.5f * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 	}
 
 	public sealed partial class Sprite : Object

@@ -129,7 +129,7 @@ namespace UnityEngine.UI
 			public OptionData(string text) { this.text = text; }
 		}
 
-		public List<OptionData> options = new List<OptionData>();
+		private readonly List<OptionData> options = new List<OptionData>();
 		private int _value;
 
 		public int value

@@ -11,18 +11,13 @@ namespace UnityEngine.EventSystems
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 
-	public partial class BaseEventData
-	{
-		public BaseEventData(EventSystem eventSystem) { }
-	}
+	public partial class BaseEventData { }
 
 	public partial class PointerEventData : BaseEventData
 	{
 		public enum InputButton { Right = 1 }
 
 		public InputButton button;
-
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
 	/// <summary>The last enabled event system is current; it holds the selected object and tells it it is selected.</summary>
@@ -45,7 +40,7 @@ namespace UnityEngine.EventSystems
 			if (selected == currentSelectedGameObject) return;
 			currentSelectedGameObject = selected;
 			if (selected == null) return;
-			BaseEventData data = new BaseEventData(this);
+			BaseEventData data = new BaseEventData();
 			foreach (ISelectHandler handler in selected.GetComponents<ISelectHandler>()) handler.OnSelect(data);
 		}
 	}

@@ -1,6 +1,0 @@
-/// <summary>
-/// Imported statically by MadCard_Base; the cards there name none of its members.
-/// </summary>
-public static class PourInputDataForFile
-{
-}
