@@ -639,7 +639,7 @@ public partial class Combatant_Base : Target_Object
         // The nearest door whose node connects to ours is picked, else simply the nearest.
         Person_Repository toDoor = inDoors.Find(o => o.myClosestNode && myClosestNode.ConnectedToNode(o.myClosestNode)) ?? inDoors[0];
         Orders_Manager.UnitOrder.WalkOrder walkType = (!forceSprint && ((toDoor.type_Entrance && toDoor.type_Entrance.userExitSpeed == Entrance_Base.ExitSpeed.Walk) || myController.myAlertStatus == AI_Wakeup.AlertStatus.Unaware)) ?
-            Orders_Manager.UnitOrder.WalkOrder.NEVER : Orders_Manager.UnitOrder.WalkOrder.ALWAYS;
+            Orders_Manager.UnitOrder.WalkOrder.ALWAYS : Orders_Manager.UnitOrder.WalkOrder.NEVER;
         Debug.DrawRay(toDoor.ReturnEnterPoint(), (Vector3.up + (Vector3.left * 0.05f)) * 100, Color.cyan, 5f);
         Orders_Manager.IssueOrder(this, true, Orders_Manager.OrderTypes.Move, Orders_Manager.OrderContext.Entrance, Orders_Manager.OrderUrgency.Combat, Orders_Manager.OrderSource.None, toDoor.ReturnEnterPoint(), Vector3.zero, toDoor, toDoor.myRoom, false, false, false, walkType);
         removeAfterUseEntrance = removeOnArrival;
@@ -650,7 +650,7 @@ public partial class Combatant_Base : Target_Object
         if (myController.AmType_NPC())
             myController.myType_NPC.remember_CoverPoint = null;
         SetFrozen(false);
-        if (walkType == Orders_Manager.UnitOrder.WalkOrder.ALWAYS)
+        if (walkType == Orders_Manager.UnitOrder.WalkOrder.NEVER)
         {
             if (forceSprint)
                 ForceOrQueueSprint(true);

@@ -538,12 +538,11 @@ public class Controller_Base
 
         if (!myLookTarget)
         {
-            myLookTarget = Combat_Manager.ReturnClosestTarget(
+            myLookTarget = myOwner.HaveTrait(TraitList.Blind) ? null : Combat_Manager.ReturnClosestTarget(
                 myOwner, 
                 fromPoint, 
                 range,
-                myOwner.HaveTrait(TraitList.Blind) ? Combat_Manager.TargetType.Friend :
-                    Combat_Manager.TargetType.LookTarget,
+                Combat_Manager.TargetType.LookTarget,
                 inChackParameter);
         }
 

@@ -125,7 +125,7 @@ public class Controller_Ghoul : Controller_Automaton
                 //Activene new attack
                 if (myKillTarget || FindATarget())
                 {
-                    myOwner.SetState(IsPhase(GhoulPhases.LaserSweep) ? StateList.Stun : StateList.Base);   //Stun just prevents a lot of influence
+                    myOwner.SetState(IsPhase(GhoulPhases.LaserSweep) ? StateList.Stun : StateList.Melee);   //Stun just prevents a lot of influence
                     string inAnimString = "Ranged.";
                     if (IsPhase(GhoulPhases.Sniper))
                         inAnimString += "Sniper";

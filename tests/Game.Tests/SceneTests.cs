@@ -33,6 +33,27 @@ public class SceneTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 36: a character sent to a door walks there while unaware (its path at walking speed, no sprint); alerted, it
+	// runs there.
+	[Fact]
+	public void Fleeing_to_a_door_walks_unaware_and_runs_alerted()
+	{
+		Room_Main room = Stage(false);
+		Entrance_Base door = Door(room, "Exit", new Vector3(0, 0, 9), new Vector3(0, 0, 8));
+		Open(room);
+		Combatant_Character calm = Spawn(room, "Calm", Vector3.zero, control: Controller_Base.ControllerType.NPC);
+		Combatant_Character scared = Spawn(room, "Scared", new Vector3(2, 0, 0), control: Controller_Base.ControllerType.NPC);
+		Combatant_Character foe = Spawn(room, "Hero", new Vector3(0, 0, -4), Factions.Player, Controller_Base.ControllerType.NPC);
+		Frames(2);
+		AI_Wakeup.ApplyWakeup(scared, foe, foe.Position, false, "attacked");
+		calm.FleeToDoor(new List<Person_Repository> { door });
+		scared.FleeToDoor(new List<Person_Repository> { door });
+		Assert.False(calm.amSprinting);
+		Assert.Equal(Pathfind_Main.WalkSpeed, calm.myWaypoints[calm.myWaypoints.Count - 1].maxSpeed);
+		Assert.NotEqual(Pathfind_Main.WalkSpeed, scared.myWaypoints[scared.myWaypoints.Count - 1].maxSpeed);
+		NoExceptions();
+	}
+
 	// Job 37: a timer counts down in scaled frames and runs its action once; pausing it holds it.
 	[Fact]
 	public void Timer_CountsDownScaledFramesAndHoldsWhenPaused()

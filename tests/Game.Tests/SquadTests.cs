@@ -25,7 +25,7 @@ public class SquadTests : GameTest
 		=> IssueOrder(who, false, OrderTypes.Move, context, OrderUrgency.Combat, OrderSource.Player, at, Vector3.zero, target, who.myRoom, false, loop);
 
 	// Characters don't walk on the stand-in (rigidbodies don't move): the test puts them where their path ends.
-	static void Arrive(Combatant_Base who)
+	static void Arrive(Target_Object who)
 	{
 		who.transform.position = who.myWaypoints[who.myWaypoints.Count - 1].myPoint;
 		for (int i = 0; i < 3 && who.myWaypoints.Count > 0; i++)
@@ -197,10 +197,11 @@ public class SquadTests : GameTest
 		NoExceptions();
 	}
 
-	// A drone as a stage holds it: body, automaton rig, a stinger, voice and corpus; it wakes in the room.
-	static Automaton_Drone Drone(Room_Main room, Vector3 at)
+	// An automaton (a drone, a ghoul) as a stage holds it: body, automaton rig, a stinger, voice and corpus; it wakes in
+	// the room.
+	static T Automaton<T>(Room_Main room, Vector3 at) where T : Automaton_Base
 	{
-		GameObject go = Child(room.allCharacters, "Drone", at);
+		GameObject go = Child(room.allCharacters, typeof(T).Name, at);
 		go.SetActive(false);
 		go.AddComponent<Rigidbody>();
 		go.AddComponent<SphereCollider>();
@@ -208,18 +209,18 @@ public class SquadTests : GameTest
 		rig.myAnim = go.AddComponent<Animator>();
 		rig.myRoot = rig.myHead = rig.myChest = rig.myAbdomen = Child(go, "Core").transform;
 		rig.myHead.gameObject.AddComponent<SphereCollider>();
-		Automaton_Drone drone = go.AddComponent<Automaton_Drone>();
-		drone.myFaction = Factions.Enemy;
-		drone.CorpusBlocks = new[] { Card<StatCard_Corpus>("Shell") };
-		drone.AimAt_Head = drone.AimAt_Default = rig.myHead;
-		drone.Voice = Card<StatCard_VoiceSet>("Buzz");
+		T auto = go.AddComponent<T>();
+		auto.myFaction = Factions.Enemy;
+		auto.CorpusBlocks = new[] { Card<StatCard_Corpus>("Shell") };
+		auto.AimAt_Head = auto.AimAt_Default = rig.myHead;
+		auto.Voice = Card<StatCard_VoiceSet>("Buzz");
 		Weapon_Simulated sting = Child(go, "Sting").AddComponent<Weapon_Simulated>();
 		sting.Weapon = Melee("Sting");
 		sting.MeleePoints = new[] { Child(sting.gameObject, "Base").transform, Child(sting.gameObject, "Tip", z: 0.5f).transform };
-		drone.Weapons_H2H = new[] { sting };
-		drone.Weapons_Gun = new Weapon_Simulated[0];
+		auto.Weapons_H2H = new[] { sting };
+		auto.Weapons_Gun = new Weapon_Simulated[0];
 		go.SetActive(true);
-		return drone;
+		return auto;
 	}
 
 	// Job 25: each frame the drone's controller picks the closest foe and flies for a spot two steps short of it.
@@ -229,12 +230,40 @@ public class SquadTests : GameTest
 		Room_Main room = Stage();
 		Combatant_Character far = Spawn(room, "Far", new Vector3(-9, 0, 0), Factions.Player);
 		Combatant_Character near = Spawn(room, "Near", new Vector3(6, 0, 0), Factions.Player);
-		Automaton_Drone drone = Drone(room, Vector3.zero);
+		Automaton_Drone drone = Automaton<Automaton_Drone>(room, Vector3.zero);
 		Frames(30);
 		Assert.IsType<Controller_Drone>(drone.myController);
 		Assert.Same(near, drone.myController.myKillTarget);
 		Assert.Equal(4f, drone.myWaypoints[drone.myWaypoints.Count - 1].myPoint.x, 1);
 		Assert.True(drone.myRigidbody.velocity.x > 0);
+		NoExceptions();
+	}
+
+	// Job 25: the ghoul in a ranged phase paths to a perch, turns to it and starts its attack on the player; it holds
+	// the perch until the attack's end (an animator state) returns it to Base.
+	[Fact]
+	public void Ghoul_holds_its_perch_through_a_ranged_attack()
+	{
+		Room_Main room = Stage(false);
+		Path_Node perch = Child(room.allWaypoints, "Perch", new Vector3(6, 0, 0)).AddComponent<Path_Node>();
+		Path_Node other = Child(room.allWaypoints, "Other", new Vector3(-6, 0, 0)).AddComponent<Path_Node>();
+		Open(room);
+		Controller_Base.PlayerOne = Spawn(room, "Hero", new Vector3(0, 0, 8), Factions.Player);
+		Automaton_Ghoul ghoul = Automaton<Automaton_Ghoul>(room, Vector3.zero);
+		ghoul.PhasePoints1 = new List<Room_Point> { perch, other };
+		Frames(1);
+		Controller_Ghoul ai = (Controller_Ghoul)ghoul.myController;
+		// The opening stun ends at the animator's Base state; the phase cycle is set at its Autofire step.
+		ghoul.SetState(StateList.Base);
+		ai.SetPhase(Controller_Ghoul.GhoulPhases.Autofire);
+		Frames(1);
+		Room_Point at = ai.GetPhasePerch();
+		Arrive(ghoul);
+		ghoul.transform.rotation = Quaternion.LookRotation(at.ReturnForward());
+		Frames(30);
+		Assert.Equal(StateList.Melee, ghoul.myState);
+		Assert.True(ai.IsPhase(Controller_Ghoul.GhoulPhases.Autofire));
+		Assert.Empty(ghoul.myWaypoints);
 		NoExceptions();
 	}
 
