@@ -58,7 +58,7 @@ public class Addon_LockerStorage : World_Object
 	}
 
 	/// <summary>
-	/// Puts an existing item inside; it comes out with the rest when the locker opens.
+	/// Puts an existing item inside; it comes out with the rest when the locker opens, at once if it is open.
 	/// </summary>
 	public void GiveItemToLocker(Item_Main inItem)
 	{
@@ -122,7 +122,7 @@ public class Addon_LockerStorage : World_Object
 	}
 
 	/// <summary>
-	/// Closes the locker and drops what is still inside; Contents stay for the next respawn.
+	/// Closes the locker and despawns what is still inside; Contents stay for the next respawn.
 	/// </summary>
 	public void ResetLockerAndInteractive()
 	{

@@ -6,7 +6,8 @@ using UnityEngine;
 /// for the current checkpoint and handed to the Wave_Manager. A cleared wave pays its cash and XP,
 /// and a cleared sequence moves the checkpoint on; past the last sequence the stage is won, unless
 /// the stage has a final infinite sequence, which then runs until the player quits or dies. All
-/// state is static and is reset by StageStart.
+/// state is static; StageStart resets it all but the checkpoint, which SetCurrentCheckpoint sets,
+/// and the arena room, which it keeps while that room exists.
 /// </summary>
 public class Arena_Manager
 {
@@ -285,7 +286,7 @@ public class Arena_Manager
 	#region REWARDS
 
 	/// <summary>
-	/// Enemies of an arena wave killed by the player's side may drop cash worth five per level.
+	/// Enemies of an arena wave killed by anyone hostile to them may drop cash worth five per level.
 	/// </summary>
 	public static void DropPowerup(Combatant_Base inVictim, Target_Object inKiller)
 	{
@@ -357,7 +358,7 @@ public class Arena_Manager
 	}
 
 	/// <summary>
-	/// The warchest is out of reach while waves run.
+	/// Committed weapons are out of the warchest's reach while waves run.
 	/// </summary>
 	public static bool CanAccessWarchestInStage(Item_Data inItem, bool inDropOption)
 	{
