@@ -103,7 +103,7 @@ public class Audio_Manager
     /// <summary>
     /// Lock1_Shotgun has no case here, so it leaves an empty path and plays nothing.
     /// </summary>
-    public static void PlaySound(ReloadSounds inSound, Vector3 inLocation, float inVol = 1f)
+    public static void PlaySound(ReloadSounds inSound, Vector3 inLocation, float inVol)
     {
         thisPath = "";
 
@@ -503,7 +503,7 @@ public class Audio_Manager
     /// <summary>
     /// The big Zed attack shares its event with the regular Zed attack.
     /// </summary>
-    public static void PlaySound(VoiceSounds inCategory, Vector3 inLocation, float inVol = 1f)
+    public static void PlaySound(VoiceSounds inCategory, Vector3 inLocation, float inVol)
     {
         thisPath = "";
 
@@ -563,7 +563,7 @@ public class Audio_Manager
     /// <summary>
     /// Menu sounds are always flat and bypass the scene-time gate.
     /// </summary>
-    public static void PlaySound(ButtonSounds inCategory, float inVol = 1f)
+    public static void PlaySound(ButtonSounds inCategory, float inVol)
     {
         thisPath = "";
 
@@ -710,7 +710,7 @@ public class Audio_Manager
         CreateFMODEvent_Sound(inPath, inLocation, inVol);
     }
     //For objects
-    public static void PlaySound(string inPath, GameObject inSource, float inVol = 1f)
+    public static void PlaySound(string inPath, GameObject inSource, float inVol)
     {
         CreateFMODEvent_Sound(inPath, inSource, inVol);
     }

@@ -470,7 +470,7 @@ public partial class Combatant_Base : Target_Object
     #region Dodge Invincibility Checks
     public override bool InActiveDodge(bool mustBeInvincible = false)
     { return myState == StateList.Dodge && !dodgeIsSnap && (!mustBeInvincible || AmDodgeInvincible()); }
-    public override bool InLesserDodge(bool mustBeInvincible = false)
+    public override bool InLesserDodge(bool mustBeInvincible)
     { return myState == StateList.Dodge && dodgeIsSnap && (!mustBeInvincible || AmDodgeInvincible()); }
     /// <summary>
     /// Characters with Plummet are also dodge-invincible when haveCheckedFall is 2, whatever their

@@ -7,6 +7,7 @@ using Random = UnityEngine.Random;
 using static Stats_Manager;
 using static Anim_EventHandler;
 using static Game_Manager;
+using static UI_Manager;
 
 public partial class Combatant_Base : Target_Object
 {

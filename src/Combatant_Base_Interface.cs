@@ -7,6 +7,7 @@ using Random = UnityEngine.Random;
 using static Stats_Manager;
 using static Anim_EventHandler;
 using static Game_Manager;
+using static UI_Manager;
 
 public partial class Combatant_Base : Target_Object
 {
@@ -490,7 +491,7 @@ public partial class Combatant_Base : Target_Object
         myAnimator_Character.SetFacingGoal(inCoverPoint.myTransform.forward);
     }
 
-    public override void SetFrozen(bool amFrozen = true)
+    public override void SetFrozen(bool amFrozen)
     {
         base.SetFrozen(amFrozen);
         // Freezing counts as grounded and clears stored velocity, so no fall or landing is

@@ -58,7 +58,7 @@ public class Controller_Bot : Controller_NPC
     protected override void SetAlertStatusLocal(AI_Wakeup.AlertStatus inStatus)
     {
         // Bots never go Calm; Calm is raised to Hunting.
-        if (inStatus == AI_Wakeup.AlertStatus.Unaware)
+        if (inStatus == AI_Wakeup.AlertStatus.Calm)
         {
             inStatus = AI_Wakeup.AlertStatus.Hunting;
         }

@@ -98,7 +98,7 @@ public class DoT_Manager
                 inTarget.myHealthUI.LostCorpus();
             }
         }
-        // Hurt plays for 5 or more damage or for a wound; smaller ticks play Surprise.
+        // Pain plays for 5 or more damage or for a wound; smaller ticks play Gasp.
         inTarget.PlayVoice((inDamage >= 5f | inflictWound) ? VoiceTypes.Pain : VoiceTypes.Gasp, .75f);
         inTarget.FlashColor(inFlashColor * 0.5f, inFlashTime, 1);
         PartLogger attachedPart = inTarget.ReturnPartByType_REDUNDANT(inAttachPart);

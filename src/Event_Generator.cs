@@ -280,7 +280,7 @@ public class Event_Generator
 		tempCondition.myParameters.myCharacterPrimary = new Parameters_Character();
 		tempCondition.myParameters.myCharacterPrimary.Faction = Factions.Any;
 		tempCondition.myParameters.myCharacterPrimary.myTargetType = TargetType.Player;
-		// GEqual with Amount 1 ends the stage on the first player death. The NotComplete check
+		// GEqual with Amount 1 ends the stage on the first player death. The None status check
 		// stops a failure after a victory.
 		tempCondition.myParameters.myOperator = PriteVan.RelationalOps.GEqual;
 		tempCondition.myParameters.Amount = 1;
