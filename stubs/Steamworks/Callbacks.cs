@@ -13,7 +13,7 @@ namespace Steamworks
 			return new CallResult<T> { m_Func = func };
 		}
 
-		/// <summary>Waits on a call; an invalid handle (a call Steam never made) is not waited on.</summary>
+		/// <summary>Holds the call waited on and its handler; no answer ever comes.</summary>
 		public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
 		{
 			if (func != null)

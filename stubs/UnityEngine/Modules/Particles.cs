@@ -32,11 +32,10 @@ namespace UnityEngine
 		public struct MinMaxCurve
 		{
 			float min;
-			public MinMaxCurve(float constant) { min = constant; constantMax = constant; }
 			public MinMaxCurve(float min, float max) { this.min = min; constantMax = max; }
 			public float constantMax { get; set; }
 			public float constant { get { return constantMax; } set { min = constantMax = value; } }
-			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant, constant); }
 		}
 
 		public struct MinMaxGradient

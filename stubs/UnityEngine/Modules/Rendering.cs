@@ -10,7 +10,7 @@ namespace UnityEngine
 	[System.Flags]
 	public enum DepthTextureMode { Depth = 1, DepthNormals = 2 }
 
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+	public enum FogMode { ExponentialSquared = 3 }
 
 	// Named shader values, held by materials and property blocks.
 	internal class ShaderValues

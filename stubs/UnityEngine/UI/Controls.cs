@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI (not the engine): the controls, whose values and events really invoke their listeners.
+// Stand-in for Unity's UnityEngine.UI (not the engine): the controls, which hold their values; their events really invoke their listeners.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
