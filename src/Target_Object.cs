@@ -1651,7 +1651,7 @@ public class Target_Object : Mobile_Object
 		return amFalling;
 	}
 
-	public virtual void LandFromFall(int i = 0, float inVol = 1f)
+	public virtual void LandFromFall(int i, float inVol)
 	{
 		// Index 1 skips the camera shake and dust puff and plays only the landing sound.
 		if (i != 1)
@@ -1806,7 +1806,7 @@ public class Target_Object : Mobile_Object
 		return PlayVoice(inVoice, inChance, false, false);
 	}
 
-	public virtual bool PlayVoice(VoiceTypes inVoice, float inChance, bool interruptAlreadyPlaying, bool ignoreDeath = false)
+	public virtual bool PlayVoice(VoiceTypes inVoice, float inChance, bool interruptAlreadyPlaying, bool ignoreDeath)
 	{
 		return PlayVoice(inVoice, inChance, 1f, interruptAlreadyPlaying, ignoreDeath);
 	}
