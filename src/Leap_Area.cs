@@ -33,7 +33,7 @@ public class Leap_Area : MonoBehaviour
         if (collider.tag != "Character") return;
         
         var character = collider.GetComponent<Combatant_Base>();
-        // Vaulting happens only for a character in combat movement that is on the floor, and
+        // Vaulting happens only for a character in the Base state that is on the floor, and
         // respects the NPC-only and no-mindless options.
         if (character.myState != StateList.Base || !character.amTouchingFloor 
                                                            || (NPCsOnly && !character.myController.AmType_NPC()) 

@@ -368,7 +368,7 @@ public class Squad_Hireling
 
 	public static bool SurvivedRound(UI_StageEnd.StageEndData inStageData, Char_Data inDude)
 	{
-		// A dead hireling still counts as surviving if the stage was completed with honor and his
+		// A dead hireling still counts as surviving if the stage was won (Victory) and his
 		// combatant is only incapacitated.
 		return (!inDude.AmDead() || (inStageData.completion == StageCompletion.Victory && inDude.ReturnMyCombatant() && inDude.ReturnMyCombatant().amIncapacitated));
 	}

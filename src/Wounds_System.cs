@@ -968,7 +968,7 @@ public class Wounds_System : MonoBehaviour
 		if (inDmgSource == DamageSource.Terrain || inSeverity == Combat_CharacterHit.HitSeverity.Miss)
 			return;
         GameObject impactPow = null;
-		// Crits always add the crit flash, and it is shrunk to 0.3 for weapon-source hits.
+		// Crits always add the crit flash, and it is shrunk to 0.3 for ranged hits.
 		if (inSeverity == Combat_CharacterHit.HitSeverity.Crit)
 			CreateEffect(Default_ImpactPows[ImpactPows.CritHit], inPoint, inPoint - Cam_Main.gameCam.myTransform.position, inRoom).transform.localScale = Vector3.one * (inDmgSource == DamageSource.Ranged ? .3f : 1);
 
