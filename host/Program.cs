@@ -34,6 +34,24 @@ public static class Program
 		launch.SetActive(false);
 		launch.AddComponent<LaunchParameters_Manager>();
 
+		// The scene's library of custom-content assets: its lists, which the mod converters search, hold no assets here;
+		// the default cards, character references and swap prefabs are engine assets and stay unset.
+		GameObject library = new GameObject("LibraryStorageList");
+		library.SetActive(false);
+		LibraryStorageCollection collection = ScriptableObject.CreateInstance<LibraryStorageCollection>();
+		library.AddComponent<LibraryStorageList>().linkedLibrary = collection;
+		collection.AltCharacters = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.AltMaterials = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.AltParts = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.Blood = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.Flares = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.Casings = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.Projectiles = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.DeathEffect = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.LifeEffects = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.AnimClips = ScriptableObject.CreateInstance<LibraryStorage>();
+		collection.Effects = ScriptableObject.CreateInstance<LibraryStorage>();
+
 		GameObject manager = new GameObject("Game_Manager");
 		manager.SetActive(false);
 		Game_Manager game = manager.AddComponent<Game_Manager>();
@@ -47,6 +65,7 @@ public static class Program
 
 		settings.SetActive(true);
 		launch.SetActive(true);
+		library.SetActive(true);
 		manager.SetActive(true);
 		steam.SetActive(true);
 	}

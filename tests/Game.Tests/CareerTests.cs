@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -58,11 +57,7 @@ public class CareerTests : GameTest
 		string mod = Directory.CreateDirectory(Path.Combine(DataPath, "Mods", "EventMod")).FullName;
 		File.WriteAllText(Path.Combine(mod, "info.json"), "{\"Name\":\"EventMod\",\"Description\":\"test mod\"}");
 		File.WriteAllText(Path.Combine(mod, "events.txt"), "{\"Type\":\"Event\",\"Filename\":\"ModEvent\"}");
-		var start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\" -nosplash --frames 100") { RedirectStandardOutput = true };
-		start.Environment["GAME_DATA_PATH"] = DataPath;
-		using Process host = Process.Start(start);
-		string log = host.StandardOutput.ReadToEnd();
-		host.WaitForExit();
+		string log = RunStartProgram();
 
 		Assert.Contains("GAME INITIALIZED: " + Game_Manager.ReturnGameVersion(), log);
 		Assert.Contains("Connecting 0</color>: <color=white>KEYBOARD", log);

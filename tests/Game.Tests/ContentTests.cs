@@ -19,19 +19,6 @@ public class ContentTests : GameTest
 		return dir;
 	}
 
-	// The scene's library of defaults, which mod cards without a Root clone from.
-	static void SceneLibrary()
-	{
-		GameObject go = new GameObject("LibraryStorageList");
-		go.SetActive(false);
-		LibraryStorageList list = go.AddComponent<LibraryStorageList>();
-		list.linkedLibrary = ScriptableObject.CreateInstance<LibraryStorageCollection>();
-		list.linkedLibrary.Default_Melee = ScriptableObject.CreateInstance<StatCard_Weapon>();
-		list.linkedLibrary.Default_Melee.name = "Default_Melee";
-		list.linkedLibrary.Default_Melee.Category = WeaponCategories.Melee;
-		go.SetActive(true);
-	}
-
 	// What the mod scene's preload and the mod menu's Apply do: scan the Mods folder, then commit.
 	static void LoadAndCommitMods()
 	{
@@ -52,13 +39,31 @@ public class ContentTests : GameTest
 
 	string ModsFile(string inName) => Path.Combine(DataPath, "Mods", inName);
 
-	// Job 27: a local mod's JSON cards become stat cards that lookups and the wave catalog find; the enabled list and log are written.
+	// Job 27: the start program loads the data folder's mods at boot: a card with no Root starts from a blank card, an
+	// event with a tracked-event condition registers, and the enabled list and log are written.
 	[Fact]
-	public void Mods_LoadAndCommit_RegistersCardsAndWritesLists()
+	public void Mods_LoadedAtBoot_RegisterCardAndEvent()
+	{
+		Mod("Blades", ("weapons.json", "{\"Melee\": [ {\"Filename\":\"MySword\",\"Name\":\"My Sword\",\"MeleeDamage\":30} ]}"));
+		Mod("Story", ("story.txt", "{\"Type\":\"Event\",\"Filename\":\"BellRing\",\"Conditions\":[{\"Type\":\"TrackedEvent\",\"SerialNumber\":\"bell\"}]}"));
+
+		string log = RunStartProgram();
+
+		Assert.DoesNotContain("MOD ERROR", log);
+		Assert.DoesNotContain("Exception", log);
+		Assert.Contains("Card <color=white>MySword</color>", log);
+		Assert.Contains("EVENT</color> <color=white>BellRing</color>", log);
+		Assert.Contains("Blades", File.ReadAllText(ModsFile("enabled.txt")));
+		Assert.Contains("ADDED: MySword", File.ReadAllText(ModsFile("mods.log")));
+	}
+
+	// What the mod menu's Apply does after boot: a local mod's JSON cards become stat cards that lookups and the wave
+	// catalog find.
+	[Fact]
+	public void Mods_LoadAndCommit_RegistersCardsForLookupAndWaves()
 	{
 		Boot();
 		Frames(2);
-		SceneLibrary();
 		Mod("AxeMod", ("weapons.json", "{\"Melee\": [ {\"Filename\":\"ModAxe\",\"Name\":\"Mod Axe\",\"MeleeDamage\":42,\"Tier\":3,\"Store\":\"NONE\"} ]}"));
 
 		LoadAndCommitMods();
@@ -69,8 +74,6 @@ public class ContentTests : GameTest
 		Assert.Equal(42, axe.MeleeDamage);
 		Assert.True(axe.AmMadCard && axe.AmNewCard);
 		Assert.Contains(axe, Catalog_Weapons.allWaveWeapons_Tier[3]);
-		Assert.Contains("AxeMod", File.ReadAllText(ModsFile("enabled.txt")));
-		Assert.Contains("ADDED: ModAxe", File.ReadAllText(ModsFile("mods.log")));
 	}
 
 	// Job 26: boot registers the game's card assets for lookup and the wave catalog; cards become item and
@@ -129,7 +132,6 @@ public class ContentTests : GameTest
 	{
 		Boot();
 		Frames(2);
-		SceneLibrary();
 		Mod("EventMod", ("events.txt", "{\"Type\":\"Event\",\"Filename\":\"ModEvent\",\"RepeatEvent\":true}"));
 		Mod("CardMod", ("cards.json", "{\"Melee\": [ {\"Name\":\"No File\"}, "
 			+ "{\"Filename\":\"ChildAxe\",\"Root\":\"ParentAxe\",\"Name\":\"Child\"}, "
@@ -156,7 +158,6 @@ public class ContentTests : GameTest
 		EngineLoop.Assets["Stats/Weapon/Melee/Knife"] = knife;
 		Boot();
 		Frames(2);
-		SceneLibrary();
 		Mod("KnifeMod", ("knife.json", "{\"Melee\": [ {\"Filename\":\"Knife\",\"Name\":\"Mod Knife\"} ]}"));
 
 		LoadAndCommitMods();
@@ -174,7 +175,6 @@ public class ContentTests : GameTest
 	{
 		Boot();
 		Frames(2);
-		SceneLibrary();
 		Mod("AxeMod", ("weapons.json", "{\"Melee\": [ {\"Filename\":\"ModAxe\",\"Name\":\"Mod Axe\"} ]}"));
 		LoadAndCommitMods();
 		Texture2D stale = new Texture2D(4, 4) { name = "ModTex" };
@@ -227,7 +227,6 @@ public class ContentTests : GameTest
 	{
 		Boot();
 		Frames(2);
-		SceneLibrary();
 		Mod("AxeMod", ("weapons.json", "{\"Melee\": [ {\"Filename\":\"ModAxe\"} ]}"));
 		LoadAndCommitMods();	// boot's scan, before the scene scans again
 		GameObject scene = new GameObject("Workshop");

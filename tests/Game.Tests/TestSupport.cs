@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -46,6 +47,17 @@ public abstract class GameTest : IDisposable
 
 	// Loads the boot scene as the start program does.
 	protected static void Boot() => Program.LoadBootScene();
+
+	// Runs the start program in a process of its own on this test's data folder, and returns its log.
+	protected string RunStartProgram()
+	{
+		var start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\" -nosplash --frames 100") { RedirectStandardOutput = true };
+		start.Environment["GAME_DATA_PATH"] = DataPath;
+		using Process host = Process.Start(start);
+		string log = host.StandardOutput.ReadToEnd();
+		host.WaitForExit();
+		return log;
+	}
 
 	public virtual void Dispose()
 	{
