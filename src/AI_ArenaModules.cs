@@ -40,7 +40,11 @@ public class AI_ArenaModules {
                 return;
             }
 
-            Target_Object P = C.myKillTarget ?? Squad_Main.playerSquad.squadLeader.ReturnMyCombatant();
+            Target_Object P = C.myKillTarget ? C.myKillTarget : Squad_Main.playerSquad.squadLeader.ReturnMyCombatant();
+            if (!P)
+            {
+                return;
+            }
 
             // Allowed distance is 3 near the player, 1 for melee, otherwise weapon 0's range; the
             // check below doubles it, e.g. range 10 allows 20.

@@ -50,7 +50,7 @@ public class AI_OneShots
         // brings down to 18.
         float bangSize = 1500.0f / (C.myCombatant.myTransform.position - C.myCombatant.myController.targetLastLocation).sqrMagnitude;
         bangSize = Mathf.Clamp(bangSize, 4.0f, 18.0f);
-        WakeupBang.CreateBang(C.myCombatant.myTransform.position, C.myCombatant.myController.targetLastLocation, bangSize, C.myKillTarget ?? C.myPrevKillTarget, C.myCombatant.myRoom, 0.6f, true);
+        WakeupBang.CreateBang(C.myCombatant.myTransform.position, C.myCombatant.myController.targetLastLocation, bangSize, C.myKillTarget ? C.myKillTarget : C.myPrevKillTarget, C.myCombatant.myRoom, 0.6f, true);
 
         // Wake the squad only after the bang is created, both at the same target position.
         C.myCombatant.myData.mySquad.WakeUp(C.myCombatant.myController.targetLastLocation);

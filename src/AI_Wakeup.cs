@@ -171,7 +171,7 @@ public class AI_Wakeup
                 thisStatus = inSource.myController.myAlertStatus;
                 wasAlly = inSource;
 
-                inSource = inSource.myController.myKillTarget ?? inSource.myController.myPrevKillTarget;
+                inSource = inSource.myController.myKillTarget ? inSource.myController.myKillTarget : inSource.myController.myPrevKillTarget;
 
                 if (inSource != null)
                 {

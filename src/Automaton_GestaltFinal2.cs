@@ -392,7 +392,11 @@ public class Automaton_GestaltFinal2 : Automaton_Base
 	{
 		// Hand index 0 or 1 maps onto Weapons_Gun 2 or 3.
 		inHand += 2;
-		Target_Object target_Object = myController.myKillTarget ?? Combat_Manager.ReturnAnyTarget(this, PlayVoiceFrom.position, 150f, Combat_Manager.TargetType.Foe);
+		Target_Object target_Object = myController.myKillTarget ? myController.myKillTarget : Combat_Manager.ReturnAnyTarget(this, PlayVoiceFrom.position, 150f, Combat_Manager.TargetType.Foe);
+		if (!target_Object)
+		{
+			return;
+		}
 		aim_Intended = target_Object.lastStandPos;
 		Target_Main.ApplyAimLimits(this, target_Object, aim_Intended);
 		Weapons_Gun[inHand].RangedPoints[0].forward = aim_Final - Weapons_Gun[inHand].RangedPoints[0].position;
