@@ -501,7 +501,7 @@ public class AI_Manager {
     private static bool AmBehindTarget(Controller_Base C) {
         // A dot above 0.7 from the target's forward toward itself means the attacker is behind the
         // target's back.
-        return Vector3.Dot(C.myKillTarget.myTransform.forward, C.myKillTarget.Position - C.myOwner.Position) > 0.7f;
+        return Vector3.Dot(C.myKillTarget.myTransform.forward, (C.myKillTarget.Position - C.myOwner.Position).normalized) > 0.7f;
     }
 
     public static bool ReturnComboChance_Miss(Controller_Base C, Target_Object inTarget) {
