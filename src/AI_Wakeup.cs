@@ -219,11 +219,10 @@ public class AI_Wakeup
 
         AlertStatus inStatus = inChar.myController.myAlertStatus;
 
-        // Any level at or above the current one goes straight to Combat, not to the level
-        // requested.
+        // Any level at or above the current one is applied as the level requested.
         if (inAlertLevel >= inChar.myController.myAlertStatus)
         {
-            Controller_Base.SetAlertStatus(inChar.myController, AlertStatus.Combat);
+            Controller_Base.SetAlertStatus(inChar.myController, inAlertLevel);
         }
         
         if (inChar.myController.DoBehavior_CombatEmotes() && causeEmote && inStatus == AlertStatus.Unaware && !inChar.myController.alwaysAware && !inChar.AmDoorPath_Inside() && AI_Manager.CanAlertAlliesAboutEnemies(inChar.myController))
