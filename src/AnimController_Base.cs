@@ -729,7 +729,7 @@ public class AnimController_Base : MonoBehaviour
         // The force only applies when the body is a ragdoll with the animator off and the part has
         // a rigidbody. The upward push is doubled, and random torque is added only while spin is
         // under 4 rad/s, which is a sqrMagnitude of 16.
-        if (myCombatant.amRagdoll && !myAnim.enabled && inPart.myRigidbody)
+        if (myOwner.amRagdoll && !myAnim.enabled && inPart.myRigidbody)
         {
             inForce.y *= 2f;
             inPart.myRigidbody.velocity += inForce * inMagnitude;
