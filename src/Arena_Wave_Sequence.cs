@@ -263,6 +263,7 @@ public class Arena_Wave_Sequence
 
         for(int i = 0; i < myBosses.Count; i++){
             if (myBosses[i].Type == null) { continue; }
+            if (squads.Count == 0) { squads.Add(Squad_Main.CreateSquad(Factions.Enemy, squads.Count + "_ARENA_SQUAD_" + PriteVan.randNum(9999))); }
             // Bosses join the last squad built and are given the Boss controller.
             Char_Data spawnedBoss = Wave_Generator.CreateSingleCharacter(myBosses[i], squads[squads.Count - 1]);
             spawnedBoss.ApplyImprint(inWaveInfo.imprints);
