@@ -65,6 +65,17 @@ public class Automaton_GestaltFinal3 : Automaton_Base
         {
             Enable_Bomb[i].enabled = false;
         }
+        for (int i = 0; i < Destroy_Damage1.Count; i++)
+        {
+            Destroy_Damage1[i].enabled = true;
+        }
+        for (int i = 0; i < Destroy_Damage2.Count; i++)
+        {
+            Destroy_Damage2[i].enabled = true;
+        }
+        CurrentDestroyList = null;
+        lastDestroyPercent = 0;
+        partsDestroyed = 0;
 
         MakeInvincible();
         
@@ -166,12 +177,11 @@ public class Automaton_GestaltFinal3 : Automaton_Base
             // Target count is ceil(fraction * (remaining + already shed)), so a heavy hit can
             // strip several parts in one call. Example: 4 parts, 0 shed, fraction 0.3 gives
             // ceil(1.2) = 2 parts removed.
-            while (Mathf.CeilToInt(destroyPercent * (CurrentDestroyList.Count + partsDestroyed)) > partsDestroyed)
+            while (partsDestroyed < CurrentDestroyList.Count && Mathf.CeilToInt(destroyPercent * CurrentDestroyList.Count) > partsDestroyed)
             {
                 lastDestroyPercent = destroyPercent;
 
-                DestroyArmorPart(CurrentDestroyList[0]);
-                CurrentDestroyList.RemoveAt(0);
+                DestroyArmorPart(CurrentDestroyList[partsDestroyed]);
                 partsDestroyed++;
             }
         }
