@@ -165,7 +165,7 @@ public class Automaton_Ghoul : Automaton_Base
         // Moves the body far overhead out of the arena; the warning marker then carries it toward
         // the target until it lands.
         myTransform.position += Vector3.up * 1000;
-        myRigidbody.useGravity = true;
+        myRigidbody.useGravity = false;
         AI_TargetClaimer.ClearMyAttackers(this);
     }
 
@@ -173,6 +173,11 @@ public class Automaton_Ghoul : Automaton_Base
     {
         // Marker speed scales with distance: 10 units gives 1, clamped to 0.5; anything under 2
         // units gives the 0.2 floor.
+        if (!myController.myKillTarget)
+        {
+            myTransform.position = inWarning.myTransform.position;
+            return;
+        }
         float speed = Vector3.Distance(myController.myKillTarget.lastStandPos, inWarning.myTransform.position) / 10f;
         speed = Mathf.Clamp(speed, 0.2f, 0.5f);
         // Velocity steers toward the target by at most 0.01 per scaled frame, so the marker curves
@@ -201,6 +206,7 @@ public class Automaton_Ghoul : Automaton_Base
         myAnimator.SetFacingGoal(myTransform.forward);
 
         //CHECK FOR OBSTRUCTION//
+        pickedLock = null;
         List<Toggleable_Main> myLocks = myRoom.ReturnObjectsInArea<Toggleable_Main>(myTransform.position, 2.5f, 1 << LayerMask.NameToLayer("TerrainObstacle")).FindAll(o => !o.amUp);
         if (myLocks.Count > 0)
         {
