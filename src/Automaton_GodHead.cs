@@ -86,9 +86,11 @@ public class Automaton_GodHead : Automaton_Base {
 
         base.UpdateFunction();
 
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.Backspace)) {
             SetShieldOpen(!shieldOpen);
         }
+#endif
 
         // The shield layer eases by 0.1 per scaled tick, so a full fade takes 10 ticks at time
         // scale 1. It only counts in Base or while stunned in a jump.
@@ -316,12 +318,12 @@ public class Automaton_GodHead : Automaton_Base {
         myAnimator.myAnim.SetFloat("laserMult", 1 + ((float)(CorpusBlocks.Length - cIndex) / CorpusBlocks.Length) * 1.5f);
 
         Speed.x++;
-        // This is the fraction of health stages already lost, reversed. With 5 blocks and index 2
-        // it is 1 - 2/4 = 0.5, so half the chain remains.
-        float sulfur = 1 - (Health_Manager.ReturnActiveCorpusIndex(this) / ((float) CorpusBlocks.Length - 1));
+        // This is the fraction of health stages still remaining. With 5 blocks and index 2
+        // it is 2/4 = 0.5, so half the chain remains.
+        float sulfur = (Health_Manager.ReturnActiveCorpusIndex(this) / ((float) CorpusBlocks.Length - 1));
         // With 8 connectors and a value of 0.5 this is floor(8 - 4) = 4. The loop below then
         // disables connectors 0 through 4, and the count grows as the index falls.
-        int lastConnectorOn = Mathf.FloorToInt(LinkedGodRoom.ChainConnectors.Length - sulfur * LinkedGodRoom.ChainConnectors.Length);
+        int lastConnectorOn = Mathf.Min(Mathf.FloorToInt(LinkedGodRoom.ChainConnectors.Length - sulfur * LinkedGodRoom.ChainConnectors.Length), LinkedGodRoom.ChainConnectors.Length - 1);
         for (int i = 0; i <= lastConnectorOn; i++) {
             LinkedGodRoom.DisableChain(i);
         }
