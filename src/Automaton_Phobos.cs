@@ -1084,9 +1084,11 @@ public class Automaton_Phobos : Automaton_Base
 
     void Telestrike(Target_Object inTarget, TeleStrikeTypes inType)
     {
-        Pathfind_Main.ClearWaypoints( inTarget );
-        // With no target, it falls back to its own position, but line 1023 still reads the
-        // target's transform.
+        if (inTarget)
+        {
+            Pathfind_Main.ClearWaypoints( inTarget );
+        }
+        // With no target, it falls back to its own position and keeps its current facing.
         Vector3 newPos = inTarget ? inTarget.lastStandPos : myTransform.position;
 
         if (inTarget && inTarget.amTouchingFloor)
@@ -1100,7 +1102,7 @@ public class Automaton_Phobos : Automaton_Base
 
         Pathfind_Main.ClearWaypoints(this);
 
-        TeleportPoof(newPos, inTarget.myTransform.position - newPos);
+        TeleportPoof(newPos, inTarget ? inTarget.myTransform.position - newPos : myTransform.forward);
         Instantiate( PortalEffect, newPos, Quaternion.LookRotation( Vector3.up ), myRoom.allDebris );
         // The animation state name is built from the enum name, so "Teleport.AttackFirst" and
         // "Teleport.AttackFast" have to exist in the animator.
@@ -1174,11 +1176,11 @@ public class Automaton_Phobos : Automaton_Base
             {
                 UI_Game.AddBoss( this );
             }
-            else
-            {
-                // Reached only when the health UI is missing and DisplayBossHealth is false.
-                myHealthUI.InitCorpus();
-            }
+        }
+        else
+        {
+            // Reached only when the health UI already exists.
+            myHealthUI.InitCorpus();
         }
         SetShield(false);
         if (noShieldAnim)
