@@ -252,7 +252,7 @@ public class Background_Looping : Toggleable_Main {
         // When the next piece can't lead straight into the end piece, walks links until one that
         // can is reached, preferring a direct link and otherwise picking at random; a piece with
         // no links ends the walk. An end piece listing itself first skips the walk.
-        if (!EndSegment.LinkedSegments.Contains(nextSegments[0].mySourceSegment) && EndSegment.LinkedSegments[0] != EndSegment) {
+        if (EndSegment.LinkedSegments.Count > 0 && !EndSegment.LinkedSegments.Contains(nextSegments[0].mySourceSegment) && EndSegment.LinkedSegments[0] != EndSegment) {
             while (PreSetSegmentsToSpawn.Count == 0 || !EndSegment.LinkedSegments.Contains(PreSetSegmentsToSpawn[PreSetSegmentsToSpawn.Count - 1])) {
 
                 checkVersusSegment = PreSetSegmentsToSpawn.Count == 0 ? nextSegments[0] : PreSetSegmentsToSpawn[PreSetSegmentsToSpawn.Count - 1];
