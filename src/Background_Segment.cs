@@ -61,6 +61,7 @@ public class Background_Segment : MonoBehaviour {
         myTransform = transform;
         myRigidbody = GetComponent<Rigidbody>();
 
+        currentJoint = 0;
         prevJoint = jointNegative;
         // Overall direction from negative to positive joint; used to test whether the whole
         // segment has passed.
