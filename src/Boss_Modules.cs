@@ -42,11 +42,12 @@ public class Boss_Modules
 						C.myCombatant.myAnimator.SetFacingGoal(C.myType_Boss.CurrentPattern.PhaseNodes[(C.myType_Boss.BossInt_0 + 1 >= C.myType_Boss.CurrentPattern.PhaseNodes.Count) ? 0 : (C.myType_Boss.BossInt_0 + 1)].Position - C.myType_Boss.CurrentPattern.PhaseNodes[C.myType_Boss.BossInt_0].Position);
 						C.myCombatant.PlayVoice(VoiceTypes.BigAttack, 999f);
 						Pathfind_Main.ClearWaypointsAndTarget(C.myCombatant);
-						// The steamroll is tried once right away and is also queued as a one-shot.
-						// If it succeeded, it has already removed itself from the one-shots, so
-						// only a failed attempt is retried later.
-						Boss_Modules.BOS_GilSteamroll(C);
-						C.AddOneShot(new AI_OneShots.OneShots(Boss_Modules.BOS_GilSteamroll));
+						// The steamroll is tried once right away and is queued as a one-shot
+						// only if that attempt failed, so only a failed attempt is retried later.
+						if (!Boss_Modules.BOS_GilSteamroll(C))
+						{
+							C.AddOneShot(new AI_OneShots.OneShots(Boss_Modules.BOS_GilSteamroll));
+						}
 						// Charge and steamroll take turns: this module removes itself, and
 						// B_GilChargeDuring adds it back once the charge ends.
 						C.RemoveModule(new AI_Modules.Modules(Boss_Modules.B_GilCharge));
@@ -236,10 +237,10 @@ public class Boss_Modules
 							Vector3.Dot((C.myOwner.Position - C.myKillTarget.Position).normalized, (C.myOwner.Position - squadmate.Position).normalized) < 0.75f;
 						if (!badAngle)
 						{
-							// The ray runs from the owner's head away from the squadmate, because
-							// the direction is owner minus squadmate, and it is as long as the gap
+							// The ray runs from the owner's head toward the squadmate, because
+							// the direction is squadmate minus owner, and it is as long as the gap
 							// between them.
-							bool lineBlocked = Physics.Raycast(C.myOwner.ReturnAimPoint_Head().position, C.myOwner.ReturnAimPoint_Head().position - squadmate.ReturnAimPoint_Head().position, (C.myOwner.ReturnAimPoint_Head().position - squadmate.ReturnAimPoint_Head().position).magnitude, Pathfind_Main.impassibleTerrain | 1 << LayerMask.NameToLayer("PathBlock"));
+							bool lineBlocked = Physics.Raycast(C.myOwner.ReturnAimPoint_Head().position, squadmate.ReturnAimPoint_Head().position - C.myOwner.ReturnAimPoint_Head().position, (C.myOwner.ReturnAimPoint_Head().position - squadmate.ReturnAimPoint_Head().position).magnitude, Pathfind_Main.impassibleTerrain | 1 << LayerMask.NameToLayer("PathBlock"));
 							if (!lineBlocked)
 							{
 								// The squadmate gets the same kill target before both charges
