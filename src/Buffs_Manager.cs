@@ -82,7 +82,7 @@ public class Buffs_Manager {
             result  = inChar.gameObject.AddComponent<Buff_Effect>().Init(inChar, inBuff, inLifespan, newIcon, newBuffAction, newBuffEnd);
             
             // The buff is registered before _Start runs, so HasBuff is already true inside _Start.
-            inChar.myBuffs.Add(inBuff, result);
+            inChar.myBuffs[inBuff] = result;
             
             method     = typeof(Buffs_Manager).GetMethod("Buff_"+inBuff.ToString()+"_Start");
             if (method != null) {
