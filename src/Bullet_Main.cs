@@ -108,7 +108,7 @@ public class Bullet_Main : Mobile_Object {
 		killTimer++;
 		// This counts Update calls, not time. For example, speed 96 lingers for 30 frames before
 		// it is destroyed, which lets trails and particles fade out.
-		if (killTimer > 2880f/(mySpeed)) {
+		if (mySpeed <= 0 || killTimer > 2880f/(mySpeed)) {
 			EndMe();
 		}
 	}
@@ -492,6 +492,10 @@ public class Bullet_Main : Mobile_Object {
 					myTransform.position = thisHit.point;
 					break;
 				}
+				// A wall stops the path unless a mask comes right after it.
+				if (haltBullet && (hitTestList.Length <= i + 1 || hitTestList[i + 1].collider.tag != "Mask")) {
+					break;
+				}
 			}
 		}
 		// Only a bullet that was not stopped by a wall gets the aim-assist test, so assist never
@@ -540,7 +544,7 @@ public class Bullet_Main : Mobile_Object {
 				bool ignoreInvincible = false;
 				bool ignoreShooter = true;
 				bool ignoreFriendly = true;
-				List<Target_Object> invalidTargets = !hitDude ? null : new List<Target_Object>() { hitDude };
+				List<Target_Object> invalidTargets = !myHitGuy ? null : new List<Target_Object>() { myHitGuy };
 				CreateAOE(epicenter, normal, inHitData, inAmmo, inRoom, inSource, ignoreInvincible, ignoreShooter, ignoreFriendly, invalidTargets);
 			}
 		} else {
