@@ -22,9 +22,10 @@ public class Bullet_Particle : MonoBehaviour
         Bullet_Particle temp = inPS.gameObject.AddComponent<Bullet_Particle>();
         temp.myPS = inPS;
 
-        // Marks this as added at runtime so Awake stops the system straight away instead of
-        // letting it autoplay.
+        // Marks this as added at runtime; Awake already ran inside AddComponent, so the system
+        // is stopped here straight away instead of letting it autoplay.
         temp.amModGun = true;
+        temp.myPS.Stop(true);
 
         ParticleSystem.MainModule tempMain = temp.myPS.main;
         // Only a system that already had a stop action is switched to Disable, so stopping it
