@@ -1122,7 +1122,7 @@ public class Cam_Main : MonoBehaviour {
     public static bool ReturnOffCamera(Vector3 inPoint)
     {
         inPoint = gameCam.myCamera.WorldToViewportPoint(inPoint);
-        return new Rect(0f, 0f, gameCam.myCamera.pixelWidth, gameCam.myCamera.pixelHeight).Contains(inPoint);
+        return !new Rect(0f, 0f, 1f, 1f).Contains(inPoint);
     }
     #endregion
 
