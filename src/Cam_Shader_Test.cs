@@ -40,8 +40,11 @@ public class Cam_Shader_Test : MonoBehaviour
         RenderTexture temp3 = RenderTexture.GetTemporary(src.width / 2, src.height / 2, src.depth);
         Graphics.Blit(temp1, temp3);
         material_Combine.SetTexture("_BlendTex", temp3);
-        // Reads and writes the same texture.
-        Graphics.Blit(temp, temp, material_Combine);
+        // Combines into a separate texture, which then replaces temp.
+        RenderTexture temp2 = RenderTexture.GetTemporary(src.width / 1, src.height / 1, src.depth);
+        Graphics.Blit(temp, temp2, material_Combine);
+        RenderTexture.ReleaseTemporary(temp);
+        temp = temp2;
         RenderTexture.ReleaseTemporary(temp3);
 
         //second pass
@@ -49,7 +52,10 @@ public class Cam_Shader_Test : MonoBehaviour
         RenderTexture temp4 = RenderTexture.GetTemporary(src.width / 4, src.height / 4, src.depth);
         Graphics.Blit(temp1, temp4);
         material_Combine.SetTexture("_BlendTex", temp4);
-        Graphics.Blit(temp, temp, material_Combine);
+        temp2 = RenderTexture.GetTemporary(src.width / 1, src.height / 1, src.depth);
+        Graphics.Blit(temp, temp2, material_Combine);
+        RenderTexture.ReleaseTemporary(temp);
+        temp = temp2;
         RenderTexture.ReleaseTemporary(temp4);
 
         //removed memory
