@@ -140,8 +140,11 @@ public class Camera_Area : World_Object {
 		}
 		else{
 			//initial setup if anything changed
-			if (transitionAmount == 0 && ((SnapCamOnEnter && amClaimed) || (SnapCamOnExit && !amClaimed)) ){
+			if (transitionAmount == 0 && SnapCamOnEnter && amClaimed){
 				transitionAmount = 1;
+			}
+			else if (SnapCamOnExit && !amClaimed){
+				transitionAmount = 0;
 			}
 			else{
 				//transition camera
