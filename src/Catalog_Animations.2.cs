@@ -78,9 +78,8 @@ public class AnimationQueueTicket
 				allOverrides.Clear();
 				for(int index = 0; index < tickets.Count; index++)
 				{
-					// The key is the clip that Default_AOC maps to the state's default clip, not
-					// the default clip itself as in the single-ticket branch.
-					allOverrides.Add(new System.Collections.Generic.KeyValuePair<AnimationClip, AnimationClip>(Catalog_Animations.Default_AOC[Catalog_Animations.DefaultAnimatorClips[tickets[index].myState]], tickets[index].myClip));
+					// The key is the state's default clip itself, as in the single-ticket branch.
+					allOverrides.Add(new System.Collections.Generic.KeyValuePair<AnimationClip, AnimationClip>(Catalog_Animations.DefaultAnimatorClips[tickets[index].myState], tickets[index].myClip));
 				}
 				aoc.ApplyOverrides(allOverrides);
 			}
