@@ -91,6 +91,10 @@ public class Catalog_Skills
 
             for (int j = 0; j < prereqs.Count; j++)
             {
+                if (prereqs[j] == null)
+                {
+                    continue;
+                }
                 if (skillsByPrereq_Core.ContainsKey(prereqs[j]))
                 {
                     skillsByPrereq_Core[prereqs[j]].Add(skill.myCard);
