@@ -459,9 +459,9 @@ public class Catalog_Weapons
 
         if (skipExistingKeys)
         {
-            // RemoveAll mutates the caller's list, so the shared cache is consumed here; with a
-            // null entry o.Type would throw before the later null check.
-            inList.RemoveAll((o) => { return inDict.ContainsKey(o.Type); });
+            // RemoveAll mutates the caller's list, so the shared cache is consumed here; null
+            // entries are kept and skipped by the later null check.
+            inList.RemoveAll((o) => { return o != null && inDict.ContainsKey(o.Type); });
         }
 
         foreach (StatCard_WeaponAddon cAddon in inList)
