@@ -1129,8 +1129,8 @@ public class Char_AnimController : AnimController_Base
       float myMult = ReturnVelocityMod() * 3.5f;
       // Tracked velocities are boosted by 3.5 times the velocity mod, so animated motion carries
       // into the fall.
-      CoreParts[0].velocity = lastVelocity_Head * myMult;
-      CoreParts[1].velocity = lastVelocity_Hips * myMult;
+      CoreParts[0].velocity = lastVelocity_Hips * myMult;
+      CoreParts[1].velocity = lastVelocity_Head * myMult;
 
       CoreParts[2].velocity = lastVelocity_Hips;
       CoreParts[3].velocity = lastVelocity_Hips;
@@ -1158,7 +1158,7 @@ public class Char_AnimController : AnimController_Base
 
     for (int i = 0; i < DigitParts.Length; i++)
     {
-      DigitParts[i].velocity = inVelocity;
+      DigitParts[i].velocity = ignoreCurrentVelocity ? inVelocity : DigitParts[i].velocity + inVelocity;
     }
 
     // A standing shove must visibly topple the body. A random horizontal push of up to 7 on each
