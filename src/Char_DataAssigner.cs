@@ -433,14 +433,17 @@ public class Char_DataAssigner : DataAssigner
         myCreatedChar.myPersonalInterface.SetDisplayName(DisplayedName);
         myCreatedChar.actNormalWhileOffCamera = true;
 
-        // An entrance or vehicle that is inactive is dropped, and the character is then not placed
-        // into the room on this spawn.
+        // An entrance or vehicle that is inactive is dropped, and the character is then placed
+        // into the room instead on this spawn.
         if (SpawnToEntranceOrVehicle)
         {
             if(SpawnToEntranceOrVehicle.isActiveAndEnabled)
                 SpawnToEntranceOrVehicle.GiveCharacterToMe(myCreatedChar);
 			else
+			{
 				SpawnToEntranceOrVehicle = null;
+				myRoom.GiveToRoom(myCreatedChar);
+			}
 
         }
         else myRoom.GiveToRoom(myCreatedChar);
