@@ -79,7 +79,7 @@ public partial class Combatant_Base : Target_Object
 		if (ShootEvent_Fail(inHand))
 			return;
 		else
-			ShootEvent_Synch(inHand, synchPartner.ReturnPartByType_REDUNDANT(ModelParts.Head));
+			ShootEvent_Synch(inHand, synchPartner.ReturnPartByType_REDUNDANT(ModelParts.Body));
 	}
 
 	private void ShootEvent(int inHand)
@@ -650,9 +650,9 @@ public partial class Combatant_Base : Target_Object
     public void GoreEvent(string inCat) => RunGoreEvent(inCat, amSynched ? synchPartner : myMeleeTarget);
 	public void GoreEvent_Do(string inCat)
 	{
-		// synchPartner is dereferenced before any null check, so this event needs a synch partner
-		// even when the gore target ends up being myMeleeTarget.
-		Combatant_Base synchCombatant = (synchPartner.myType_Combatant ? (amSynched ? synchPartner : myMeleeTarget) as Combatant_Base : null);
+		// The gore target is the synch partner when synched, otherwise the melee target. Targets
+		// that aren't combatants are skipped.
+		Combatant_Base synchCombatant = (amSynched ? synchPartner : myMeleeTarget) as Combatant_Base;
 		if (synchCombatant)
 			synchCombatant.RunGoreEvent(inCat, this);
 	}
