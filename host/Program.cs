@@ -16,6 +16,7 @@ public static class Program
 			frames = int.Parse(args[at + 1]);
 
 		EngineLoop.Reset(BootScene);
+		EngineLoop.RunInitializeOnLoadMethods(typeof(Game_Manager).Assembly);
 		LoadBootScene();
 		int ran = EngineLoop.Run(frames);
 		Debug.Log("Engine loop ended after " + ran + " frame(s)" + (ran < frames ? ": the game quit." : ": the frame limit."));

@@ -240,7 +240,9 @@ public partial class Combatant_Base : Target_Object
     #endregion
     private static readonly int fallVelocityThresh = 23;
     private static readonly int fallVelocityNoRecover = 45;
-    private static GameObject Default_Teleport = Resources.Load("Effects/Effect_Respawn") as GameObject;
+    private static GameObject Default_Teleport;
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+    private static void LoadDefaultTeleport() { Default_Teleport = Resources.Load("Effects/Effect_Respawn") as GameObject; }
     private List<Bonus_Manager.Bonus> myBonuses_Origin = new List<Bonus_Manager.Bonus>();
 
     /// <summary>
@@ -588,7 +590,7 @@ public partial class Combatant_Base : Target_Object
         if (AI_Wakeup.ReturnWakeupSourceValid(inTarget, this)) { AI_Wakeup.ApplyWakeup(inTarget, this, myTransform.position, false, "synch"); }
 
         // The two capsules ignore each other for the whole pair animation;
-        // EndSynchAnimationCleanly turns the collision back on.
+        // EndSynchAnimationCleanly or CancelSynch turns the collision back on.
         Physics.IgnoreCollision(myCollider, inTarget.myCollider, true);
         if (Squad_Main.AmPlayerSquad(MySquad)) { MakeIntangible(); }
     }
@@ -610,6 +612,7 @@ public partial class Combatant_Base : Target_Object
             ClearSynchValues();
             if (synchPartner)
             {
+                Physics.IgnoreCollision(myCollider, synchPartner.myCollider, false);
                 synchPartner.CancelSynch();
             }
             myAnimator.myAnim.SetFloat("synchSpeed", 1f);

@@ -32,6 +32,11 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent) { required = requiredComponent; }
 	}
 
+	// A static method the player calls once at start, before the first scene loads (EngineLoop.RunInitializeOnLoadMethods).
+	[AttributeUsage(AttributeTargets.Method)]
+	public sealed partial class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { } }
+	public enum RuntimeInitializeLoadType { BeforeSceneLoad }
+
 	[AttributeUsage(AttributeTargets.Class)] public sealed partial class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed partial class SelectionBaseAttribute : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed partial class DisallowMultipleComponent : Attribute { }

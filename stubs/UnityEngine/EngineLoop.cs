@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop (not the engine): the host program and tests drive frames through this; src/ never calls it.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -90,6 +91,15 @@ namespace UnityEngine
 					if (!b.destroyed && b.awoken)
 						b.EngineSend("OnApplicationQuit");
 			return frames;
+		}
+
+		// Calls the assembly's [RuntimeInitializeOnLoadMethod] static methods, as the player does once before its first scene.
+		public static void RunInitializeOnLoadMethods(Assembly assembly)
+		{
+			foreach (Type type in assembly.GetTypes())
+				foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)))
+						method.Invoke(null, null);
 		}
 
 		// Destroys every object and starts over with an empty scene of the given name, time at zero and no quit request.
