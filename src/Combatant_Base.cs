@@ -703,8 +703,8 @@ public partial class Combatant_Base : Target_Object
 			// reinitialised.
 			float[] array = new float[2]
 			{
-				myData.myProtection_Body,
-				myData.myProtection_Head
+				charData.myProtection_Body,
+				charData.myProtection_Head
 			};
 			if (!keepArmor)
 			{
