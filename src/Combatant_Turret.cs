@@ -84,7 +84,7 @@ public class Combatant_Turret : Combatant_Base {
 	{
 		// Only runs in the room the camera shows; without a material with _LightColor the eye is
 		// left unchanged.
-		if (myRoom == Cam_Main.currentRoom && myController.AmType_Turret() && myEyeMaterial != null)
+		if (myRoom == Cam_Main.currentRoom && myController != null && myController.AmType_Turret() && myEyeMaterial != null)
 		{
 			// Eases 20% of the way per scaled frame toward the alert colour in Base, or toward
 			// dark grey in any other state such as Stun.
