@@ -26,7 +26,7 @@ public class Controller_Drone : Controller_Automaton
                 if(amFiring && engageSeenTarget && myOwner.myState == StateList.Base && myAutomaton.Weapons_Gun[0].myCooldown == 0)
                 {
                     // The drone fires only while this dot product is positive.
-                    if(Vector3.Dot(myAutomaton.Weapons_Gun[0].myTransform.forward, myKillTarget.ReturnAimPoint_Default().position - myAutomaton.Weapons_Gun[0].myTransform.position - myOwner.myPosition) > 0)
+                    if(Vector3.Dot(myAutomaton.Weapons_Gun[0].myTransform.forward, myKillTarget.ReturnAimPoint_Default().position - myAutomaton.Weapons_Gun[0].myTransform.position) > 0)
                     {
                         myAutomaton.FireRound();
                     }
