@@ -135,9 +135,8 @@ public class Controller_GestaltFinal2 : Controller_Automaton
 				break;
 			}
 			myOwner.SetState(StateList.Melee);
-			// Stored as timeScaled, while the check above measures time since this value as a
-			// frame.
-			myFrame_LastDecision = Game_Manager.timeScaled;
+			// Stored as the current scaled frame, which the check above measures time since.
+			myFrame_LastDecision = Game_Manager.timeInSceneScaled;
 		}
 		else if (PriteVan.RandomChance(0.1f * Game_Manager.timeScaled))
 		{
