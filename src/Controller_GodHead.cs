@@ -289,7 +289,6 @@ public class Controller_GodHead : Controller_Automaton
             {
                 if (PriteVan.ScaledTimerFrameReached(myFrame_ChangedPhase, 240) && PriteVan.ScaledTimerFrameReached(frame_LastShot, 20))
                 {
-                    myFrame_ChangedPhase = 1;
                     // The first pass only plays the prep and stuns him. Later passes fire once the
                     // animator's current or next state is no longer tagged "prepfire".
                     if (cannonPrep == 0)
