@@ -302,10 +302,7 @@ public class Controller_NPC : Controller_Base
 
 	public void CheckNewControllerModules()
 	{
-		if (!Squad_Main.ReturnAmLeader(myCombatant.myData))
-		{
-			SetLeadershipModules(this);
-		}
+		SetLeadershipModules(this);
 	}
 
 	public void SetDefaultPersonality()
