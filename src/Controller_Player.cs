@@ -1050,6 +1050,7 @@ public class Controller_Player : Controller_Base
         lockDown = lockDown && holdDown;
         lockAttack[0] = lockAttack[0] && !holdAttack[0];
         lockAttack[1] = lockAttack[1] && !holdAttack[1];
+        lockAttack[2] = lockAttack[2] && !holdAttack[2];
     }
 	#endregion
 	#endregion
@@ -1558,7 +1559,7 @@ public class Controller_Player : Controller_Base
 		if (pressAutoWalk)
 		{
 			toggleAutoWalk = !toggleAutoWalk;
-			myFrame_Autowalk = Game_Manager.timeInSceneScaled;
+			myFrame_Autowalk = Game_Manager.timeInSceneReal;
 		}
 		if (holdAutoWalk && !myCombatant.amSprinting && PriteVan.RealTimerFrameReached(myFrame_Autowalk, 30))
 		{
@@ -1678,9 +1679,8 @@ public class Controller_Player : Controller_Base
         }
         if (!holdAltPurpose)
         {
-			// This acts on player one's controller, not this instance, so other players' clicks
-			// change player one's selection.
-			PlayerController.SelectSquadmates(new List<Combatant_Base>() { inChar });
+			// This replaces this controller's selection with the single character.
+			SelectSquadmates(new List<Combatant_Base>() { inChar });
         }
 		else
         {
