@@ -99,7 +99,7 @@ public class Controller_Turret : Controller_Simple
 			SetAlertStatus(this, AI_Wakeup.AlertStatus.Hunting);
 			SetTurretAimAtLocation(targetLastLocation);
 		}
-		else if (!myKillTarget && myAlertStatus == AI_Wakeup.AlertStatus.Hunting && PriteVan.ScaledTimerFrameNotReached(myFrame_LastSawTarget, 600))
+		else if (!myKillTarget && myAlertStatus == AI_Wakeup.AlertStatus.Hunting && myFrame_LastSawTarget != -1 && !PriteVan.ScaledTimerFrameNotReached(myFrame_LastSawTarget, 600))
 		{
 			// Setting -1 keeps this branch from running again on the next frames until a target is
 			// seen anew.
