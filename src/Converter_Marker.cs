@@ -459,7 +459,7 @@ public static class Converter_Marker
         newAssigner.SecondsInRoomTilSpawn = inMarker.SecondsInRoomTilSpawn;
         // One entry per door, even when a door has no created object, in which case that entry is
         // null.
-        newAssigner.SpawnToEntranceOrVehicle = inMarker.SpawnFromDoors.ConvertAll(o => o.CreatedObject as Person_Repository);
+        newAssigner.SpawnToEntranceOrVehicle = inMarker.SpawnFromDoors.ConvertAll(o => o != null ? o.CreatedObject as Person_Repository : null);
         // These enum casts go by numeric value, so the marker and game enums must keep the same
         // member order.
         newAssigner.SpawnRequirement = (Squad_DataAssigner.SpawnRules)inMarker.SpawnRequirement;
@@ -572,7 +572,7 @@ public static class Converter_Marker
         newMarker.CameraStationary = inZone.StationaryModifier <= 0;
         newMarker.CameraPoint.transform.SetParent(newMarker.transform);
         newMarker.CameraPoint.transform.localPosition = inZone.CameraPoint.transform.localPosition;
-        newMarker.CameraPoint.transform.rotation = inZone.CameraPoint.transform.localRotation;
+        newMarker.CameraPoint.transform.localRotation = inZone.CameraPoint.transform.localRotation;
         newMarker.CameraTarget.transform.localPosition = Vector3.zero;
         newMarker.CameraTarget.transform.localRotation = new Quaternion();
 
