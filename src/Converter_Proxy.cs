@@ -1183,7 +1183,7 @@ public static class Converter_Proxy
                 Entrance_Base castedDoor = inProxy.CreatedObject as Entrance_Base;
                 foreach (ProxyObj_Door p in (inProxy as CustomObj_Door).MutuallyExclusiveDoors)
                 {
-                    castedDoor.MutuallyExclusiveDoors.Add(p.CreatedObject as Entrance_Base);
+                    if (p) { castedDoor.MutuallyExclusiveDoors.Add(p.CreatedObject as Entrance_Base); }
                 }
             }
 
