@@ -83,6 +83,13 @@ public class CustomStageLoader : MonoBehaviour
     {
         // Only root-level lights and cameras are removed; root cameras carrying Cam_Main or Cam_UI
         // are kept.
+        foreach (var o in RootObjects)
+        {
+            var rootCam = o.GetComponent<Camera>();
+            if (o.GetComponent<Light>() || (rootCam && !rootCam.GetComponent<Cam_Main>() && !rootCam.GetComponent<Cam_UI>()))
+                Destroy(o);
+        }
+
         foreach (var lightObj in GameObject.FindObjectsOfType<Light>())
             if (lightObj.transform.parent == null)
                 Destroy(lightObj.gameObject);
