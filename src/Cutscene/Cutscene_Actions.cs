@@ -54,10 +54,9 @@ namespace Cutscene {
                     for (int i = 0; i < inActors.Count; i++) {
                         dude = inActors[i];
                         if (dude) {
-                            // Actors without combat orders or a repository are left where they
-                            // are; the code then reads the first combat order, so such actors need
-                            // at least one.
-                            if (dude.myOrders[Orders_Manager.OrderUrgency.Combat].Count > 0 || dude.currentRepository) {
+                            // Actors without combat orders are left where they are; the first one
+                            // gives the mark.
+                            if (dude.myOrders[Orders_Manager.OrderUrgency.Combat].Count > 0) {
                                 if (i > 0) {//keeping the first in place is a soft check for main characters
                                     // Later actors are lifted out of the way with collision off so
                                     // the spawn search does not collide with them; the search also
@@ -196,7 +195,7 @@ namespace Cutscene {
                 else {
                     allInCutscene_New[i] = Combatant_Base.CreateCombatant(squadData[i], inRoom, Controller_Base.ControllerType.DEFAULT, prev0, prevR0, false);
                 }
-                allInCutscene_New[i].myAnimator.SetFacingGoal(allInCutscene_New[i].myTransform.position);
+                allInCutscene_New[i].myAnimator.SetFacingGoal(allInCutscene_New[i].myTransform.forward);
 
             }
 
