@@ -216,7 +216,7 @@ namespace Cutscene
                     {
                         myActor.myType_Auto.PlayEmote(SpeakingTo, true);
                     }
-                    else if (!myActor.myType_Combatant.currentRepository)
+                    else if (myActor.myType_Combatant && !myActor.myType_Combatant.currentRepository)
                     {
                         myActor.myType_Combatant.PlayAsEmote(Emote,
                             Action != StepActionTypes.TeleportToMark &&
