@@ -13,7 +13,7 @@ public class Debris_ForceGenerator : MonoBehaviour
 
 	void Start ()
 	{
-		transform.position += transform.InverseTransformVector(StartPositionLocal);
+		transform.position += transform.TransformVector(StartPositionLocal);
 
 		Rigidbody myRiggu = GetComponent<Rigidbody>();
 		// Without a rigidbody, only the position offset applies.
