@@ -9,6 +9,8 @@ public class Deet_Spin : MonoBehaviour
 	public float slowdown;
 	private Rigidbody myRigidbody;
 	private Transform myTransform;
+	private Quaternion pendingRotation;
+	private float pendingFixedTime = -1f;
 	[HideInInspector] public bool increaseSpin;
 	[HideInInspector] public Vector3 increaseSpinValue;
 	Room_Main myRoom;
@@ -42,7 +44,13 @@ public class Deet_Spin : MonoBehaviour
 		// simulation.
 		if (myRigidbody && !myRigidbody.isKinematic)
 		{
-			myRigidbody.MoveRotation(myTransform.rotation * Quaternion.Euler(myRotation * Time.deltaTime * 20));
+			if (pendingFixedTime != Time.fixedTime)
+			{
+				pendingRotation = myRigidbody.rotation;
+				pendingFixedTime = Time.fixedTime;
+			}
+			pendingRotation *= Quaternion.Euler(myRotation * Time.deltaTime * 20);
+			myRigidbody.MoveRotation(pendingRotation);
 		}
 		else
 		{

@@ -48,6 +48,7 @@ namespace UnityEngine
 			while (Time.fixedDeltaTime > 0f && fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
 				fixedTime += Time.fixedDeltaTime;
+				Time.fixedTime = fixedTime;
 				Time.inFixedStep = true;
 				Broadcast("FixedUpdate");
 				Tick(Phase.FixedUpdate);

@@ -10,6 +10,8 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime => inFixedStep ? fixedDeltaTime : unscaledDeltaTime * m_TimeScale;
 		public static float unscaledDeltaTime { get; internal set; }
+		// The time the last FixedUpdate step began.
+		public static float fixedTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
 		public static float timeSinceLevelLoad => time - levelLoadTime;
@@ -23,7 +25,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+			time = unscaledTime = unscaledDeltaTime = fixedTime = levelLoadTime = 0f;
 			frameCount = 0;
 			m_TimeScale = 1f;
 			fixedDeltaTime = 0.02f;
