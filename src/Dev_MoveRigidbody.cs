@@ -16,10 +16,11 @@ public class Dev_MoveRigidbody : MonoBehaviour
     }
     private void FixedUpdate()
     {
+        Velocity = Vector3.zero;
         if (KeyForce != 0)
         {
-            // Velocity accumulates every step while a key is held and is never reset, so pushes
-            // keep growing.
+            // Velocity holds only this step's key push and is reset at the start of every
+            // step.
             if (Input.GetKey(KeyCode.LeftArrow))
                 Velocity += Vector3.left * KeyForce;
             else if (Input.GetKey(KeyCode.RightArrow))
