@@ -95,7 +95,7 @@ public class DoT_Instance : MonoBehaviour
     private void OnDestroy()
     {
         if(myIcon)
-        { Destroy(myIcon); }
+        { Destroy(myIcon.gameObject); }
         if (myEffect)
         {
             // The particles are stopped and the sound is faded rather than destroyed at once, so
