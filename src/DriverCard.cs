@@ -123,12 +123,12 @@ public class DriverCard
                         SetParam_Bool(inAnimators, actionPair.ParamName, inTarget != null && inTarget.AmDead());
                         continue;
                     case DriverChecks.CurrentPhase:
-                        // These pass null to CurrentPhase and CurrentPhaseCounter, which
-                        // dereference their argument, so the rule always throws and is skipped.
-                        SetParam_Int(inAnimators, actionPair.ParamName, CurrentPhase(null));
+                        // These pass the vessel as an automaton to CurrentPhase and
+                        // CurrentPhaseCounter. A non-automaton vessel throws and is skipped.
+                        SetParam_Int(inAnimators, actionPair.ParamName, CurrentPhase(inVessel as Automaton_Modded));
                         continue;
                     case DriverChecks.CurrentPhaseCounter:
-                        SetParam_Int(inAnimators, actionPair.ParamName, CurrentPhaseCounter(null));
+                        SetParam_Int(inAnimators, actionPair.ParamName, CurrentPhaseCounter(inVessel as Automaton_Modded));
                         continue;
                     case DriverChecks.PlayerSquadCount:
                         SetParam_Int(inAnimators, actionPair.ParamName, PlayerSquadCount());
