@@ -52,6 +52,11 @@ public class Effect_GameObjectEnabler : MonoBehaviour
         {
             for (int i = 0; i < myEnablers.Count; i++)
             {
+                if (!myEnablers[i])
+                {
+                    destroyEnablers.Add(myEnablers[i]);
+                    continue;
+                }
                 // secondsTilEnable is multiplied by 60 to match timeInSceneReal's units, so 2
                 // seconds waits 120.
                 if(Game_Manager.timeInSceneReal > myEnablers[i].createdFrame + myEnablers[i].secondsTilEnable * 60f)
@@ -66,7 +71,8 @@ public class Effect_GameObjectEnabler : MonoBehaviour
             {
                 myEnablers.Remove(destroyEnablers[0]);
                 // Only the enabler component is destroyed; its newly active object stays.
-                Destroy(destroyEnablers[0]);
+                if (destroyEnablers[0])
+                    Destroy(destroyEnablers[0]);
                 destroyEnablers.RemoveAt(0);
             }
         }
