@@ -90,7 +90,7 @@ public class Effects_ObjectVisuals
 			for (int b = 0; b < allLocalMats.Length; b++)
 			{
 				allLocalMats[b] = ReturnMaterialCloned(allLocalMats[b]);
-				allLocalMats[b].shader = inShader;
+				if (allLocalMats[b]) allLocalMats[b].shader = inShader;
 			}
 
 			allRenderers[a].sharedMaterials = allLocalMats;
@@ -152,9 +152,10 @@ public class Effects_ObjectVisuals
 		for (int a = 0; a < allRenderers.Length; a++)
 		{
 
-			// Only renderers on affectLayer are recolored. A null entry, which comes from a target
-			// with no Renderer when affectChildren is false, is skipped.
-			if (allRenderers[a] && allRenderers[a].gameObject.layer == affectLayer)
+			// Only renderers on affectLayer are recolored, or all renderers when affectLayer is
+			// -9999. A null entry, which comes from a target with no Renderer when affectChildren
+			// is false, is skipped.
+			if (allRenderers[a] && (affectLayer == -9999 || allRenderers[a].gameObject.layer == affectLayer))
 			{
 				var hmmm = allRenderers[a].sharedMaterials;
 				for(int b = 0; b < hmmm.Length; b++)
@@ -180,7 +181,7 @@ public class Effects_ObjectVisuals
 		// original layers.
 		if (affectLayer > -9999 && changeToLayer != affectLayer)
 		for (int a = 0; a < allRenderers.Length; a++)
-			allRenderers[a].gameObject.layer = changeToLayer;
+			if (allRenderers[a]) allRenderers[a].gameObject.layer = changeToLayer;
 	}
 
 	public static Color ReturnEffectColor(Combatant_Base inDude)
@@ -203,6 +204,7 @@ public class Effects_ObjectVisuals
 			{
 				// Only the first property found is set, checked in the order _MainColor, _Color,
 				// _UnlitColor.
+				if (!r.sharedMaterial) continue;
 				if (r.sharedMaterial.HasProperty("_MainColor"))
 				{
 					r.sharedMaterial = ReturnMaterialCloned(r.sharedMaterial);
