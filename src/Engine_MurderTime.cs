@@ -176,7 +176,7 @@ public class Engine_MurderTime : Toggleable_Progressive
             // A hazard always fires when none is active. Otherwise the chance grows with time
             // since the last hazard and shrinks as more weight is active, with the active weight
             // capped at 1 + 2 × difficulty (for example 5 at difficulty 2).
-            if (totalHazardWeight == 0 || ((totalHazardWeight < 1 + (hazardDifficulty * 2)) && PriteVan.RandomChance(0.01f * Game_Manager.timeScaled * (PriteVan.ScaledTimeSinceFrame(frame_LastHazard) / 200f) / (1f + totalHazardWeight)) && PriteVan.ScaledTimerFrameNotReached(frame_LastHazard, 120)))
+            if (totalHazardWeight == 0 || ((totalHazardWeight < 1 + (hazardDifficulty * 2)) && PriteVan.RandomChance(0.01f * Game_Manager.timeScaled * (PriteVan.ScaledTimeSinceFrame(frame_LastHazard) / 200f) / (1f + totalHazardWeight)) && PriteVan.ScaledTimerFrameReached(frame_LastHazard, 120)))
             {
                 // The pool gives each hazard one slot per free use, so hazards already running
                 // become less likely. Fire allows up to 2 at once and pits up to 4.
