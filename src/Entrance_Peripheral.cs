@@ -24,7 +24,8 @@ public class Entrance_Peripheral : MonoBehaviour
 
     protected virtual void Init()
     {
-        myEntrance = GetComponentInParent<Entrance_Base>();
+        if (!myEntrance)
+            myEntrance = GetComponentInParent<Entrance_Base>();
 
         if (!myEntrance)
         {
