@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using FMODUnity;
@@ -122,7 +123,7 @@ public class Event_ActionFunctions
 		}
 		for (int k = 0; k < list2.Count; k++)
 		{
-			if (!inAction.myParameters.myCharacterPrimary.OnlySquadLeaderGetsSerial)
+			if (!inAction.myParameters.myCharacterPrimary.OnlySquadLeaderGetsSerial || k == 0)
 			{
 				list2[k].SetSerialNumber(inAction.myParameters.myCharacterPrimary.SerialNumber);
 			}
@@ -137,7 +138,7 @@ public class Event_ActionFunctions
 			return true;
 		}
 		Factions factions = ((inAction.myParameters.myCharacterPrimary.Faction == Factions.Any) ? list[0].DefaultFaction : inAction.myParameters.myCharacterPrimary.Faction);
-		(inAction.myParameters.Bool1 ? list2[0].myRoom.ReturnSquadInRoomByTeam(factions, true) : Squad_Main.CreateSquad(inAction.myParameters.myCharacterPrimary.Faction)).AddMembers(list3);
+		(inAction.myParameters.Bool1 ? list2[0].myRoom.ReturnSquadInRoomByTeam(factions, true) : Squad_Main.CreateSquad(factions)).AddMembers(list3);
 		return true;
 	}
 
@@ -1081,7 +1082,7 @@ public class Event_ActionFunctions
 				float[] array3 = new float[list2.Count];
 				for (int j = 0; j < list2.Count; j++)
 				{
-					if (float.TryParse(list2[j], out var result))
+					if (float.TryParse(list2[j], NumberStyles.Float, CultureInfo.InvariantCulture, out var result))
 					{
 						array3[j] = result;
 					}
@@ -1107,7 +1108,7 @@ public class Event_ActionFunctions
 				array2[i] = result2;
 				array[i] = typeof(bool);
 			}
-			else if (text.Contains(".") && float.TryParse(text, out var result3))
+			else if (text.Contains(".") && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var result3))
 			{
 				array2[i] = result3;
 				array[i] = typeof(float);
