@@ -409,7 +409,16 @@ public class Event_Area : Event_Object {
     /// A purpose added at runtime would otherwise miss occupants already inside.
     /// </summary>
     public void ApplyOccupantsToNewPurpose (EventAreaPurpose inPurpose) {
-        foreach (Mobile_Object thisObj in myOccupants) CheckAreaPurpose(inPurpose, thisObj, true);
+        foreach (Mobile_Object thisObj in myOccupants) {
+            CheckAreaPurpose(inPurpose, thisObj, true);
+            if (purposesToComplete.Count > 0) {
+                while (purposesToComplete.Count > 0) {
+                    purposesToComplete[0].CompleteMe(thisObj);
+                    purposesToComplete.RemoveAt(0);
+                }
+                break;
+            }
+        }
     }
     public void LinkToCutscene (Cutscene.Cutscene_Instance inCutscene) {
         LinkedCutscenes.Add(inCutscene);
