@@ -169,8 +169,9 @@ public class Execution_Manager
     private static void RemoveExecute(Dictionary<Source, List<StatCard_Execution>> inDict, StatCard_Execution inExecute)
     {
         // The override is removed because ApplyExecute stores the override, not the card as
-        // passed.
-        inDict[inExecute.mySource].Remove(inExecute.OrOverride());
+        // passed, under the override's own mySource.
+        StatCard_Base.FixForOverride(ref inExecute);
+        inDict[inExecute.mySource].Remove(inExecute);
     }
 
     /// <summary>
