@@ -54,7 +54,7 @@ public class Fixer_InteractiveCloth : MonoBehaviour {
     {
         MeshCollider[] allCols = GetComponents<MeshCollider>();
         if (allCols.Length <= 1) return;
-        for (int a = 0; a < allCols.Length - 1 - 1; a++)
+        for (int a = 0; a < allCols.Length - 1; a++)
         {
             // Passing true permits destroying the component even on an asset.
             DestroyImmediate(allCols[a], true);
