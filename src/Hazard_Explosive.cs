@@ -75,7 +75,8 @@ public class Hazard_Explosive : Destructible_Object
 
         if (Health <= 0)
         {
-            CondemnMe();
+            if (myFrame_BlowUpOn == -1)
+                CondemnMe();
 
             if (inHitData.myDamageSource == DamageSource.Explosion)
             {
