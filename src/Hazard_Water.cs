@@ -84,6 +84,8 @@ public class Hazard_Water : Static_Object
             // Gives back the gravity that ResistOccupant turned off.
             testRB.useGravity = true;
         }
+        else if (testRB && Ragdoll)
+            testRB.useGravity = true;
     }
     private void OnTriggerStay(Collider inCollider)
     {
