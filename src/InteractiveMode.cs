@@ -587,7 +587,7 @@ public class InteractiveMode : MonoBehaviour
 		List<UI_MenuButtons.ButtonInfo> list = new List<UI_MenuButtons.ButtonInfo>();
 		if (currentInteractive.allStagePaths.Count > 0)
 		{
-			list.Add(new UI_MenuButtons.ButtonInfo("Load", Stage_Load));
+			list.Add(new UI_MenuButtons.ButtonInfo("Load", Stage_Load, () => currentInteractive.selectedStage != null));
 		}
 		List<string> list2 = new List<string>();
 		list2.Add("Custom Stages");
