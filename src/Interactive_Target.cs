@@ -159,7 +159,7 @@ public class Interactive_Target : Interactive_Base
     {
         if (!IsFactionValid(inSource.myFaction)) { return false; }
 
-        if (!IsDamageSourceValid(!inSource.AmUnarmed ? DamageSource.Unarmed : (inSource.AmMelee ? DamageSource.Melee : DamageSource.Ranged))) { return false; }
+        if (!IsDamageSourceValid(inSource.AmUnarmed ? DamageSource.Unarmed : (inSource.AmMelee ? DamageSource.Melee : DamageSource.Ranged))) { return false; }
 
         if (!IsDamageTypeValid(inSource.AmRanged ? inSource.ReturnUsedWeapon(0).DamageType : inSource.ReturnUsedWeapon(0).MeleeDamageType)) { return false; }
 
@@ -353,7 +353,7 @@ public class Interactive_Target : Interactive_Base
             return;
         }
 
-        if (LinkedVessel && newState < currentState && inSource)
+        if (LinkedVessel && newState > currentState && inSource)
         {
             for (int i = currentState; i < newState; i++)
             {
