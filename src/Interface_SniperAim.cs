@@ -61,9 +61,9 @@ public class Interface_SniperAim : MonoBehaviour
 
 	public static Interface_SniperAim NewSniper(Target_Object inSource, Target_Object inTarget, Weapon_Stats inRangedStats, bool inAmGrenadeThrow)
 	{
-		// Weapons without heatseek get an area indicator sized by the explosion range, e.g. range
-		// 12 gives scale 2.
-		if (inRangedStats.Heatseek <= 0f)
+		// Weapons without heatseek whose ammo explodes get an area indicator sized by the explosion
+		// range, e.g. range 12 gives scale 2.
+		if (inRangedStats.Heatseek <= 0f && (bool)inRangedStats.AmmoData.myCard_Explosion)
 		{
 			return NewSniper_Area(inSource, inTarget, inRangedStats.AmmoData.myCard_Explosion.Range, inAmGrenadeThrow);
 		}
