@@ -10,9 +10,7 @@ public class Cutscene_Camera : MonoBehaviour
 	void Awake ()
 	{
 		myTransform = transform;
-		// The ?? test ignores Unity's destroyed-object check, so a destroyed but non-null myCam is
-		// kept.
-		myCam = myCam ?? GetComponent<Camera> ();
+		if (!myCam) myCam = GetComponent<Camera> ();
 	}
 	public void SnapCamera ()
 	{

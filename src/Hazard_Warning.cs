@@ -72,7 +72,7 @@ public class Hazard_Warning : MonoBehaviour
         // Starts at zero size so the marker grows toward targetScale once the phase passes 0.
         myTransform.localScale = Vector3.zero;
 
-        myAnimator = myAnimator ?? GetComponent<Animator>();
+        if (!myAnimator) myAnimator = GetComponent<Animator>();
 
         gameObject.SetActive(true);
 

@@ -21,7 +21,10 @@ public class Item_Addon : MonoBehaviour
 	{
 		// Uses a serialized item if assigned, else one on the same object; with neither the addon
 		// removes itself.
-		myItem = myItem ?? GetComponent<Item_Held>();
+		if ( !myItem )
+		{
+			myItem = GetComponent<Item_Held>();
+		}
 		if ( !myItem )
 		{
 			Destroy( this );

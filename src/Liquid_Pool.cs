@@ -22,10 +22,8 @@ public class Liquid_Pool : MonoBehaviour
     public void Init(int inPrints, int inTransfer, Color inColor)
     {
         totalPrints = inPrints; printTransfer = inTransfer; myColor = inColor;
-        // ?? skips Unity's destroyed-object check, so a destroyed but still assigned reference is
-        // kept.
-        myRenderer = myRenderer ?? GetComponent<Renderer>();
-        myCollider = myCollider ?? GetComponent<Collider>();
+        if (!myRenderer) myRenderer = GetComponent<Renderer>();
+        if (!myCollider) myCollider = GetComponent<Collider>();
         if (!amInit && myRenderer)
         {
             MaterialPropertyBlock matBlock = new MaterialPropertyBlock();
