@@ -169,17 +169,24 @@ public class Item_Armor : Item_Main {
             if (smr.GetComponent<Cloth>() == null) {
                 Material[] mats = smr.sharedMaterials;
                 Mesh mesh = smr.sharedMesh;
-                // Destroy is deferred to the end of the frame, so smr can still be read below.
-                Destroy(smr);
-                MeshFilter mf = smr.gameObject.AddComponent<MeshFilter>();
-                mf.sharedMesh = mesh;
-                MeshRenderer mr = smr.gameObject.AddComponent<MeshRenderer>();
-                mr.sharedMaterials = mats;
+                GameObject go = smr.gameObject;
+                MaterialPropertyBlock[] mpbs = null;
                 if (smr.HasPropertyBlock()) {
-                    MaterialPropertyBlock mpb = new MaterialPropertyBlock();
-                    for (int a = 0; a < mr.sharedMaterials.Length; a++) {
-                        smr.GetPropertyBlock(mpb, a);
-                        mr.SetPropertyBlock(mpb, a);
+                    mpbs = new MaterialPropertyBlock[mats.Length];
+                    for (int a = 0; a < mats.Length; a++) {
+                        mpbs[a] = new MaterialPropertyBlock();
+                        smr.GetPropertyBlock(mpbs[a], a);
+                    }
+                }
+                // The skinned renderer is removed at once so the MeshRenderer can be added.
+                DestroyImmediate(smr);
+                MeshFilter mf = go.AddComponent<MeshFilter>();
+                mf.sharedMesh = mesh;
+                MeshRenderer mr = go.AddComponent<MeshRenderer>();
+                mr.sharedMaterials = mats;
+                if (mpbs != null) {
+                    for (int a = 0; a < mpbs.Length; a++) {
+                        mr.SetPropertyBlock(mpbs[a], a);
                     }
                 }
             }
@@ -209,7 +216,7 @@ public class Item_Armor : Item_Main {
         // Otherwise the bones are remapped by name to the default order; a slot with no match
         // stays null.
         Transform[] newBones = new Transform[inNewSR.bones.Length];
-        for (int a = 0; a < inNewSR.bones.Length;a++) {
+        for (int a = 0; a < inNewSR.bones.Length && a < newBoneOrder.Length;a++) {
             if(newBoneOrder[a] != null){
                 for (int b = 0; b < orderedBones.Length; b++) {
                     if (orderedBones[b] != null && newBoneOrder[a].name == orderedBones[b].name) newBones[a] = orderedBones[b];
