@@ -390,8 +390,8 @@ public class Item_Held : Item_Main
             if (!myCard)
             {
                 Debug.Log("<color=red> Did not create held item with broken Stat Card Link:</color><color=white>" + inWeaponData.myCardName + "</color> (aka " + inWeaponData.myName + ")");
-                // A missing stat card returns null, and the CreateHeld callers do not check for
-                // it.
+                // A missing stat card returns null, and the CreateHeld callers return null in
+                // turn.
                 return null;
             }
         }
@@ -426,6 +426,7 @@ public class Item_Held : Item_Main
     {
         //Instantiate Reference Object
         Item_Held myWeapon = CreateHeld_Local(inWeaponData, inStart, inRotation, inRoom);
+        if (!myWeapon) return null;
 
         //Apply data and return
         if (inAmMenuItem) myWeapon.SetAsMenuObject(inWeaponData);
@@ -447,6 +448,7 @@ public class Item_Held : Item_Main
     {
         //Instantiate Reference Object
         Item_Held myWeapon = CreateHeld_Local(inWeaponData, inStart, inRotation, inRoom);
+        if (!myWeapon) return null;
 
         //Apply data and return
         myWeapon.SetAsSecondaryObject();
