@@ -125,7 +125,7 @@ public class Item_Held_Chain : Item_Held {
 		myFrame_Swing = -1f;
 		ResetChain();
 		//	Drop the chain
-		SetChainConnection( myRoom.allItems.transform );
+		SetChainConnection( myRoom ? myRoom.allItems.transform : myTransform );
 	}
 
 	/// <summary>
