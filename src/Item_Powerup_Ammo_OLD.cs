@@ -26,7 +26,7 @@ public class Item_Powerup_Ammo_OLD : Item_Powerup
         // The card's reference object must be an Item_Powerup_Ammo_OLD; otherwise the cast yields
         // null and the next line throws.
         returnItem = inAmmo.GenerateRefObj(inPos, inRot) as Item_Powerup_Ammo_OLD;
-        returnItem.Init(inRoom, null);
+        returnItem.Init(inRoom, returnItem.myCard);
         returnItem.name = "Ammo_" + inAmmo.name + "_" + inAmount;
         returnItem.ammoCount = inAmount;
         returnItem.myAmmo = inAmmo;
