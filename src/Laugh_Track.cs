@@ -319,11 +319,12 @@ public class Laugh_Track : MonoBehaviour
         if (amLocked)
             PlayAudienceEffect(AudienceReaction.ApplauseBig, true);
 
-        // The text is read from sayLine when the line is spoken, not from inLine. A later unlocked
-        // call made during the delay can replace it.
-        UI_Narration.NarrateLine(currentLaughTrack.Host.ReturnMyCreatedChar(), currentLaughTrack.sayLine, VoiceTypes.Laugh, true);
+        // The text spoken is the line this call was given, so a later call made during the delay
+        // cannot replace it.
+        UI_Narration.NarrateLine(currentLaughTrack.Host.ReturnMyCreatedChar(), inLine, VoiceTypes.Laugh, true);
 
-        currentLaughTrack.narrationLocked = false;
+        if (amLocked)
+            currentLaughTrack.narrationLocked = false;
     }
 
     string sayLine;
