@@ -37,7 +37,7 @@ public class LaunchParameters_Manager : MonoBehaviour
             text += "\n  > ";
             // Dashes are stripped anywhere in the argument, so "-nosplash" and "--nosplash" both
             // match; matching is case-sensitive and the executable path usually fails.
-            if (System.Enum.TryParse(param.Replace("-", ""), out Params thisParam))
+            if (System.Enum.TryParse(param.Replace("-", ""), out Params thisParam) && thisParam.ToString() == param.Replace("-", ""))
             {
                 AllParams.Add(thisParam);
                 text += "[SUCCESS]";
