@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -43,6 +44,7 @@ public class Market_Main {
     TierList_Wizard?.Clear();
     TierList_Hair?.Clear();
     TierList_Fence?.Clear();
+    TierList_Ranged = null;
   }
 
   public static void DefineItemListsByTier() {
@@ -545,7 +547,7 @@ public class Market_Main {
     /// Items that are not Item_Data are mirrored as null.
     /// </summary>
     public void AddItem    (DataObject              inItem ) { myContents.Add(inItem); if (linkedInventory != null) { linkedInventory.AddItem(inItem as Item_Data); } }
-    public void AddItems   (IEnumerable<DataObject> inItems) { myContents.AddRange(inItems); if (linkedInventory != null) { linkedInventory.AddItems(inItems as HashSet<Item_Data>); } }
+    public void AddItems   (IEnumerable<DataObject> inItems) { myContents.AddRange(inItems); if (linkedInventory != null) { linkedInventory.AddItems(new HashSet<Item_Data>(inItems.OfType<Item_Data>())); } }
     public void RemoveItem (DataObject              inItem ) { myContents.Remove(inItem); if (linkedInventory != null) { linkedInventory.RemoveItem(inItem as Item_Data); } }
   }
 }
