@@ -169,7 +169,7 @@ public class Mission_Manager : MonoBehaviour
             // it is being enumerated.
             foreach (ObjectiveRefStorage objective in ObjectivesByCondition[inType])
             {
-                if (Event_Manager.TrackAndConfirmConditions("Mission Objective", inType, objective.myObjective.Conditions_Completion, inParameters))
+                if (!ObjectivesToRemove.Contains(objective) && Event_Manager.TrackAndConfirmConditions("Mission Objective", inType, objective.myObjective.Conditions_Completion, inParameters))
                     ObjectiveComplete(objective.myProgressTracker, objective);
             }
             
