@@ -215,7 +215,12 @@ public class Music_Manager
         if (thisTrack.amPlaying)
             thisTrack.SaveCurrentAsPrevious();
         else
+        {
             thisTrack.StopPreviousTrack();
+            thisTrack.currentTrack.stop(STOP_MODE.IMMEDIATE);
+            thisTrack.currentTrack.release();
+            thisTrack.currentTrack.clearHandle();
+        }
 
 
         try
