@@ -16,7 +16,7 @@ public class ObjectiveIndicator : MonoBehaviour {
     public static ObjectiveIndicator CreateIndicator(Transform inClingObj, Sprite inSprite, Vector3 inFloating) {
         var newObjTemp = Object.Instantiate(Resources.Load("UI/UI_ObjectiveIndicator_Use")) as GameObject;
         var newObj = newObjTemp.AddComponent<ObjectiveIndicator>();
-        newObj.name = inSprite.name + "_" + inClingObj.name;
+        newObj.name = (inSprite ? inSprite.name : "") + "_" + inClingObj.name;
         newObj.floating = inFloating;
         newObj.clingObject = inClingObj;
 
