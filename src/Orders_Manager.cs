@@ -897,14 +897,14 @@ public class Orders_Manager
                 }
             }
         }
-        // Each pass calls OrderComplete, which always drops the front of the queue rather than the
-        // matched order, so this removes as many leading orders as were matched; clearing
-        // persistent and repeating first keeps a looping front order from being re-added at the
-        // end.
+        // Each pass removes the matched order, going through OrderComplete when it is the front
+        // of the queue; clearing persistent and repeating first keeps a looping front order from
+        // being re-added at the end.
         while (removeOrders.Count > 0)
         {
             removeOrders[0].persistent = removeOrders[0].repeating = false;
-            OrderComplete(inChar, inUrgency);
+            if (inChar.myOrders[inUrgency][0] == removeOrders[0]) OrderComplete(inChar, inUrgency);
+            else inChar.myOrders[inUrgency].Remove(removeOrders[0]);
             removeOrders.RemoveAt(0);
         }
     }
@@ -930,14 +930,14 @@ public class Orders_Manager
                 }
             }
         }
-        // Each pass calls OrderComplete, which always drops the front of the queue rather than the
-        // matched order, so this removes as many leading orders as were matched; clearing
-        // persistent and repeating first keeps a looping front order from being re-added at the
-        // end.
+        // Each pass removes the matched order, going through OrderComplete when it is the front
+        // of the queue; clearing persistent and repeating first keeps a looping front order from
+        // being re-added at the end.
         while (removeOrders.Count > 0)
         {
             removeOrders[0].persistent = removeOrders[0].repeating = false;
-            OrderComplete(inChar, inUrgency);
+            if (inChar.myOrders[inUrgency][0] == removeOrders[0]) OrderComplete(inChar, inUrgency);
+            else inChar.myOrders[inUrgency].Remove(removeOrders[0]);
             removeOrders.RemoveAt(0);
         }
     }
