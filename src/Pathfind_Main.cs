@@ -241,19 +241,18 @@ public class Pathfind_Main {
 		
 		Vector3 startPoint = inChar.Position;
 		bool ableToMakeSimplePath = !inTarget || inTarget.myRoom == inChar.myRoom;
-		// Operator precedence makes this a single conditional: when the room test fails and the
-		// purpose is Pickup, the plain CheckForSimplePath branch still runs. For pickups the
+		// A failed room test skips the simple path checks entirely. For pickups the
 		// sphere test stops short of the item by the pickup distance, so the item itself does not
 		// block the line.
-		ableToMakeSimplePath = ableToMakeSimplePath && inPurpose == PathPurpose.Pickup ? CheckForSimplePath(inChar, startPoint, endPoint, Vector3.MoveTowards(endPoint, startPoint, ReturnPickupDistance(inChar, inTarget as Item_Main))) : CheckForSimplePath(inChar, startPoint, endPoint);
+		ableToMakeSimplePath = ableToMakeSimplePath && (inPurpose == PathPurpose.Pickup ? CheckForSimplePath(inChar, startPoint, endPoint, Vector3.MoveTowards(endPoint, startPoint, ReturnPickupDistance(inChar, inTarget as Item_Main))) : CheckForSimplePath(inChar, startPoint, endPoint));
 		if(!ableToMakeSimplePath){
 			inChar.AssignClosestNode(true);
 			check_StartNode = inChar.myClosestNode ? inChar.myClosestNode : ReturnClosestNode(inChar.myRoom.myNodes, null, startPoint + pathfind_CheckHeight);
 			check_EndNode = inTarget && inTarget.myClosestNode ? inTarget.myClosestNode : ReturnClosestNode((inTarget ? inTarget : inChar).myRoom.myNodes, null, endPoint + pathfind_CheckHeight);
 			if(ConfirmNodeReachableWithoutDoor(check_StartNode, check_EndNode)){
 				inChar.SetWaypointPath(ReturnPath(check_StartNode, check_EndNode, endPoint, false));
-			}else{
-				CreatePathMission_OutsideRoom(inChar, inTarget ? inTarget.myRoom : inChar.myRoom, endPoint, pathLock);
+			}else if(!CreatePathMission_OutsideRoom(inChar, inTarget ? inTarget.myRoom : inChar.myRoom, endPoint, pathLock)){
+				ClearWaypointsAndTarget(inChar);
 			}
 		}
 
@@ -599,10 +598,12 @@ public class Pathfind_Main {
 		Vector3 waypointPointAvoidMid = charPos + (waypointPoint - charPos) * 0.5f;
 		Vector3 waypointPointAvoidRight = waypointPointAvoidMid + startWaypointDir * (charPos - waypointPointAvoidMid).magnitude;
 		Vector3 attemptLocation = waypointPointAvoidRight;
+		int probeSteps = 0;
 		
 		// Moves the probe back toward the midpoint by a quarter step each time until it points
-		// within inDot of the avoid direction; reaching that means no point was found.
-		while(Vector3.Dot((attemptLocation - charPos).normalized, (avoidLocation - charPos).normalized) < inDot){
+		// within inDot of the avoid direction or passes the midpoint; reaching either means no
+		// point was found.
+		while(Vector3.Dot((attemptLocation - charPos).normalized, (avoidLocation - charPos).normalized) < inDot && probeSteps <= 4){
 			Debug.DrawRay(attemptLocation, Vector3.up, new Color(1f, 1f, 0f, 0.3f), 0.5f);
 			RaycastHit hitInfo;
 			// A probe counts only if there is terrain beneath it and nothing on the Terrain layer
@@ -616,6 +617,7 @@ public class Pathfind_Main {
 				return true;
 			}else{
 				attemptLocation += (waypointPointAvoidMid - waypointPointAvoidRight) * 0.25f;
+				probeSteps++;
 			}
 		}
 		
@@ -726,7 +728,7 @@ public class Pathfind_Main {
 						
 						winningDoor = thisEntr;
 					}
-				}else if(!Physics.Raycast(checkDoorLocation, checkPoint - checkDoorLocation, rank, Path_Node.hitLayers) && rank < doorWinning){
+				}else if(!Physics.Raycast(checkDoorLocation, checkPoint - checkDoorLocation, Mathf.Sqrt(rank), Path_Node.hitLayers) && rank < doorWinning){
 					doorWinning = rank;
 					
 					winningDoor = thisEntr;
