@@ -191,7 +191,7 @@ public class Person_Repository : Useable_Object
         // With no enter animation the character finishes entering at once.
         if (PlayAnimationAndState(inChar, myEnterAnimation, Catalog_Animations.OverrideStates.Entering, true))
         {
-            inChar.SetSnap(EnterPoint);
+            inChar.SetSnap(ReturnEnterPointObject());
             inChar.myAnimator.SetFacingGoal(ReturnEnterPointObject().forward);
             inChar.SetFrozen(true);
             // Snaps, faces and freezes the character at the enter point while the enter animation
