@@ -118,7 +118,7 @@ public class Platform_CharacterSticker : Mobile_Object
         }
         else if (!CharactersOnly)
         {
-            if (thisRB.tag == "CharacterPart") { return; }
+            if (inTransform.tag == "CharacterPart") { return; }
 
             if (!CharactersOnly && inTransform.parent == myRiderContainer)
             {
