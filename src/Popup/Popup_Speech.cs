@@ -140,6 +140,11 @@ namespace Popup
                 EndPopup();
             }
 
+            if (!mySource && (amSmall || !Cam_Main.FocalCharacter_Global))
+            {
+                return;
+            }
+
             if (amSmall)
             {
                 // A small popup hovers 2 units above its source and 1 unit toward the screen
