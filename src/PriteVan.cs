@@ -336,10 +336,10 @@ public static class PriteVan
         int n = list.Count;
         while (n > 1)
         {
-            byte[] box = new byte[1];
+            byte[] box = new byte[4];
             do provider.GetBytes(box);
-            while (!(box[0] < n * (Byte.MaxValue / n)));
-            int k = (box[0] % n);
+            while (!(BitConverter.ToUInt32(box, 0) < (uint)n * (UInt32.MaxValue / (uint)n)));
+            int k = (int)(BitConverter.ToUInt32(box, 0) % (uint)n);
             // Fisher-Yates: swaps a random pick from the first n into the last slot, then shrinks
             // n.
             n--;
