@@ -1227,11 +1227,13 @@ public partial class Room_Main : Static_Object
 
 	public void SuckFactionIntoWave(Factions inFaction, WaveContainer inWave)
 	{
-		// Every occupant is assigned to the wave regardless of inFaction, and the cast throws for
-		// occupants that are not Combatant_Base.
+		// Only combatant occupants of inFaction outside the player squad are assigned to the wave.
 		foreach (Target_Object myOccupant in myOccupants)
 		{
-			((Combatant_Base)myOccupant).myWave = inWave;
+			if (myOccupant.myFaction == inFaction && (bool)myOccupant.myType_Combatant && !Squad_Main.AmPlayerSquad(myOccupant.MySquad))
+			{
+				myOccupant.myType_Combatant.myWave = inWave;
+			}
 		}
 	}
 
