@@ -51,8 +51,10 @@ public class Saves_Manager
 	public static bool CheckExists_PlayerLog( GameModes inGameMode )
 	{
 		// return true if a player log exists for game mode and the last player career in it exists
-		return CheckExists_GeneralData( Saves_SteamCloud.FileDirectory_SteamUser() + FileDirectory_PlayerLog(), FileNameAndType_PlayerLog( inGameMode ) ) && 
-			CheckCareerExists( inGameMode, Load_PlayerLog( inGameMode ).lastPlayedCareer );
+		if (CheckExists_GeneralData( Saves_SteamCloud.FileDirectory_SteamUser() + FileDirectory_PlayerLog(), FileNameAndType_PlayerLog( inGameMode ) ) == false)
+			return false;
+		PlayerLog log = Load_PlayerLog( inGameMode );
+		return log != null && CheckCareerExists( inGameMode, log.lastPlayedCareer );
 	}
 
 
@@ -293,8 +295,11 @@ public class Saves_Manager
 	}
 
 	//Normal Save for non integrated savefile things... like options, music customization etc.
+	private static bool lastGeneralDataSaved;
+
 	public static void Save_GeneralData<T>( T inObjectToSave, string inFolder, string inFilename )
 	{
+		lastGeneralDataSaved = false;
 		//Get paths
 		if(inObjectToSave == null){
 		// Don't save a null save!!
@@ -327,6 +332,7 @@ public class Saves_Manager
 			//Replace real file path with the local one because we know it worked...
 			File.Delete(trueFilePath);
 			File.Move(tempTrueFilePath,trueFilePath);
+			lastGeneralDataSaved = true;
 		}
 	}
 
@@ -449,6 +455,11 @@ public class Saves_Manager
 		{
 			Debug.LogError("<color=red>Error saving " + inCareer.uniqueID + " career!</color>\n" + 
 				e + "\n" + "<color=red>____________________________________</color>");
+			return false;
+		}
+
+		if (lastGeneralDataSaved == false)
+		{
 			return false;
 		}
 
