@@ -91,13 +91,15 @@ public class Saves_SteamCloud{
 
                     if (path.Contains(".log"))
                     {
-                        Saves_Manager.PlayerLog deserializedFile = formatter.Deserialize(memoryStream) as Saves_Manager.PlayerLog;
+                        Saves_Manager.PlayerLog deserializedFile = null;
+                        try { deserializedFile = formatter.Deserialize(memoryStream) as Saves_Manager.PlayerLog; } catch (Exception) { }
                         if (deserializedFile == null) { Debug.LogWarning("Problem with <color=red>PlayerLog</color> type for " + path); continue; }
                         Saves_Manager.Save_GeneralData_NoTest(deserializedFile, Application.persistentDataPath + "/" + SteamUser.GetSteamID().ToString() + "/" + path);
                     }
                     else if (path.Contains(".car"))
                     {
-                        Career_Data deserializedFile = formatter.Deserialize(memoryStream) as Career_Data;
+                        Career_Data deserializedFile = null;
+                        try { deserializedFile = formatter.Deserialize(memoryStream) as Career_Data; } catch (Exception) { }
                         if (deserializedFile == null) { Debug.LogWarning("Problem with <color=red>Career</color> type for " + path); continue; }
                         if (CheckCareerSaveForDiscrepency(deserializedFile) == true)
                         {
