@@ -216,8 +216,15 @@ public class Spawn_Randomizer : MonoBehaviour
 
         frame_LastSpawn = Game_Manager.timeInSceneScaled;
 
-        if (Spawn_Manager.SpawnCharacterInRoom(failedSpawnCharacters[0], myRoom, Controller_Base.ControllerType.NPC))
+        Combatant_Base spawnedMember = Spawn_Manager.SpawnCharacterInRoom(failedSpawnCharacters[0], myRoom, Controller_Base.ControllerType.NPC);
+        if (spawnedMember)
+        {
             failedSpawnCharacters.RemoveAt(0);
+            Controller_Base.SetAlertStatus(spawnedMember.myController, StartAlert);
+            spawnedMember.actNormalWhileOffCamera = true;
+            if (InvincibleUnits)
+                spawnedMember.MakeInvincible();
+        }
     }
 
     /// <summary>
