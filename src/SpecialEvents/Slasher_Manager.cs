@@ -919,7 +919,7 @@ namespace SpecialEvents
         /// </summary>
         private Vector3 ReturnSpawnPosition()
         {
-            Vector3 spawnVector = activeSlasher ? (Controller_Base.PlayerOne.Position - activeSlasher.Position).normalized : Controller_Base.PlayerOne.Position + PriteVan.randFacingVect();
+            Vector3 spawnVector = activeSlasher ? (Controller_Base.PlayerOne.Position - activeSlasher.Position).normalized : PriteVan.randFacingVect();
             spawnVector = Vector3.RotateTowards(spawnVector, -spawnVector, Mathf.Deg2Rad * PriteVan.randNum(-110, 110), 999) * 25;
             Debug.DrawRay(Controller_Base.PlayerOne.Position, Vector3.up * 5, Color.magenta, 5);
             Debug.DrawRay(Controller_Base.PlayerOne.Position + Vector3.up * 5, spawnVector, Color.magenta, 5);
