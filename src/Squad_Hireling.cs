@@ -514,11 +514,12 @@ public class Squad_Hireling
 	{
 		foreach (StatCard_Skill boughtSkill in inChar.mySkills_Cards)
 		{
-			// Only logs the missing prerequisite key. The lookup that follows still indexes the
-			// dictionary, which throws for a missing key.
+			// Logs the missing prerequisite key and skips the skill, since indexing the
+			// dictionary would throw for a missing key.
 			if (!Catalog_Skills.skillsByPrereq_Core.ContainsKey(boughtSkill))
 			{
 				Debug.Log("Error! " + boughtSkill, boughtSkill);
+				continue;
 			}
 
 			foreach (StatCard_Skill potentialSkill in Catalog_Skills.skillsByPrereq_Core[boughtSkill])
