@@ -224,8 +224,11 @@ public class Squad_Main
 		{
 			UI_Game.AddSpritelessSquadmate(inChar);
 		}
-		// Assigned even when linkedCareer is null, which clears any career the member had.
-		inChar.myCareer = linkedCareer;
+		// Assigned only when linkedCareer is set, so a member keeps its own career otherwise.
+		if(linkedCareer != null)
+		{
+			inChar.myCareer = linkedCareer;
+		}
 	}
 
 	public void AddMembers(Char_Data[] inChars)
