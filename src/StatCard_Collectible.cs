@@ -16,8 +16,10 @@ public class StatCard_Collectible : StatCard_Item
 	protected override MonoBehaviour ReturnRefObjComponent(GameObject inObj)
 	{
 		// Reuses an existing Item_Main and adds Item_Collectible only when none is present.
-		return inObj.GetComponent<Item_Main>()
-			?? inObj.AddComponent<Item_Collectible>();
+		Item_Main existing = inObj.GetComponent<Item_Main>();
+		if (existing != null)
+			return existing;
+		return inObj.AddComponent<Item_Collectible>();
 	}
 
 	#endregion
