@@ -22,16 +22,20 @@ public class StatCard_SkillGroup : StatCard_Base
         // forever.
         while (debugCheck.Count > 0)
         {
-            debugChecked.UnionWith(StatCard_Skill.ReturnCardsFromSkills(new List<SkillsList>(debugCheck[0].Skills)));
-            if (debugCheck[0].BorrowedGroups.Length > 0)
+            StatCard_SkillGroup currentGroup = debugCheck[0];
+            debugCheck.RemoveAt(0);
+            if (!checkedGroups.Add(currentGroup))
             {
-                debugCheck.AddRange(debugCheck[0].BorrowedGroups);
-                // Newly queued groups that were already checked are dropped before the current one
+                continue;
+            }
+            debugChecked.UnionWith(StatCard_Skill.ReturnCardsFromSkills(new List<SkillsList>(currentGroup.Skills)));
+            if (currentGroup.BorrowedGroups.Length > 0)
+            {
+                debugCheck.AddRange(currentGroup.BorrowedGroups);
+                // Newly queued groups that were already checked are dropped after the current one
                 // is marked.
                 debugCheck.RemoveAll(o => checkedGroups.Contains(o));
             }
-            checkedGroups.Add(debugCheck[0]);
-            debugCheck.RemoveAt(0);
         }
 
         List <StatCard_Skill> myCards = new List<StatCard_Skill>();
