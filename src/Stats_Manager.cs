@@ -598,9 +598,9 @@ public class Stats_Manager
 
     public static float ReturnSkewedAcroXP(float inVal, Target_Object inEarner)
     {
-        // The result depends only on the earner's acrobatic skill; inVal does not enter it. Skill
+        // inVal is scaled by a factor that depends only on the earner's acrobatic skill. Skill
         // 0 gives lerp(4, 1, 0.5) = 2.5, skill 3 gives 1.0, and higher skill tends towards 0.5.
-        return Mathf.Lerp(4f / (1 + inEarner.coreSkill_Acrobatic), 1f, 0.5f);
+        return inVal * Mathf.Lerp(4f / (1 + inEarner.coreSkill_Acrobatic), 1f, 0.5f);
     }
 
     /// <summary>
