@@ -213,6 +213,9 @@ public class Steam_Achievements : MonoBehaviour
             
         Init();
 
+        if (!Debug.isDebugBuild)
+            return;
+
         // Left Alt gives 10000; otherwise 5 or 25 with Left Control, times 10 with Left Shift, so
         // Control+Shift gives 250.
         int tempAmount = Input.GetKey(KeyCode.LeftAlt) ? 10000 : (Input.GetKey(KeyCode.LeftControl) ? 25 : 5) * (Input.GetKey(KeyCode.LeftShift) ? 10 : 1);
@@ -350,7 +353,8 @@ public class Steam_Achievements : MonoBehaviour
             SteamUserStats.StoreStats(); // Don't forget to actually store
         }
 
-        CheckAchievement(inAchievement);
+        if (Values_Achievements.ContainsKey(inAchievement))
+            CheckAchievement(inAchievement);
     }
 
 
