@@ -50,7 +50,7 @@ namespace SubClass
             {
                 transform.localScale = Vector3.Lerp(transform.localScale, new Vector3(0, 1, 1), 0.05f * Game_Manager.timeScaled);
             }
-            if (myPhase == 1 && transform.localScale.y <= 0.005f)
+            if (myPhase == 1 && transform.localScale.x <= 0.005f)
             {
                 Destroy(gameObject);
             }
