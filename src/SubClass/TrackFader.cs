@@ -72,6 +72,7 @@ namespace SubClass
 					this.myTrack.StopPreviousTrack();
 					return;
 				}
+				return;
 			}
 			else if (!this.myTrack.currentTrack.isValid())
 			{
