@@ -221,7 +221,7 @@ public class Target_Main : MonoBehaviour
 				return (false);
 
 			case TargetType.Beam:
-				return Stats_Manager.HaveSkill(inChar, SkillsList.AimAssist);
+				return inChar && Stats_Manager.HaveSkill(inChar, SkillsList.AimAssist);
 
 			case TargetType.RayHitChars:
 			case TargetType.FloorProxim:
@@ -356,7 +356,7 @@ public class Target_Main : MonoBehaviour
 		visibleTargetUI = inVisible;
 		for (int i = 0; i < allTargets.Count; i++)
 		{
-			allTargets[i].ToggleTargetVisible(allTargets[i].amEnabled && inVisible);
+			allTargets[i].ToggleTargetVisible(inVisible);
 			//pair with healthbar
 			if (allTargets[i].myLinkedCombatant.myHealthUI && allTargets[i].myLinkedCombatant.myHealthUI.AmPlayer())
 			{
@@ -414,6 +414,10 @@ public class Target_Main : MonoBehaviour
 	//call by previous
 	public void SweetSpot_Reconfigure() //update barrel to character distance
 	{
+		if (!myLinkedCombatant)
+		{
+			return;
+		}
 		Weapon_Stats usedWeapon = myLinkedCombatant.ReturnUsedWeapon();
 		bool validWeapon = WeaponIsSweetSpotValid(usedWeapon);
 		ResetSweetSpotVisible(validWeapon);
