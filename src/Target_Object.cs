@@ -1699,9 +1699,9 @@ public class Target_Object : Mobile_Object
 	{
 		leapHeightMult = heightMult;
 		// A target outside a box of twice the cap is clamped to capMaxDistance. The clamped value
-		// is the offset alone, not offset plus position, so it becomes a point near the origin.
+		// is the offset added to the current position.
 		if (!PriteVan.CheckInBox(inLeapTo, myTransform.position, capMaxDistance * 2f))
-			inLeapTo = (inLeapTo - myTransform.position).normalized * Mathf.Min(capMaxDistance, (inLeapTo - myTransform.position).magnitude);
+			inLeapTo = myTransform.position + (inLeapTo - myTransform.position).normalized * Mathf.Min(capMaxDistance, (inLeapTo - myTransform.position).magnitude);
 		leapTo = inLeapTo;
 		myAnimator.SetFacingGoal(leapTo - myTransform.position);
 		// The Lite state change avoids the overrides SetState may run, which lets the leap keep
@@ -2352,7 +2352,7 @@ public class Target_Object : Mobile_Object
 		{
 			if (attacker && attacker.myController.AmType_NPC())
 			{
-				if (onlyIfHaveNoKillTarget && attacker.myKiller)
+				if (onlyIfHaveNoKillTarget && attacker.myController.myKillTarget)
 					continue;
 				if (Combat_Manager.FactionIsAttackable(attacker, this) && MySquad != attacker.MySquad)
 				{
