@@ -81,7 +81,7 @@ public class Target_Selector : MonoBehaviour
     }
 	public void EndMe()
     {
-		if (followObj)
+		if (followObj && followObj.mySelectionRing == this)
         {
 			// Clearing the reference lets the next CreateOrSetSelector build a new ring.
 			followObj.mySelectionRing = null;
