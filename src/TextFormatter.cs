@@ -451,7 +451,7 @@ public class TextFormatter
                 continue;
             }
 
-            int lastIndexes = inString.IndexOf("]");
+            int lastIndexes = inString.IndexOf("]", firstIndexes);
             if (lastIndexes == -1)
             {
                 returnString += inString;
