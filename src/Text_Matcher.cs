@@ -19,9 +19,12 @@ public class Text_Matcher : MonoBehaviour
 		myText = gameObject.GetComponent<Text>();
 		if (!myText || !LinkedText)
 		{
-			// Removes only this component when either Text is missing, so Update never runs
-			// against null.
-			Destroy(this);
+			// Removes only this component in play mode when either Text is missing; Update
+			// skips matching while either is null.
+			if (Application.isPlaying)
+			{
+				Destroy(this);
+			}
 			return;
 		}
 		MatchText();
@@ -29,6 +32,10 @@ public class Text_Matcher : MonoBehaviour
 
 	void Update()
 	{
+		if (!myText || !LinkedText)
+		{
+			return;
+		}
 		MatchText();
 	}
 

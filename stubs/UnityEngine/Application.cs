@@ -25,6 +25,7 @@ namespace UnityEngine
 
 		// A release player.
 		public static bool isEditor => false;
+		public static bool isPlaying => true;
 
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
