@@ -62,7 +62,7 @@ public class Toggleable_Unique_GestaltChase : Mobile_Object
 			// A cart can be chosen if it has carts left and is not playing its Destroyed state. A
 			// cart with only one segment left also needs cart index 1 to still have carts, so the
 			// list needs at least 2 entries.
-			validCarts = mineCarts.FindAll((Toggleable_Unique_Minecart o) => (o.ReturnHaveCarts() && (o.CartsLeft > 1 || o == mineCarts[1] || mineCarts[1].ReturnHaveCarts())) && o.myAnimator.GetCurrentAnimatorStateInfo(0).fullPathHash != Animator.StringToHash("Destroyed"));
+			validCarts = mineCarts.FindAll((Toggleable_Unique_Minecart o) => (o.ReturnHaveCarts() && (o.CartsLeft > 1 || o == mineCarts[1] || mineCarts[1].ReturnHaveCarts())) && o.myAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash != Animator.StringToHash("Destroyed"));
 			if (validCarts.Count != 0)
 			{
 				targetCart = PriteVan.RandomElement(validCarts);
