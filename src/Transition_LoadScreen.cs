@@ -190,17 +190,16 @@ public class Transition_LoadScreen : MonoBehaviour { //This is a Component for a
 		}
 		
 		StatCard_CustomCampaign tCampaign;
-		// Custom campaign tips are added only when the career returns a campaign that has a tip
-		// list.
-		if(Game_Manager.currentGameMode == GameModes.Custom && Game_Manager.currentCareer != null && Game_Manager.currentCareer.GetCampaign(out tCampaign) && tCampaign.LoadScreenTips != null) {
+		// Custom campaign tips are added only when the career returns a campaign that has a
+		// non-empty tip list.
+		if(Game_Manager.currentGameMode == GameModes.Custom && Game_Manager.currentCareer != null && Game_Manager.currentCareer.GetCampaign(out tCampaign) && tCampaign.LoadScreenTips != null && tCampaign.LoadScreenTips.Any()) {
 			allHelp.AddRange(tCampaign.LoadScreenTips);
 			HeaderByIndex.Add(allHelp.Count, tCampaign.ShortName);
 		}
 		
 		if(Stage_Manager.currentStage && Stage_Manager.currentStage.LoadScreenTips.Length > 0) {
 			allHelp.AddRange(Stage_Manager.currentStage.LoadScreenTips);
-			// If a stage section ends at the same count as an earlier section, for example a
-			// custom campaign with an empty tip list, Dictionary.Add throws on the duplicate key.
+			// Every section added here has at least one tip, so each end index is a new key.
 			HeaderByIndex.Add(allHelp.Count, Stage_Manager.currentStage.FullName);
 		}
 	}
