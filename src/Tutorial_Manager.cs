@@ -420,8 +420,8 @@ public class Tutorial_Manager : MonoBehaviour
         {
         if (inHit.mySource && inHit.mySource.myMeleeAction == MeleeAction.PowerAttack)
             {
-            // Same pairing for victims 2 and 3.
-            linkedVictim[linkedVictim[2].ReturnMyCreatedChar() == inDude ? 3 : 2].ReturnMyCreatedChar().KillMe();
+            // Same pairing for victims 3 and 4.
+            linkedVictim[linkedVictim[3].ReturnMyCreatedChar() == inDude ? 4 : 3].ReturnMyCreatedChar().KillMe();
             return true;
             }
         return false;
