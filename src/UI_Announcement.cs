@@ -222,7 +222,9 @@ public class UI_Announcement : TimedEvent { //Component for Assets/Resources/UI/
     /// Clears only the queued announcements; any that are showing run to their end.
     /// </summary>
     public static void ClearAllAnnouncements() {
-        pendingAnnouncements.Clear();
+        foreach(List<AnnouncementData> eachList in pendingAnnouncements.Values) {
+            eachList.Clear();
+        }
     }
 	
 	private void CreateTestAnnouncement() {
