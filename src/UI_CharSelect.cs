@@ -254,8 +254,8 @@ public class UI_CharSelect : MonoBehaviour
         allCharacterUI = new List<UI_Character>();
         UI_Character newChar = null;
         // Null entries get no UI. If any entry is skipped, or a broken one is destroyed,
-        // allCharacterUI and allCharacterData stop lining up by index. Select and delete read
-        // allCharacterData[selected], while display reads allCharacterUI[selected].
+        // allCharacterUI and allCharacterData stop lining up by index. Select, delete and display
+        // all read allCharacterUI[selected].
         for (int c = 0; c < allCharacterData.Count; c++)
         {
             if (allCharacterData[c] != null)
@@ -433,11 +433,11 @@ public class UI_CharSelect : MonoBehaviour
     }
     public void SelectCharacter()
     {
-        mySelectFunction(allCharacterData[selected]);
+        mySelectFunction(allCharacterUI[selected].myData);
     }
     public void DeleteCharacter()
     {
-        myDeleteFunction(allCharacterData[selected]);
+        myDeleteFunction(allCharacterUI[selected].myData);
     }
     public static void DeleteCharacter_Default(Char_Data inDude)
     {
@@ -466,7 +466,7 @@ public class UI_CharSelect : MonoBehaviour
             return true;
         }
 
-        Char_Data charData = currentSelect.allCharacterData[currentSelect.selected];
+        Char_Data charData = currentSelect.allCharacterUI[currentSelect.selected].myData;
         // If the deleted career was the last one played, the log entry is replaced with the
         // "CLEARED" marker, so it no longer points at a missing save.
         if (Saves_Manager.CheckExists_PlayerLog(charData.myCareer.careerGameMode) && charData.myCareer.uniqueID == Saves_Manager.Load_PlayerLog(charData.myCareer.careerGameMode).lastPlayedCareer)
@@ -489,7 +489,7 @@ public class UI_CharSelect : MonoBehaviour
         }
         currentSelect.RemoveCharacter(currentSelect.selected);
         // Deleting the last entry closes the menu and runs the cancel callback.
-        if (currentSelect.allCharacterData.Count == 0)
+        if (currentSelect.allCharacterUI.Count == 0)
         {
             CloseCharSelect();
         }
@@ -501,13 +501,13 @@ public class UI_CharSelect : MonoBehaviour
     private void RemoveCharacter(int inSlot)
     {
         UI_Character charUI = currentSelect.allCharacterUI[inSlot];
-        allCharacterData.RemoveAt(inSlot);
+        allCharacterData.Remove(charUI.myData);
         allCharacterUI.RemoveAt(inSlot);
         Destroy(charUI.gameObject);
 
-        selected = Mathf.Min(selected, allCharacterData.Count - 1);
+        selected = Mathf.Min(selected, allCharacterUI.Count - 1);
 
-        if (currentSelect.allCharacterData.Count > 0)
+        if (currentSelect.allCharacterUI.Count > 0)
         {
             UpdateCharacters();
         }
