@@ -73,10 +73,15 @@ public class UI_Character : UI_Window {
 		{
 			// The origin icon wins; otherwise the icon of the first core skill of the top skill
 			// priority is used, and the icon is hidden when neither exists.
+			try
+			{
 			iconCharOrigin.sprite = (inChar.myOrigins != null && inChar.myOrigins.Count > 0) ? inChar.myOrigins[0].Icon :
 									(inChar.mySkillPriorities != null && inChar.mySkillPriorities.Count > 0) ? Catalog_Skills.coreSkillsByGroup[inChar.mySkillPriorities[0]][0].myCard.SkillTree.IconSimple
 									: null;
 			iconCharOrigin.gameObject.SetActive(iconCharOrigin.sprite != null);
+			}
+			catch
+			{ }
 		}
 	}
 
@@ -375,6 +380,7 @@ public class UI_Character : UI_Window {
 		{
 			UI_Ref_Storage loadedPrefab = GameObject.Instantiate(CorpusPrefab);
 			UI_Ref_Storage.MatchNewToOriginal(loadedPrefab.transform, CorpusPrefab.transform);
+			loadedPrefab.gameObject.SetActive(true);
 			// The icon depends on the block's position in the list, so order matters.
 			loadedPrefab.Images[0].sprite = toUseCorpus[i].myCard.ReturnCorpusIcon(i);
 			loadedPrefab.Images[1].color = toUseCorpus[i].myCard.BorderColor;
