@@ -453,16 +453,17 @@ public class UI_Inventory : UI_Window
                 Material[] targetMats = oldSMR.sharedMaterials;
                 Mesh targetMesh = oldSMR.sharedMesh;
                 Cloth deadCloth = modelParts[i].GetComponent<Cloth>();
+                GameObject smrObject = modelParts[i].gameObject;
                 if (deadCloth)
                 {
-                    Destroy(deadCloth);
+                    DestroyImmediate(deadCloth);
                 }
-                Destroy(oldSMR);
-                modelParts[i].gameObject.AddComponent<MeshRenderer>().sharedMaterials = targetMats;
-                MeshFilter nFilter = modelParts[i].GetComponent<MeshFilter>();
+                DestroyImmediate(oldSMR);
+                smrObject.AddComponent<MeshRenderer>().sharedMaterials = targetMats;
+                MeshFilter nFilter = smrObject.GetComponent<MeshFilter>();
                 if (nFilter == null)
                 {
-                    nFilter = modelParts[i].gameObject.AddComponent<MeshFilter>();
+                    nFilter = smrObject.AddComponent<MeshFilter>();
                 }
                 nFilter.sharedMesh = targetMesh;
             }
@@ -739,7 +740,7 @@ public class UI_Inventory : UI_Window
                 int backStow = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl) ? 1 : 0;
                 if (Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt))
                 {
-                    if (inItem.myWeaponCat == WeaponCategories.Thrown)
+                    if (inItem != null && inItem.myWeaponCat == WeaponCategories.Thrown)
                     {
                         offHand = -1;
                     }
@@ -1098,7 +1099,7 @@ public class UI_Inventory : UI_Window
     {
         clickedEquipButton = inButton.GetComponent<EquipButton>();
         // The selected item is cast to Item_Data_Held, so armor arrives as null. Only the Equip
-        // branch reads the item, and that branch is reached only for held items.
+        // branch reads the item, and it skips the thrown check when the item is null.
         if (selectedIcon && clickedEquipButton.CanRunEquipEvent(linkUI_Profile.linkUI_Character, selectedIcon.myLinkedItem as Item_Data_Held))
         {
             CancelGhosting();
@@ -1309,9 +1310,9 @@ public class UI_Inventory : UI_Window
         if (inItem.ReturnIsType(typeof(Item_Data_Armor)))
         {
             // Highlights the worn piece in the same armor slot, tinted red when unequipping it
-            // would destroy it. This assumes something is worn in that slot.
+            // would destroy it. An empty slot highlights nothing.
             var checkArmor = highTarget.ReturnArmor((inItem as Item_Data_Armor).myArmorSlot);
-            if (checkArmor.myData.ReturnDestroyOnUnequip())
+            if (checkArmor != null && checkArmor.myData.ReturnDestroyOnUnequip())
             {
                 flagColor = ColorCategories.Red;
             }
