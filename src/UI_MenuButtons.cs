@@ -296,15 +296,16 @@ public class UI_MenuButtons : MonoBehaviour
 
         if (UI_Keystrokes.ReserveButton_MenuSubmit())
         {
-            // Submit falls back to the first button when none is focused, so a menu without
-            // buttons would throw here.
-            RunButtonAction(UI_Menu.ButtonIsSelected(currentButton_Standard) ? currentButton_Standard : myButtons[0]);
+            // Submit falls back to the first button when none is focused; a menu without
+            // buttons ignores it.
+            if (UI_Menu.ButtonIsSelected(currentButton_Standard) || myButtons.Count > 0)
+                RunButtonAction(UI_Menu.ButtonIsSelected(currentButton_Standard) ? currentButton_Standard : myButtons[0]);
         }
         else if (UI_Keystrokes.ReserveButton_MenuCancel())
         {
             // Cancel closes through the X when it is shown, otherwise it runs the last button.
             if (buttonClose.gameObject.activeSelf) CloseMenu();
-            else RunButtonAction(myButtons[myButtons.Count - 1]);
+            else if (myButtons.Count > 0) RunButtonAction(myButtons[myButtons.Count - 1]);
         }
         else if (UI_Keystrokes.PressMenuButton_Left(true))
         {
