@@ -257,6 +257,7 @@ public class UI_Narration : MonoBehaviour
 		myFrame_CurrentNarrationUntil = -1;
 		if (forceClose || entryClosing == allEntries[0])
 		{
+			prevSpeaker = allEntries[0].mySpeaker;
 			allEntries.RemoveAt(0);
 			StartNextLine();
 			entryClosing = null;
@@ -267,6 +268,13 @@ public class UI_Narration : MonoBehaviour
 		// Runs from Update once the queue is empty. Clearing the static lets the next NarrateLine
 		// build a fresh canvas.
 		enabled = false;
+		RenderTexture portraitTexture = ProfileCamera.targetTexture;
+		ProfileCamera.targetTexture = null;
+		if (portraitTexture)
+		{
+			portraitTexture.Release();
+			Destroy(portraitTexture);
+		}
 		Destroy(CameraParent);
 		Destroy(gameObject);
 		UI_Narration.currentNarrationCanvas = null;

@@ -182,6 +182,7 @@ namespace UnityEngine
 
 		public int depth { get; set; }
 		public static RenderTexture active { get; set; }
+		public void Release() { }
 
 		public bool Create() { return true; }
 
