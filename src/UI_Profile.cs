@@ -58,7 +58,7 @@ public class UI_Profile : MonoBehaviour
 		GameObject newProfile = Instantiate(Resources.Load("Cameras/Camera_Profile")) as GameObject;
 		// The roster is copied, so later changes to the squad's list do not shift the order used
 		// for cycling here.
-		newProfile.GetComponentInChildren<UI_Profile>().Init(inChar, new List<Char_Data>(inChar.mySquad.myRoster), inDefaultWindow, inProfileContext, inAltInventory);
+		newProfile.GetComponentInChildren<UI_Profile>().Init(inChar, inChar.mySquad != null ? new List<Char_Data>(inChar.mySquad.myRoster) : new List<Char_Data> { inChar }, inDefaultWindow, inProfileContext, inAltInventory);
 	}
 
 	public void CloseProfile()
