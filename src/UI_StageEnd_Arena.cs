@@ -300,7 +300,7 @@ public class UI_StageEnd_Arena : UI_StageEnd
 
         // Skip reveals every icon that has not appeared yet in the same frame, which also runs the
         // completion branch below.
-        while (xpIconIndex < allXPIcons.Count)
+        while (xpIconIndex <= allXPIcons.Count)
             EnableNextXPIcon();
     }
     
@@ -310,8 +310,11 @@ public class UI_StageEnd_Arena : UI_StageEnd
     /// </summary>
     public void EnableNextXPIcon()
     {
+        if (xpIconIndex > allXPIcons.Count)
+            return;
         if (xpIconIndex >= allXPIcons.Count)
         {
+            xpIconIndex++;
             foreach (var x in allXPIcons)
                 x.StartCounter();
             
