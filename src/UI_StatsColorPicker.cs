@@ -85,6 +85,7 @@ public class UI_StatsColorPicker : MonoBehaviour
         myData = inData;
         myUser = inUser;
         myCurrency = inCurrency;
+        myItem = null;
 
         TokenIcon.SetActive(false);
 
@@ -185,6 +186,7 @@ public class UI_StatsColorPicker : MonoBehaviour
     private void OpenMe(Item_Data_Armor inItem, Char_Data inUser)
     {
         myItem = inItem;
+        Group_Tints.allowSwitchOff = Group_Glow.allowSwitchOff = true;
 
         AffectedSlots.Clear();
         AffectedSlots.Add(myItem.myArmorSlot);
@@ -280,6 +282,10 @@ public class UI_StatsColorPicker : MonoBehaviour
         Group_Tints.allowSwitchOff = Group_Glow.allowSwitchOff = false;
 
         Desc_Glow.text = "BLOOD";
+
+        defaultColors[0] = currentColors[0] = inUser.myTint;
+        defaultColors[1] = currentColors[1] = inUser.myTint2;
+        defaultColors[2] = currentColors[2] = inUser.myBlood_Storage;
 
         myPairs.Clear();
         mySolos.Clear();
