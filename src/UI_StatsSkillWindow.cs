@@ -74,9 +74,9 @@ public class UI_StatsSkillWindow : MonoBehaviour {
 					UI_Ref_Storage.MatchNewToOriginal(P.transform, PrereqPrefab.transform);
 					P.Text[0].text = inSkill.myCard.PreReqSkills[i].FullName;
 					P.Text[0].color = XP.ReturnTypeColor(inSkill.myCard.PreReqSkills[i].SkillTree.XP_Type[0]);
-					// The ownership step is looked up for the whole card, not for the prerequisite
-					// at index i, so every row gets the same icons.
-					UI_Skills.SkillIcon.StepsOfOwnership H = Catalog_Skills.ReturnHaveSkillPrereq(inSkill.myCard, inOwner);
+					// The ownership step is looked up for the prerequisite at index i, so each row
+					// shows its own icons.
+					UI_Skills.SkillIcon.StepsOfOwnership H = Catalog_Skills.ReturnHaveSkillPrereq(inSkill.myCard.PreReqSkills[i], inOwner);
 					// Icon 0 means fully had; icon 1 shows for any step other than Invalid.
 					P.Images[0].gameObject.SetActive(H == UI_Skills.SkillIcon.StepsOfOwnership.Have);
 					P.Images[1].gameObject.SetActive(H != UI_Skills.SkillIcon.StepsOfOwnership.Invalid);
