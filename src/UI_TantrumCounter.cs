@@ -70,7 +70,7 @@ public class UI_TantrumCounter : MonoBehaviour
     {
         // Freezes the animation while the game is paused. The speed changes only when the pause
         // state changes.
-        if (amPlaying != Game_Manager.ReturnPaused())
+        if (amPlaying == Game_Manager.ReturnPaused())
         {
             amPlaying = !Game_Manager.ReturnPaused();
             myAnimator.speed = amPlaying ? 1 : 0;
