@@ -571,7 +571,14 @@ public class Wave_Manager : MonoBehaviour
 					}
 					catch
 					{
-						aRepo = inTandem.myWaves[0].sourceRoom.myEntrances.FindAll(o => o && o.EntranceCanReceiveCharacter(spawnUnits[i])).RandomElement();
+						try
+						{
+							aRepo = inTandem.myWaves[0].sourceRoom.myEntrances.FindAll(o => o && o.EntranceCanReceiveCharacter(spawnUnits[i])).RandomElement();
+						}
+						catch
+						{
+							aRepo = null;
+						}
 					}
 				}
 				else if (TeamNode)
