@@ -91,7 +91,7 @@ public class WeaponSweepTracker : MonoBehaviour
     }
     public static void EndSweep(Target_Object inCombatant)
     {
-        for (int i = 0; i < inCombatant.mySweeps.Count; i++)
+        for (int i = inCombatant.mySweeps.Count - 1; i >= 0; i--)
         {
             inCombatant.mySweeps[i].EndMe();
         }
