@@ -66,9 +66,9 @@ public class Weapon_Simulated : MonoBehaviour
     }
     public void Init_Ranged()
     {
-        // This returns unless the data's runtime type is assignable from Item_Data_RangedWeapon,
+        // This returns unless the data's runtime type is Item_Data_RangedWeapon or derives from it,
         // leaving myDataRanged null and framesPerShot at zero.
-        if (!myData.GetType().IsAssignableFrom(typeof(Item_Data_RangedWeapon)))
+        if (!typeof(Item_Data_RangedWeapon).IsAssignableFrom(myData.GetType()))
             return;
         myDataRanged = myData as Item_Data_RangedWeapon;
         myStats.LinkToRanged(this);
