@@ -462,8 +462,8 @@ public class Weapon_Stats
             }
         }
 
-        // Casts the stat card to StatCard_Weapon without a null check.
-        if ((StatCard as StatCard_Weapon).WallHit != null)
+        // Casts the stat card to StatCard_Weapon when one is present.
+        if (StatCard && (StatCard as StatCard_Weapon).WallHit != null)
         {
             GameObject _deb = GameObject.Instantiate((StatCard as StatCard_Weapon).WallHit, inPoint, Quaternion.LookRotation(inNormal), inRoom.allDebris);
         }
