@@ -32,7 +32,7 @@ public class Zone_EffectArea : MonoBehaviour
 
         // Strength falls as the body's speed nears the zone's. Half speed gives 0.5, and faster
         // gives a negative value.
-        float strength = 1 - (rb.velocity.magnitude / myMagnitude);
+        float strength = myMagnitude > 0 ? 1 - (rb.velocity.magnitude / myMagnitude) : 1;
         float dot = Vector3.Dot(rb.velocity, ApplyVelocity);
         // Lerp clamps dot, so bodies moving against the push get the full force.
         Vector3 adjustedMove = Vector3.Lerp(ApplyVelocity, ApplyVelocity * strength, dot);
