@@ -207,4 +207,26 @@ public class WorldTests : GameTest
 		Assert.False(Arena_Manager.SafeToQuit());
 		Assert.Empty(Wave_Manager.currentManager.TandemsToSpawn);
 	}
+
+	// Job 33: a boss-only arena wave (its units come to zero) builds a squad for the boss.
+	[Fact]
+	public void Arena_wave_with_only_a_boss_spawns_the_boss()
+	{
+		Start();
+		Events();
+		new GameObject("Wave_Manager").AddComponent<Wave_Manager>();
+		var room = new GameObject("Arena");
+		room.SetActive(false);
+		Cam_Main.currentRoom = room.AddComponent<Room_Main>();
+		var stage = ScriptableObject.CreateInstance<StatCard_Stage_Arena>();
+		var sequence = new Arena_Wave_Sequence { TotalWaves = 1, Bosses = new[] { new SingleCharacter { Type = Grunt() } } };
+		sequence.Units = new[] { new WaveCharacter_Arena { UnitType = new WaveCharacter { Type = Grunt(), Total = 0 } } };
+		stage.WaveSequences.Add(sequence);
+		Stage_Manager.currentStage = stage;
+		Arena_Manager.SetCurrentCheckpoint(0);
+		Arena_Manager.StageStart();
+
+		Arena_Manager.PlayerStartsWave();
+		Assert.Equal(1, Wave_Manager.currentManager.TandemsToSpawn[0].ReturnKillsRemaining());
+	}
 }
