@@ -72,6 +72,19 @@ public class AgentTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 22: a foe seen beyond 45 units only makes the NPC hunt, not fight.
+	[Fact]
+	public void Npc_woken_by_a_distant_foe_hunts()
+	{
+		Room_Main room = Stage();
+		PopupPrefab(UI_Popup.PopupType.Alert);
+		Combatant_Character npc = Spawn(room, "Grunt", Vector3.zero, Factions.AAHW, Controller_Base.ControllerType.NPC, Gun());
+		Combatant_Character foe = Spawn(room, "Hero", new Vector3(0, 0, 60), Factions.Player, Controller_Base.ControllerType.NPC);
+		Frames(2);
+		AI_Wakeup.ApplyWakeup_CheckIfAlly(npc, foe, foe.Position, false, "sight");
+		Assert.Equal(AI_Wakeup.AlertStatus.Hunting, npc.myController.myAlertStatus);
+	}
+
 	// A reload is refused when the gun has no rounds anywhere: none loaded, none in limbo, no spare mags.
 	[Fact]
 	public void Reload_is_refused_without_spare_ammo()
