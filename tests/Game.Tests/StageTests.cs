@@ -306,6 +306,21 @@ public class StageTests : GameTest
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	// Job 10: the skill catalog is built past a core skill that keeps the card's default empty prerequisite slot.
+	[Fact]
+	public void Stage_skills_catalog_skips_an_empty_prerequisite_slot()
+	{
+		Boot();
+		StatCard_Skill skill = Skill("Jab", XP.Types.Unarmed, 100, Catalog_Skills.SkillGroups.Unarmed);
+		skill.PreReqSkills = new StatCard_Skill[1];
+		EngineLoop.Assets["Stats/Skill/Core/Jab"] = skill;
+		Catalog_Skills.DefineAllSkillPrerequisites();
+		Assert.Empty(Catalog_Skills.skillsByPrereq_Core[skill]);
+		Assert.Contains(Catalog_Skills.coreSkillsByGroup[Catalog_Skills.SkillGroups.Unarmed], o => o.myCard == skill);
+		EngineLoop.Assets.Remove("Stats/Skill/Core/Jab");
+		Catalog_Skills.DefineAllSkillPrerequisites();
+	}
+
 	// BuySkill refuses a skill the character cannot afford or already owns, and a weakness-tree skill queues no
 	// attribute increase.
 	[Fact]
