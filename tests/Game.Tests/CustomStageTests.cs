@@ -197,6 +197,33 @@ public class CustomStageTests : GameTest
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	// Job 28: a custom door whose mutually exclusive list holds an empty slot converts and links the listed door.
+	[Fact]
+	public void CustomStage_custom_door_skips_an_empty_exclusive_slot()
+	{
+		Boot();
+		Frames(1);
+		GameObject list = new GameObject("Library");
+		list.SetActive(false);
+		list.AddComponent<LibraryStorageList>().linkedLibrary = Library();
+		list.SetActive(true);
+		GameObject stage = new GameObject("Stage");
+		stage.SetActive(false);   // held inactive, as CustomStageLoader.PreInit holds a stage's roots
+		CustomObj_Door gate = Child<CustomObj_Door>(stage, "Gate");
+		ProxyObj_Door door = Child<ProxyObj_Door>(stage, "Door");
+		gate.MutuallyExclusiveDoors = new List<ProxyObj_Door> { null, door };
+
+		GameObject[] roots = { stage };
+		Converter_Proxy.RunScan(roots);
+		Converter_Proxy.RunConversion();
+		Converter_Proxy.EndConversion();
+
+		Entrance_Base created = (Entrance_Base)gate.CreatedObject;
+		Assert.NotNull(door.CreatedObject);
+		Assert.Same(door.CreatedObject, Assert.Single(created.MutuallyExclusiveDoors));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	// Converter rule: a spawn zone converts after the character markers it lists, wherever it sits in the stage, so the
 	// spawn area it becomes links the created spawner and not the placeholder.
 	[Fact]
