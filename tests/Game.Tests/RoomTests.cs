@@ -124,6 +124,23 @@ public class RoomTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 34: a purpose with no timer, handed to an area that already holds its targets, completes at once.
+	[Fact]
+	public void Purpose_added_to_an_occupied_area_completes_at_once()
+	{
+		BootInto();
+		Room_Main room = Room();
+		Automaton_Empty a = Dummy(room, "DummyA"), b = Dummy(room, "DummyB");
+		Event_Area area = Area<Event_Area>(room);
+		room.gameObject.SetActive(true);
+		Frames(2);
+		area.TriggerEnter(a.myCollider);
+		area.TriggerEnter(b.myCollider);
+		area.AddPurpose(new EventAreaPurpose { TrackThisType = EventAreaPurpose.TrackType.Faction, Track_Faction = Factions.Enemy });
+		Assert.Empty(area.allPurposes);
+		NoExceptions();
+	}
+
 	// A room's path nodes are registered by their serial once, when the room wakes.
 	[Fact]
 	public void Room_point_registers_its_serial_once()
