@@ -256,6 +256,21 @@ public class RoomTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 35: a step emoting for an actor that is no combatant still runs, and the cutscene ends.
+	[Fact]
+	public void Cutscene_step_with_an_emote_runs_for_a_non_combatant_actor()
+	{
+		Room_Main room = CutsceneStage();
+		Cutscene_Instance scene = Scene(room, "Emote");
+		scene.Steps[0].Emote = new AnimationClip();
+		Dummy(room, "Talker");
+		room.gameObject.SetActive(true);
+		Frames(32);
+		Assert.Equal(2, Event_Manager.GetGlobalValue_Int("lines"));
+		Assert.Null(Cutscene_Instance.currentCutscene);
+		NoExceptions();
+	}
+
 	// An event replays a replayable cutscene: its lines fire again, and a replay can still be cancelled.
 	[Fact]
 	public void Replayed_cutscene_fires_its_steps_again_and_can_be_cancelled()
