@@ -134,6 +134,22 @@ public class SpecialTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 37: a breakable target that takes only unarmed users takes an unarmed character.
+	[Fact]
+	public void Target_taking_only_unarmed_users_takes_an_unarmed_one()
+	{
+		Room_Main room = Stage();
+		Combatant_Character user = Spawn(room, "User", Vector3.zero, Factions.Player);
+		GameObject go = Child(room.allInteract, "Crate", 1);
+		Interactive_Target crate = go.AddComponent<Interactive_Target>();
+		crate.AllowSources = true;
+		crate.DamageSources.Add(DamageSource.Unarmed);
+		Frames(2);
+		Assert.True(user.AmUnarmed);
+		Assert.True(crate.UserIsValid(user));
+		NoExceptions();
+	}
+
 	// Job 39: a spawn randomizer sends its squads, within their points budget, in through its
 	// entrance, until it has its total.
 	[Fact]
