@@ -56,6 +56,21 @@ public class SquadTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 23: clearing one context's move orders takes those orders out and keeps the follow order before them.
+	[Fact]
+	public void Clearing_cutscene_moves_keeps_the_follow_order()
+	{
+		Room_Main room = Stage();
+		Combatant_Character lead = Npc(room, "Lead", Vector3.zero, 5);
+		Combatant_Character mate = Npc(room, "Mate", new Vector3(8, 0, 0));
+		CallSquadmates(lead.myData.mySquad, true);
+		UnitOrder follow = mate.myOrders[OrderUrgency.Combat][0];
+		Order(mate, OrderContext.CutsceneMark, new Vector3(4, 0, 4), null);
+		ClearMoveOrders(mate, OrderUrgency.Combat, false, OrderContext.CutsceneMark);
+		Assert.Equal(new[] { follow }, mate.myOrders[OrderUrgency.Combat]);
+		NoExceptions();
+	}
+
 	// Job 23: a cover order paths to the cover point; on arrival the character takes it and goes into cover (an NPC
 	// with no foe leaves useless cover again at its next AI pulse).
 	[Fact]
