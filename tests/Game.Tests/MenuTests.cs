@@ -278,4 +278,23 @@ public class MenuTests : GameTest
 		Assert.True(generator.enabled);
 		NoExceptions();
 	}
+
+	// Job 11: tier lists cleared after a mods commit are built again, so the quartermaster's stock has its guns.
+	[Fact]
+	public void Cleared_tier_lists_are_built_again()
+	{
+		StatCard_Ranged gun = Gun();
+		gun.ForSale = StatCard_Item.Store.Quartermaster;
+		gun.Tier = 2;
+		EngineLoop.Assets["Stats/Weapon/Pistol/Pistol"] = gun;
+		Boot();
+		Frames(2);
+		StatCard_Base.RegisterAllUnmoddedCardCatalogs();
+		Market_Main.DefineItemListsByTier();
+
+		Market_Main.ClearAllTierLists();
+		Market_Main.DefineItemListsByTier();
+		Assert.Contains(gun, Market_Main.TierList_Ranged[2]);
+		NoExceptions();
+	}
 }
