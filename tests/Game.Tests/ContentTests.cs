@@ -220,6 +220,24 @@ public class ContentTests : GameTest
 		Assert.False(music.currentTrack.isValid());
 	}
 
+	// Job 29: a crossfade whose fade-out outlasts the new track's fade-in still fades the old track out and stops it.
+	[Fact]
+	public void Music_LongFadeOutStopsPreviousTrack()
+	{
+		Boot();
+		Frames(2);
+		Music_Manager.EnableTrack(Music_Manager.TrackTypes.Music, true);
+		Music_Manager.PlayTrack("event:/Music/ThemeA", Music_Manager.TrackTypes.Music, 1);
+		Frames(120);
+		Music_Manager.LoopingTrack music = Music_Manager.track_Music;
+		FMOD.Studio.EventInstance themeA = music.currentTrack;
+		Music_Manager.PlayTrack("event:/Music/ThemeB", Music_Manager.TrackTypes.Music, 1, 3f);
+		Frames(240);
+		themeA.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+		Assert.Equal(FMOD.Studio.PLAYBACK_STATE.STOPPED, state);
+		Assert.False(music.previousTrack.isValid());
+	}
+
 	// Job 30: the mod-loading scene's workshop integration scans local and workshop items again after boot's scan
 	// (Steam is off, none subscribed), lists each local mod once and moves on to the main menu.
 	[Fact]
