@@ -109,6 +109,32 @@ public class SpecialTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 38: a mission's HUD panel grows open, and once the mission ends it shrinks away and is removed.
+	[Fact]
+	public void Hud_MissionPanelClosesWhenMissionEnds()
+	{
+		Stage();
+		GameObject hud = new GameObject("UI_Game");
+		hud.SetActive(false);
+		UI_Game ui = hud.AddComponent<UI_Game>();
+		ui.prefab_PlayerStats = Fill(Child(hud, "PlayerStats").AddComponent<UI_Game_PlayerStats>());
+		ui.BossfightPrefab = Fill(Child(Child(hud, "Bosses"), "Boss").AddComponent<UI_Ref_Storage>());
+		ui.myCamUI = Child(hud, "CamUI").AddComponent<Cam_UI>();
+		ui.myCamUI.QuadrantAnimator = ui.myCamUI.gameObject.AddComponent<Animator>();
+		ui.myCamUI.enabled = false;
+		Fill(ui, 2);
+		hud.SetActive(true);
+		Frames(2);
+
+		SubClass.MissionPanel panel = UI_Game.NewMissionPanel(new Mission_Manager.MissionProgressTracker(null));
+		Frames(200);
+		Assert.True(panel.transform.localScale.x > 0.99f);
+		panel.EndMission();
+		Frames(200);
+		Assert.False(panel);
+		NoExceptions();
+	}
+
 	// Job 37: a character uses an instant interactive: its purpose completes and its completion action runs once.
 	[Fact]
 	public void Interactive_TryUseMeCompletesPurpose()
