@@ -121,6 +121,17 @@ public class CareerTests : GameTest
 		Assert.False(Directory.Exists(CareerDir(GameModes.Tutorial)) && Directory.GetFiles(CareerDir(GameModes.Tutorial)).Length > 0);
 	}
 
+	// Job 4: a player log left empty (a write cut short) offers no Continue instead of failing.
+	[Fact]
+	public void Continue_NotOfferedForEmptyPlayerLog()
+	{
+		MainMenu();
+		NewArenaCareer("Hank");
+		string log = Saves_Manager.ReturnDirectory(Saves_SteamCloud.FileDirectory_SteamUser() + Saves_Manager.FileDirectory_PlayerLog()).FullName + Saves_Manager.FileNameAndType_PlayerLog(GameModes.Arena);
+		File.WriteAllBytes(log, new byte[0]);
+		Assert.False(Saves_Manager.CheckExists_PlayerLog(GameModes.Arena));
+	}
+
 	// Saved key bindings of another length than the defaults (an older options file) fall back to the defaults.
 	[Fact]
 	public void Keybindings_WrongLengthListFallsBackToDefaults()
