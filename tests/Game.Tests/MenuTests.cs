@@ -174,6 +174,28 @@ public class MenuTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 6: with a null entry (no save) ahead in the list, deleting the second shown career deletes that one, not the
+	// first.
+	[Fact]
+	public void Delete_removes_the_shown_career_when_a_null_entry_is_skipped()
+	{
+		BootInto();
+		Career_Data first = ArenaCareer("First");
+		Career_Data second = ArenaCareer("Second");
+		MenuPrefabs();
+		UI_CharSelect.CreateCharSelect(new List<Char_Data> { null, first.chars_Core[0], second.chars_Core[0] }, 1, "SELECT", null,
+			UI_CharSelect.DefaultCharacterSelectMethod, null, UI_CharSelect.Format_CareerCharacters, UI_CharSelect.DeleteCharacter_Default);
+
+		UI_CharSelect.currentSelect.DeleteCharacter();
+		Press(0);
+		Frames(1);
+
+		Career_Data[] left = Saves_Manager.LoadAllCareers(GameModes.Arena);
+		Assert.Single(left);
+		Assert.Equal(first.uniqueID, left[0].uniqueID);
+		NoExceptions();
+	}
+
 	// Job 7: keys pressed through the engine loop move the character select (right arrow: the second career is the one
 	// selected); with no pad connected the keyboard is player one's control, and the squad leader reserves it.
 	[Fact]
