@@ -121,6 +121,31 @@ public class SceneTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 38: clearing the queue while an announcement shows drops the queued one; the shown one still runs out and closes.
+	[Fact]
+	public void Announcement_ClearingQueueLetsTheShownOneClose()
+	{
+		BootInto();
+		Cam_UI camUI = new GameObject("UICam").AddComponent<Cam_UI>();
+		camUI.myCam = camUI.gameObject.AddComponent<Camera>();
+		camUI.enabled = false;
+		GameObject prefab = Asset("UI_Announcement_Manual");
+		prefab.AddComponent<Canvas>();
+		UI_Announcement a = prefab.AddComponent<UI_Announcement>();
+		a.myTitle = Child(prefab, "Title").AddComponent<UnityEngine.UI.Text>();
+		a.myText = Child(prefab, "Text").AddComponent<UnityEngine.UI.Text>();
+
+		var closed = new List<string>();
+		UI_Announcement.NewAnnouncement(UI_Announcement.AnnouncementTypes.Manual, new List<string> { "One", "First" }, inCloseAction: () => closed.Add("One"), animationOverride: prefab);
+		UI_Announcement.NewAnnouncement(UI_Announcement.AnnouncementTypes.Manual, new List<string> { "Two", "Second" }, inCloseAction: () => closed.Add("Two"), animationOverride: prefab);
+		Frames(2);
+		UI_Announcement.ClearAllAnnouncements();
+		Frames(600);
+		Assert.Equal(new[] { "One" }, closed);
+		Assert.False(UI_Announcement.HaveAnnouncements());
+		NoExceptions();
+	}
+
 	// Job 39: the boot scene's Dev_Settings launches the holiday card; holiday removers keep or drop their objects.
 	[Fact]
 	public void Holiday_LiveEventsDecideRemovers()
