@@ -227,6 +227,23 @@ public class CombatTests : GameTest
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
+	// Job 15: a swing that sweeps with both hands ends both sweeps when its animation ends.
+	[Fact]
+	public void Melee_end_ends_the_sweeps_of_both_hands()
+	{
+		Room_Main room = Arena();
+		Combatant_Character fighter = Spawn(room, "Brawler", Vector3.zero, Factions.Player);
+		Frames(2);
+		Combat_Manager.EngageAttack(fighter, 0);
+		WeaponSweepTracker.NewSweep(fighter, 0, false, false);
+		WeaponSweepTracker.NewSweep(fighter, 1, false, false);
+		Assert.Equal(2, fighter.mySweeps.Count);
+		fighter.H2H_End();
+		Assert.Empty(fighter.mySweeps);
+		Frames(2);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
 	// The engine's physics messages (OnCollisionEnter, OnTriggerEnter), sent to the component as the engine would.
 	static void Send(Component to, string message, object arg)
 	{
