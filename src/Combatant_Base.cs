@@ -25,7 +25,7 @@ public partial class Combatant_Base : Target_Object
 		myAnimator.UpdateAnimController_BeforeAnimation();
 		// Any activity counts as receiving a command and refreshes myFrame_LastCommandReceived: a
 		// non-neutral state, noticeable motion (speed above about 0.32), or a controller command
-		// within 150 scaled frames. Line 65 reads that timestamp to refresh the closest node.
+		// within 150 scaled frames. The AssignClosestNode check below reads that timestamp to refresh the closest node.
 		if (myState != StateList.Base || myRigidbody.velocity.sqrMagnitude > 0.1f || (HaveController() && PriteVan.ScaledTimerFrameNotReached(myController.myFrame_LastCommandGiven, 150f)))
 		{
 			myFrame_LastCommandReceived = Game_Manager.timeInSceneScaled;
@@ -193,7 +193,7 @@ public partial class Combatant_Base : Target_Object
 		if (scaleDownOnDeath)
 		{
 			// Each update divides the parent scale by a factor that grows with the time since
-			// death raised to 1.8. The shrink therefore accelerates, and line 169 deactivates the
+			// death raised to 1.8. The shrink therefore accelerates, and the DeactivateMe check below deactivates the
 			// fighter at 0.1.
 			myAnimator.ReturnParentPoint().localScale /= 1f + Mathf.Pow(PriteVan.ScaledTimeSinceFrame(myFrame_Died), 1.8f) * 0.00002f * Game_Manager.timeScaled;
 		}
@@ -326,7 +326,7 @@ public partial class Combatant_Base : Target_Object
 			float num = 1f;
 			if (myRigidbody.velocity.sqrMagnitude > calculatedVelocity.sqrMagnitude)
 			{
-				// This branch assignment is overwritten by line 291, which recomputes the rate
+				// This branch assignment is overwritten by the assignment to num below, which recomputes the rate
 				// using the same rules.
 				num = ((myRigidbody.velocity.sqrMagnitude > Mathf.Pow(ReturnMaxSpeed_WithBonuses(), 2f)) ? 1.5f : speedDeAccel);
 			}
@@ -339,7 +339,7 @@ public partial class Combatant_Base : Target_Object
 			// and acceleration otherwise.
 			num = ((!(myRigidbody.velocity.sqrMagnitude > ReturnMaxSpeed_WithBonuses() * ReturnMaxSpeed_WithBonuses())) ? ((speedDeAccel == speedAccel) ? speedAccel : ((myRigidbody.velocity.sqrMagnitude > calculatedVelocity.sqrMagnitude) ? speedDeAccel : speedAccel)) : 1.5f);
 			// Recent penalties slow acceleration quadratically: penaltyAccel = 2 quarters the
-			// rate. penaltyAccel decays back to 1 at 0.2 per scaled frame (line 205).
+			// rate. penaltyAccel decays back to 1 at 0.2 per scaled frame (in FixedUpdate_Default).
 			num /= penaltyAccel * penaltyAccel;
 			num *= softenAccel;
 			float num2 = 0f;
