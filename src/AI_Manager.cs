@@ -549,7 +549,7 @@ public class AI_Manager {
         // Block only when in sights and idle, or in melee with core skill above 1. A swing must be
         // aimed at this character, except a held active block (92%) or bullet blocking under
         // ranged fire. The character must also be able to parry, unless the foe is unarmed.
-        if (!C.targetInSights || C.disable_Defense || C.myCombatant.myState == StateList.Charging || (((int)C.myCombatant.myState != 0 && (C.myCombatant.myState != StateList.Melee || ((C.myCombatant.AmUnarmed) ? C.myCombatant.coreSkill_Unarmed : C.myCombatant.coreSkill_Melee) <= 1)) || (C.myCombatant.amSprinting && C.myCombatant.myChargeAction != ChargeAction.NONE) || (((!C.myKillTarget || C.myKillTarget.myState != StateList.Melee || C.myKillTarget.myMeleeTarget != C.myCombatant || C.myKillTarget.inMeleeFinisher) && !((C.myCombatant.amBlocking_Active && PriteVan.RandomChance(0.92f)) || (C.myCombatant.can_BlockBullets && AmUnderRangedAttack(C)))) || (!CanBlockMelee(C.myCombatant, C.myKillTarget) && !((bool)C.myKillTarget && C.myKillTarget.AmUnarmed))))) {
+        if (!C.targetInSights || C.disable_Defense || C.myCombatant.myState == StateList.Charging || ((C.myCombatant.myState != StateList.Base && (C.myCombatant.myState != StateList.Melee || ((C.myCombatant.AmUnarmed) ? C.myCombatant.coreSkill_Unarmed : C.myCombatant.coreSkill_Melee) <= 1)) || (C.myCombatant.amSprinting && C.myCombatant.myChargeAction != ChargeAction.NONE) || (((!C.myKillTarget || C.myKillTarget.myState != StateList.Melee || C.myKillTarget.myMeleeTarget != C.myCombatant || C.myKillTarget.inMeleeFinisher) && !((C.myCombatant.amBlocking_Active && PriteVan.RandomChance(0.92f)) || (C.myCombatant.can_BlockBullets && AmUnderRangedAttack(C)))) || (!CanBlockMelee(C.myCombatant, C.myKillTarget) && !((bool)C.myKillTarget && C.myKillTarget.AmUnarmed))))) {
             return false;
         }
         if (C.myCombatant.amBlocking_Active) {
@@ -719,7 +719,7 @@ public class AI_Manager {
     }
 
     public static bool Decide_PistolWhipOrShove(Controller_NPC C, Item_Held inWeapon, float inChance, bool checkAgainstRear = false, float angleRange = 135f) {
-        if ((int)C.myCombatant.myState != 0 || !C.myKillTarget || !C.myKillTarget.myType_Combatant || C.myKillTarget.amRagdoll || C.myKillTarget.myState == StateList.Stun || Buffs_Manager.HasBuff(C.myKillTarget.myType_Combatant, Buffs_Manager.BuffEffects.Dizzied) || (bool)C.myOwner.myPersonalInterface.mySniperAim_Attacker || !Combat_Manager.ReturnInRange_Unarmed(C.myCombatant, C.myKillTarget) || !Combat_Manager.ReturnInAttackArc(C.myCombatant, C.myKillTarget, angleRange, checkAgainstRear)) {
+        if (C.myCombatant.myState != StateList.Base || !C.myKillTarget || !C.myKillTarget.myType_Combatant || C.myKillTarget.amRagdoll || C.myKillTarget.myState == StateList.Stun || Buffs_Manager.HasBuff(C.myKillTarget.myType_Combatant, Buffs_Manager.BuffEffects.Dizzied) || (bool)C.myOwner.myPersonalInterface.mySniperAim_Attacker || !Combat_Manager.ReturnInRange_Unarmed(C.myCombatant, C.myKillTarget) || !Combat_Manager.ReturnInAttackArc(C.myCombatant, C.myKillTarget, angleRange, checkAgainstRear)) {
             return false;
         }
         // A long ranged weapon (over 0.75 of scale) or a rear check shoves automatically.
@@ -763,7 +763,7 @@ public class AI_Manager {
     }
 
     public static bool LeapAttacks_Check(Controller_NPC C, bool mustSeeTarget) {
-        if (!C.IsPulseTimeDouble() || !C.myKillTarget || (int)C.myCombatant.myState != 0 || C.myCombatant.myChargeAction != ChargeAction.NONE) {
+        if (!C.IsPulseTimeDouble() || !C.myKillTarget || C.myCombatant.myState != StateList.Base || C.myCombatant.myChargeAction != ChargeAction.NONE) {
             return false;
         }
         if (mustSeeTarget && (!C.engageSeenTarget || !C.targetInSights)) {
@@ -800,7 +800,7 @@ public class AI_Manager {
     }
 
     public static bool Charge_CheckConditions(Controller_Base C, Target_Object inTarget, bool requireTarget = true) {
-        if ((int)C.myCombatant.myState != 0 || (requireTarget && !inTarget) || (bool)C.myCombatant.currentRepository || C.myCombatant.myChargeAction != ChargeAction.NONE) {
+        if (C.myCombatant.myState != StateList.Base || (requireTarget && !inTarget) || (bool)C.myCombatant.currentRepository || C.myCombatant.myChargeAction != ChargeAction.NONE) {
             return false;
         }
         if (!Combat_Manager.ReturnCanAttack(C.myCombatant, 0)) {
@@ -839,7 +839,7 @@ public class AI_Manager {
     public static bool Decide_Teleport_Pursue(Controller_NPC C) {
         // Skip pursuit teleports when close and visible (8 units) or very close (6 units).
         // Otherwise teleport after 500 frames without an attack.
-        if ((int)C.myOwner.myState != 0 || (C.targetInSights && (C.myCombatant.seenByCamera || !C.myKillTarget.seenByCamera) && PriteVan.CheckInBox(C.myOwner, C.myKillTarget, 8f)) || PriteVan.CheckInBox(C.myOwner, C.myKillTarget, 6f)) {
+        if (C.myOwner.myState != StateList.Base || (C.targetInSights && (C.myCombatant.seenByCamera || !C.myKillTarget.seenByCamera) && PriteVan.CheckInBox(C.myOwner, C.myKillTarget, 8f)) || PriteVan.CheckInBox(C.myOwner, C.myKillTarget, 6f)) {
             return false;
         }
         return PriteVan.ScaledTimerFrameReached(C.myCombatant.myFrames_LastAttack[0], 500f);

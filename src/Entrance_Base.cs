@@ -792,7 +792,7 @@ public class Entrance_Base : Person_Repository {
 		readyForNewLoadOfGuys = false;
 		
 		// Characters in state 0 that are not path-locked are treated as out of the door at once.
-		if((int)inChar.myState == 0 && !ForcePathLockOnExit) {
+		if(inChar.myState == StateList.Base && !ForcePathLockOnExit) {
 			
 			Leave_Done(inChar);
 			
@@ -1172,7 +1172,7 @@ public class Entrance_Base : Person_Repository {
 
 		// Unless exiting, the wall only goes intangible for characters in state 0 or dodging who
 		// may enter.
-		makeWallIntangible&=overrideBecauseExiting || (((int)inChar.myState==0 || inChar.myState==StateList.Dodge) && ReturnCanBeEntered(inChar)); 
+		makeWallIntangible&=overrideBecauseExiting || ((inChar.myState==StateList.Base || inChar.myState==StateList.Dodge) && ReturnCanBeEntered(inChar)); 
 
 		inChar.MakePlayerAndPartsIntangible(myWall, makeWallIntangible);
 

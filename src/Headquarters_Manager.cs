@@ -244,7 +244,7 @@ public class Headquarters_Manager : MonoBehaviour
             !Career_Data.CheckWorldChangeRecord(Arena_Manager.ArenaProgress.LightsOn) ? StartLocation.BusStop :
             (Stage_Manager.lastStageData == null || !Stage_Manager.previousStage) ? StartLocation.Hub :
             Stage_Manager.lastStageData.StageCasualties.Contains(Game_Manager.currentCareer.chars_Core[0].myUniqueID) ? (Stage_Manager.previousStage as StatCard_Stage_Arena).StageEnd_Die :
-            ((int)Stage_Manager.lastStageData.completion == 0 ? (Stage_Manager.previousStage as StatCard_Stage_Arena).StageEnd_Win : (Stage_Manager.previousStage as StatCard_Stage_Arena).StageEnd_Quit);
+            (Stage_Manager.lastStageData.completion == StageCompletion.Victory ? (Stage_Manager.previousStage as StatCard_Stage_Arena).StageEnd_Win : (Stage_Manager.previousStage as StatCard_Stage_Arena).StageEnd_Quit);
         // A pilot rescue that has not been followed by the pilot's greeting overrides every other
         // start location.
         if (Career_Data.CheckWorldChangeRecord(Arena_Manager.ArenaProgress.RescuePilot) && !Career_Data.CheckWorldChangeRecord(Arena_Manager.ArenaProgress.GreetPilot))

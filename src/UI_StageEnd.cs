@@ -389,14 +389,14 @@ public class UI_StageEnd : MonoBehaviour
 		{
 			return;
 		}
-		// Completion 0 is the only case where any key closes; other completions close on Escape
+		// Victory is the only case where any key closes; other completions close on Escape
 		// and retry on any other key.
-		if (Input.GetKeyDown(KeyCode.Escape) && myStageData.completion != 0)
+		if (Input.GetKeyDown(KeyCode.Escape) && myStageData.completion != StageCompletion.Victory)
 		{
 			CloseMe();
 			UI_Keystrokes.ReserveAllKeystrokeTimes();
 		}
-		else if (PressingSkip() && myStageData.completion == 0)
+		else if (PressingSkip() && myStageData.completion == StageCompletion.Victory)
 		{
 			CloseMe();
 			UI_Keystrokes.ReserveAllKeystrokeTimes();
@@ -461,7 +461,7 @@ public class UI_StageEnd : MonoBehaviour
 		myUpdate = Update_Stats;
 		myTextFormat = TextFormatter.ConvertFramesToTime;
 		// A completion other than 0 skips the bonus stage.
-		mySetNextUpdate = ((myStageData.completion != 0) ? new UpdateMethod(SetUpdate_Done) : new UpdateMethod(SetUpdate_Bonuses));
+		mySetNextUpdate = ((myStageData.completion != StageCompletion.Victory) ? new UpdateMethod(SetUpdate_Done) : new UpdateMethod(SetUpdate_Bonuses));
 		SetAndPlayLayer("Time");
 		displayValue = 0f;
 		targetElementUI = Popup_Time;
