@@ -50,7 +50,7 @@ public class Automaton_DataAssigner : DataAssigner
 
     public override void SpawnCharacter(string inDebug)
     {
-        Automaton_Base newCharacter = ((GameObject)Instantiate (Automaton.gameObject, transform.position, transform.rotation, transform.parent)).GetComponent<Automaton_Base>();
+        Automaton_Base newCharacter = Instantiate (Automaton.gameObject, transform.position, transform.rotation, transform.parent).GetComponent<Automaton_Base>();
         // The lists are assigned by reference, so the drone and this marker share the same point
         // lists.
         newCharacter.PhasePoints1 = PhasePoints1;

@@ -67,7 +67,7 @@ public class Char_PartLogger : PartLogger {
 
 		// The cooldown after the last hard landing shrinks as impact grows: at 20 it is 3 frames,
 		// at 3 it is 20.
-		if (Vitality != PartVitality.Intangible && contactMagnitude >= 3 && !PriteVan.ScaledTimerFrameNotReached(myChar.myFrame_HitGround, 60 / (float)contactMagnitude) && inCollision.collider.tag != "CharacterPart" && inCollision.collider.tag != "NoImpactWall") {
+		if (Vitality != PartVitality.Intangible && contactMagnitude >= 3 && !PriteVan.ScaledTimerFrameNotReached(myChar.myFrame_HitGround, 60 / contactMagnitude) && inCollision.collider.tag != "CharacterPart" && inCollision.collider.tag != "NoImpactWall") {
 			// The scaled threshold means a scale 2 character takes damage from a vertical speed
 			// above 5, one of scale 0.5 only above 20.
 			if (contactMagnitude * myChar.myData.myScale > 10) {
@@ -79,7 +79,7 @@ public class Char_PartLogger : PartLogger {
 			myChar.LandingPuff(inCollision.contacts[0].point, inCollision.contacts[0].normal);
 			// Volume grows with speed and scale but is capped at 1.5, reached at speed 37.5 for
 			// scale 1.
-			myChar.PlayLandingSound(contactMagnitude >= 30 ? 0 : 1, inCollision.contacts[0].point, Mathf.Min(0.75f, ((float)contactMagnitude / 50.0f) * myOwner.MyScale) * 2.00f);
+			myChar.PlayLandingSound(contactMagnitude >= 30 ? 0 : 1, inCollision.contacts[0].point, Mathf.Min(0.75f, (contactMagnitude / 50.0f) * myOwner.MyScale) * 2.00f);
 		}
 
 		if (inCollision.collider.tag == "CharacterPart" && contactMagnitude >= 10 && (Vitality != PartVitality.Intangible)) {

@@ -118,7 +118,7 @@ public class Effect_WeaponAutoShooter : World_Object{
 		if (inStats.AmmoData.myFlare == null) {
 			return;
 		}
-		GameObject myFlare = (GameObject)GameObject.Instantiate (inStats.AmmoData.myFlare, inPos, Quaternion.LookRotation (inDir));
+		GameObject myFlare = GameObject.Instantiate (inStats.AmmoData.myFlare, inPos, Quaternion.LookRotation (inDir));
 		myFlare.transform.parent = inRoom.allDebris;
 		// A random roll about the flare's forward axis keeps repeated muzzle flashes from looking
 		// identical.

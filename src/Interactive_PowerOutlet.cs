@@ -51,7 +51,7 @@ public class Interactive_PowerOutlet : MonoBehaviour
 
         inPower.PlugMe(this);
         Audio_Manager.PlaySound(AttachSound, 1);
-        ((GameObject)Instantiate(AttachFX, transform.position, transform.rotation, transform)).gameObject.SetActive(true);
+        Instantiate(AttachFX, transform.position, transform.rotation, transform).gameObject.SetActive(true);
         for (int i = 0; i < ActiveLights.Count; i++)
         {
             ActiveLights[i].SetInteger("Status", 0);

@@ -101,40 +101,40 @@ public class Interface_AimEnemy_OLD : MonoBehaviour
 		
 		// Each part is replaced by a copy without an Animator, so the fade can set material
 		// colours without the animation overwriting them.
-		GameObject nowPointLeft = (GameObject)Instantiate(bracketLeft, bracketLeft.transform.position, bracketLeft.transform.rotation);
+		GameObject nowPointLeft = Instantiate(bracketLeft, bracketLeft.transform.position, bracketLeft.transform.rotation);
 		nowPointLeft.transform.parent = bracketLeft.transform.parent;
 		Destroy (bracketLeft);
 		bracketLeft = nowPointLeft;
 		Destroy (bracketLeft.GetComponent<Animator>());
 		
-		GameObject nowPointRight= (GameObject)Instantiate(bracketRight, bracketRight.transform.position, bracketRight.transform.rotation);
+		GameObject nowPointRight= Instantiate(bracketRight, bracketRight.transform.position, bracketRight.transform.rotation);
 		nowPointRight.transform.parent = bracketRight.transform.parent;
 		Destroy (bracketRight);
 		bracketRight = nowPointRight;
 		Destroy (bracketRight.GetComponent<Animator>());
 		
-		GameObject nowPointReticle= (GameObject)Instantiate(reticleCenter, reticleCenter.transform.position, reticleCenter.transform.rotation);
+		GameObject nowPointReticle= Instantiate(reticleCenter, reticleCenter.transform.position, reticleCenter.transform.rotation);
 		nowPointReticle.transform.parent = reticleCenter.transform.parent;
 		Destroy (reticleCenter);
 		reticleCenter = nowPointReticle;
 		Destroy (reticleCenter.GetComponent<Animator>());
 		
-		GameObject nowPointULeft= (GameObject)Instantiate(cornerUL, cornerUL.transform.position, cornerUL.transform.rotation);
+		GameObject nowPointULeft= Instantiate(cornerUL, cornerUL.transform.position, cornerUL.transform.rotation);
 		nowPointULeft.transform.parent = cornerUL.transform.parent;
 		Destroy (cornerUL);
 		cornerUL = nowPointULeft;
 		Destroy (cornerUL.GetComponent<Animator>());
-		GameObject nowPointURight= (GameObject)Instantiate(cornerUR, cornerUR.transform.position, cornerUR.transform.rotation);
+		GameObject nowPointURight= Instantiate(cornerUR, cornerUR.transform.position, cornerUR.transform.rotation);
 		nowPointURight.transform.parent = cornerUR.transform.parent;
 		Destroy (cornerUR);
 		cornerUR = nowPointURight;
 		Destroy (cornerUR.GetComponent<Animator>());
-		GameObject nowPointDLeft= (GameObject)Instantiate(cornerDL, cornerDL.transform.position, cornerDL.transform.rotation);
+		GameObject nowPointDLeft= Instantiate(cornerDL, cornerDL.transform.position, cornerDL.transform.rotation);
 		nowPointDLeft.transform.parent = cornerDL.transform.parent;
 		Destroy (cornerDL);
 		cornerDL = nowPointDLeft;
 		Destroy (cornerDL.GetComponent<Animator>());
-		GameObject nowPointDRight= (GameObject)Instantiate(cornerDR, cornerDR.transform.position, cornerDR.transform.rotation);
+		GameObject nowPointDRight= Instantiate(cornerDR, cornerDR.transform.position, cornerDR.transform.rotation);
 		nowPointDRight.transform.parent = cornerDR.transform.parent;
 		Destroy (cornerDR);
 		cornerDR = nowPointDRight;

@@ -399,12 +399,7 @@ public class Pathfind_Main {
 		// built anyway. The cast length is trimmed by size/2.1 so a collider at the destination
 		// does not count as a blocker; for scale 1, size is 0.5 and the trim is about 0.24.
 		if(inChar.myRoom.myNodes.Count == 0 || !Physics.SphereCast(declarationRay, size, out sphereHit, ((overrideEndSphereTest - inStart).magnitude - size/2.1f), Path_Node.hitLayers)){
-			// SetWaypointPath takes its argument by reference, which cannot be a parameter or an
-			// expression, hence these locals.
-			Target_Object cant_use_ref = inChar;
-			List<WaypointData> cant_use_ref2 = new List<WaypointData>();
-			cant_use_ref2.Add(new WaypointData(inEnd, false));
-			cant_use_ref.SetWaypointPath(cant_use_ref2);
+			inChar.SetWaypointPath(new List<WaypointData> { new WaypointData(inEnd, false) });
 			return true;
 		}
 		return false;

@@ -136,7 +136,7 @@ public class Splat_Blood: MonoBehaviour
 		inEndScale = Mathf.Min(inEndScale, 4);
 		inStartScale = Mathf.Min(inStartScale, 4);
 		
-		GameObject	tmpSplat = (GameObject)GameObject.Instantiate(inSplatCard.ContainerGameobject,inStart, inRotation);
+		GameObject	tmpSplat = GameObject.Instantiate(inSplatCard.ContainerGameobject,inStart, inRotation);
 		
 		Splat_Blood script = tmpSplat.GetComponent<Splat_Blood>();
 		script.Init(inStartScale, inEndScale, inColor, inMat);

@@ -23,7 +23,7 @@ public class Splat_GibHit : Debris_Main
 	public static Splat_GibHit	CreateGib(Room_Main inRoom, Vector3 inStart, Vector3 inDir, Color inBlood, List<GameObject> inGibList){
 		GameObject	tmpGibPref = PriteVan.RandomElement(inGibList);
 		
-		Splat_GibHit		tmpGib = ((GameObject)GameObject.Instantiate(tmpGibPref, inStart, Quaternion.LookRotation(inDir))).GetComponent<Splat_GibHit>();
+		Splat_GibHit		tmpGib = GameObject.Instantiate(tmpGibPref, inStart, Quaternion.LookRotation(inDir)).GetComponent<Splat_GibHit>();
 		
 		tmpGib.InitGibs(inRoom, inBlood, 1f, Audio_Manager.HitSounds.Squirt);
 		tmpGib.transform.localScale = tmpGibPref.transform.localScale;

@@ -54,7 +54,7 @@ public class Splat_Puff : MonoBehaviour
 
     public static void CreatePuff(Vector3 inPoint, Room_Main inRoom, Color inBlood, float inDmg)
     {
-		GameObject	curSpawn = (GameObject)Instantiate(Wounds_System.PuffCard.ContainerGameobject, inPoint, Cam_Main.gameCam.myTransform.rotation);
+		GameObject	curSpawn = Instantiate(Wounds_System.PuffCard.ContainerGameobject, inPoint, Cam_Main.gameCam.myTransform.rotation);
 		
 		Splat_Puff	curPuff = curSpawn.GetComponent<Splat_Puff>();
 		curPuff.Init(inRoom, inBlood, inDmg, PriteVan.RandomElement(Wounds_System.PuffCard.Textures1));

@@ -150,7 +150,7 @@ public class Splat_Spray: MonoBehaviour
 		
 		GameObject		tmpSprayPref = Wounds_System.SprayCard.ContainerGameobject;
 		
-		GameObject		tmpSpray = (GameObject)GameObject.Instantiate(tmpSprayPref, inPoint, Cam_Main.gameCam.transform.rotation);
+		GameObject		tmpSpray = GameObject.Instantiate(tmpSprayPref, inPoint, Cam_Main.gameCam.transform.rotation);
 		
 		tmpSpray.GetComponent<Splat_Spray>().InitSpray(inRoom, inColor, inDmg, inDir, tmpMat);
 	}
