@@ -524,22 +524,22 @@ public partial class Combatant_Base : Target_Object
             {
                 // Side-step strength falls with speed: the divisor is at least 1 and is squared
                 // speed times 5, so faster movers step less.
-                Vector3 somethingsomethingsomething = new Vector3(inDir.x, 0, inDir.z).normalized;
-                somethingsomethingsomething = Vector3.Cross(somethingsomethingsomething, Vector3.up) * (PriteVan.RandomChance(0.5f) ? 1 : -1);
+                Vector3 sideStep = new Vector3(inDir.x, 0, inDir.z).normalized;
+                sideStep = Vector3.Cross(sideStep, Vector3.up) * (PriteVan.RandomChance(0.5f) ? 1 : -1);
                 float vsMax = Mathf.Max(1, myRigidbody.velocity.sqrMagnitude * 5);
-                somethingsomethingsomething = somethingsomethingsomething * 10 * moveAmount / vsMax;
-                AddVelocity(somethingsomethingsomething);
+                sideStep = sideStep * 10 * moveAmount / vsMax;
+                AddVelocity(sideStep);
                 penaltyAccel = 4 / vsMax;
             }
             else if (myState == StateList.Melee)
             {
-                Vector3 somethingsomethingsomething = Vector3.Cross(myTransform.forward, Vector3.up) * (PriteVan.RandomChance(0.5f) ? 2 : -2) * moveAmount;
+                Vector3 sideStep = Vector3.Cross(myTransform.forward, Vector3.up) * (PriteVan.RandomChance(0.5f) ? 2 : -2) * moveAmount;
                 // In melee with an assigned point, the snap point shifts sideways instead of
                 // adding velocity.
                 if (myMeleeTarget != null && MeleePointIsAssigned())
-                    Combat_Manager.SetMeleeSnapPoint(this, Combat_Manager.ReturnRelativeStandPoint(this, myMeleeTarget, myTransform.position + somethingsomethingsomething), myMeleeTarget.myTransform.position);
+                    Combat_Manager.SetMeleeSnapPoint(this, Combat_Manager.ReturnRelativeStandPoint(this, myMeleeTarget, myTransform.position + sideStep), myMeleeTarget.myTransform.position);
                 else
-                    AddVelocity(somethingsomethingsomething * 3);
+                    AddVelocity(sideStep * 3);
             }
         }
         // The thrown sound plays only when the tac bar was hit at least 15 scaled frames ago.

@@ -145,8 +145,8 @@ public class Controller_Phobos : Controller_Automaton {
                     if (PriteVan.ScaledTimerFrameReached(lastSlam, 4 * 60) && PriteVan.RandomChance(0.1f))
                     {
                         // Counts only living foes within 4 units. A slam needs at least one.
-                        int tempki = Combat_Manager.ReturnAllTargetsInRange(myOwner, 4, Combat_Manager.TargetType.Foe).FindAll(o => !o.AmDead()).Count;
-                        if (tempki > 0)
+                        int foesNearby = Combat_Manager.ReturnAllTargetsInRange(myOwner, 4, Combat_Manager.TargetType.Foe).FindAll(o => !o.AmDead()).Count;
+                        if (foesNearby > 0)
                         {
                             string a = "Combat.";
                             // With a sword this is always AOE. Without one, AOE or Slam at even

@@ -188,7 +188,7 @@ public static class Converter_Event
     {
         // Have? //
         if (inParam.Enum_String != null && inParam.Enum_String != "" && 
-            Converter_SC.ConvertToEnum(inParam.Enum_String, out T theng, false)) { return theng; }
+            Converter_SC.ConvertToEnum(inParam.Enum_String, out T parsed, false)) { return parsed; }
 
         // Return Given //
         return (T)(object)inParam.Enum1;

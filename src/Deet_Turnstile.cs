@@ -34,11 +34,11 @@ public class TurnstileDetector : MonoBehaviour
         // Without both references no detector is made, and the caller skips the passage setting.
         if (!inCollider || !inTurnstile) return null;
 
-        TurnstileDetector turniecool = inCollider.gameObject.AddComponent<TurnstileDetector>();
-        turniecool.myTurnstile = inTurnstile;
-        turniecool.myCollider2 = inCollider;
-        turniecool.motionMult = inMotionMult;
-        return turniecool;
+        TurnstileDetector detector = inCollider.gameObject.AddComponent<TurnstileDetector>();
+        detector.myTurnstile = inTurnstile;
+        detector.myCollider2 = inCollider;
+        detector.motionMult = inMotionMult;
+        return detector;
     }
 
     private void OnTriggerStay(Collider inCollider)

@@ -25,8 +25,8 @@ public class Toggleable_BacktrackWall : Toggleable_Blocker
         // Add a component to our start area so we can tell when the player is in there
         GameObject startCollider = startArea.gameObject;
         // The helper is added at runtime onto the start area object and hides its renderer.
-        BacktrackWallStarter startar = startCollider.AddComponent<BacktrackWallStarter>();
-        startar.AddStarter(this);
+        BacktrackWallStarter starter = startCollider.AddComponent<BacktrackWallStarter>();
+        starter.AddStarter(this);
     }
 
     void PlayerContact() // Called by our ChildObject Starter
