@@ -331,7 +331,7 @@ public class Combat_CharacterHit
     /// <summary>
     /// Returns true when the hit must be ignored. The only valid path is a tangible part and
     /// target, acceptance by the target's hook, an attackable or ally-harming hit, and a sync frame
-    /// equal to the current scaled time.
+    /// other than the current scaled time.
     /// </summary>
     public static bool Check_AttackInvalid(Target_Object inTarget, HitData inHit, HitResult inResult)
     {
