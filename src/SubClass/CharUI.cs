@@ -117,7 +117,7 @@ namespace SubClass
         {
             // currentCorpus is -1 when the character is dead. Example with 3 blocks and active
             // index 1: block 0 gets (false, false), block 1 (true, false), block 2 (false, true).
-            // When dead, every block gets (false, false).
+            // When dead, every block gets (false, true).
             currentCorpus = Health_Manager.ReturnCharacterDead(linkedTarget) ? -1 : Health_Manager.ReturnActiveCorpusIndex(linkedTarget);
             int maxCorpus = CorpusBlockIcons.Count;
             for (int i = 0; i < maxCorpus; i++)
