@@ -96,9 +96,8 @@ public class SceneTests : GameTest
 		NoExceptions();
 	}
 
-	// Job 38: an announcement shows, lives out its span, runs its close action and lets the next of its type show.
-	[Fact]
-	public void Announcement_ShowsThenClosesAndShowsNext()
+	// Boots, then queues two manual announcements ("One", then "Two") whose close actions add their names to closed.
+	static void AnnounceTwo(List<string> closed)
 	{
 		BootInto();
 		Cam_UI camUI = new GameObject("UICam").AddComponent<Cam_UI>();
@@ -110,9 +109,16 @@ public class SceneTests : GameTest
 		a.myTitle = Child(prefab, "Title").AddComponent<UnityEngine.UI.Text>();
 		a.myText = Child(prefab, "Text").AddComponent<UnityEngine.UI.Text>();
 
-		var closed = new List<string>();
 		UI_Announcement.NewAnnouncement(UI_Announcement.AnnouncementTypes.Manual, new List<string> { "One", "First" }, inCloseAction: () => closed.Add("One"), animationOverride: prefab);
 		UI_Announcement.NewAnnouncement(UI_Announcement.AnnouncementTypes.Manual, new List<string> { "Two", "Second" }, inCloseAction: () => closed.Add("Two"), animationOverride: prefab);
+	}
+
+	// Job 38: an announcement shows, lives out its span, runs its close action and lets the next of its type show.
+	[Fact]
+	public void Announcement_ShowsThenClosesAndShowsNext()
+	{
+		var closed = new List<string>();
+		AnnounceTwo(closed);
 		Frames(2);
 		Assert.Equal("One", UI_Announcement.currentAnnouncements[UI_Announcement.AnnouncementTypes.Manual].myTitle.text);
 		Frames(600);
@@ -125,19 +131,8 @@ public class SceneTests : GameTest
 	[Fact]
 	public void Announcement_ClearingQueueLetsTheShownOneClose()
 	{
-		BootInto();
-		Cam_UI camUI = new GameObject("UICam").AddComponent<Cam_UI>();
-		camUI.myCam = camUI.gameObject.AddComponent<Camera>();
-		camUI.enabled = false;
-		GameObject prefab = Asset("UI_Announcement_Manual");
-		prefab.AddComponent<Canvas>();
-		UI_Announcement a = prefab.AddComponent<UI_Announcement>();
-		a.myTitle = Child(prefab, "Title").AddComponent<UnityEngine.UI.Text>();
-		a.myText = Child(prefab, "Text").AddComponent<UnityEngine.UI.Text>();
-
 		var closed = new List<string>();
-		UI_Announcement.NewAnnouncement(UI_Announcement.AnnouncementTypes.Manual, new List<string> { "One", "First" }, inCloseAction: () => closed.Add("One"), animationOverride: prefab);
-		UI_Announcement.NewAnnouncement(UI_Announcement.AnnouncementTypes.Manual, new List<string> { "Two", "Second" }, inCloseAction: () => closed.Add("Two"), animationOverride: prefab);
+		AnnounceTwo(closed);
 		Frames(2);
 		UI_Announcement.ClearAllAnnouncements();
 		Frames(600);

@@ -77,12 +77,9 @@ public class SpecialTests : GameTest
 		NoExceptions();
 	}
 
-	// Job 38: the HUD shows one notification at a time, hides it after its run and shows the next after a gap.
-	[Fact]
-	public void Hud_ShowsNotificationsOneAtATime()
+	// The stage's HUD (UI_Game) with the parts its Awake and Start read, woken.
+	static UI_Game Hud()
 	{
-		Stage();
-		Game_Manager.MapLoadedReadyAndCutscenesComplete = true;
 		GameObject hud = new GameObject("UI_Game");
 		hud.SetActive(false);
 		UI_Game ui = hud.AddComponent<UI_Game>();
@@ -93,6 +90,16 @@ public class SpecialTests : GameTest
 		ui.myCamUI.enabled = false;
 		Fill(ui, 2);
 		hud.SetActive(true);
+		return ui;
+	}
+
+	// Job 38: the HUD shows one notification at a time, hides it after its run and shows the next after a gap.
+	[Fact]
+	public void Hud_ShowsNotificationsOneAtATime()
+	{
+		Stage();
+		Game_Manager.MapLoadedReadyAndCutscenesComplete = true;
+		UI_Game ui = Hud();
 		Frames(100);
 
 		UI_Game.NewNotification("Door unlocked");
@@ -114,16 +121,7 @@ public class SpecialTests : GameTest
 	public void Hud_MissionPanelClosesWhenMissionEnds()
 	{
 		Stage();
-		GameObject hud = new GameObject("UI_Game");
-		hud.SetActive(false);
-		UI_Game ui = hud.AddComponent<UI_Game>();
-		ui.prefab_PlayerStats = Fill(Child(hud, "PlayerStats").AddComponent<UI_Game_PlayerStats>());
-		ui.BossfightPrefab = Fill(Child(Child(hud, "Bosses"), "Boss").AddComponent<UI_Ref_Storage>());
-		ui.myCamUI = Child(hud, "CamUI").AddComponent<Cam_UI>();
-		ui.myCamUI.QuadrantAnimator = ui.myCamUI.gameObject.AddComponent<Animator>();
-		ui.myCamUI.enabled = false;
-		Fill(ui, 2);
-		hud.SetActive(true);
+		UI_Game ui = Hud();
 		Frames(2);
 
 		SubClass.MissionPanel panel = UI_Game.NewMissionPanel(new Mission_Manager.MissionProgressTracker(null));
