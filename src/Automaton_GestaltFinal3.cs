@@ -174,7 +174,7 @@ public class Automaton_GestaltFinal3 : Automaton_Base
             // restarts at zero when a corpus breaks.
             float destroyPercent = myTrauma / Health;
 
-            // Target count is ceil(fraction * (remaining + already shed)), so a heavy hit can
+            // Target count is ceil(fraction * parts in the list), so a heavy hit can
             // strip several parts in one call. Example: 4 parts, 0 shed, fraction 0.3 gives
             // ceil(1.2) = 2 parts removed.
             while (partsDestroyed < CurrentDestroyList.Count && Mathf.CeilToInt(destroyPercent * CurrentDestroyList.Count) > partsDestroyed)

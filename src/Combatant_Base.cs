@@ -25,7 +25,8 @@ public partial class Combatant_Base : Target_Object
 		myAnimator.UpdateAnimController_BeforeAnimation();
 		// Any activity counts as receiving a command and refreshes myFrame_LastCommandReceived: a
 		// non-neutral state, noticeable motion (speed above about 0.32), or a controller command
-		// within 150 scaled frames. The AssignClosestNode check below reads that timestamp to refresh the closest node.
+		// within 150 scaled frames. The AssignClosestNode check below reads that timestamp to
+		// refresh the closest node.
 		if (myState != StateList.Base || myRigidbody.velocity.sqrMagnitude > 0.1f || (HaveController() && PriteVan.ScaledTimerFrameNotReached(myController.myFrame_LastCommandGiven, 150f)))
 		{
 			myFrame_LastCommandReceived = Game_Manager.timeInSceneScaled;
@@ -193,8 +194,8 @@ public partial class Combatant_Base : Target_Object
 		if (scaleDownOnDeath)
 		{
 			// Each update divides the parent scale by a factor that grows with the time since
-			// death raised to 1.8. The shrink therefore accelerates, and the DeactivateMe check below deactivates the
-			// fighter at 0.1.
+			// death raised to 1.8. The shrink therefore accelerates, and the DeactivateMe check
+			// below deactivates the fighter at 0.1.
 			myAnimator.ReturnParentPoint().localScale /= 1f + Mathf.Pow(PriteVan.ScaledTimeSinceFrame(myFrame_Died), 1.8f) * 0.00002f * Game_Manager.timeScaled;
 		}
 		HandleIncapacitation();
@@ -326,8 +327,8 @@ public partial class Combatant_Base : Target_Object
 			float num = 1f;
 			if (myRigidbody.velocity.sqrMagnitude > calculatedVelocity.sqrMagnitude)
 			{
-				// This branch assignment is overwritten by the assignment to num below, which recomputes the rate
-				// using the same rules.
+				// This branch assignment is overwritten by the assignment to num below, which
+				// recomputes the rate using the same rules.
 				num = ((myRigidbody.velocity.sqrMagnitude > Mathf.Pow(ReturnMaxSpeed_WithBonuses(), 2f)) ? 1.5f : speedDeAccel);
 			}
 			else

@@ -233,8 +233,8 @@ public class UI_ItemList : MonoBehaviour
 
     public void AddIcon(DataObject inItem, int i)
     {
-        // The index passed in must equal the icon's position in AllIcons, because the next line and
-        // RemoveIcon look icons up by that index.
+        // The index passed in must equal the icon's position in AllIcons, because the next line
+        // and RemoveIcon look icons up by that index.
         AllIcons.Add(itemPrefab.CreateIcon(inItem, i, StartedOwned.Contains(inItem)));
         AllIcons[i].gameObject.SetActive(false);
     }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<(Object target, float time)> destroyQueue = new List<(Object, float)>();
-		static float fixedTime;
 		// Unscaled seconds each frame lasts; by default one FixedUpdate a frame.
 		const float frameTime = 0.02f;
 
@@ -45,10 +44,9 @@ namespace UnityEngine
 			Input.held.UnionWith(PressedKeys);
 
 			RunStarts();
-			while (Time.fixedDeltaTime > 0f && fixedTime + Time.fixedDeltaTime <= Time.time)
+			while (Time.fixedDeltaTime > 0f && Time.fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
-				fixedTime += Time.fixedDeltaTime;
-				Time.fixedTime = fixedTime;
+				Time.fixedTime += Time.fixedDeltaTime;
 				Time.inFixedStep = true;
 				Broadcast("FixedUpdate");
 				Tick(Phase.FixedUpdate);
@@ -118,7 +116,6 @@ namespace UnityEngine
 			Input.held.Clear();
 			Input.heldBefore.Clear();
 			Exceptions.Clear();
-			fixedTime = 0f;
 			Time.Reset();
 			Application.quitRequested = false;
 			SceneManager.Reset(sceneName);
