@@ -348,7 +348,7 @@ public class Game_Manager : MonoBehaviour
     public static void ManageSoundSource()
     {
         //A thing that might happen: target does not have Ears
-        if(Cutscene_Instance.currentCutscene && Cutscene_Instance.currentCutscene.ReturnCurrentStep().ViewCamera)
+        if(Cutscene_Instance.currentCutscene && Cutscene_Instance.currentCutscene.ReturnCurrentStep().ViewCamera && Cam_Main.gameCam)
         {
             BelveliaAudio.FMODSoundReceiver = Cam_Main.gameCam.myTransform.position;
         }
@@ -369,7 +369,7 @@ public class Game_Manager : MonoBehaviour
         Debug.DrawRay(BelveliaAudio.FMODSoundReceiver + Vector3.left + Vector3.back, (Vector3.right + Vector3.forward) * 2, new Color(1, 0.75f, 0.5f));
         Debug.DrawRay(BelveliaAudio.FMODSoundReceiver + Vector3.right + Vector3.back, (Vector3.left + Vector3.forward) * 2, new Color(1, 0.75f, 0.5f));
         Debug.DrawRay(BelveliaAudio.FMODSoundReceiver,  Vector3.up * 2, new Color(1, 0.75f, 0.5f));
-        Debug.DrawRay(Cam_Main.gameCam.GetCameraEars(), (Vector3.left * 10) + (Vector3.up * 100), new Color(0.5f, 1, 1));
+        if (Cam_Main.gameCam) { Debug.DrawRay(Cam_Main.gameCam.GetCameraEars(), (Vector3.left * 10) + (Vector3.up * 100), new Color(0.5f, 1, 1)); }
     }
 
     //INITIAL SETUP TASKS

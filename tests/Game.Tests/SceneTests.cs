@@ -184,4 +184,14 @@ public class SceneTests : GameTest
 		Assert.True(Vector3.Distance(settled, cam.transform.position) > 0.01f);
 		NoExceptions();
 	}
+
+	// Job 40: with no game camera the sound listener sits at the origin.
+	[Fact]
+	public void Sound_listener_without_a_camera_sits_at_the_origin()
+	{
+		BootInto();
+		BelveliaAudio.FMODSoundReceiver = Vector3.one;
+		Game_Manager.ManageSoundSource();
+		Assert.Equal(Vector3.zero, BelveliaAudio.FMODSoundReceiver);
+	}
 }
