@@ -314,7 +314,7 @@ public class Game_Manager : MonoBehaviour
         // Ending slow motion effects here keeps the mixer from staying in its slowed state after
         // the manager goes.
         EndSlowMoFX();
-        currentManager = null;
+        if (this == currentManager) { currentManager = null; }
     }
 
     void OnApplicationQuit()

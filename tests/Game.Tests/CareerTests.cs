@@ -132,6 +132,17 @@ public class CareerTests : GameTest
 		Assert.False(Saves_Manager.CheckExists_PlayerLog(GameModes.Arena));
 	}
 
+	// Job 1: a second manager in the scene destroys itself and leaves the first one in charge.
+	[Fact]
+	public void Boot_DuplicateManagerLeavesTheFirstInCharge()
+	{
+		MainMenu();
+		Game_Manager first = Game_Manager.currentManager;
+		new GameObject("Game_Manager").AddComponent<Game_Manager>();
+		Frames(2);
+		Assert.Same(first, Game_Manager.currentManager);
+	}
+
 	// Saved key bindings of another length than the defaults (an older options file) fall back to the defaults.
 	[Fact]
 	public void Keybindings_WrongLengthListFallsBackToDefaults()
