@@ -891,8 +891,9 @@ public class Game_Manager : MonoBehaviour
 
         if (slowmo_SlowingDown)
         {
-            // Slowing down moves the stored scale toward the target by 0.05 per real second, times
-            // the slow multiplier; at 60 fps and multiplier 1 that is about 0.00083 per frame.
+            // Slowing down moves the stored scale toward the target by 0.05 per fixed step of real
+            // time, times the slow multiplier; a frame one fixed step long at multiplier 1 moves
+            // it 0.05.
             slowmo_TimeScaleStored = Mathf.MoveTowards(slowmo_TimeScaleStored, slowmo_DesiredTime, 0.05f * timeReal * slowmo_SlowMult);
             if (slowmo_TimeScaleStored <= slowmo_DesiredTime)
             {
@@ -910,9 +911,9 @@ public class Game_Manager : MonoBehaviour
 
         Time.timeScale = Mathf.Clamp01(slowmo_TimeScaleStored);
 
-        // Within 0.01 of normal speed the slow motion is treated as finished, and the scale is
-        // snapped to exactly 1 rather than crawling the last step.
-        if (slowmo_TimeScaleStored >= 0.99f)
+        // Recovering within 0.01 of normal speed, the slow motion is treated as finished, and the
+        // scale is snapped to exactly 1 rather than crawling the last step.
+        if (!slowmo_SlowingDown && slowmo_TimeScaleStored >= 0.99f)
         {
             EndSlowMoFX();
 

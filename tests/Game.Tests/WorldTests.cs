@@ -56,6 +56,18 @@ public class WorldTests : GameTest
 		Assert.Empty(manager.allEvents);
 	}
 
+	// Job 31: an event's slow-motion action, given a time scale, slows time down.
+	[Fact]
+	public void Slow_motion_action_with_a_scale_slows_time()
+	{
+		Start();
+		var act = Event_System.CreateAction(ActionTypes.SlowMo, new Event_Ticket { Name = "Slow" });
+		act.myParameters.Int1 = 50;
+		Event_ActionFunctions.Act_SlowMo(act);
+		Frames(2);
+		Assert.True(Time.timeScale < 1f && Game_Manager.AmSlowMo(), "time scale " + Time.timeScale);
+	}
+
 	// A repeating tracked event fires on every Amount-th report and starts counting afresh.
 	[Fact]
 	public void Repeating_tracked_event_fires_each_time_its_count_is_reached()
