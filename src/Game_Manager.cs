@@ -628,16 +628,15 @@ public class Game_Manager : MonoBehaviour
         {
             ModesByFeature.Add(inFeature, new HashSet<GameModes>());
         }
-        // The map lists the modes where a feature is absent or disabled? No: it lists modes where
-        // the feature is on, yet turning a custom feature on removes Custom and turning it off
-        // adds it.
+        // The map lists the modes where a feature is on, so turning a custom feature on adds
+        // Custom and turning it off removes it.
         if (amOn)
         {
-            ModesByFeature[inFeature].Remove(GameModes.Custom);
+            ModesByFeature[inFeature].Add(GameModes.Custom);
         }
         else
         {
-            ModesByFeature[inFeature].Add(GameModes.Custom);
+            ModesByFeature[inFeature].Remove(GameModes.Custom);
         }
     }
 

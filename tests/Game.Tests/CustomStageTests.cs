@@ -255,4 +255,14 @@ public class CustomStageTests : GameTest
 		Assert.Equal(3f, area.timeBetweenSpawns);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
+
+	// A mode feature switched on for custom campaigns holds in Custom mode; switched off, it no longer does.
+	[Fact]
+	public void Custom_mode_feature_switches_on_and_off()
+	{
+		Game_Manager.SetCustomModeFeature(Game_Manager.ModeFeatures.CountWornArmor, true);
+		Assert.True(Game_Manager.IsGameModeFeature(Game_Manager.ModeFeatures.CountWornArmor, GameModes.Custom));
+		Game_Manager.SetCustomModeFeature(Game_Manager.ModeFeatures.CountWornArmor, false);
+		Assert.False(Game_Manager.IsGameModeFeature(Game_Manager.ModeFeatures.CountWornArmor, GameModes.Custom));
+	}
 }
