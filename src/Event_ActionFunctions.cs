@@ -1146,7 +1146,7 @@ public class Event_ActionFunctions
 		{
 			Type type = PriteVan.GetClassType(inAction.myParameters.Location);
 			Debug.Log((object)("CLASS TEST: " + type));
-			if (type != null)
+			if (type != null && type.Assembly == typeof(Event_ActionFunctions).Assembly)
 			{
 				MethodInfo method = type.GetMethod(inAction.myParameters.String1, array);
 				if (method == null)

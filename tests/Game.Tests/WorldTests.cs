@@ -87,6 +87,29 @@ public class WorldTests : GameTest
 		Assert.Equal(2, Event_Manager.GetGlobalValue_Int("rings"));
 	}
 
+	// A dynamic-method action runs a public static method of a game class, and of no class outside the game.
+	[Fact]
+	public void Dynamic_method_action_runs_static_methods_of_game_classes_only()
+	{
+		Start();
+		var ticket = new Event_Ticket { Name = "Run" };
+		Condition(ticket, ConditionTypes.TrackedEvent, "go");
+		var game = Event_System.CreateAction(ActionTypes.RunDynamicMethod, ticket);
+		game.myParameters.Location = "Event_Manager";
+		game.myParameters.String1 = "SetGlobalValue_Int";
+		game.myParameters.String2 = "'ran', 1, PriteVan.MathOps.Add";
+		var other = Event_System.CreateAction(ActionTypes.RunDynamicMethod, ticket);
+		other.myParameters.Location = "System.Environment";
+		other.myParameters.String1 = "SetEnvironmentVariable";
+		other.myParameters.String2 = "'DYNAMIC_RAN', 'yes'";
+		Events(ticket);
+
+		Event_Manager.CheckCondition(ConditionTypes.TrackedEvent, new Parameters_ConditionCheck("go") { AmountChange = 1 });
+		Frames(3);
+		Assert.Equal(1, Event_Manager.GetGlobalValue_Int("ran"));
+		Assert.Null(System.Environment.GetEnvironmentVariable("DYNAMIC_RAN"));
+	}
+
 	// A failing checkpoint condition stops the check, so a later tracked condition gains nothing.
 	[Theory]
 	[InlineData(true, 0)]
