@@ -852,6 +852,7 @@ public class Mod_Manager : MonoBehaviour
     private bool Action_ApplyMods()
     {
         CommitAllModsIfPending(false);
+        AppliedMods.Clear();
 
         SetPreviewWindow(false);
         return true;

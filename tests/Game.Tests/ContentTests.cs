@@ -30,6 +30,7 @@ public class ContentTests : GameTest
 	// Mods and card registries are static: leave them empty for the next test.
 	public override void Dispose()
 	{
+		UI_MenuButtons.CloseCurrentMenu();
 		EngineLoop.Assets.Clear();
 		StatCard_Base.RegisterAllUnmoddedCardCatalogs();
 		Mod_Manager.AllMods_Local.Clear();
@@ -186,6 +187,61 @@ public class ContentTests : GameTest
 		Assert.Null(Storage_GameAssets.LoadTexture("ModTex"));
 		Assert.Null(StatCard_Base.ReturnCardByName<StatCard_Weapon>(WeaponCategories.Melee, "ModAxe"));
 		Assert.DoesNotContain("AxeMod", File.ReadAllText(ModsFile("enabled.txt")));
+	}
+
+	// The main menu's mod panel, with the list menu prefab (UI/UI_MenuButtons) that it opens.
+	static Mod_Manager ModMenu()
+	{
+		GameObject p = Asset("UI_MenuButtons");
+		p.AddComponent<VerticalLayoutGroup>();	// the list entries' parent
+		UI_MenuButtons menu = Fill(p.AddComponent<UI_MenuButtons>());
+		foreach (UI_Ref_Storage b in new[] { menu.prefabButton, menu.prefabListButton_Small, menu.prefabListButton_Med })
+		{
+			b.gameObject.AddComponent<UI_MainMenu_Button_List>().button = b.Buttons[0];
+			b.gameObject.AddComponent<LayoutElement>();
+		}
+		menu.textObjects = new System.Collections.Generic.List<Text> { UI<Text>(p, "Title") };
+		menu.coreContainer = UI<LayoutElement>(p, "Core").gameObject.AddComponent<Image>().rectTransform;
+		menu.ListArea.AddComponent<VerticalLayoutGroup>();
+		menu.ListArea.AddComponent<LayoutElement>();
+		ScrollRect scroll = UI<ScrollRect>(menu.ListArea, "Scroll");
+		scroll.verticalScrollbar = UI<Scrollbar>(scroll.gameObject, "Bar");
+		scroll.verticalScrollbar.handleRect = UI<Image>(scroll.gameObject, "Handle").rectTransform;
+		EngineLoop.Assets["UI/UI_MenuButtons"] = p;
+		new GameObject("MainMenu").AddComponent<UI_MainMenu>();
+		return Fill(new GameObject("Mods").AddComponent<Mod_Manager>());
+	}
+
+	// The open menu's n-th button, pressed.
+	static void PressMenuButton(int n)
+	{
+		UI_MenuButtons menu = UI_MenuButtons.currentMenu;
+		foreach (UI_MenuButtons.StandardButton b in menu.GetComponentsInChildren<UI_MenuButtons.StandardButton>())
+			if (b.name == "Button" + n)
+				menu.RunButtonAction(b);
+	}
+
+	// The mod menu's Cancel goes back to what the last Apply committed: a mod turned off and applied stays off when
+	// the menu is opened again and cancelled.
+	[Fact]
+	public void ModMenu_CancelAfterApply_KeepsTheAppliedMods()
+	{
+		Boot();
+		Frames(2);
+		Mod("AxeMod", ("weapons.json", "{\"Melee\": [ {\"Filename\":\"ModAxe\"} ]}"));
+		LoadAndCommitMods();
+		Mod_Manager mods = ModMenu();
+		ModItem axe = Mod_Manager.AllMods_Local[0];
+
+		mods.Button_OpenModMenu();
+		mods.Button_EnableMod(false);
+		PressMenuButton(0);	// Apply
+		Frames(1);
+		mods.Button_OpenModMenu();
+		PressMenuButton(1);	// Cancel
+
+		Assert.False(axe.AmEnabled);
+		Assert.Null(StatCard_Base.ReturnCardByName<StatCard_Weapon>(WeaponCategories.Melee, "ModAxe"));
 	}
 
 	// Job 29: menu sounds play through the FMOD stand-in at the SFX volume; the music channel starts, crossfades and stops its tracks.
