@@ -626,16 +626,16 @@ public class Headquarters_Manager : MonoBehaviour
 
         Audio_Manager.PlaySound("/Combat/Bloody/Dismember", 1);
         UI_CharSelect.RemoveSelectedCharacter();
+        HashSet<Item_Data> equippedItems = selectedChar.ReturnAllEquippedAndWornItems(false, false);
+        // Only registered items go back to the warchest.
+        equippedItems.RemoveWhere(o => !o.amRegistered);
+        Game_Manager.currentCareer.myWarchest.AddItems(equippedItems);
         if (!selectedChar.ReturnMyCombatant())
             return true;
         Audio_Manager.PlaySound(selectedChar.ReturnMyCombatant().ReturnVoiceSFX(VoiceTypes.Death), 2);
         if (selectedChar.ReturnMyCombatant().currentRepository)
             selectedChar.ReturnMyCombatant().currentRepository.CancelUse(selectedChar.ReturnMyCombatant(), true);
 
-        HashSet<Item_Data> equippedItems = selectedChar.ReturnAllEquippedAndWornItems(false, false);
-        // Only registered items go back to the warchest.
-        equippedItems.RemoveWhere(o => !o.amRegistered);
-        Game_Manager.currentCareer.myWarchest.AddItems(equippedItems);
         // Gear is returned before the combatant is destroyed, while its equipment can still be
         // read.
         Decay_Manager.DestroyMe_Character(selectedChar.ReturnMyCombatant());

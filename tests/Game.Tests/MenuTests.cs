@@ -271,6 +271,29 @@ public class MenuTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 11: firing a dead hireling (no combatant in the scene) from the doctor's recover screen leaves his
+	// registered gear in the warchest.
+	[Fact]
+	public void Firing_a_dead_hireling_from_the_doctor_keeps_his_gear()
+	{
+		BootInto();
+		MenuPrefabs();
+		Career_Data career = ArenaCareer("Boss");
+		Char_Data hireling = Char_Data.CreateCharacter(HeroCard());
+		Item_Data_Held gun = (Item_Data_Held)Gun().GenerateMe();
+		gun.RegisterMe();
+		hireling.itemSlots[0][0] = gun;
+		career.chars_Died.Add(hireling);
+
+		Headquarters_Manager.Event_Doctor_Hireling(null, true);
+		UI_CharSelect.currentSelect.DeleteCharacter();
+		Press(0);
+
+		Assert.Empty(career.chars_Died);
+		Assert.True(career.myWarchest.Contains(gun));
+		NoExceptions();
+	}
+
 	// Job 11: a lootbox generator throws its boxes into the room, each bursting after its countdown into its items; a
 	// box placed outside any room is removed without bursting.
 	[Fact]
