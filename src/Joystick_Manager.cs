@@ -452,9 +452,14 @@ public class Joystick_Manager : MonoBehaviour
 				}
 			}
 
-			// Draining stops once no bonus character can be made. The rest of the players stay
-			// queued for a later call, which may happen on a stage with free bonus characters.
-			if (newDude == null) return;
+			// Draining stops once no bonus character can be made. This player goes back to the head
+			// of the queue and the rest stay queued for a later call, which may happen on a stage
+			// with free bonus characters.
+			if (newDude == null)
+			{
+				PlayersWaitingForAdd.Insert(0, playerNum);
+				return;
+			}
 		}
 	}
 	public static void PlayerSquad_AttemptRemovePlayer(int inPlayer)
