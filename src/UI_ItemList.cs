@@ -234,7 +234,7 @@ public class UI_ItemList : MonoBehaviour
     public void AddIcon(DataObject inItem, int i)
     {
         // The index passed in must equal the icon's position in AllIcons, because the next line
-        // and RemoveIcon look icons up by that index.
+        // looks the icon up by that index.
         AllIcons.Add(itemPrefab.CreateIcon(inItem, i, StartedOwned.Contains(inItem)));
         AllIcons[i].gameObject.SetActive(false);
     }
@@ -246,9 +246,9 @@ public class UI_ItemList : MonoBehaviour
             return;
         }
 
-        // Uses the stored index, so it relies on myIndex still matching the list position; the
-        // indices after it stay unchanged until the next sort.
-        AllIcons.RemoveAt(inIcon.myIndex);
+        // Removed by reference, since the stored indices after an earlier removal stay unchanged
+        // until the next sort.
+        AllIcons.Remove(inIcon);
         inIcon.DestroyMe();
 
         // A pending sort is never cancelled here, only added.

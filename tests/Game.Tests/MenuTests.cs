@@ -294,6 +294,43 @@ public class MenuTests : GameTest
 		NoExceptions();
 	}
 
+	// The player menu's item list (buy and sell screens) with its icon template; the open player menu deals in no
+	// currency, so icons show no price.
+	static UI_ItemList ItemList()
+	{
+		GameObject menu = new GameObject("PlayerMenu");
+		menu.SetActive(false);
+		UI_PlayerMenu.currentPlayerMenu = menu.AddComponent<UI_PlayerMenu>();
+		UI_PlayerMenu.currentPlayerMenu.CurrentMenuData = new UI_PlayerMenu.MenuData("Buy", UI_PlayerMenu.MenuTypes.Buy);
+		GameObject go = new GameObject("ItemList");
+		go.SetActive(false);
+		UI_ItemList list = go.AddComponent<UI_ItemList>();
+		UI_ItemIcon icon = list.itemPrefab = UI<UI_ItemIcon>(go, "Icon");
+		icon.Images = new List<Image>();
+		for (int i = 0; i < 5; i++)
+			icon.Images.Add(UI<Image>(icon.gameObject, "Image" + i));
+		icon.Text = new List<Text> { UI<Text>(icon.gameObject, "Name"), UI<Text>(icon.gameObject, "Price"), UI<Text>(icon.gameObject, "Extra") };
+		go.SetActive(true);
+		return list;
+	}
+
+	// Job 11: two icons taken off the item list in one frame (before the sort renumbers them) remove those two.
+	[Fact]
+	public void Item_list_removes_the_icons_asked_for()
+	{
+		BootInto();
+		UI_ItemList list = ItemList();
+		StatCard_Ranged gun = Gun();
+		for (int i = 0; i < 3; i++)
+			list.AddIcon(gun.GenerateMe(), i);
+		UI_ItemIcon first = list.AllIcons[0], second = list.AllIcons[1], third = list.AllIcons[2];
+
+		list.RemoveIcon(first);
+		list.RemoveIcon(second);
+		Assert.Equal(new[] { third }, list.AllIcons);
+		NoExceptions();
+	}
+
 	// Job 11: a lootbox generator throws its boxes into the room, each bursting after its countdown into its items; a
 	// box placed outside any room is removed without bursting.
 	[Fact]
