@@ -140,12 +140,12 @@ public class UI_ItemList : MonoBehaviour
             // and holding Shift multiplies it by 5.
             MoveSelect(Mathf.FloorToInt(Mathf.Pow(Mathf.Abs(Input.mouseScrollDelta.y), 1.5f) * (Input.mouseScrollDelta.y < 0 ? 1 : -1) * ((Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift)) ? 5 : 1)));
         }
-        else if (Input.GetKeyDown(KeyCode.Home))
+        else if (Input.GetKeyDown(KeyCode.Home) && AllIcons.Count > 0)
         {
-            // Home and End index the list directly, so they assume it is not empty.
+            // Home and End index the list directly, so they do nothing while it is empty.
             SelectIcon(AllIcons[0], true);
         }
-        else if (Input.GetKeyDown(KeyCode.End))
+        else if (Input.GetKeyDown(KeyCode.End) && AllIcons.Count > 0)
         {
             SelectIcon(AllIcons[AllIcons.Count - 1], true);
         }

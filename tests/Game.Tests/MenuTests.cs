@@ -331,6 +331,21 @@ public class MenuTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 7: Home and End pressed on an empty item list select nothing and throw nothing.
+	[Fact]
+	public void Home_and_End_on_an_empty_item_list_do_nothing()
+	{
+		BootInto();
+		UI_ItemList list = ItemList();
+		EngineLoop.PressedKeys.Add(KeyCode.Home);
+		Frames(1);
+		EngineLoop.PressedKeys.Clear();
+		EngineLoop.PressedKeys.Add(KeyCode.End);
+		Frames(1);
+		Assert.Null(list.SelectedItem);
+		NoExceptions();
+	}
+
 	// Job 11: a lootbox generator throws its boxes into the room, each bursting after its countdown into its items; a
 	// box placed outside any room is removed without bursting.
 	[Fact]
