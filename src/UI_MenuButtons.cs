@@ -315,11 +315,11 @@ public class UI_MenuButtons : MonoBehaviour
         {
             UI_Menu.JoystickSelect<StandardButton>(1, myButtons, ref currentButton_Standard);
         }
-        else if (UI_Keystrokes.PressMenuButton_Left(true))
+        else if (UI_Keystrokes.PressMenuButton_Up(true))
         {
             UI_Menu.JoystickSelect<ListButton>(-1, myListButtons, ref currentButton_List);
         }
-        else if (UI_Keystrokes.PressMenuButton_Right(true))
+        else if (UI_Keystrokes.PressMenuButton_Down(true))
         {
             UI_Menu.JoystickSelect<ListButton>(1, myListButtons, ref currentButton_List);
         }

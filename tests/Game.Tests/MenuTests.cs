@@ -69,8 +69,23 @@ public class MenuTests : GameTest
 		menu.ListArea = Child(p, "List");
 		menu.prefabButton = Slot(p, "Button");
 		menu.prefabButton.gameObject.AddComponent<UI_MainMenu_Button>().button = menu.prefabButton.Buttons[0];
-		menu.prefabListButton_Small = Slot(p, "ListSmall");
-		menu.prefabListButton_Med = Slot(p, "ListMed");
+		// The option list: its area sized by a layout element, a scroll view whose content stacks the entries.
+		menu.ListArea.AddComponent<VerticalLayoutGroup>();
+		menu.ListArea.AddComponent<LayoutElement>();
+		ScrollRect scroll = UI<ScrollRect>(menu.ListArea, "Scroll");
+		scroll.verticalScrollbar = UI<Scrollbar>(scroll.gameObject, "Bar");
+		scroll.verticalScrollbar.handleRect = UI<RectTransform>(scroll.verticalScrollbar.gameObject, "Handle");
+		GameObject content = UI<VerticalLayoutGroup>(scroll.gameObject, "Content").gameObject;
+		menu.listButtonSelectCount = UI<Text>(p, "Count");
+		menu.coreContainer = UI<RectTransform>(p, "Core");
+		menu.coreContainer.gameObject.AddComponent<LayoutElement>();
+		menu.prefabListButton_Small = Slot(content, "ListSmall");
+		menu.prefabListButton_Med = Slot(content, "ListMed");
+		foreach (UI_Ref_Storage r in new[] { menu.prefabListButton_Small, menu.prefabListButton_Med })
+		{
+			r.gameObject.AddComponent<UI_MainMenu_Button_List>().button = r.Buttons[0];
+			r.gameObject.AddComponent<LayoutElement>();
+		}
 		EngineLoop.Assets["UI/UI_MenuButtons"] = p;
 		TransitionPrefab();
 		CharSelectPrefab();
@@ -343,6 +358,28 @@ public class MenuTests : GameTest
 		EngineLoop.PressedKeys.Add(KeyCode.End);
 		Frames(1);
 		Assert.Null(list.SelectedItem);
+		NoExceptions();
+	}
+
+	// Job 7: in the doctor's menu the down and up arrows step through its option list.
+	[Fact]
+	public void Arrows_step_through_a_menu_list()
+	{
+		BootInto();
+		MenuPrefabs();
+		new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+		Headquarters_Manager.Event_Doctor(null);
+		List<UI_MenuButtons.ListButton> entries = UI_MenuButtons.currentMenu.GetListButtons();
+		KeyCode[] keys = { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.UpArrow };
+		int[] selected = { 0, 1, 0 };
+		for (int i = 0; i < keys.Length; i++)
+		{
+			EngineLoop.PressedKeys.Add(keys[i]);
+			Frames(1);
+			EngineLoop.PressedKeys.Clear();
+			Frames(1);
+			Assert.Equal(entries[selected[i]].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+		}
 		NoExceptions();
 	}
 
