@@ -114,9 +114,9 @@ public class Wave_Generator
                 tempSquad.AddMember(Char_Data.CreateCharacter(dude));
 
                 // The index of the unit type picks a colour. Only seven colours exist, so an
-                // eighth unit type would index past the array.
+                // eighth unit type wraps back to the first.
                 int tempInt = tempWaveData.IndexOf(tempWaveData.Find(o => o.Type == dude));
-                tempString = tempString + "<color=" + compColors[tempInt] + ">" + dude.ShortName.Substring(0,1) + "</color>";
+                tempString = tempString + "<color=" + compColors[tempInt % compColors.Length] + ">" + dude.ShortName.Substring(0,1) + "</color>";
             }
 
             listString = listString + "{" + tempString + "}";

@@ -184,6 +184,20 @@ public class WorldTests : GameTest
 		Assert.Equal(2, tandem.ReturnKillsRemaining());
 	}
 
+	// Job 32: a wave of eight unit types (more than the debug string's seven colours) still generates all its units.
+	[Fact]
+	public void Wave_with_eight_unit_types_generates_every_unit()
+	{
+		Start();
+		WaveSpawn spawn = Wave(Grunt(), 1);
+		for (int i = 0; i < 7; i++)
+			spawn.UnitTypes.Add(new WaveCharacter { Type = Grunt(), Total = 1 });
+		int units = 0;
+		foreach (Squad_Main squad in Wave_Generator.GenerateWave(spawn, Factions.Enemy, AI_Wakeup.AlertStatus.Alert))
+			units += squad.myRoster.Count;
+		Assert.Equal(8, units);
+	}
+
 	// Job 32: with no path node near the player, a wave's units come in through a door of the player's room.
 	[Fact]
 	public void Mission_wave_spawns_through_a_door_when_the_player_has_no_node()
