@@ -4,10 +4,12 @@ public class Item_Powerup_Cash : Item_Powerup {
 	protected static StatCard_Collectible prefab_Cash;
 
 	public static Item_Powerup_Cash GeneratePowerup( int inAmount, Vector3 inPos, Quaternion inRot, Room_Main inRoom ) {
-		Item_Powerup_Cash powerup = Item_Powerup.GeneratePowerup<Item_Powerup_Cash>( ReturnRef(), inPos, inRot, inRoom );
-		// The amount is set after Init, so a CollectOnDrop cash powerup would already have paid
-		// out its prefab amount.
-		powerup.myAmount = inAmount;
+		Item_Powerup basePowerup = ReturnRef().GenerateRefObj( inPos, inRot ) as Item_Powerup;
+		basePowerup.myCard = ReturnRef();
+		// The amount is set on the base before Init, so a CollectOnDrop cash powerup pays out the
+		// requested amount.
+		basePowerup.myAmount = inAmount;
+		Item_Powerup_Cash powerup = Item_Powerup.GeneratePowerup<Item_Powerup_Cash>( basePowerup, inPos, inRot, inRoom );
 		return powerup;
 	}
 

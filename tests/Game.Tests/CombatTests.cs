@@ -71,6 +71,35 @@ public class CombatTests : GameTest
 		Assert.True(dude.myTrauma > 0f);
 	}
 
+	// A powerup prefab (body, trigger, the base powerup worth 1) and its collectible card.
+	static StatCard_Collectible PowerupCard(string name, bool collectOnDrop = false)
+	{
+		GameObject prefab = Asset(name);
+		prefab.AddComponent<Rigidbody>();
+		Item_Powerup powerup = prefab.AddComponent<Item_Powerup>();
+		powerup.myTrigger = prefab.AddComponent<SphereCollider>();
+		powerup.CollectOnDrop = collectOnDrop;
+		powerup.myAmount = 1;
+		StatCard_Collectible card = Card<StatCard_Collectible>(name);
+		card.myRef = prefab;
+		return card;
+	}
+
+	// Job 19: a cash powerup collected on drop pays the player the amount asked for, not its prefab's.
+	[Fact]
+	public void Cash_collected_on_drop_pays_the_requested_amount()
+	{
+		Room_Main room = Arena();
+		PopupPrefab(UI_Popup.PopupType.Bonus);
+		Controller_Base.PlayerOne = Spawn(room, "Player", Vector3.zero, Factions.Player);
+		EngineLoop.Assets["Stats/Collectible/Powerup_Cash"] = PowerupCard("Powerup_Cash", true);
+		int cash = Controller_Base.PlayerOne.myData.myCash;
+		Item_Powerup_Cash.GeneratePowerup(40, Vector3.zero, Quaternion.identity, room);
+		Assert.Equal(cash + 40, Controller_Base.PlayerOne.myData.myCash);
+		Frames(2);
+		NoExceptions();
+	}
+
 	[Fact]
 	public void Spawned_character_runs_its_per_frame_update()
 	{
