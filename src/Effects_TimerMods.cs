@@ -16,9 +16,9 @@ public class Effects_TimerMods : World_Object
 		Init_WorldObject();
 		FindRoom();
 		if (!myLoopingBackground)	myLoopingBackground = GetComponent<Background_Looping>();
-		// With RotateDuringAmount at 0 the component is disabled, so no timer tracking, sound,
-		// shake or object toggling happens.
-		enabled = !RotateDuringAmount.Equals(0);
+		// With RotateDuringAmount at 0 and no tracked event the component is disabled, as it has
+		// nothing to do; a tracked event keeps it on for its sound, shake and object toggling.
+		enabled = !RotateDuringAmount.Equals(0) || TrackThisTimedEvent != "";
 	}
 
 	// Update is called once per frame

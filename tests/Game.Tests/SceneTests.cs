@@ -73,6 +73,23 @@ public class SceneTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 37: a timer effect with no rotation still switches its objects on while its tracked timed event runs.
+	[Fact]
+	public void Timer_effect_without_rotation_turns_its_objects_on()
+	{
+		Room_Main room = Stage(false);
+		Effects_TimerMods mods = Child(room.gameObject, "TimerFx").AddComponent<Effects_TimerMods>();
+		mods.TrackThisTimedEvent = "Alarm";
+		GameObject lamp = Child(room.gameObject, "Lamp");
+		lamp.SetActive(false);
+		mods.TimerOnObjects.Add(lamp);
+		Open(room);
+		Timer_Main.GenerateTimer(600, null, null, null, "Alarm", false);
+		Frames(2);
+		Assert.True(lamp.activeSelf);
+		NoExceptions();
+	}
+
 	// Job 37: a toggleable switches its Up and Down objects; Timer_Main.ClearAllTimers cancels pending timers.
 	[Fact]
 	public void Toggleable_SwitchesUpDownObjects()
