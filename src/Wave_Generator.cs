@@ -136,11 +136,11 @@ public class Wave_Generator
                 int tempInt = inWaveData.WeaponStock[i].Count;
                 int loadCount = inWaveData.WeaponStock[i].Loadout.ReturnFinalWeaponCount();
 
-                // Draws whole loadouts until Count is covered, so the stock can overshoot Count by
-                // up to one loadout's size. A zero-weapon loadout adds nothing.
+                // Draws whole loadouts, and only the remainder from the last, until Count is
+                // covered. A zero-weapon loadout adds nothing.
                 while (tempInt > 0 && loadCount > 0)
                 {
-                    _weaponList.AddRange(inWaveData.WeaponStock[i].Loadout.ReturnAllWeaponsByRandomSeed(inWaveData.WeaponStock[i].Count, seedValue));
+                    _weaponList.AddRange(inWaveData.WeaponStock[i].Loadout.ReturnAllWeaponsByRandomSeed(tempInt, seedValue));
                     tempInt = tempInt - loadCount;
 
                     if (seedValue >= 0)

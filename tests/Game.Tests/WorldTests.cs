@@ -198,6 +198,23 @@ public class WorldTests : GameTest
 		Assert.Equal(8, units);
 	}
 
+	// Job 32: a weapon stock of four drawn from a three-weapon loadout arms four of six units, not six.
+	[Fact]
+	public void Wave_weapon_stock_holds_its_count_past_one_loadout()
+	{
+		Start();
+		WaveSpawn spawn = Wave(Grunt(), 6);
+		var loadout = ScriptableObject.CreateInstance<StatCard_Loadout>();
+		for (int i = 0; i < 3; i++)
+			loadout.WeaponsStockpile.Add(SceneBuilder.Melee("Bat" + i, WeaponCategories.Melee));
+		spawn.WeaponStock.Add(new WeaponLoadout { Loadout = loadout, Count = 4 });
+		int armed = 0;
+		foreach (Squad_Main squad in Wave_Generator.GenerateWave(spawn, Factions.Enemy, AI_Wakeup.AlertStatus.Alert))
+			foreach (Char_Data data in squad.myRoster)
+				armed += data.ReturnHoldingAnyItem_MainHand() ? 1 : 0;
+		Assert.Equal(4, armed);
+	}
+
 	// Job 32: with no path node near the player, a wave's units come in through a door of the player's room.
 	[Fact]
 	public void Mission_wave_spawns_through_a_door_when_the_player_has_no_node()
