@@ -244,7 +244,7 @@ public class Arena_Wave_Sequence
 
                 
 
-                squadNote += "<color=" + ReturnColor(squadRoster[i][j]) + ">" + Units[squadRoster[i][j]].UnitType.Type.ShortName.Substring(0, 1) + "</color>";
+                squadNote += "<color=" + ReturnColor(squadRoster[i][j]) + ">" + Units[squadRoster[i][j]].UnitType.Type.ShortName.Substring(0, Mathf.Min(1, Units[squadRoster[i][j]].UnitType.Type.ShortName.Length)) + "</color>";
                 }
             squadText += "{" + squadNote + "}";
         }

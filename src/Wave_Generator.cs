@@ -114,9 +114,10 @@ public class Wave_Generator
                 tempSquad.AddMember(Char_Data.CreateCharacter(dude));
 
                 // The index of the unit type picks a colour. Only seven colours exist, so an
-                // eighth unit type wraps back to the first.
+                // eighth unit type wraps back to the first. A card with no short name shows no
+                // letter.
                 int tempInt = tempWaveData.IndexOf(tempWaveData.Find(o => o.Type == dude));
-                tempString = tempString + "<color=" + compColors[tempInt % compColors.Length] + ">" + dude.ShortName.Substring(0,1) + "</color>";
+                tempString = tempString + "<color=" + compColors[tempInt % compColors.Length] + ">" + dude.ShortName.Substring(0, Mathf.Min(1, dude.ShortName.Length)) + "</color>";
             }
 
             listString = listString + "{" + tempString + "}";

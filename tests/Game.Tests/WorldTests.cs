@@ -198,6 +198,19 @@ public class WorldTests : GameTest
 		Assert.Equal(8, units);
 	}
 
+	// Job 32: a unit type whose card has no short name (the card default) still generates its units.
+	[Fact]
+	public void Wave_of_a_card_without_short_name_generates_its_units()
+	{
+		Start();
+		StatCard_Character grunt = Grunt();
+		grunt.ShortName = "";
+		int units = 0;
+		foreach (Squad_Main squad in Wave_Generator.GenerateWave(Wave(grunt, 2), Factions.Enemy, AI_Wakeup.AlertStatus.Alert))
+			units += squad.myRoster.Count;
+		Assert.Equal(2, units);
+	}
+
 	// Job 32: a weapon stock of four drawn from a three-weapon loadout arms four of six units, not six.
 	[Fact]
 	public void Wave_weapon_stock_holds_its_count_past_one_loadout()
@@ -274,7 +287,8 @@ public class WorldTests : GameTest
 		Assert.Empty(Wave_Manager.currentManager.TandemsToSpawn);
 	}
 
-	// Job 33: a boss-only arena wave (its units come to zero) builds a squad for the boss.
+	// Job 33: a boss-only arena wave (its units come to zero) builds a squad for the boss, also where the unit's card
+	// has no short name (the card default).
 	[Fact]
 	public void Arena_wave_with_only_a_boss_spawns_the_boss()
 	{
@@ -286,7 +300,9 @@ public class WorldTests : GameTest
 		Cam_Main.currentRoom = room.AddComponent<Room_Main>();
 		var stage = ScriptableObject.CreateInstance<StatCard_Stage_Arena>();
 		var sequence = new Arena_Wave_Sequence { TotalWaves = 1, Bosses = new[] { new SingleCharacter { Type = Grunt() } } };
-		sequence.Units = new[] { new WaveCharacter_Arena { UnitType = new WaveCharacter { Type = Grunt(), Total = 0 } } };
+		StatCard_Character unnamed = Grunt();
+		unnamed.ShortName = "";
+		sequence.Units = new[] { new WaveCharacter_Arena { UnitType = new WaveCharacter { Type = unnamed, Total = 0 } } };
 		stage.WaveSequences.Add(sequence);
 		Stage_Manager.currentStage = stage;
 		Arena_Manager.SetCurrentCheckpoint(0);
