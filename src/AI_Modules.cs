@@ -1353,7 +1353,7 @@ public class AI_Modules
         if (C.myCombatant.myCoverPoint && !C.remember_CoverPoint) { C.remember_CoverPoint = C.myCombatant.myCoverPoint; }
 
         // Back into cover!!
-        if (C.myCombatant.myState == StateList.Base && !C.myCombatant.myCoverPoint && C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.Cover && C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count == 0 && C.myCombatant.PopBackIntoCoverTimer()) {
+        if (C.myCombatant.myState == StateList.Base && !C.myCombatant.myCoverPoint && C.myCombatant.myPathfindPurpose != Pathfind_Main.PathPurpose.Cover && C.myCombatant.myOrders[Orders_Manager.OrderUrgency.Combat].Count == 0 && C.myCombatant.PopBackIntoCoverTimer() && C.remember_CoverPoint) {
             Pathfind_Main.CreatePathMission(C.myCombatant, C.remember_CoverPoint, Pathfind_Main.PathPurpose.Cover);
             C.remember_CoverPoint.ReserveMe(C.myCombatant);
             C.myCombatant.BeginSprint();

@@ -95,6 +95,20 @@ public class SquadTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 23: a hold-cover-forever NPC out of cover whose cover search finds no point makes no path back (none to go to).
+	[Fact]
+	public void Hold_cover_forever_with_no_cover_point_stays_put()
+	{
+		Room_Main room = Stage();
+		Combatant_Character turtle = Npc(room, "Turtle", Vector3.zero);
+		Frames(40);
+		Controller_NPC C = turtle.myController.myType_NPC;
+		PulseTimer.tick_slow = C.myPulseTick + PulseTimer.MaxFrames_Half;
+		AI_Modules.M_HoldCoverForever(C);
+		Assert.Null(C.remember_CoverPoint);
+		Assert.Empty(turtle.myWaypoints);
+	}
+
 	// Orders run in queue order; a move order completes on arrival, and a looping order goes back to the end.
 	[Fact]
 	public void Orders_complete_in_turn_and_looping_ones_requeue()
