@@ -1134,9 +1134,9 @@ public class Wounds_System : MonoBehaviour
 		inVictim.DropThrowable();
 		Vector3 pushVelocity = inVictim.amRagdoll ? inVictim.myAnimator_Character.coreRigidbody.velocity :
 			(inVictim.amSynched ? inVictim.myAnimator_Character.lastVelocity_Hips * 50 : inVictim.previousVelocity);
-		// The ragdoll velocity is read before EndRagdoll, and the ragdoll state right after it.
-		inVictim.EndRagdoll();
+		// The ragdoll velocity and state are read before EndRagdoll, which clears the state.
 		bool originalCharWasInRagdoll = inVictim.amRagdoll;
+		inVictim.EndRagdoll();
 		inVictim.myAnimator_Character.DisableRagdollJoints();
 
 		// The clone becomes the lower half. Its chest is collapsed and stripped, and all of its
