@@ -2021,7 +2021,7 @@ public static class Converter_SC {
 		inMadCard.OverrideCoreDodge_REF = inProfile.OverrideCore_Dodge?.ToList();
 		// Other
 		inMadCard.UnarmedTiedUp_REF = inProfile.HandsTied_Unarmed;
-		inMadCard.EmoteMad_REF = inProfile.RearSmash;
+		inMadCard.RearSmash_REF = inProfile.RearSmash;
 		inMadCard.Bullrush_REF = inProfile.Bullrush;
 		inMadCard.SpawnIn_REF = inProfile.SpawnIn;
 		inMadCard.Congratulate_REF = inProfile.Congratulate;
@@ -2084,7 +2084,7 @@ public static class Converter_SC {
 		inProfile.OverrideCore_Dodge = ConvertToStatCardList(inMadCard.OverrideCoreDodge, inMadCard.OverrideCoreDodge_REF, false).ToArray();
 		// Other
 		inProfile.HandsTied_Unarmed = ConvertToStatCard<StatCard_Animation>(inMadCard.UnarmedTiedUp, inMadCard.UnarmedTiedUp_REF);
-		inProfile.RearSmash = ConvertToStatCard<StatCard_Animation>(inMadCard.RearSmash, inMadCard.EmoteMad_REF);
+		inProfile.RearSmash = ConvertToStatCard<StatCard_Animation>(inMadCard.RearSmash, inMadCard.RearSmash_REF);
 		inProfile.Bullrush = ConvertToStatCard<StatCard_Animation>(inMadCard.Bullrush, inMadCard.Bullrush_REF);
 		inProfile.SpawnIn = ConvertToStatCard<StatCard_Animation>(inMadCard.SpawnIn, inMadCard.SpawnIn_REF);
 		inProfile.Congratulate = ConvertToStatCard<StatCard_Animation>(inMadCard.Congratulate, inMadCard.Congratulate_REF);

@@ -244,6 +244,22 @@ public class ContentTests : GameTest
 		Assert.Null(StatCard_Base.ReturnCardByName<StatCard_Weapon>(WeaponCategories.Melee, "ModAxe"));
 	}
 
+	// Job 27: an animation profile exported to its mod form and read back with no names given keeps each of its
+	// animations: the angry emote and the rear smash each come back as themselves.
+	[Fact]
+	public void AnimationProfile_ReadBack_KeepsAngryEmoteAndRearSmash()
+	{
+		StatCard_AnimSet profile = AnimSet();
+		profile.AngryEmotes = Card<StatCard_Animation>("Angry");
+		profile.RearSmash = Card<StatCard_Animation>("Smash");
+		MadCard_AnimationProfile mod = new MadCard_AnimationProfile();
+		Converter_SC.ApplyToMadCard(mod, profile);
+		StatCard_AnimSet back = Card<StatCard_AnimSet>("Back");
+		Converter_SC.ApplyToStatCard(back, mod);
+		Assert.Same(profile.AngryEmotes, back.AngryEmotes);
+		Assert.Same(profile.RearSmash, back.RearSmash);
+	}
+
 	// Job 29: menu sounds play through the FMOD stand-in at the SFX volume; the music channel starts, crossfades and stops its tracks.
 	[Fact]
 	public void Audio_PlaySoundAndMusicTracks()
