@@ -155,10 +155,9 @@ public class Char_AnimController : AnimController_Base
 
     void LateUpdate()
     {
-      // No sway while dead, paused, off camera, in another room, or without a linked
-      // Target_Object. The Char_Data and StatCard overloads pass null here, so their sway never
-      // runs.
-      if (!myDude || myDude.myState == StateList.Dead || myDude.myRoom != Cam_Main.currentRoom || !myDude.seenByCamera || Game_Manager.ReturnPaused())
+      // No sway while paused, or while a linked Target_Object is dead, off camera or in another
+      // room. The Char_Data and StatCard overloads link none, so only the pause stops theirs.
+      if ((myDude && (myDude.myState == StateList.Dead || myDude.myRoom != Cam_Main.currentRoom || !myDude.seenByCamera)) || Game_Manager.ReturnPaused())
         return;
 
       // A new target is chosen when the current one is reached, or at random (10% scaled by time).

@@ -158,6 +158,23 @@ public class SceneTests : GameTest
 		NoExceptions();
 	}
 
+	// Job 38: a tricky head added from a card or from character data (a cutscene figure, the narration's clone), with
+	// no combatant linked, sways its head and chest.
+	[Fact]
+	public void HeadShake_without_a_linked_combatant_sways()
+	{
+		BootInto();
+		StatCard_Character card = CharacterCard("Tricky", 10);
+		GameObject byCard = new GameObject("ByCard"), byData = new GameObject("ByData");
+		Char_AnimController.HeadShake.AddHeadShake(card, byCard, Child(byCard, "Head").transform, Child(byCard, "Chest").transform);
+		Char_AnimController.HeadShake.AddHeadShake(Char_Data.CreateCharacter(card), byData, Child(byData, "Head").transform, Child(byData, "Chest").transform);
+		Frames(10);
+		foreach (GameObject g in new[] { byCard, byData })
+			foreach (Transform t in g.transform)
+				Assert.NotEqual(Quaternion.identity, t.localRotation);
+		NoExceptions();
+	}
+
 	// Job 39: the boot scene's Dev_Settings launches the holiday card; holiday removers keep or drop their objects.
 	[Fact]
 	public void Holiday_LiveEventsDecideRemovers()
