@@ -200,7 +200,7 @@ public class ContentTests : GameTest
 			b.gameObject.AddComponent<UI_MainMenu_Button_List>().button = b.Buttons[0];
 			b.gameObject.AddComponent<LayoutElement>();
 		}
-		menu.textObjects = new System.Collections.Generic.List<Text> { UI<Text>(p, "Title") };
+		menu.textObjects = new System.Collections.Generic.List<Text> { UI<Text>(p, "Title"), UI<Text>(p, "Body") };
 		menu.coreContainer = UI<LayoutElement>(p, "Core").gameObject.AddComponent<Image>().rectTransform;
 		menu.ListArea.AddComponent<VerticalLayoutGroup>();
 		menu.ListArea.AddComponent<LayoutElement>();

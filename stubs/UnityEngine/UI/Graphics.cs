@@ -15,7 +15,9 @@ namespace UnityEngine.UI
 
 	public partial class Text : MaskableGraphic
 	{
-		public virtual string text { get; set; } = "";
+		// As Unity's, a null text reads back as "".
+		string _text = "";
+		public virtual string text { get { return _text; } set { _text = value ?? ""; } }
 		public Font font;
 		public int fontSize = 14;
 		public FontStyle fontStyle;
