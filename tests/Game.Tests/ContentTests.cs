@@ -189,38 +189,6 @@ public class ContentTests : GameTest
 		Assert.DoesNotContain("AxeMod", File.ReadAllText(ModsFile("enabled.txt")));
 	}
 
-	// The main menu's mod panel, with the list menu prefab (UI/UI_MenuButtons) that it opens.
-	static Mod_Manager ModMenu()
-	{
-		GameObject p = Asset("UI_MenuButtons");
-		p.AddComponent<VerticalLayoutGroup>();	// the list entries' parent
-		UI_MenuButtons menu = Fill(p.AddComponent<UI_MenuButtons>());
-		foreach (UI_Ref_Storage b in new[] { menu.prefabButton, menu.prefabListButton_Small, menu.prefabListButton_Med })
-		{
-			b.gameObject.AddComponent<UI_MainMenu_Button_List>().button = b.Buttons[0];
-			b.gameObject.AddComponent<LayoutElement>();
-		}
-		menu.textObjects = new System.Collections.Generic.List<Text> { UI<Text>(p, "Title"), UI<Text>(p, "Body") };
-		menu.coreContainer = UI<LayoutElement>(p, "Core").gameObject.AddComponent<Image>().rectTransform;
-		menu.ListArea.AddComponent<VerticalLayoutGroup>();
-		menu.ListArea.AddComponent<LayoutElement>();
-		ScrollRect scroll = UI<ScrollRect>(menu.ListArea, "Scroll");
-		scroll.verticalScrollbar = UI<Scrollbar>(scroll.gameObject, "Bar");
-		scroll.verticalScrollbar.handleRect = UI<Image>(scroll.gameObject, "Handle").rectTransform;
-		EngineLoop.Assets["UI/UI_MenuButtons"] = p;
-		new GameObject("MainMenu").AddComponent<UI_MainMenu>();
-		return Fill(new GameObject("Mods").AddComponent<Mod_Manager>());
-	}
-
-	// The open menu's n-th button, pressed.
-	static void PressMenuButton(int n)
-	{
-		UI_MenuButtons menu = UI_MenuButtons.currentMenu;
-		foreach (UI_MenuButtons.StandardButton b in menu.GetComponentsInChildren<UI_MenuButtons.StandardButton>())
-			if (b.name == "Button" + n)
-				menu.RunButtonAction(b);
-	}
-
 	// The mod menu's Cancel goes back to what the last Apply committed: a mod turned off and applied stays off when
 	// the menu is opened again and cancelled.
 	[Fact]
@@ -230,15 +198,17 @@ public class ContentTests : GameTest
 		Frames(2);
 		Mod("AxeMod", ("weapons.json", "{\"Melee\": [ {\"Filename\":\"ModAxe\"} ]}"));
 		LoadAndCommitMods();
-		Mod_Manager mods = ModMenu();
+		MenuTests.MenuPrefabs();
+		new GameObject("MainMenu").AddComponent<UI_MainMenu>();
+		Mod_Manager mods = Fill(new GameObject("Mods").AddComponent<Mod_Manager>());
 		ModItem axe = Mod_Manager.AllMods_Local[0];
 
 		mods.Button_OpenModMenu();
 		mods.Button_EnableMod(false);
-		PressMenuButton(0);	// Apply
+		MenuTests.Press(0);	// Apply
 		Frames(1);
 		mods.Button_OpenModMenu();
-		PressMenuButton(1);	// Cancel
+		MenuTests.Press(1);	// Cancel
 
 		Assert.False(axe.AmEnabled);
 		Assert.Null(StatCard_Base.ReturnCardByName<StatCard_Weapon>(WeaponCategories.Melee, "ModAxe"));

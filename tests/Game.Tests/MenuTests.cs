@@ -59,7 +59,7 @@ public class MenuTests : GameTest
 	}
 
 	// The scene's game camera (a menu scene holds one too), the confirmation menu prefab and the screen transition.
-	static void MenuPrefabs()
+	internal static void MenuPrefabs()
 	{
 		GameCamera();
 		GameObject p = Asset("UI_MenuButtons");
@@ -92,7 +92,7 @@ public class MenuTests : GameTest
 	}
 
 	// The open menu's n-th button, pressed as a click does once the menu has opened.
-	static void Press(int n)
+	internal static void Press(int n)
 	{
 		foreach (UI_MenuButtons.StandardButton b in Object.FindObjectsOfType<UI_MenuButtons.StandardButton>())
 			if (b.name == "Button" + n)
