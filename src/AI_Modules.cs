@@ -1030,7 +1030,7 @@ public class AI_Modules
                 // The sideways vector scales with distance times 4 to 8, so 5 units away gives 20
                 // to 40.
                 crossVect *= PriteVan.randNum(40,80)/10f * (PriteVan.RandomChance(0.5f) ? 1 : -1);
-                crossVect.y = C.myCombatant.myTransform.position.y;
+                crossVect += C.myCombatant.myTransform.position;
                 crossVect = Pathfind_Main.ValidatePointAccessibleForCharacter(crossVect, C.myCombatant.myCollider.bounds.size.x * 0.5f, 1f);    // Test for existance and validity - Package it all together
                 if (AI_Manager.ReturnPointValid(crossVect)) {AI_Manager.AssignWalkToPosition(C, crossVect);}
             }
